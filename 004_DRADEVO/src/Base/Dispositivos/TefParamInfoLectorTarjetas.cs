@@ -1,0 +1,14 @@
+namespace DRADEVO.Base.Dispositivos
+{
+    public class TefParamInfoLectorTarjetas
+    {
+
+        public TefParamInfoLectorTarjetas()
+        {
+            // Created up front so IdDispositivo is never null after construction.
+            IdDispositivo = new TefParam();
+        }
+
+        public TefParam IdDispositivo { get; set; }
+    }
+}

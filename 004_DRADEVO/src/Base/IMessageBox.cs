@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// Message box event types, message kinds and button colours.
+    /// </summary>
+    public delegate void IndexSelectedEventHandler(object sender, IndexSelectedEventArgs e);
+	public delegate void ItemsPositionChangedEventHandler(object sender, ItemsPositionChangedEventArgs e);
+
+	public enum MessageType { Info, Aviso, Alerta };
+	public enum MessageBoxColorButton { Green, Red, Transparent};
+    
+	public interface IMessageBox
+    {
+		event EventHandler<MessageBoxClosedEventArgs> OnClosed;
+
+		/// <summary>
+		/// Returns a Guid that identifies this box in MessageBoxClosedEventArgs.
+		/// </summary>
+		Guid Show(MessageType messageType, string titulo, List<String> mensajes, string captionAceptar, MessageBoxColorButton colorAceptar, string captionCancelar, MessageBoxColorButton colorCancelar, bool isBotonCancelarVisible);
+	}
+}

@@ -1,0 +1,13 @@
+namespace DRADEVO.Base
+{
+    public delegate void ClosedEventHandler(object sender);
+	/// <summary>
+	/// Module runs with Execute and raises OnClosed when it closes.
+	/// </summary>
+	public interface IModule
+	{
+		event ClosedEventHandler OnClosed;
+		void Execute(object args);
+		void Close(object args);
+	}
+}

@@ -1,0 +1,10 @@
+namespace DRADEVO.Base
+{
+	/// <summary>
+	/// Area of the screen bound to a data context.
+	/// </summary>
+	public interface IRegion
+	{
+		object DataContext { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace DRADEVO.Base
+{
+	/// <summary>
+	/// Closes the terminal's batch of transactions.
+	/// </summary>
+	public interface ITefCloseBatch
+	{
+		TransactionResult DoBatchSettlement();
+	}
+}

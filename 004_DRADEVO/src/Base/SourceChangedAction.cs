@@ -1,0 +1,7 @@
+namespace DRADEVO.Base
+{
+	/// <summary>
+	/// Kinds of change reported by a virtual source.
+	/// </summary>
+	public enum SourceChangedAction { ItemAdded, ItemRemoved, SourceChanged };
+}

@@ -1,0 +1,7 @@
+namespace DRADEVO.Base
+{
+	/// <summary>
+	/// Which screen something is shown on.
+	/// </summary>
+	public enum TargetScreen { Front, Back, Both };
+}

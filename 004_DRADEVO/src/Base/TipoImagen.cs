@@ -1,0 +1,12 @@
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// Member names are lower case, so ToString() yields exactly bmp, png or jpg.
+    /// </summary>
+    public enum TipoImagen
+    {
+        bmp,
+        png,
+        jpg
+    }
+}

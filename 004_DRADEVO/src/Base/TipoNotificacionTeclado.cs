@@ -1,0 +1,20 @@
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// TextoCambiado is 0, so a default-valued field of this type reads as TextoCambiado.
+    /// </summary>
+    public enum TipoNotificacionTeclado
+    {
+        TextoCambiado,
+        Clear,
+        Intro,
+        Delete,
+        Escape,
+        Mas,
+        Menos,
+        Precio,
+        Alfabetico,
+        Referencia,
+        Fix
+    }
+}

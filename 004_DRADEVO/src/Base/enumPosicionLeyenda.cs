@@ -1,0 +1,14 @@
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// None is last at 4, and the four sides take 0 to 3.
+    /// </summary>
+    public enum enumPosicionLeyenda
+    {
+        Left,
+        Top,
+        Right,
+        Bottom,
+        None
+    }
+}

@@ -1,0 +1,11 @@
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// Lineas is 0, so it is the value of an unset field of this type.
+    /// </summary>
+    public enum enumTipoGrafico
+    {
+        Lineas,
+        Barras
+    }
+}

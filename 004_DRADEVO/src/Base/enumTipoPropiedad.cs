@@ -1,0 +1,12 @@
+namespace DRADEVO.Base
+{
+    /// <summary>
+    /// Numero is 0 and thus the default, and Moneda and Porcentaje follow implicitly.
+    /// </summary>
+    public enum enumTipoPropiedad
+    {
+        Numero,
+        Moneda,
+        Porcentaje
+    }
+}

@@ -1,0 +1,11 @@
+namespace DRADEVO.Entities
+{
+    /// <summary>
+    /// Servidor is 0, so an unset location reads as Servidor.
+    /// </summary>
+    public enum UbicacionDocumento : int
+    {
+        Servidor, 
+        Local
+    }
+} 

@@ -1,0 +1,34 @@
+namespace DRADEVO.Model
+{
+    /// <summary>
+    /// Notices raised while editing sections, families and items, including validation results such
+    /// as duplicated codes, empty descriptions and exceeded tares.
+    /// </summary>
+    public enum ActionEdicionArticulo
+    {
+        SeccionCreada,
+        SeccionBorrada,
+        FamiliaCreada,
+        FamiliaBorrada,
+        EdicionFamiliaFinalizada,
+        EdicionArticulosIniciada,
+        EdicionArticulosFinalizada,
+        SeccionMovedToNext,
+        SeccionMovedToPrevious,
+        FamiliaCopiadaOtraSeccion,
+        FamiliaMovidaOtraSeccion,
+        EdicionPantallaVentaIniciada,
+        ArticuloBorrado,
+        ArticuloCreado,
+        DuplicidadCodigoArticuloEncontrada,
+        DuplicidadCodigoBarrasEncontrada,
+        DuplicidadReferenciaEncontrada,
+        EstiloCurrentFamiliaChanged,
+        DescripcionArticuloVacia,
+        CodigoSeccionDuplicado,
+        CodigoFamiliaDuplicado,
+        CodigoFamiliaVacio,
+        TaraEnvasadoSobrepasada,
+        TaraVentaSobrepesada
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using DRADEVO.Base;
+using DRADEVO.Entities;
+
+namespace DRADEVO.Model
+{
+	/// <summary>
+	/// Searches traceability records by number or alias, limited to the record type given at
+	/// construction.
+	/// </summary>
+	public class BusquedaFichaTrazabilidad : GenericBusquedaDescripcion<FichaTrazabilidad>, IBusquedaFichaTrazabilidad
+	{
+        int idTipoFichaTrazabilidad = -1;
+
+        public BusquedaFichaTrazabilidad(int idTipoFichaTrazabilidad)
+        {
+            this.idTipoFichaTrazabilidad = idTipoFichaTrazabilidad;
+        }
+
+		/// <summary>
+		/// The text is passed through as is, together with the type id (default -1).
+		/// </summary>
+		protected override IList<FichaTrazabilidad> GetValues(string textoABuscar)
+		{
+            IDataServiceTrazabilidad dataServicesTrazabilidad = Container.Instance.Get<IDataServiceTrazabilidad>();
+            IList<FichaTrazabilidad> source = dataServicesTrazabilidad.GetFichasByNumeroYAlias(textoABuscar, this.idTipoFichaTrazabilidad);
+			return source;
+		}
+	}
+}

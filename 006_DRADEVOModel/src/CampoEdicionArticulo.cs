@@ -1,0 +1,14 @@
+namespace DRADEVO.Model
+{
+    /// <summary>
+    /// Item fields matching the duplicate and tare checks in ActionEdicionArticulo.
+    /// </summary>
+    public enum CampoEdicionArticulo
+    {
+        CodigoBarra,
+        Referencia,
+        Codigo,
+        TaraVenta,
+        TaraEnvasado
+    }
+}

@@ -1,0 +1,12 @@
+namespace DRADEVO.Model
+{
+    /// <summary>
+    /// Scope of a price change: a tariff, one family, or selected items.
+    /// </summary>
+    public enum ConjuntoArticulosCambioPrecio
+    {
+        Tarifa,
+        Familia,
+        Seleccionados
+    }
+}

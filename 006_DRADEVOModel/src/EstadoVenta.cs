@@ -1,0 +1,17 @@
+namespace DRADEVO.Model
+{
+    /// <summary>
+    /// Sale screen states. None is the first value, so it is the default.
+    /// </summary>
+    public enum EstadoVenta
+    {
+        None,
+        VentaBalanza,
+        VentaBalanzaConTotalVisible,
+        VentaTPV,
+        SeleccionVendedor,
+        SeleccionArticuloEnvasado,
+        Envasado,
+        AutoServicio
+    }
+}
