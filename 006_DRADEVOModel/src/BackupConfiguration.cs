@@ -1,4 +1,4 @@
-using VALTARA;
+using EPELSA;
 using System;
 using System.IO;
 using System.Xml.Serialization;

@@ -20,7 +20,7 @@ namespace DRADEVO.Model
         private ModelCambioMoneda cambioMoneda;
         private SourceMediosPagoDisponibles mediosPagoDisponibles;
         private SourceMediosPagoDocumento mediosPagoDocumento;
-        private SourcePiezaMoneda piezasMoneda;
+        private SourcePiezasMoneda piezasMoneda;
         #endregion
 
         #region Constructores
@@ -39,7 +39,7 @@ namespace DRADEVO.Model
             // attached even when the source is replaced through the property setter.
             mediosPagoDocumento.CurrentChanged += mediosPagoDocumento_CurrentChanged;
             cambioMoneda = new ModelCambioMoneda();
-            piezasMoneda = new SourcePiezaMoneda();
+            piezasMoneda = new SourcePiezasMoneda();
         }
         #endregion
 
@@ -68,7 +68,7 @@ namespace DRADEVO.Model
         /// <summary>
         /// Obtiene o establece el fuente que contiene las posibles piezas de una moneda que pueden ser utilizadas al introducir un medio de pago.
         /// </summary>
-        public SourcePiezaMoneda PiezasMoneda
+        public SourcePiezasMoneda PiezasMoneda
         {
             get { return piezasMoneda; }
             set

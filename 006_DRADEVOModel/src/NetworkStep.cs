@@ -1,5 +1,4 @@
-using System.Data.SqlClient;
-using System.Diagnostics.Eventing.Reader;
+using DRADEVO.Base;
 
 namespace DRADEVO.Model
 {
@@ -18,4 +17,38 @@ namespace DRADEVO.Model
 
     public enum NetworkMessageType { inicioProceso, finProceso, Error }
 
+    /// <summary>
+    /// Un paso de una operacion de red sobre una balanza, tal como se muestra en la lista de pasos.
+    /// </summary>
+    public class NetworkStep : NotifyPropertyClass
+    {
+        private NetworkStepStatus status;
+        private string errorMessage;
+
+        public NetworkStep(string titulo, string numeroBalanza, string direccionIP)
+        {
+            this.Type = NetworkStepType.accionBalanza;
+            this.Titulo = titulo;
+            this.NumeroBalanza = numeroBalanza;
+            this.DireccionIP = direccionIP;
+            this.status = NetworkStepStatus.procesando;
+        }
+
+        public NetworkStepType Type { get; private set; }
+        public string Titulo { get; private set; }
+        public string NumeroBalanza { get; private set; }
+        public string DireccionIP { get; private set; }
+
+        public NetworkStepStatus Status
+        {
+            get { return status; }
+            set { status = value; SendPropertyChanged("Status"); }
+        }
+
+        public string ErrorMessage
+        {
+            get { return errorMessage; }
+            set { errorMessage = value; SendPropertyChanged("ErrorMessage"); }
+        }
+    }
 }

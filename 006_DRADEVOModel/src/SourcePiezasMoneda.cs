@@ -8,9 +8,27 @@ namespace DRADEVO.Model
 {
     public class SourcePiezasMoneda : GenericVirtualSource<PiezaMoneda>
     {
+        /// <summary>
+        /// Sin piezas: el cobro las carga con Load al cambiar de moneda.
+        /// </summary>
+        public SourcePiezasMoneda()
+        {
+        }
+
         public SourcePiezasMoneda(IList<PiezaMoneda> piezas)
         {
             SetValues(piezas);
+        }
+
+        /// <summary>
+        /// Moneda cuyas piezas se muestran; 0 hasta la primera carga.
+        /// </summary>
+        public int CurrentMoneda { get; set; }
+
+        public void Load(int idMoneda)
+        {
+            Moneda moneda = Container.Instance.Get<IDataServiceMoneda>().GetMoneda(idMoneda, true);
+            SetValues(moneda != null && moneda.Piezas != null ? new List<PiezaMoneda>(moneda.Piezas) : new List<PiezaMoneda>());
         }
 
         /// <summary>
