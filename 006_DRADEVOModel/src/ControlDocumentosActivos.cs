@@ -1,7 +1,6 @@
 using DRADEVO.Base;
 using System.Data.SqlClient;
 using System.Threading;
-using DRADEVO.Base.Container;
 using System;
 using System.Windows.Threading;
 using System.Net.NetworkInformation;

@@ -1,5 +1,4 @@
 using System;
-using DRADEVO.Base.Constantes;
 
 namespace DRADEVO.Model
 {

@@ -1,9 +1,6 @@
-using DRADEVO.Entities.WorkModels;
 using System;
 using DRADEVO.Entities;
 using DRADEVO.Base;
-using DRADEVO.Entities.DTO;
-using DRADEVO.Base.HelperServices;
 
 namespace DRADEVO.Model
 {

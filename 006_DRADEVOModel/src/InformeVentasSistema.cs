@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows;
 using DRADEVO.Recursos;
 using System.Collections.Generic;
-using DRADEVO.Entities.Documentos;
-using DRADEVO.Entities.Tickets;
 
 namespace DRADEVO.Model
 {

@@ -19,7 +19,7 @@ namespace DRADEVO.Model
             get { return calculoImpuestos; }
         }
 
-        public Entities.ResultCalculoImportes Calcular(Entities.Documento documento, bool roundTo5)
+        public ResultCalculoImportes Calcular(Entities.Documento documento, bool roundTo5)
         {
             ResultCalculoImportes result = new ResultCalculoImportes();
             result.Impuestos = this.CalculoImpuestos.Calcular(documento, roundTo5);

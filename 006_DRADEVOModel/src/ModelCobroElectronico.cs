@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using DRADEVO.Base;
-using DRADEVO.Base.Dispositivos.ExternalDevices;
+using static DRADEVO.Base.Dispositivos.ExternalDevices;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Model

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using DRADEVO.Base;
 using DRADEVO.Recursos;

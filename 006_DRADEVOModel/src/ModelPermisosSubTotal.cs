@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EPELSA;
 using DRADEVO.Entities;
 using DRADEVO.Base;
-using DRADEVO.Entities.FiltroArticulos;
 
 namespace DRADEVO.Model
 {

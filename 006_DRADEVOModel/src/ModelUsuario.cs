@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRADEVO.Entities;
 using DRADEVO.Base;
-using DRADEVO.Base.HelperServices;
 
 namespace DRADEVO.Model
 {

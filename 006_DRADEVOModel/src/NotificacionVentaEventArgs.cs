@@ -1,5 +1,4 @@
 using System;
-using DRADEVO.Model.Properties;
 using DRADEVO.Base;
 
 namespace DRADEVO.Model

@@ -5,7 +5,6 @@ using DRADEVO.Base;
 using System.Timers;
 using DRADEVO.Entities;
 using EPELSA;
-using DRADEVO.Base.Data;
 
 namespace DRADEVO.Model
 {

@@ -3,9 +3,6 @@ using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 
-using DRADEVO.Entities.EntityLanguage;
-using DRADEVO.Entities.EntityLinq;
-using DRADEVO.Entities.DataModules;
 
 
 namespace DRADEVO.Model.Estadistica

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DRADEVO.Base;
 using DRADEVO.Entities;
-using DRADEVO.Base.HelperServices;
 using DRADEVO.Recursos;
 
 namespace DRADEVO.Model.Estadistica

@@ -7,7 +7,6 @@ using DRADEVO.Base;
 using DRADEVO.Base.Informes;
 using System.Globalization;
 using DRADEVO.Recursos;
-using DRADEVO.Entities.Enumeraciones;
 
 namespace DRADEVO.Model.Informes
 {
