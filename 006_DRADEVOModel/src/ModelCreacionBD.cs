@@ -806,7 +806,7 @@ namespace DRADEVO.Model
             terminal.Numero = 0;
             terminal.IdSeccion = 0;
             terminal.IdTipoVenta = 1;
-            terminal.TipoConexion = (short)DRADEVO.Entities.TipoConexionTerminal.ArranqueBaseDatos;
+            terminal.TipoConexion = (short)TipoConexionRed.NoConectado;
             terminal.IsConectadoCentral = false;
             terminal.IncluirVentasEnvasadoEnArqueo = true;
 

@@ -86,7 +86,7 @@ namespace DRADEVO.Model
 
 
                 Terminal terminal = service.GetTerminal();
-                terminal.TipoConexion = (short)TipoConexionScale.LOCAL;
+                terminal.TipoConexion = (short)TipoConexionRed.NoConectado;
                 terminal.DireccionIPServidor = null;
                 service.UpdateTerminal(terminal);
                 service.DeleteBalanzas();
@@ -137,14 +137,14 @@ namespace DRADEVO.Model
                 //guardamos el IP del nuevo servidor y establecemos el tipo conexion a RED
                 DRADEVO.Base.IDataServiceSistema service = DRADEVO.Base.Container.Instance.Get<DRADEVO.Base.IDataServiceSistema>();
                 Terminal terminal = service.GetTerminal();
-                terminal.TipoConexion = (short)TipoConexionScale.RED;
+                terminal.TipoConexion = (short)TipoConexionRed.ClienteRed;
                 terminal.DireccionIPServidor = nuevoServidor.DireccionIP;
                 service.UpdateTerminal(terminal);
 
                 Balanza balanza = service.GetBalanza(terminal.IdBalanza);
                 if (balanza != null)
                 {
-                    balanza.TipoConexion = (short)TipoConexionScale.RED;
+                    balanza.TipoConexion = (short)TipoConexionRed.ClienteRed;
                     balanza.DireccionIPServidor = nuevoServidor.DireccionIP;
                     balanza.ConexionSQL = nuevoServidor.ConexionSQL;
                     service.UpdateBalanza(balanza);
@@ -263,11 +263,11 @@ namespace DRADEVO.Model
             DRADEVO.Base.IDataServiceSistema service = DRADEVO.Base.Container.Instance.Get<DRADEVO.Base.IDataServiceSistema>();
 
             Terminal terminal = service.GetTerminal();
-            if (terminal.TipoConexion == (short)TipoConexionScale.SERVIDOR)
+            if (terminal.TipoConexion == (short)TipoConexionRed.ServidorRed)
             {
                 return true;
             }
-            else if (terminal.TipoConexion == (short)TipoConexionScale.RED)
+            else if (terminal.TipoConexion == (short)TipoConexionRed.ClienteRed)
             {
                 if (terminal.DireccionIPServidor != ipOldServidor)
                     return true;
@@ -283,7 +283,7 @@ namespace DRADEVO.Model
             Entities.Terminal terminal = service.GetTerminal();
             if (terminal == null)
                 return false;
-            return (terminal.TipoConexion == (short)TipoConexionScale.SERVIDOR);
+            return (terminal.TipoConexion == (short)TipoConexionRed.ServidorRed);
         }
 
 
@@ -299,7 +299,7 @@ namespace DRADEVO.Model
                 balanza.DireccionIP = this.GetIncomingIP();
 
                 Terminal terminal = service.GetTerminal();
-                if (terminal.TipoConexion != (short)TipoConexionScale.SERVIDOR)
+                if (terminal.TipoConexion != (short)TipoConexionRed.ServidorRed)
                 {
                     resultado.IsOk = false;
                     resultado.ErrorMessage = Strings.Get("sLaBalanzaNoEsServidorDeRed");
