@@ -10,5 +10,12 @@ namespace ScalePos.Tests
         {
             Assert.Equal("* NoExisteEstaClave *", Strings.Get("NoExisteEstaClave"));
         }
+
+        [Fact]
+        public void KeyIsReadFromTheEmbeddedResourceInEveryCulture()
+        {
+            Assert.Equal("Aceptar", Strings.Get("sAceptar"));
+            Assert.Equal("Sí", Strings.Get("sSi", new System.Globalization.CultureInfo("en-US")));
+        }
     }
 }
