@@ -74,13 +74,13 @@ namespace DRADEVO.Utils
         /// 7 -> ERROR_NOT_AUTORIZE = "Error de autentificación en el cliente. Contacte con su proveedor de servicio";
         /// 8-> ERROR_NO_LICENCE_REGISTERED = "No hay licencia registrada para este terminal";
         /// </returns>
-        public int RegistrarEnLinea(string serialHardware, string orden, int idIdioma)
+        public ResultRegistroServidorLicencias RegistrarEnLinea(string serialHardware, string orden, int idIdioma)
         {
             if (serialHardware == "")
             {
-                return 2;
+                return ResultRegistroServidorLicencias.LicenciaNoValida;
             }
-            return Registrar(FGeneradorPeticiones.CrearBytesPeticion(serialHardware, orden, idIdioma));
+            return (ResultRegistroServidorLicencias)Registrar(FGeneradorPeticiones.CrearBytesPeticion(serialHardware, orden, idIdioma));
         }
 
         public int RegistrarEnLinea(string fileName)
@@ -111,7 +111,7 @@ namespace DRADEVO.Utils
             if (result == 0)
                 try
                 {
-                    File.Delete(fileName);
+                    File.Delete(AppDomain.CurrentDomain.BaseDirectory + fileName);
                 }
                 catch(Exception ex)
                 {
