@@ -1,0 +1,16 @@
+namespace DRADEVO.Controls
+{
+    /// <summary>
+    /// Lado del globo por el que sale la flecha y su altura o anchura en ese lado.
+    /// </summary>
+    public enum PosicionFlecha
+    {
+        IzdaArriba,
+        IzdaCentro,
+        IzdaAbajo,
+        DchaArriba,
+        DchaCentro,
+        DchaAbajo,
+        ArribaCentro
+    }
+}
