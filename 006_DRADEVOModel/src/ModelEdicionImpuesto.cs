@@ -90,7 +90,7 @@ namespace DRADEVO.Model
 
             ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
             idMsgBoxConfirmacionBorrado = ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sBorrar"),
-                MessageBoxColorButton.Aceptar, Strings.Get("sDeseaBorrarImpuesto"));
+                MessageBoxColorButton.Aceptar, Strings.Get("sBorrar") + " " + Strings.Get("sImpuesto") + "?");
         }
 
         public void Guardar(Impuesto impuesto)
@@ -119,7 +119,7 @@ namespace DRADEVO.Model
                 return true;
             if (string.IsNullOrEmpty(impuesto.Descripcion))
             {
-                ViewManager.ShowMessageBox(MessageType.Error, Strings.Get("sDescripcionObligatoria"));
+                ViewManager.ShowMessageBox(MessageType.Error, Strings.Get("sDebeEntrarUnaDescripcion"));
                 return false;
             }
             return true;

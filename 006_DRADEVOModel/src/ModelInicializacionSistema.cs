@@ -47,7 +47,7 @@ namespace DRADEVO.Model
         {
             Tarifa tarifa = new Tarifa();
             tarifa.IsNew = true;
-            tarifa.Descripcion = Strings.Get("sTarifaGeneral");
+            tarifa.Descripcion = Strings.Get("sTarifa");
             ServiceInicializacion.InsertTarifaDefecto(tarifa);
             // InsertTarifaDefecto asigna el IdTarifa a la tarifa dada.
             return tarifa.IdTarifa;
@@ -58,7 +58,7 @@ namespace DRADEVO.Model
             Seccion mostrador = new Seccion();
             mostrador.IsNew = true;
             mostrador.IdTarifa = idTarifa;
-            mostrador.Nombre = Strings.Get("sMostradorGeneral");
+            mostrador.Nombre = Strings.Get("sMostrador");
             mostrador.Codigo = Container.Instance.Get<IDataServiceArticulo>().GetNextCodigoSeccion();
             ServiceInicializacion.InsertSeccion(mostrador);
             return mostrador.IdSeccion;

@@ -34,7 +34,7 @@ namespace DRADEVO.Model
 
         public void ChangeTipoConexionToServer(TipoConexionRed tipoConexionAnterior, Terminal terminal)
         {
-            Ejecutar(Strings.Get("sConfigurandoServidor"), terminal, () =>
+            Ejecutar(Strings.Get("sServidorRed"), terminal, () =>
             {
                 if (tipoConexionAnterior == TipoConexionRed.ClienteRed)
                     DeRegistrarEnServidor(terminal);
@@ -52,7 +52,7 @@ namespace DRADEVO.Model
 
         public void ChangeTipoConexionToClient(TipoConexionRed tipoConexionAnterior, Terminal terminal, Terminal oldTerminal)
         {
-            Ejecutar(Strings.Get("sConectandoServidor"), terminal, () =>
+            Ejecutar(Strings.Get("sClienteRed"), terminal, () =>
             {
                 if (tipoConexionAnterior == TipoConexionRed.ClienteRed && oldTerminal != null)
                     DeRegistrarEnServidor(oldTerminal);
@@ -84,7 +84,7 @@ namespace DRADEVO.Model
 
         public void ChangeTipoConexionToNotConnected(TipoConexionRed tipoConexionAnterior, Terminal terminal, bool hayCambioDeServidor)
         {
-            Ejecutar(Strings.Get("sDesconectandoRed"), terminal, () =>
+            Ejecutar(Strings.Get("sDesconectada"), terminal, () =>
             {
                 if (tipoConexionAnterior == TipoConexionRed.ClienteRed)
                     DeRegistrarEnServidor(terminal);
@@ -158,7 +158,7 @@ namespace DRADEVO.Model
 
         private void DesconectarCliente(Balanza balanza)
         {
-            Paso(() => Progress.StartStep(Strings.Get("sDesconectandoBalanza"), balanza.Numero.ToString(), balanza.DireccionIP));
+            Paso(() => Progress.StartStep(Strings.Get("sBalanza"), balanza.Numero.ToString(), balanza.DireccionIP));
             RemoteControlClient client = new RemoteControlClient(balanza.DireccionIP);
             bool ok = false;
             string error = null;
