@@ -1,100 +1,110 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Xml;
 using System.Text;
+using System.Xml;
 
-namespace DRADEVO.Replicacion
+using DRADEVO.Entities;
+
+namespace DRADEVO.Model
 {
     /// <summary>
-    /// Keeps the shop list in Data\Shops.xml under the application base directory; Load replaces
-    /// Tiendas and Save writes it back.
+    /// Reads and writes the shop list in Data\Shops.xml under the application base directory.
     /// </summary>
-    public class GestorDataTienda
+    public class GestorDataTienda : IGestorDataTienda
     {
-        readonly string FILENAME_SHOPS = AppDomain.CurrentDomain.BaseDirectory + @"\Data\Shops.xml";
+        /// <summary>
+        /// The Data folder is not created here, so saving fails if it is missing.
+        /// </summary>
+        private static string FILENAME_SHOPS = AppDomain.CurrentDomain.BaseDirectory + "\\Data\\Shops.xml";
+        private readonly string TAG_SHOPS = "Shops";
+        private readonly string TAG_SHOP = "Shop";
+        private readonly string TAG_SHOP_NAME = "Name";
+        private readonly string TAG_SHOP_DATABASE_NAME = "DatabaseName";
+        private readonly string TAG_SHOP_SERVER_NAME = "ServerName";
 
-        readonly string TAG_SHOPS = "Shops";
-        readonly string TAG_SHOP = "Shop";
-        readonly string TAG_SHOP_NAME = "Name";
-        readonly string TAG_SHOP_DATABASE_NAME = "DatabaseName";
-        readonly string TAG_SHOT_SERVER_NAME = "ServerName";
-
-        public List<Tienda> Tiendas { get; private set; }
         public GestorDataTienda()
         {
-
         }
 
+        public List<Tienda> Tiendas { get; private set; }
+
+        /// <summary>
+        /// Always replaces Tiendas; a missing file gives an empty list, and Ids are 1-based in file
+        /// order, not stored in the file.
+        /// </summary>
         public List<Tienda> Load()
         {
-            // A missing file yields an empty list rather than null, so Save afterwards writes an
-            // empty Shops element.
-            Tiendas = new List<Tienda>();
-            if (File.Exists(FILENAME_SHOPS))
+            this.Tiendas = new List<Tienda>();
+            if (File.Exists(GestorDataTienda.FILENAME_SHOPS))
             {
-                using (XmlReader reader = XmlReader.Create(FILENAME_SHOPS))
+                using (XmlReader reader = XmlReader.Create(GestorDataTienda.FILENAME_SHOPS))
                 {
-                    // Ids are positions in file order starting at 1, not stored in the file, so
-                    // they change if shops are reordered or removed.
-                    int idPC = 1;
-                    //while loop
+                    int count = 1;
                     while (reader.Read())
                     {
-                        // Only Shop start elements are read; attributes that are absent come back
+                        // Any Shop start element at any depth counts; missing attributes come back
                         // as null.
                         if (reader.IsStartElement(TAG_SHOP))
                         {
-                            var tienda = new Tienda();
-                            tienda.Nombre = reader.GetAttribute(TAG_SHOP_NAME);
+                            Tienda tienda = new Tienda();
+                            tienda.Nombre= reader.GetAttribute(TAG_SHOP_NAME);
                             tienda.DatabaseName = reader.GetAttribute(TAG_SHOP_DATABASE_NAME);
-                            tienda.ServerName = reader.GetAttribute(TAG_SHOT_SERVER_NAME);
-                            tienda.Id = idPC;
-                            idPC++;
-                            Tiendas.Add(tienda);
+                            tienda.ServerName = reader.GetAttribute(TAG_SHOP_SERVER_NAME);
+                            tienda.Id = count;
+                            count++;
+                            this.Tiendas.Add(tienda);
                         }
                     }
                 }
             }
-
-            return Tiendas;
+            return this.Tiendas;
         }
 
+        /// <summary>
+        /// Does nothing until Load has run; the whole file is rewritten each time.
+        /// </summary>
         public void Save()
         {
-            // Nothing is written until Load has run at least once.
-            if (Tiendas == null)
+            if (this.Tiendas == null)
                 return;
 
-            if (!File.Exists(FILENAME_SHOPS))
+            if (!File.Exists(GestorDataTienda.FILENAME_SHOPS))
             {
-                // File.Create fails if the Data folder does not exist; the empty file is
-                // overwritten by the writer below.
-                using (FileStream fs = File.Create(FILENAME_SHOPS)) { }
-            }
-            XmlWriterSettings settings = new XmlWriterSettings();
-            // Written as UTF-16; null names are stored as empty attributes, so they load back as
-            // empty strings.
-            settings.Encoding = Encoding.Unicode;
-            settings.Indent = true;
-
-            using (XmlWriter w = XmlWriter.Create(FILENAME_SHOPS, settings))
-            {
-                w.WriteStartDocument();
-                w.WriteStartElement(TAG_SHOPS);
-                foreach (var tienda in Tiendas)
+                using (File.Create(GestorDataTienda.FILENAME_SHOPS))
                 {
-                    w.WriteStartElement(TAG_SHOP);
-                    w.WriteAttributeString(TAG_SHOP_NAME, tienda.Nombre ?? "");
-                    w.WriteAttributeString(TAG_SHOP_DATABASE_NAME, tienda.DatabaseName ?? "");
-                    w.WriteAttributeString(TAG_SHOT_SERVER_NAME, tienda.ServerName ?? "");
-                    w.WriteEndElement();
                 }
-                w.WriteEndElement();
-                w.WriteEndDocument();
-                w.Flush();
-                w.Close();
             }
+
+            XmlWriterSettings xmlWriterSettings = new XmlWriterSettings();
+            // Written as UTF-16; XmlReader detects this from the BOM when loading.
+            xmlWriterSettings.Encoding = Encoding.Unicode;
+            xmlWriterSettings.Indent = true;
+
+            using (XmlWriter writer = XmlWriter.Create(GestorDataTienda.FILENAME_SHOPS, xmlWriterSettings))
+            {
+                writer.WriteStartDocument();
+                writer.WriteStartElement(TAG_SHOPS);
+
+                foreach (Tienda tienda in this.Tiendas)
+                {
+                    writer.WriteStartElement(this.TAG_SHOP);
+                    // Null values are written as empty strings, so they load back as "", not null.
+                    writer.WriteAttributeString(TAG_SHOP_NAME, tienda.Nombre ?? string.Empty);
+                    writer.WriteAttributeString(TAG_SHOP_DATABASE_NAME, tienda.DatabaseName ?? string.Empty);
+                    writer.WriteAttributeString(TAG_SHOP_SERVER_NAME, tienda.ServerName ?? string.Empty);
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+                writer.Flush();
+                writer.Close();
+            }
+        }
+
+        public static bool ExistsDataFile()
+        {
+            return File.Exists(GestorDataTienda.FILENAME_SHOPS);
         }
     }
 }

@@ -4,6 +4,9 @@ using System.Data.SqlClient;
 using System.Text;
 using System.Collections.Generic;
 using System.Configuration;
+using DRADEVO.Base;
+using DRADEVO.Entities;
+using DRADEVO.Model;
 
 namespace DRADEVO.Replicacion
 {

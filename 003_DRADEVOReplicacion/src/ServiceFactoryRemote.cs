@@ -51,11 +51,14 @@ namespace DRADEVO.Replicacion
         {
             if (service != null)
             {
-                // Channels from CreateChannel implement IChannel; Close throws if the channel is
-                // faulted.
+                // Channels from CreateChannel implement IChannel; a faulted channel can only be
+                // aborted.
                 if (service is IChannel)
                 {
-                    (service as IChannel).Close();
+                    if ((service as IChannel).State == CommunicationState.Faulted)
+                        (service as IChannel).Abort();
+                    else
+                        (service as IChannel).Close();
                 }
                 service = null;
             }

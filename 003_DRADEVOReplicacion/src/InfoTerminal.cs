@@ -24,5 +24,17 @@ namespace DRADEVO.Entities
         public string SQLServerConnection { get; set; }
         [DataMember]
         public bool IsCentral { get; set; }
+        [DataMember]
+        public bool IsClientConnectedToServer { get; set; }
+        [DataMember]
+        public string IPServer { get; set; }
+        [DataMember]
+        public bool IsServerConnectedToCentral { get; set; }
+        [DataMember]
+        public string IPCentral { get; set; }
+        [DataMember]
+        public string DatabaseCentral { get; set; }
+        [DataMember]
+        public bool IsBalanzaBackUp { get; set; }
     }
 }
