@@ -18,15 +18,15 @@ namespace DRADEVO.DataService
             var exception = new DataServiceException(ex);
             if (ex is InvalidOperationException)
             {
-                exception.Tipo = TipoDataServiceException.ServidorNoDisponible;
+                exception.Tipo = TipoDataServiceException.ConnectionNotAvailable;
             }
             else if (ex is SqlException && SqlExceptionHelper.IsConnectionException((ex as SqlException)))
             {
-                exception.Tipo = TipoDataServiceException.ServidorNoDisponible;
+                exception.Tipo = TipoDataServiceException.ConnectionNotAvailable;
             }
             else
             {
-                exception.Tipo = TipoDataServiceException.Generico;
+                exception.Tipo = TipoDataServiceException.UnknownException;
             }
             return exception;
         }
