@@ -83,7 +83,7 @@ namespace DRADEVO.DataService
             // back is not fixed.
             sb.AppendLine(String.Format("SELECT TOP(1) {0} FROM MedioPago MP", map.GetSelectFields("MP")));
             sb.AppendLine("INNER JOIN Terminal T ON (T.IdMedioPagoDefecto = MP.IdMedioPago)");   
-            sb.AppendLine("WHERE T.Nombre= @NombreTerminal");
+            sb.AppendLine("WHERE T.NombreTerminal= @NombreTerminal");
 
             return sb.ToString();
         }
