@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using System.Data;
 
 using DRADEVO.Base;
-using DRADEVO.Entities.DataInformeArqueo;
+using static DRADEVO.Entities.DataInformeArqueo;
 using DRADEVO.Entities;
 
 namespace DRADEVO.DataService

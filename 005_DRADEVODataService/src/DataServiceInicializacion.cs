@@ -4,7 +4,6 @@ using System.Data;
 using System.Text;
 using DRADEVO.Base;
 using DRADEVO.Entities;
-using DRADEVO.Entities.Enums;
 using System.Data.SqlClient;
 
 namespace DRADEVO.DataService

@@ -1,5 +1,4 @@
 using DRADEVO.Entities;
-using DRADEVO.Entities.UI;
 using System.Text;
 
 namespace DRADEVO.DataService
