@@ -32,7 +32,7 @@ CREATE TABLE [dbo].[Sistema] (
     [DestinoPresentacion] smallint NULL,
     [IdPresentacion] uniqueidentifier NULL,
     [UsarControlPresencia] bit NULL,
-    [MinutosInactividad] int NULL,
+    [MinutosInactividad] smallint NULL,
     [MostrarConInactividad] bit NULL,
     [OcultarDisplayConInactividad] bit NULL,
     CONSTRAINT [PK_Sistema] PRIMARY KEY ([IdSistema])
