@@ -4,7 +4,6 @@ namespace DRADEVO.Modules
     using DRADEVO.Controls;
     using DRADEVO.Entities;
     using DRADEVO.Modules;
-    using DRADEVO.Pantallatrasera.Manager.Escritorio;
     using DRADEVO.Utils;
     using System;
     using System.Windows;

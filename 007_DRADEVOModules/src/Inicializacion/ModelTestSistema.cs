@@ -263,7 +263,7 @@ namespace DRADEVO.Modules.Inicializacion
         /// <summary>
         /// Comprobamos si el terminal existe en la base de datos
         /// </summary>
-        /// <returns>Ok - si existe, NotExistTerminalBD - En caso contrario</returns>
+        /// <returns>Ok - si existe, TerminalNotFound - En caso contrario</returns>
         private ResultTestSistema ComprobarTerminal()
         {
             IDataServiceSistema dss = Container.Instance.Get<IDataServiceSistema>();
@@ -271,7 +271,7 @@ namespace DRADEVO.Modules.Inicializacion
             // comprobamos si tenemos el terminal en la base de datos
             bool existsTerminal = dss.ExisteTerminal();
             if (!existsTerminal)
-                return ResultTestSistema.NotExistTerminalBD;   // EXIT
+                return ResultTestSistema.TerminalNotFound;   // EXIT
             return ResultTestSistema.Ok;
         }
         private void SendTestSistemaFinished(ResultTestSistema result)
