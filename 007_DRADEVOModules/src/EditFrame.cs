@@ -5,8 +5,6 @@ using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Controls;
 using DRADEVO.Model;
-using DRADEVO.Model.Base;
-using DRADEVO.Model.Base.Entities;
 using DRADEVO.Recursos;
 
 namespace DRADEVO.Modules

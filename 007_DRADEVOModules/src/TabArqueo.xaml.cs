@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using DRADEVO.Model;
-using DRADEVO.Model.Base;
-using DRADEVO.Model.Base.Entities;
 using DRADEVO.Recursos;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using EPELSA;
 using DRADEVO.Base;
-using DRADEVO.Controls.Buttons;
 using DRADEVO.Utils;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Windows.Media;
 using DRADEVO.Recursos;
 using System.Windows;
 using DRADEVO.Entities;
-using DRADEVO.Entities.Configurations;
 using System.Windows.Media.Imaging;
 
 namespace DRADEVO.Modules.Venta

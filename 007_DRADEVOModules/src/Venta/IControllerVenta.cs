@@ -5,9 +5,6 @@ using DRADEVO.Utils;
 using DRADEVO.Model;
 using DRADEVO.Controls;
 using DRADEVO.Entities;
-using DRADEVO.Model.Repository;
-using DRADEVO.Controls.Mensajes;
-using DRADEVO.Controls.ModoDemo;
 
 namespace DRADEVO.Modules.Venta
 {

@@ -1,7 +1,6 @@
 using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
-using DRADEVO.Model.Repository;
 using DRADEVO.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System;
 using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
-using DRADEVO.Model.Repository;
 
 namespace DRADEVO.Modules.Venta
 {

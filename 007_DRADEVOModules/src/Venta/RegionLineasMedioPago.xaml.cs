@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using DRADEVO.Controls;
-using DRADEVO.Controls.Modal;
 using DRADEVO.Base;
-using DRADEVO.Entities.Enumeradores;
 using DRADEVO.Entities;
-using DRADEVO.Recursos.Literales;
 using DRADEVO.Recursos;
 
 
@@ -79,9 +77,9 @@ namespace DRADEVO.Modules.Venta
             tbMediosPago.Text = Strings.Get("sMediosPago");
             tbCambio.Text = Strings.Get("sCambio");
             // Field order defines navigation: amount, initials, delete.
-            this.ListBox.FieldNavigator.AddField("PanelImporte", "tBoxImporte", TypeControl.TYPECONTROL_TEXTBOX);
-            this.ListBox.FieldNavigator.AddField("PanelIniciales", "btIniciales", TypeControl.TYPECONTROL_BUTTON);
-            this.ListBox.FieldNavigator.AddField("PanelBorrar", "btBorrar", TypeControl.TYPECONTROL_BUTTON);
+            this.ListBox.FieldNavigator.AddField("PanelImporte", "tBoxImporte", TypeControl.TextBox);
+            this.ListBox.FieldNavigator.AddField("PanelIniciales", "btIniciales", TypeControl.Button);
+            this.ListBox.FieldNavigator.AddField("PanelBorrar", "btBorrar", TypeControl.Button);
             this.ListBox.FieldNavigator.OnButtonClick += new EventHandler<FieldClickedEventArgs>(FieldNavigator_OnButtonClick);
             this.ListBox.FieldNavigator.OnEditionFinished += new EventHandler<FieldEditionFinishedEventArgs>(FieldNavigator_OnEditionFinished);
             this.ListBox.FieldNavigator.OnNewRecord += new EventHandler<CreateNewRecordRequieredEventArgs>(FieldNavigator_OnNewRecord);
