@@ -337,7 +337,7 @@ namespace DRADEVO.Modules
 
                     DestroyViewPresentacion(this.viewBack, false);
                     break;
-                case TargetScreen.All:
+                case TargetScreen.Both:
                     this.ViewFront.Show(true, presentacion, true);
                     this.ViewFront.Documento = this.Documento;
 
@@ -403,7 +403,7 @@ namespace DRADEVO.Modules
 
                     DestroyViewPresentacion(this.viewBack, false);
                     break;
-                case TargetScreen.All:
+                case TargetScreen.Both:
                     // When the previous target was already All, or neither single screen, no view
                     // is created here.
                     if(previous == TargetScreen.Back)
@@ -442,7 +442,7 @@ namespace DRADEVO.Modules
             if(isFront)
             {
                 // Losing one screen while showing on both leaves the other screen as the target.
-                if(this.TargetScreen == TargetScreen.All)
+                if(this.TargetScreen == TargetScreen.Both)
                 {
                     this.TargetScreen = TargetScreen.Back;
                 }
@@ -453,7 +453,7 @@ namespace DRADEVO.Modules
             }
             else
             {
-                if(this.TargetScreen == TargetScreen.All)
+                if(this.TargetScreen == TargetScreen.Both)
                 {
                     this.TargetScreen = TargetScreen.Front;
                 }
@@ -575,7 +575,7 @@ namespace DRADEVO.Modules
             else if(this.Model.CurrentPresentacion != null)
             {
                 // Without video, the presentation is shown on both screens while idle.
-                ChangeTargetScreen(TargetScreen.All);
+                ChangeTargetScreen(TargetScreen.Both);
 
                 if(this.viewBack != null)
                 {

@@ -254,7 +254,7 @@ namespace DRADEVO.Modules.Inicializacion
             // The sale screen and the inactivity control are started before the initialization
             // view is closed.
             IControllerPresentacion controllerPresentacion = Container.Instance.Get<IControllerPresentacion>();
-            controllerPresentacion.ShowPresentacionDefecto(TargetScreen.Venta);
+            controllerPresentacion.ShowPresentacionDefecto(TargetScreen.Back);
             controllerPresentacion.ActivarControlInactividad(true);
 
             ControlConexion.Instance.Initialize();
