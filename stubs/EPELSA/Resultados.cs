@@ -29,6 +29,14 @@ namespace EPELSA
         public bool Ok { get; set; }
 
         public TypeScaleError Error { get; set; }
+
+        /// <summary>
+        /// The name of the error, empty when Ok.
+        /// </summary>
+        public string ErrorMessage
+        {
+            get { return this.Ok ? "" : this.Error.ToString(); }
+        }
     }
 
     public class TareResult : ResultFunction
