@@ -15,16 +15,14 @@ namespace DRADEVO.Model
 
         private string GetConfigurationFilename()
         {
-            // Plain concatenation, so the path depends on BaseDirectory ending with a directory
-            // separator.
-            string fileConfiguration = AppDomain.CurrentDomain.BaseDirectory + CONFIGURATION_FILE;
+            string fileConfiguration = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CONFIGURATION_FILE);
 
             return fileConfiguration;
         }
 
         private string GetConfigurationBackup()
         {
-            string configurationBackup = AppDomain.CurrentDomain.BaseDirectory + CONFIGURATION_BACKUP;
+            string configurationBackup = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CONFIGURATION_BACKUP);
 
             return configurationBackup;
         }

@@ -10,6 +10,8 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using EPELSA;
+using RefreshEventArgs = EPELSA.RefreshEventArgs;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Base;
 using DRADEVO.Recursos;
 
