@@ -710,9 +710,13 @@ CREATE TABLE [dbo].[MedioPagoDocumento] (
 GO
 CREATE TABLE [dbo].[DocumentoActivo] (
     [IdUsuario] int NOT NULL,
-    [IdDocumento] int NOT NULL,
-    CONSTRAINT [PK_DocumentoActivo] PRIMARY KEY ([IdUsuario], [IdDocumento])
+    [IdDocumento] int NULL,
+    [IsBloqueado] bit NULL,
+    [NumeroBalanza] int NULL,
+    CONSTRAINT [PK_DocumentoActivo] PRIMARY KEY ([IdUsuario])
 )
+GO
+ALTER TABLE [dbo].[DocumentoActivo] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[NumeracionDocumento] (
     [TipoDocumento] int NOT NULL,
