@@ -241,10 +241,10 @@ namespace DRADEVO.DataService
                         case TipoDocumento.Envasado:
                             info.Envasado = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
-                        case TipoDocumento.Tiquets:
+                        case TipoDocumento.Tiquet:
                             info.Tiquets = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
-                        case TipoDocumento.Facturas:
+                        case TipoDocumento.Factura:
                             info.Facturas = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
                     }
