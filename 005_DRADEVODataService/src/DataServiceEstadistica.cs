@@ -1,0 +1,581 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Text;
+using DRADEVO.Base;
+using DRADEVO.Entities;
+
+namespace DRADEVO.DataService
+{
+    /// <summary>
+    /// Estadísticas y listados de ventas. Cada método abre su conexión al servidor (isOnLine) o a
+    /// la base de datos local. Las consultas de totales por documento y las de unidades y peso por
+    /// línea van separadas y se juntan aquí por su clave.
+    /// </summary>
+    public class DataServiceEstadistica : DataServiceShared, IDataServiceEstadistica
+    {
+        private delegate VentasPorEntidad BuildVenta(IDataReader dr);
+
+        #region Métodos para estadísticas basadas en VentasPorEntidad
+
+        public IList<VentasPorEntidad> GetVentasPorArticulo(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return Leer(SqlHelperVentasPorArticulo.GetSqlVentasPorArticulo(filtro),
+                c => SqlHelperVentasPorArticulo.SetParametrosVentasPorArticulo(c, filtro),
+                SqlHelperVentasPorArticulo.BuildRegistro, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorFamilia(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return Leer(SqlHelperVentasPorFamilia.GetSqlVentasPorFamilia(filtro),
+                c => SqlHelperVentasPorFamilia.SetParametrosVentasPorFamilia(c, filtro),
+                SqlHelperVentasPorFamilia.BuildRegistro, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorVendedor(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return Leer(SqlHelperVentasPorVendedor.GetSqlVentasPorVendedor(filtro),
+                c => SqlHelperVentasPorVendedor.SetParametrosVentasPorVendedor(c, filtro),
+                SqlHelperVentasPorVendedor.BuildRegistro, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorFecha(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerConUnidades(SqlHelperVentasPorFecha.GetSqlTotalVentasPorFecha(filtro),
+                SqlHelperVentasPorFecha.GetSqlUnidadesAndPesoPorFecha(filtro),
+                c => SqlHelperVentasPorFecha.SetParametros(c, filtro),
+                SqlHelperVentasPorFecha.BuildRegistroTotalVentasPorFecha,
+                SqlHelperVentasPorFecha.BuildRegistroUnidadesAndPesoPorFecha,
+                v => v.Fecha, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorHora(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerConUnidades(SqlHelperVentasPorHora.GetSqlTotalVentasPorHora(filtro),
+                SqlHelperVentasPorHora.GetSqlUnidadesAndPesoPorHora(filtro),
+                c => SqlHelperVentasPorHora.SetParametros(c, filtro),
+                SqlHelperVentasPorHora.BuildRegistroTotalVentasPorHora,
+                SqlHelperVentasPorHora.BuildRegistroUnidadesAndPesoPorHora,
+                v => v.Hora, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorCliente(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerConUnidades(SqlHelperVentasPorCliente.GetSqlTotalVentasPorCliente(filtro),
+                SqlHelperVentasPorCliente.GetSqlUnidadesAndPesoPorCliente(filtro),
+                c => SqlHelperVentasPorCliente.SetParametrosVentasPorCliente(c, filtro),
+                SqlHelperVentasPorCliente.BuildRegistroVentasPorCliente,
+                SqlHelperVentasPorCliente.BuildRegistroUnidadesAndPesoPorCliente,
+                v => v.Id, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorSeccion(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerConUnidades(SqlHelperVentasPorSeccion.GetSqlTotalesVentaPorSeccion(filtro),
+                SqlHelperVentasPorSeccion.GetSqlUnidadesAndPesoPorSeccion(filtro),
+                c => SqlHelperVentasPorSeccion.SetParametrosVentasPorSeccion(c, filtro),
+                SqlHelperVentasPorSeccion.BuildRegistroTotalesVentaPorSeccion,
+                SqlHelperVentasPorSeccion.BuildRegistroUnidadesAndPesoPorSeccion,
+                v => v.Id, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorBalanza(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerConUnidades(SqlHelperVentasPorBalanza.GetSqlTotalesVentasPorBalanza(filtro),
+                SqlHelperVentasPorBalanza.GetSqlUnidadesAndPesoPorBalanza(filtro),
+                c => SqlHelperVentasPorBalanza.SetParametrosVentasPorBalanza(c, filtro),
+                SqlHelperVentasPorBalanza.BuildRegistroTotalesVentasPorBalanza,
+                SqlHelperVentasPorBalanza.BuildRegistroUnidadesAndPesoPorBalanza,
+                v => v.Id, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetResumenImpuestos(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return Leer(SqlHelperResumenImpuestos.GetSelect(filtro),
+                c => SqlHelperResumenImpuestos.SetParametrosResumenImpuestos(c, filtro),
+                SqlHelperResumenImpuestos.Build, isOnLine);
+        }
+
+        /// <summary>
+        /// Importe por medio de pago y, al final, el sobrepago (cambio) en una fila con Id 0 y sin
+        /// descripción.
+        /// </summary>
+        public IList<VentasPorEntidad> GetVentasPorMedioPago(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            IList<VentasPorEntidad> ventas = Leer(SqlHelperVentasPorMedioPago.GetSqlVentasPorMedioPago(filtro),
+                c => SqlHelperVentasPorMedioPago.SetCommandParameters(c, filtro),
+                SqlHelperVentasPorMedioPago.BuildRegistroVentaMedioPago, isOnLine);
+            IList<VentasPorEntidad> sobrePago = Leer(SqlHelperVentasPorMedioPago.GetSqlSobrePago(filtro),
+                c => SqlHelperVentasPorMedioPago.SetCommandParameters(c, filtro),
+                SqlHelperVentasPorMedioPago.BuildRegistroSobrePago, isOnLine);
+            foreach (VentasPorEntidad venta in sobrePago)
+                ventas.Add(venta);
+            return ventas;
+        }
+
+        public IList<VentasPorEntidad> GetVentasPorFichaTrazabilidad(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return Leer(SqlHelperVentasFichaTrazabilidad.GetSelect(filtro),
+                c => SqlHelperVentasFichaTrazabilidad.SetParametrosCommando(c, filtro),
+                SqlHelperVentasFichaTrazabilidad.Build, isOnLine);
+        }
+
+        /// <summary>
+        /// Importe y operaciones de cada vendedor con el tiempo (minutos) de sus registros de
+        /// entrada en el periodo, para el importe por hora.
+        /// </summary>
+        public IList<VentasPorEntidad> GetVentasVendedorPorHora(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            StringBuilder sql = new StringBuilder();
+            sql.AppendLine("SELECT T.IdUsuario, U.Codigo, U.Nombre, T.Importe, T.Operaciones,");
+            sql.AppendLine("       (SELECT IsNull(SUM(R.TiempoTotal),0) FROM RegistroEntrada R");
+            sql.AppendLine("        WHERE R.IdUsuario = T.IdUsuario AND R.FechaEntrada >= @FechaInicio AND R.FechaEntrada < DATEADD(day, 1, @FechaFin))");
+            sql.AppendLine("FROM (SELECT D.IdUsuario, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones");
+            sql.AppendLine("      FROM Documento D");
+            sql.AppendLine("      WHERE " + CondicionDocumentos(filtro.TiposDocumento));
+            sql.AppendLine("      GROUP BY D.IdUsuario) T");
+            sql.AppendLine("LEFT JOIN Usuario U ON U.IdUsuario = T.IdUsuario");
+            sql.AppendLine("ORDER BY U.Nombre");
+
+            return Leer(sql.ToString(), c => SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento),
+                dr => new VentasPorEntidad
+                {
+                    Id = DataReaderHelper.GetInt(dr, 0),
+                    Codigo = dr.IsDBNull(1) ? "" : DataReaderHelper.GetInt(dr, 1).ToString(),
+                    Descripcion = DataReaderHelper.GetString(dr, 2),
+                    Importe = DataReaderHelper.GetDecimal(dr, 3),
+                    Operaciones = DataReaderHelper.GetInt(dr, 4),
+                    TiempoVenta = DataReaderHelper.GetLong(dr, 5)
+                }, isOnLine);
+        }
+
+        /// <summary>
+        /// Líneas devueltas (importe negativo) agrupadas por artículo.
+        /// </summary>
+        public IList<VentasPorEntidad> GetAbonosPorArticulo(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerPorArticulo(filtro, "LD.ImporteConImpuestos < 0", isOnLine);
+        }
+
+        /// <summary>
+        /// Líneas con descuento de línea o de cabecera agrupadas por artículo.
+        /// </summary>
+        public IList<VentasPorEntidad> GetDescuentosPorArticulo(FiltroVentasPorEntidad filtro, bool isOnLine)
+        {
+            return LeerPorArticulo(filtro, "(IsNull(LD.DtosLineaConImpuestos,0) + IsNull(LD.DtosCabeceraConImpuestos,0)) <> 0", isOnLine);
+        }
+
+        private IList<VentasPorEntidad> LeerPorArticulo(FiltroVentasPorEntidad filtro, string condicionLinea, bool isOnLine)
+        {
+            StringBuilder sql = new StringBuilder();
+            sql.AppendLine("SELECT LD.IdArticulo, A.Codigo, LD.Descripcion,");
+            sql.AppendLine("       COUNT(LD.IdLineaDocumento), SUM(LD.Unidades), SUM(LD.Peso),");
+            sql.AppendLine("       IsNull(SUM(LD.ImporteConImpuestos),0) - IsNull(SUM(LD.DtosCabeceraConImpuestos),0),");
+            sql.AppendLine("       IsNull(SUM(LD.DtosLineaConImpuestos),0) + IsNull(SUM(LD.DtosCabeceraConImpuestos),0)");
+            sql.AppendLine("FROM LineaDocumento LD");
+            sql.AppendLine("INNER JOIN Documento D ON D.IdDocumento = LD.IdDocumento");
+            sql.AppendLine("LEFT JOIN Articulo A ON A.IdArticulo = LD.IdArticulo");
+            sql.AppendLine("WHERE " + CondicionDocumentos(filtro.TiposDocumento));
+            sql.AppendLine("      AND " + condicionLinea);
+            sql.AppendLine("GROUP BY LD.IdArticulo, A.Codigo, LD.Descripcion");
+            sql.AppendLine("ORDER BY LD.Descripcion");
+
+            return Leer(sql.ToString(), c => SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento),
+                dr => new VentasPorEntidad
+                {
+                    Id = DataReaderHelper.GetInt(dr, 0),
+                    Codigo = DataReaderHelper.GetString(dr, 1),
+                    Descripcion = DataReaderHelper.GetString(dr, 2),
+                    Operaciones = DataReaderHelper.GetInt(dr, 3),
+                    Unidades = DataReaderHelper.GetDecimal(dr, 4),
+                    Peso = DataReaderHelper.GetDecimal(dr, 5),
+                    Importe = DataReaderHelper.GetDecimal(dr, 6),
+                    Descuento = DataReaderHelper.GetDecimal(dr, 7)
+                }, isOnLine);
+        }
+
+        #endregion
+
+        #region Métodos para listados, que retornan objetos de datos
+
+        public IList<Cliente> GetListadoCliente(FiltroListadoCliente filtro, bool isOnLine)
+        {
+            List<Cliente> clientes = new List<Cliente>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand();
+                command.Connection = connection;
+
+                StringBuilder sql = new StringBuilder();
+                sql.AppendLine(string.Format("SELECT {0} FROM Cliente C", SqlHelperCliente.GetDataMap().GetSelectFields("C")));
+                sql.AppendLine("WHERE 1 = 1");
+                if (!string.IsNullOrEmpty(filtro.NIF))
+                {
+                    sql.AppendLine("AND C.NIF LIKE @NIF + '%'");
+                    command.Parameters.AddWithValue("@NIF", filtro.NIF);
+                }
+                if (!string.IsNullOrEmpty(filtro.Telefono))
+                {
+                    sql.AppendLine("AND C.Telefono LIKE @Telefono + '%'");
+                    command.Parameters.AddWithValue("@Telefono", filtro.Telefono);
+                }
+                if (!string.IsNullOrEmpty(filtro.CodigoPostal))
+                {
+                    sql.AppendLine("AND C.CodigoPostal LIKE @CodigoPostal + '%'");
+                    command.Parameters.AddWithValue("@CodigoPostal", filtro.CodigoPostal);
+                }
+                sql.AppendLine("ORDER BY C.Nombre");
+                command.CommandText = sql.ToString();
+
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        clientes.Add(SqlHelperCliente.Build(dr));
+                }
+            }
+            return clientes;
+        }
+
+        public IList<Usuario> GetListadoVendedor(FiltroListadoVendedor filtro, bool isOnLine)
+        {
+            List<Usuario> vendedores = new List<Usuario>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperUsuario.GetSelect(filtro), connection);
+                if (!string.IsNullOrEmpty(filtro.Nombre))
+                    command.Parameters.AddWithValue("@Nombre", filtro.Nombre);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        vendedores.Add(SqlHelperUsuario.BuildUsuarioListaVendedores(dr));
+                }
+            }
+            return vendedores;
+        }
+
+        /// <summary>
+        /// Artículos no descatalogados de una familia o de las familias de un mostrador.
+        /// </summary>
+        public IList<Articulo> GetListadoArticulo(FiltroListadoArticulos filtro, bool isOnLine)
+        {
+            List<Articulo> articulos = new List<Articulo>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand();
+                command.Connection = connection;
+
+                StringBuilder sql = new StringBuilder();
+                sql.AppendLine(string.Format("SELECT {0} FROM Articulo A", SqlHelperArticulo.GetDataMapArticulo().GetSelectFields("A")));
+                sql.AppendLine("WHERE IsNull(A.IsDescatalogado,'False') = 'False'");
+                if (filtro.Familia != null)
+                {
+                    sql.AppendLine("AND A.IdArticulo IN (SELECT AF.IdArticulo FROM ArticulosFamilia AF WHERE AF.IdFamilia = @IdFamilia)");
+                    command.Parameters.AddWithValue("@IdFamilia", filtro.Familia.IdFamilia);
+                }
+                else if (filtro.Seccion != null)
+                {
+                    sql.AppendLine("AND A.IdArticulo IN (SELECT AF.IdArticulo FROM ArticulosFamilia AF");
+                    sql.AppendLine("                     INNER JOIN FamiliasSeccion FS ON FS.IdFamilia = AF.IdFamilia WHERE FS.IdSeccion = @IdSeccion)");
+                    command.Parameters.AddWithValue("@IdSeccion", filtro.Seccion.IdSeccion);
+                }
+                sql.AppendLine("ORDER BY A.Descripcion");
+                command.CommandText = sql.ToString();
+
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        articulos.Add(SqlHelperArticulo.Build(dr, null));
+                }
+            }
+            return articulos;
+        }
+
+        /// <summary>
+        /// Stock de los artículos no descatalogados, de una familia si se indica, y sólo los de
+        /// stock positivo si el filtro lo pide.
+        /// </summary>
+        public IList<Stock> GetListadoInventario(FiltroListadoInventario filtro, bool isOnLine)
+        {
+            List<Stock> stocks = new List<Stock>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand();
+                command.Connection = connection;
+
+                StringBuilder sql = new StringBuilder();
+                sql.AppendLine("SELECT A.IdArticulo, A.Descripcion, A.TipoVenta, S.Unidades, A.Codigo,");
+                sql.AppendLine("       (SELECT TOP(1) F.Descripcion FROM ArticulosFamilia AF INNER JOIN Familia F ON F.IdFamilia = AF.IdFamilia WHERE AF.IdArticulo = A.IdArticulo)");
+                sql.AppendLine("FROM Articulo A");
+                sql.AppendLine("LEFT JOIN Stock S ON S.IdArticulo = A.IdArticulo");
+                sql.AppendLine("WHERE IsNull(A.IsDescatalogado,'False') = 'False'");
+                if (filtro.Familia != null)
+                {
+                    sql.AppendLine("AND A.IdArticulo IN (SELECT AF.IdArticulo FROM ArticulosFamilia AF WHERE AF.IdFamilia = @IdFamilia)");
+                    command.Parameters.AddWithValue("@IdFamilia", filtro.Familia.IdFamilia);
+                }
+                if (filtro.MostrarArticulosConStockPositivo)
+                {
+                    sql.AppendLine("AND S.Unidades > 0");
+                }
+                sql.AppendLine("ORDER BY A.Descripcion");
+                command.CommandText = sql.ToString();
+
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        Stock stock = SqlHelperStock.BuildStock(dr);
+                        stock.CodigoArticulo = DataReaderHelper.GetString(dr, 4);
+                        stock.DescripcionFamilia = DataReaderHelper.GetString(dr, 5);
+                        stocks.Add(stock);
+                    }
+                }
+            }
+            return stocks;
+        }
+
+        /// <summary>
+        /// Precios de una tarifa (o de todas) para los artículos de una familia o de un mostrador.
+        /// </summary>
+        public IList<Precio> GetListadoPrecio(FiltroListadoPrecios filtro, bool isOnLine)
+        {
+            List<Precio> precios = new List<Precio>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand();
+                command.Connection = connection;
+
+                StringBuilder sql = new StringBuilder();
+                sql.AppendLine("SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto,");
+                sql.AppendLine("       P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta,");
+                sql.AppendLine("       P.IdTarifa, P.IdArticulo, A.Codigo, A.Descripcion, T.Descripcion, A.TipoVenta");
+                sql.AppendLine("FROM Precio P");
+                sql.AppendLine("INNER JOIN Articulo A ON A.IdArticulo = P.IdArticulo");
+                sql.AppendLine("LEFT JOIN Tarifa T ON T.IdTarifa = P.IdTarifa");
+                sql.AppendLine("WHERE IsNull(A.IsDescatalogado,'False') = 'False'");
+                if (filtro.Tarifa != null)
+                {
+                    sql.AppendLine("AND P.IdTarifa = @IdTarifa");
+                    command.Parameters.AddWithValue("@IdTarifa", filtro.Tarifa.IdTarifa);
+                }
+                if (filtro.Familia != null)
+                {
+                    sql.AppendLine("AND A.IdArticulo IN (SELECT AF.IdArticulo FROM ArticulosFamilia AF WHERE AF.IdFamilia = @IdFamilia)");
+                    command.Parameters.AddWithValue("@IdFamilia", filtro.Familia.IdFamilia);
+                }
+                else if (filtro.Seccion != null)
+                {
+                    sql.AppendLine("AND A.IdArticulo IN (SELECT AF.IdArticulo FROM ArticulosFamilia AF");
+                    sql.AppendLine("                     INNER JOIN FamiliasSeccion FS ON FS.IdFamilia = AF.IdFamilia WHERE FS.IdSeccion = @IdSeccion)");
+                    command.Parameters.AddWithValue("@IdSeccion", filtro.Seccion.IdSeccion);
+                }
+                sql.AppendLine("ORDER BY T.Descripcion, A.Descripcion, P.UnidadesMinimo");
+                command.CommandText = sql.ToString();
+
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        Precio precio = SqlHelperPrecio.BuildPrecio(dr);
+                        precio.IdTarifa = DataReaderHelper.GetInt(dr, 7);
+                        precio.IdArticulo = DataReaderHelper.GetInt(dr, 8);
+                        precio.CodigoArticulo = DataReaderHelper.GetString(dr, 9);
+                        precio.DescripcionArticulo = DataReaderHelper.GetString(dr, 10);
+                        precio.DescripcionTarifa = DataReaderHelper.GetString(dr, 11);
+                        precio.TipoVenta = DataReaderHelper.GetSmallInt(dr, 12);
+                        precios.Add(precio);
+                    }
+                }
+            }
+            return precios;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Totales por día: los documentos que quedan más los acumulados de las ventas borradas.
+        /// </summary>
+        public IList<AcumuladoVenta> GetVentasTotales(FiltroVentasTotales filtro, bool isOnLine)
+        {
+            List<AcumuladoVenta> resultado = new List<AcumuladoVenta>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                string documentos = "D.IsFinalizado = 'True' AND IsNull(D.ModoTraining,'False') = @ModoTraining AND IsNull(D.IsCancelado,'False') = 'False'"
+                    + CondicionTipos("D", filtro.TiposDocumento);
+
+                StringBuilder sql = new StringBuilder();
+                sql.AppendLine("SELECT T.Fecha, SUM(T.Importe), SUM(T.Operaciones), SUM(T.Unidades), SUM(T.Peso) FROM (");
+                sql.AppendLine("  SELECT D.Fecha, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones, 0 AS Unidades, 0 AS Peso");
+                sql.AppendLine("  FROM Documento D WHERE " + documentos + " GROUP BY D.Fecha");
+                sql.AppendLine("  UNION ALL");
+                sql.AppendLine("  SELECT D.Fecha, 0, 0, SUM(LD.Unidades), SUM(LD.Peso)");
+                sql.AppendLine("  FROM Documento D INNER JOIN LineaDocumento LD ON LD.IdDocumento = D.IdDocumento");
+                sql.AppendLine("  WHERE " + documentos + " GROUP BY D.Fecha");
+                if (!filtro.ModoTraining)
+                {
+                    sql.AppendLine("  UNION ALL");
+                    sql.AppendLine("  SELECT AV.Fecha, SUM(AV.Importe), SUM(AV.Operaciones), SUM(AV.Unidades), SUM(AV.Peso)");
+                    sql.AppendLine("  FROM AcumuladoVentas AV WHERE 1 = 1" + CondicionTipos("AV", filtro.TiposDocumento) + " GROUP BY AV.Fecha");
+                }
+                sql.AppendLine(") T GROUP BY T.Fecha ORDER BY T.Fecha DESC");
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@ModoTraining", filtro.ModoTraining);
+                SetParametrosTipos(command, filtro.TiposDocumento);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        resultado.Add(new AcumuladoVenta
+                        {
+                            Fecha = DataReaderHelper.GetDateTime(dr, 0),
+                            Importe = DataReaderHelper.GetDecimal(dr, 1),
+                            Operaciones = DataReaderHelper.GetInt(dr, 2),
+                            Unidades = DataReaderHelper.GetDecimal(dr, 3),
+                            Peso = DataReaderHelper.GetDecimal(dr, 4)
+                        });
+                    }
+                }
+            }
+            return resultado;
+        }
+
+        #region Métodos para las estadísticas de menú Estadísticas
+
+        public IList<VentasPorEntidad> GetEstadisticaArticulo(FiltroEstadisticaEntidad filtro, bool isOnLine)
+        {
+            return LeerEstadistica(filtro, "LD.IdArticulo = @IdEntidad", filtro.IdArticulo, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetEstadisticaCliente(FiltroEstadisticaEntidad filtro, bool isOnLine)
+        {
+            return LeerEstadistica(filtro, "D.IdContacto = @IdEntidad", filtro.IdCliente, isOnLine);
+        }
+
+        public IList<VentasPorEntidad> GetEstadisticaVendedor(FiltroEstadisticaEntidad filtro, bool isOnLine)
+        {
+            return LeerEstadistica(filtro, "LD.IdUsuario = @IdEntidad", filtro.IdVendedor, isOnLine);
+        }
+
+        /// <summary>
+        /// Ventas diarias (importe, unidades, peso, operaciones) de una entidad entre las fechas
+        /// del filtro.
+        /// </summary>
+        private IList<VentasPorEntidad> LeerEstadistica(FiltroEstadisticaEntidad filtro, string condicionEntidad, int idEntidad, bool isOnLine)
+        {
+            StringBuilder sql = new StringBuilder();
+            sql.AppendLine("SELECT D.Fecha, COUNT(DISTINCT D.IdDocumento), SUM(LD.Unidades), SUM(LD.Peso),");
+            sql.AppendLine("       IsNull(SUM(LD.ImporteConImpuestos),0) - IsNull(SUM(LD.DtosCabeceraConImpuestos),0)");
+            sql.AppendLine("FROM LineaDocumento LD");
+            sql.AppendLine("INNER JOIN Documento D ON D.IdDocumento = LD.IdDocumento");
+            sql.AppendLine("WHERE " + CondicionDocumentos(filtro.TiposDocumento));
+            sql.AppendLine("      AND " + condicionEntidad);
+            sql.AppendLine("GROUP BY D.Fecha");
+            sql.AppendLine("ORDER BY D.Fecha");
+
+            return Leer(sql.ToString(), c =>
+                {
+                    SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                    c.Parameters.AddWithValue("@IdEntidad", idEntidad);
+                },
+                dr => new VentasPorEntidad
+                {
+                    Id = idEntidad,
+                    Fecha = DataReaderHelper.GetDateTime(dr, 0),
+                    Operaciones = DataReaderHelper.GetInt(dr, 1),
+                    Unidades = DataReaderHelper.GetDecimal(dr, 2),
+                    Peso = DataReaderHelper.GetDecimal(dr, 3),
+                    Importe = DataReaderHelper.GetDecimal(dr, 4)
+                }, isOnLine);
+        }
+
+        #endregion
+
+        #region Auxiliares
+
+        private IList<VentasPorEntidad> Leer(string sql, Action<SqlCommand> setParametros, BuildVenta build, bool isOnLine)
+        {
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(sql, connection);
+                setParametros(command);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(build(dr));
+                }
+            }
+            return ventas;
+        }
+
+        /// <summary>
+        /// Lee los totales y completa cada uno con las unidades y el peso de la fila de la misma clave.
+        /// </summary>
+        private IList<VentasPorEntidad> LeerConUnidades(string sqlTotales, string sqlUnidades, Action<SqlCommand> setParametros,
+            BuildVenta buildTotales, BuildVenta buildUnidades, Func<VentasPorEntidad, object> clave, bool isOnLine)
+        {
+            IList<VentasPorEntidad> totales = Leer(sqlTotales, setParametros, buildTotales, isOnLine);
+            IList<VentasPorEntidad> unidades = Leer(sqlUnidades, setParametros, buildUnidades, isOnLine);
+            foreach (VentasPorEntidad total in totales)
+            {
+                foreach (VentasPorEntidad unidad in unidades)
+                {
+                    if (Equals(clave(total), clave(unidad)))
+                    {
+                        total.Unidades = unidad.Unidades;
+                        total.Peso = unidad.Peso;
+                        break;
+                    }
+                }
+            }
+            return totales;
+        }
+
+        /// <summary>
+        /// Documentos finalizados, no cancelados, del modo indicado, entre @FechaInicio y @FechaFin.
+        /// </summary>
+        private static string CondicionDocumentos(IList<int> tiposDocumento)
+        {
+            return "D.IsFinalizado = 'True' AND D.Fecha >= @FechaInicio AND D.Fecha <= @FechaFin"
+                + " AND IsNull(D.ModoTraining,'False') = @ModoTraining AND IsNull(D.IsCancelado,'False') = 'False'"
+                + CondicionTipos("D", tiposDocumento);
+        }
+
+        private static string CondicionTipos(string alias, IList<int> tiposDocumento)
+        {
+            if (tiposDocumento == null || tiposDocumento.Count == 0)
+                return "";
+            List<string> nombres = new List<string>();
+            for (int i = 0; i < tiposDocumento.Count; i++)
+                nombres.Add("@TipoDocumento" + i);
+            return string.Format(" AND {0}.TipoDocumento IN ({1})", alias, string.Join(",", nombres.ToArray()));
+        }
+
+        private static void SetParametrosTipos(SqlCommand command, IList<int> tiposDocumento)
+        {
+            if (tiposDocumento == null)
+                return;
+            for (int i = 0; i < tiposDocumento.Count; i++)
+                command.Parameters.AddWithValue("@TipoDocumento" + i, tiposDocumento[i]);
+        }
+
+        private static void SetParametrosDocumentos(SqlCommand command, DateTime fechaInicio, DateTime fechaFin, bool modoTraining, IList<int> tiposDocumento)
+        {
+            command.Parameters.AddWithValue("@FechaInicio", fechaInicio);
+            command.Parameters.AddWithValue("@FechaFin", fechaFin);
+            command.Parameters.AddWithValue("@ModoTraining", modoTraining);
+            SetParametrosTipos(command, tiposDocumento);
+        }
+
+        #endregion
+    }
+}
