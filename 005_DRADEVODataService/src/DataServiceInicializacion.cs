@@ -170,7 +170,7 @@ namespace DRADEVO.DataService
             sqlBuilder.AppendLine("END");
 
             SqlCommand commandMoneda = new SqlCommand(sqlBuilder.ToString(), sqlTransaction.Connection, sqlTransaction);
-            SqlHelperMoneda.SetParametrosCommand(commandMoneda);
+            SqlHelperMoneda.SetParametrosCommand(commandMoneda, null);
             commandMoneda.Prepare();
 
             sqlBuilder = new StringBuilder();
@@ -181,7 +181,7 @@ namespace DRADEVO.DataService
             sqlBuilder.AppendLine("END");
 
             SqlCommand commandPieza = new SqlCommand(sqlBuilder.ToString(), sqlTransaction.Connection, sqlTransaction);
-            SqlHelperPiezaMoneda.SetParametrosCommand(commandPieza);
+            SqlHelperPiezaMoneda.SetParametrosCommand(commandPieza, null);
             commandPieza.Prepare();
 
             foreach (Moneda moneda in monedas)
@@ -269,7 +269,7 @@ namespace DRADEVO.DataService
                 sqlBuilder.AppendLine("END");
 
                 SqlCommand command = new SqlCommand(sqlBuilder.ToString(), conn);
-                SqlHelperMedioPago.SetParametrosCommand(command);
+                SqlHelperMedioPago.SetParametrosCommand(command, null);
                 command.Prepare();
 
                 foreach (MedioPago medioPago in mediosPago)
@@ -304,12 +304,12 @@ namespace DRADEVO.DataService
 
                     //insertamos usuario
                     SqlCommand command = new SqlCommand(SqlHelperUsuario.GetInsert(), conn, sqlTransaction);
-                    SqlHelperUsuario.SetParametrosCommand(command);
+                    SqlHelperUsuario.SetParametrosCommand(command, null);
                     command.Prepare();
 
                     //insertamos imagen
                     SqlCommand commandImagen = new SqlCommand(SqlHelperUsuarioImagen.GetInsert(), conn, sqlTransaction);
-                    SqlHelperUsuarioImagen.SetParametrosCommand(commandImagen);
+                    SqlHelperUsuarioImagen.SetParametrosCommand(commandImagen, null);
                     commandImagen.Prepare();
 
                     //insertamos el empleado en la seccion
@@ -393,11 +393,11 @@ namespace DRADEVO.DataService
                     this.InsertFamilia(idSeccion, familia, sqlTransaction);
 
                     SqlCommand command = new SqlCommand(SqlHelperArticulo.GetInsert(), conn, sqlTransaction);
-                    SqlHelperArticulo.SetParametrosCommand(command);
+                    SqlHelperArticulo.SetParametrosCommand(command, null);
                     command.Prepare();
 
                     SqlCommand commandImagen = new SqlCommand(SqlHelperArticuloImagen.GetInsert(), conn, sqlTransaction);
-                    SqlHelperArticuloImagen.SetParametrosCommand(commandImagen);
+                    SqlHelperArticuloImagen.SetParametrosCommand(commandImagen, null);
                     commandImagen.Prepare();
 
                     //insertamos el articulo en la familia
@@ -471,7 +471,7 @@ namespace DRADEVO.DataService
             List<int> idsTarifas = GetIdsTarifas(sqlTransaction);
 
             SqlCommand command = new SqlCommand(SqlHelperPrecio.GetInsert(), sqlTransaction.Connection, sqlTransaction);
-            SqlHelperPrecio.SetParametrosCommand(command);
+            SqlHelperPrecio.SetParametrosCommand(command, null);
             command.Prepare();
 
             Precio precio = new Precio();
@@ -531,7 +531,7 @@ namespace DRADEVO.DataService
 
                 SqlCommand command = new SqlCommand(SqlHelperTipoVenta.GetInsert(), conn);
 
-                SqlHelperTipoVenta.SetParametrosCommand(command);
+                SqlHelperTipoVenta.SetParametrosCommand(command, null);
 
                 command.Prepare();
 

@@ -166,7 +166,7 @@ GO
 CREATE TABLE [dbo].[TipoImpuesto] (
     [IdTipoImpuesto] int NOT NULL,
     [Descripcion] nvarchar(50) NULL,
-    [Porcentaje] decimal(18,4) NULL,
+    [Porcentaje] decimal(12,6) NULL,
     [AplicarSobreAcumulado] bit NULL,
     CONSTRAINT [PK_TipoImpuesto] PRIMARY KEY ([IdTipoImpuesto])
 )
@@ -220,7 +220,7 @@ GO
 CREATE TABLE [dbo].[PiezaMoneda] (
     [IdPiezaMoneda] int NOT NULL,
     [IdMoneda] int NULL,
-    [Importe] money NULL,
+    [Importe] decimal(12,6) NULL,
     [Posicion] smallint NULL,
     [Imagen] varbinary(max) NULL,
     CONSTRAINT [PK_PiezaMoneda] PRIMARY KEY ([IdPiezaMoneda])
@@ -379,15 +379,15 @@ CREATE TABLE [dbo].[Articulo] (
     [IdImpuestoTakeAway] int NULL,
     [IdImpuestoCompra] int NULL,
     [TipoVenta] smallint NULL,
-    [TaraVenta] decimal(18,4) NULL,
-    [TaraEnvasado] decimal(18,4) NULL,
+    [TaraVenta] decimal(12,6) NULL,
+    [TaraEnvasado] decimal(12,6) NULL,
     [Caducidad] int NULL,
     [ConsumoPreferente] int NULL,
     [PesoAproximado] decimal(18,4) NULL,
-    [Merma] decimal(18,4) NULL,
+    [Merma] decimal(12,6) NULL,
     [Ingredientes] nvarchar(max) NULL,
     [TipoPreseleccion] smallint NULL,
-    [UnidadesPreseleccion] decimal(18,4) NULL,
+    [UnidadesPreseleccion] decimal(12,6) NULL,
     [Color] varchar(15) NULL,
     [IsDescatalogado] bit NULL,
     [IsIdArticuloDefinitivo] bit NULL,
@@ -443,12 +443,12 @@ CREATE TABLE [dbo].[Precio] (
     [IdPrecio] int NOT NULL,
     [IdTarifa] int NULL,
     [IdArticulo] int NULL,
-    [UnidadesMinimo] decimal(18,4) NULL,
-    [UnidadesMaximo] decimal(18,4) NULL,
-    [PrecioDefecto] decimal(18,4) NULL,
+    [UnidadesMinimo] decimal(12,6) NULL,
+    [UnidadesMaximo] decimal(12,6) NULL,
+    [PrecioDefecto] decimal(12,6) NULL,
     [FechaInicioOferta] datetime NULL,
     [FechaFinOferta] datetime NULL,
-    [PrecioOferta] decimal(18,4) NULL,
+    [PrecioOferta] decimal(12,6) NULL,
     CONSTRAINT [PK_Precio] PRIMARY KEY ([IdPrecio])
 )
 GO
@@ -565,7 +565,7 @@ ALTER TABLE [dbo].[Favorito] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[Stock] (
     [IdArticulo] int NOT NULL,
-    [Unidades] decimal(18,4) NULL,
+    [Unidades] decimal(14,4) NULL,
     CONSTRAINT [PK_Stock] PRIMARY KEY ([IdArticulo])
 )
 GO
@@ -731,10 +731,10 @@ CREATE TABLE [dbo].[AcumuladoVentas] (
     [IdBalanza] uniqueidentifier NOT NULL,
     [TipoDocumento] int NOT NULL,
     [Fecha] datetime NOT NULL,
-    [Importe] decimal(18,4) NULL,
+    [Importe] decimal(14,4) NULL,
     [Operaciones] int NULL,
-    [Unidades] decimal(18,4) NULL,
-    [Peso] decimal(18,4) NULL,
+    [Unidades] decimal(14,4) NULL,
+    [Peso] decimal(14,4) NULL,
     CONSTRAINT [PK_AcumuladoVentas] PRIMARY KEY ([IdBalanza], [TipoDocumento], [Fecha])
 )
 GO
