@@ -241,10 +241,10 @@ namespace DRADEVO.DataService
                         case TipoDocumento.Envasado:
                             info.Envasado = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
-                        case TipoDocumento.Tiquet:
+                        case TipoDocumento.Tiquets:
                             info.Tiquets = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
-                        case TipoDocumento.Factura:
+                        case TipoDocumento.Facturas:
                             info.Facturas = DataReaderHelper.GetInt(dr, 1).ToString();
                             break;
                     }

@@ -331,19 +331,19 @@ namespace DRADEVO.DataService
 
             switch (destinoPresentacion)
             {
-                case DestinoPresentacion.PorSistema:
+                case DestinoPresentacion.Sistema:
 
                     sb.AppendLine("SELECT IdPresentacion FROM Sistema");
                     break;
 
-                case DestinoPresentacion.PorTerminal:
+                case DestinoPresentacion.Terminal:
 
                     sb.AppendLine("SELECT IdPresentacion FROM Terminal");
                     break;
 
                 // For counters, the section of the first terminal row read supplies the
                 // presentation.
-                case DestinoPresentacion.PorMostrador:
+                case DestinoPresentacion.Mostrador:
 
                     sb.AppendLine("SELECT s.IdPresentacion");
                     sb.AppendLine("FROM Seccion s");
@@ -369,7 +369,7 @@ namespace DRADEVO.DataService
         private DestinoPresentacion GetDestinoPresentacion(SqlConnection conexion)
         {
             //Obtenemos de que origen se optiene la presentacion
-            DestinoPresentacion destinoPresentacion = DestinoPresentacion.PorSistema;
+            DestinoPresentacion destinoPresentacion = DestinoPresentacion.Sistema;
             SqlCommand cmd1 = new SqlCommand("SELECT DestinoPresentacion FROM Sistema", conexion);
             object valor1 = cmd1.ExecuteScalar();
             if (valor1 != null && valor1 != System.DBNull.Value)
@@ -406,7 +406,7 @@ namespace DRADEVO.DataService
                 {
                     transaction = connection.BeginTransaction();
 
-                    this.SetDestinoPresentacion(DestinoPresentacion.PorTerminal, transaction);
+                    this.SetDestinoPresentacion(DestinoPresentacion.Terminal, transaction);
 
                     // With no WHERE clause, every Terminal row gets the same presentation.
                     string sql = "UPDATE Terminal SET IdPresentacion=@IdPresentacion";
@@ -439,7 +439,7 @@ namespace DRADEVO.DataService
                 {
                     transaction = connection.BeginTransaction();
 
-                    this.SetDestinoPresentacion(DestinoPresentacion.PorSistema, transaction);
+                    this.SetDestinoPresentacion(DestinoPresentacion.Sistema, transaction);
 
                     // With no WHERE clause, every Sistema row is updated.
                     string sql = "UPDATE Sistema SET IdPresentacion=@IdPresentacion";
@@ -477,7 +477,7 @@ namespace DRADEVO.DataService
                 {
                     transaction = connection.BeginTransaction();
 
-                    this.SetDestinoPresentacion(DestinoPresentacion.PorMostrador, transaction);
+                    this.SetDestinoPresentacion(DestinoPresentacion.Mostrador, transaction);
 
                     StringBuilder sb = new StringBuilder();
 

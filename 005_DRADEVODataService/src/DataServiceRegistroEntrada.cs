@@ -17,11 +17,11 @@ namespace DRADEVO.DataService
         public TipoErrorRegistro RegistrarEntrada(int idUsuario, int idSeccion, bool isOnLine)
         {
             // A user may have only one active entry; a second clock-in is rejected with
-            // UsuarioYaRegistrado and nothing is written.
+            // EXISTE_ENTRADA_ACTIVA and nothing is written.
             RegistroEntradaActivo rEntradaActivo = GetRegistroEntradaActivo(idUsuario, isOnLine);
 
             if (rEntradaActivo != null)
-                return TipoErrorRegistro.UsuarioYaRegistrado;
+                return TipoErrorRegistro.EXISTE_ENTRADA_ACTIVA;
 
             // The check above and the inserts below use separate connections and no transaction,
             // so two simultaneous clock-ins can both pass the check.
@@ -35,17 +35,17 @@ namespace DRADEVO.DataService
                 InsertRegistroEntrada(idUsuario, idRegistroEntrada, idSeccion, connection);
             }
 
-            return TipoErrorRegistro.Ok;
+            return TipoErrorRegistro.REGISTRADO;
         }
 
         public TipoErrorRegistro RegistrarSalida(int idUsuario, bool isOnLine)
         {
-            // Clocking out with no active entry returns UsuarioNoRegistrado and changes
+            // Clocking out with no active entry returns NO_EXISTE_ENTRADA_ACTIVA and changes
             // nothing.
             RegistroEntradaActivo rEntradaActivo = GetRegistroEntradaActivo(idUsuario, isOnLine);
 
             if (rEntradaActivo == null)
-                return TipoErrorRegistro.UsuarioNoRegistrado;
+                return TipoErrorRegistro.NO_EXISTE_ENTRADA_ACTIVA;
 
             RegistroEntrada registroEntrada = GetRegistroEntradaById(rEntradaActivo.IdRegistroEntrada, isOnLine);
 
@@ -76,7 +76,7 @@ namespace DRADEVO.DataService
                 DeleteRegistroEntradaActivo(idUsuario, connection);
             }
 
-            return TipoErrorRegistro.Ok;
+            return TipoErrorRegistro.REGISTRADO;
         }
 
         /// <summary>
