@@ -499,7 +499,7 @@ namespace DRADEVO.DataService
             SqlHelperNumeracion.SetParametrosNumeroDocumento(command, documento, tipoNumeracion);
             int numero = ScalarHelper.GetInt(command.ExecuteScalar());
             if (numero < 0)
-                throw new DataServiceException(TipoDataServiceException.UnknownException);
+                throw new DataServiceException(TipoDataServiceException.Generico);
             return numero;
         }
 

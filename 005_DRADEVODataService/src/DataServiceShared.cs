@@ -18,15 +18,15 @@ namespace DRADEVO.DataService
             var exception = new DataServiceException(ex);
             if (ex is InvalidOperationException)
             {
-                exception.Tipo = TipoDataServiceException.ConnectionNotAvailable;
+                exception.Tipo = TipoDataServiceException.ServidorNoDisponible;
             }
             else if (ex is SqlException && SqlExceptionHelper.IsConnectionException((ex as SqlException)))
             {
-                exception.Tipo = TipoDataServiceException.ConnectionNotAvailable;
+                exception.Tipo = TipoDataServiceException.ServidorNoDisponible;
             }
             else
             {
-                exception.Tipo = TipoDataServiceException.UnknownException;
+                exception.Tipo = TipoDataServiceException.Generico;
             }
             return exception;
         }
