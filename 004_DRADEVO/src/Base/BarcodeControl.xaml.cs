@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DRADEVO.BarcodeLib;
+using BarcodeLib;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Base

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
 
-using DRADEVO.Base.BaseDatos;
 
 namespace DRADEVO.Base
 {

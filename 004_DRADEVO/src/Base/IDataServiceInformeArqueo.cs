@@ -1,4 +1,4 @@
-using DRADEVO.Entities.DataInformeArqueo;
+using static DRADEVO.Entities.DataInformeArqueo;
 using System;
 using System.Collections.Generic;
 using DRADEVO.Entities;

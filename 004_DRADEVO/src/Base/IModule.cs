@@ -1,6 +1,5 @@
 namespace DRADEVO.Base
 {
-    public delegate void ClosedEventHandler(object sender);
 	/// <summary>
 	/// Module runs with Execute and raises OnClosed when it closes.
 	/// </summary>

@@ -6,7 +6,6 @@ namespace DRADEVO.Base
     /// <summary>
     /// Virtual source: data arrives in blocks, asynchronously.
     /// </summary>
-    public delegate void BloqueDatosLoadedEventHandler(object sender, BloqueDatosLoadedEventArgs e);
 
 	/// <summary>
 	/// Interface que especifica un origen de datos virtual.

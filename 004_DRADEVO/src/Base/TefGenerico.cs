@@ -73,5 +73,40 @@ namespace DRADEVO.Base
             set;
         }
         #endregion ITefCommons implementation	
+
+        #region Operaciones
+
+        // The generic terminal works through the library named in ParametersDll, which is not
+        // part of this program: with no library loaded, every operation is refused.
+        public TransactionResult SendSale(TransactionRequest request)
+        {
+            return SinLibreria();
+        }
+
+        public TransactionResult VoidSale(TransactionRequest request)
+        {
+            return SinLibreria();
+        }
+
+        public TransactionResult SendCredit(TransactionRequest request)
+        {
+            return SinLibreria();
+        }
+
+        public TransactionResult VoidCredit(TransactionRequest request)
+        {
+            return SinLibreria();
+        }
+
+        public TransactionResult DoBatchSettlement()
+        {
+            return SinLibreria();
+        }
+
+        private TransactionResult SinLibreria()
+        {
+            return new TransactionResult() { IsCaptured = false, Message = DRADEVO.Recursos.Strings.Get("sTerminalNoDisponible") };
+        }
+        #endregion Operaciones
     }
 }

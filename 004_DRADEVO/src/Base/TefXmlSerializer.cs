@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using DRADEVO.Base;
-using DRADEVO.Recursos.Strings;
 using DRADEVO.Base.Dispositivos;
 
 namespace DRADEVO.Base

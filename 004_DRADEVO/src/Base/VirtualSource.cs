@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Threading;
-using DRADEVO.Recursos.SL;
 
 namespace DRADEVO.Base
 {

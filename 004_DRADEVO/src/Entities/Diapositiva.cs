@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using DRADEVO.Base.Presentations;
 using System.IO;
 using DRADEVO.Base;
 using System.Windows.Media.Imaging;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Windows;
 using System.Windows.Media;
-using DRADEVO.Recursos.Strings;
 using DRADEVO.Base;
 using DRADEVO.Base.Dispositivos;
 

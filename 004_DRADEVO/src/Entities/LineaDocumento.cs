@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using DRADEVO.Recursos.Strings;
 using DRADEVO.Base;
 
 namespace DRADEVO.Entities

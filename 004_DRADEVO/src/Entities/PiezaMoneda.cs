@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities
 {

@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Collections.Specialized;
 using DRADEVO.Base;
 using System.Windows;
-using DRADEVO.Base.Presentacion;
 
 namespace DRADEVO.Entities
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using DRADEVO.Base;
-using DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>

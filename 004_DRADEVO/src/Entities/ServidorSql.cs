@@ -1,4 +1,5 @@
 using System;
+using DRADEVO.Base;
 
 namespace DRADEVO.Entities
 {

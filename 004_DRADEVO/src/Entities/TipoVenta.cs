@@ -1,5 +1,4 @@
 using DRADEVO.Recursos;
-using DRADEVO.Base.BaseDatos;
 
 namespace DRADEVO.Entities
 {

@@ -1,6 +1,5 @@
 using System;
 using DRADEVO.Base;
-using DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>

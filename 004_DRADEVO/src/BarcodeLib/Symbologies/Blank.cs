@@ -3,9 +3,13 @@ using BarcodeLib;
 namespace BarcodeLib.Symbologies
 {
     /// <summary>
-    /// Declares no members; the IBarcode members come from BarcodeCommon.
+    /// Encodes nothing: the pattern is empty, and RawData and Errors come from BarcodeCommon.
     /// </summary>
     class Blank : BarcodeCommon, IBarcode
     {
+        public string Encoded_Value
+        {
+            get { return ""; }
+        }
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Windows.Media.Imaging;
-using DRADEVO.Recursos.Strings;
 using System.Windows.Media;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.Windows;
 using System.Windows.Controls;
-using DRADEVO.Base.Printer;
 using System.Printing;
 using DRADEVO.Base.Informes;
 

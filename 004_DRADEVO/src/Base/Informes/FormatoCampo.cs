@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DRADEVO.Configuration;
 using System.Windows.Data;
 using System.Windows;
 using System.Reflection;
-using DRADEVO.Recursos.Clb;
 using System.Windows.Controls;
 using DRADEVO.Recursos;
-using DRADEVO.Utiles;
-using DRADEVO.Recursos.BD;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Base.Informes

@@ -2,7 +2,6 @@ using System.Data;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Data;
-using DRADEVO.Recursos.Clb;
 using DRADEVO.Recursos;
 
 namespace DRADEVO.Base.Informes

@@ -2,11 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using DRADEVO.Recursos;
-using DRADEVO.Recursos.Clb;
 using System.Windows.Controls;
-using DRADEVO.Utiles;
 using DRADEVO.Entities;
-using QUANTALL.LIB.Utiles;
 namespace DRADEVO.Base.Informes
 {
     /// <summary>

@@ -1,0 +1,109 @@
+using System;
+
+namespace DRADEVO.Entities
+{
+    /// <summary>
+    /// Sección (mostrador) de la tienda, con la tarifa y la presentación que usa. Los setters marcan la
+    /// entidad como modificada y notifican solo cuando el valor cambia.
+    /// </summary>
+    public class Seccion : DRADEVO.Base.EntidadSeleccionable
+    {
+        public int IdSeccion { get; set; }
+
+        private string nombre;
+        public string Nombre
+        {
+            get { return nombre; }
+            set
+            {
+                if (nombre != value)
+                {
+                    nombre = value;
+                    IsModified = true;
+                    SendPropertyChanged("Nombre");
+                }
+            }
+        }
+
+        private int idTarifa;
+        public int IdTarifa
+        {
+            get { return idTarifa; }
+            set
+            {
+                if (idTarifa != value)
+                {
+                    idTarifa = value;
+                    IsModified = true;
+                    SendPropertyChanged("IdTarifa");
+                }
+            }
+        }
+
+        private int codigo;
+        public int Codigo
+        {
+            get { return codigo; }
+            set
+            {
+                if (codigo != value)
+                {
+                    codigo = value;
+                    IsModified = true;
+                    SendPropertyChanged("Codigo");
+                }
+            }
+        }
+
+        private Guid idPresentacion;
+        public Guid IdPresentacion
+        {
+            get { return idPresentacion; }
+            set
+            {
+                if (idPresentacion != value)
+                {
+                    idPresentacion = value;
+                    IsModified = true;
+                    SendPropertyChanged("IdPresentacion");
+                }
+            }
+        }
+
+        private string nombreTarifa;
+        public string NombreTarifa
+        {
+            get { return nombreTarifa; }
+            set
+            {
+                if (nombreTarifa != value)
+                {
+                    nombreTarifa = value;
+                    SendPropertyChanged("NombreTarifa");
+                }
+            }
+        }
+
+        private string descripcionPresentacion;
+        public string DescripcionPresentacion
+        {
+            get { return descripcionPresentacion; }
+            set
+            {
+                if (descripcionPresentacion != value)
+                {
+                    descripcionPresentacion = value;
+                    SendPropertyChanged("DescripcionPresentacion");
+                }
+            }
+        }
+
+        /// <summary>
+        /// La descripción de la sección es su nombre.
+        /// </summary>
+        public string Descripcion
+        {
+            get { return Nombre; }
+        }
+    }
+}
