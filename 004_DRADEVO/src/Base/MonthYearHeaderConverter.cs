@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Base
 {

@@ -45,8 +45,8 @@ namespace DRADEVO.Base
             }
             else if (ex is DataServiceException)
             {
-                // A DataServiceException counts only when its Tipo is SqlException.
-                if ((ex as DataServiceException).Tipo == DataServiceExceptiontipo.SqlException)
+                // A DataServiceException counts only when it was raised for an unavailable server.
+                if ((ex as DataServiceException).Tipo == TipoDataServiceException.ServidorNoDisponible)
                 {
                     return true;
                 }

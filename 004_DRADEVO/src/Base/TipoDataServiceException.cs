@@ -8,6 +8,9 @@ namespace DRADEVO.Base
     {
         ConnectionNotAvailable,
         SellerDeleted,
-        UnknownException
+        UnknownException,
+        // Names the data service uses for the same kinds.
+        ServidorNoDisponible = ConnectionNotAvailable,
+        Generico = UnknownException
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using DRADEVO.Base;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>

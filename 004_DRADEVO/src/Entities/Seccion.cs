@@ -104,6 +104,7 @@ namespace DRADEVO.Entities
         public string Descripcion
         {
             get { return Nombre; }
+            set { Nombre = value; }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using DRADEVO.Base;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>

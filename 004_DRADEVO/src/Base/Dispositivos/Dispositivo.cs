@@ -99,5 +99,31 @@ namespace DRADEVO.Base.Dispositivos
             if (OnError != null)
                 OnError(this, new ErrorDispositivoEventArgs(nombreFuncion, message));
         }
+
+        /// <summary>
+        /// Convierte un comando escrito como lista de bytes decimales separados por comas
+        /// ("27, 116, n") en sus bytes; cada nombre (n) toma el valor de su parámetro.
+        /// </summary>
+        protected static byte[] ParseComando(string comando, Dictionary<string, byte> parametros)
+        {
+            List<byte> bytes = new List<byte>();
+            foreach (string parte in comando.Split(','))
+            {
+                string valor = parte.Trim();
+                if (valor.Length == 0)
+                    continue;
+                byte b;
+                if (byte.TryParse(valor, out b))
+                    bytes.Add(b);
+                else
+                    bytes.Add(parametros[valor]);
+            }
+            return bytes.ToArray();
+        }
+
+        protected static byte[] ParseComando(string comando)
+        {
+            return ParseComando(comando, new Dictionary<string, byte>());
+        }
     }
 }

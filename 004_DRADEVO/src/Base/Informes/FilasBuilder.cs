@@ -35,13 +35,13 @@ namespace DRADEVO.Base.Informes
                         // Only sub-levels whose DataContext text is a binding expression are
                         // expanded. The path is read from the parent row's data item, so every
                         // parent gets its own child rows.
-                        if(UI.HelperBinding.IsBinding(subNivel.DataContext.ToString()))
+                        if(HelperBinding.IsBinding(subNivel.DataContext.ToString()))
                         {
 
                             // The clone keeps the shared sub-level template from taking one
                             // parent's data.
                             FormatoFila filaAuxiliar = (FormatoFila)subNivel.Clone();
-                            filaAuxiliar.DataContext = new HelperReflexion().GetValueByPropertyName(detalle.DataContext, Base.UI.HelperBinding.GetBindingPath(subNivel.DataContext.ToString()));
+                            filaAuxiliar.DataContext = new HelperReflexion().GetValueByPropertyName(detalle.DataContext, HelperBinding.GetBindingPath(subNivel.DataContext.ToString()));
 
                             // If the bound property is not enumerable, CrearFilasDetalle returns
                             // nothing and the parent row has no children.
@@ -138,7 +138,7 @@ namespace DRADEVO.Base.Informes
                             {
                                 // Convert.ToDecimal turns a null property value into 0, so items
                                 // with values 1.5, 2 and null add up to 3.5.
-                                calculo += Convert.ToDecimal(helper.GetValueByPropertyName(obj, UI.HelperBinding.GetBindingPath(campo.Valor)));
+                                calculo += Convert.ToDecimal(helper.GetValueByPropertyName(obj, HelperBinding.GetBindingPath(campo.Valor)));
                             }
                             valor = FormatoCampoNumerico.FormatearValor((FormatoCampoNumerico)campo, calculo);
                         }

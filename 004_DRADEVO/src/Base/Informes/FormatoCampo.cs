@@ -100,7 +100,7 @@ namespace DRADEVO.Base.Informes
         /// A value that HelperBinding recognises as a binding goes through the overridable
         /// CrearBinding. Any other string is a literal value for the property.
         /// </summary>
-        internal void SetBinding(DependencyObject element, DependencyProperty dp, string pathValue, object converter)
+        internal void SetBinding(DependencyObject element, DependencyProperty dp, string pathValue, object converter = null)
         {
             HelperReflexion helper = new HelperReflexion();
             if (HelperBinding.IsBinding(pathValue))

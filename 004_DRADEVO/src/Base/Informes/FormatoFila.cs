@@ -163,7 +163,7 @@ namespace DRADEVO.Base.Informes
                     string barcodeValue = "";
                     if (paramsBarrasBarras.Documento != null)
                     {
-                        IDataServiceEtiqueta dataBarras = Container.Instance.Get<IDataServiceEtiqueta>();
+                        IDataServiceEtiqueta dataBarras = Base.Container.Instance.Get<IDataServiceEtiqueta>();
                         barcodeValue = dataBarras.GetDatosCodigoBarras(paramsBarrasBarras.Documento, paramsBarrasBarras.CodigoBarras, paramsBarrasBarras.IsOnline);
                     }
                     if (string.IsNullOrEmpty(barcodeValue))
