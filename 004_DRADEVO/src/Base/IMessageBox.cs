@@ -9,8 +9,8 @@ namespace DRADEVO.Base
     public delegate void IndexSelectedEventHandler(object sender, IndexSelectedEventArgs e);
 	public delegate void ItemsPositionChangedEventHandler(object sender, ItemsPositionChangedEventArgs e);
 
-	public enum MessageType { Info, Aviso, Alerta };
-	public enum MessageBoxColorButton { Green, Red, Transparent};
+	public enum MessageType { Info, Aviso, Alerta, Error = Alerta, ERROR = Alerta, error = Alerta, MessageError = Alerta, Information = Info, INFO = Info, Warning = Aviso, WARNING = Aviso, Question = Aviso, QUESTION = Aviso };
+	public enum MessageBoxColorButton { Green, Red, Transparent, Verde = Green, Rojo = Red, RED = Red };
     
 	public interface IMessageBox
     {

@@ -9,6 +9,15 @@ namespace DRADEVO.Base
         PasswordIncorrecto,
         UsuarioYaRegistrado,
         UsuarioNoRegistrado,
-        UsuarioNoAsignadoSeccion
+        UsuarioNoAsignadoSeccion,
+        // Names the other parts use for the same values.
+        REGISTRADO = Ok,
+        noError = Ok,
+        EXISTE_ENTRADA_ACTIVA = UsuarioYaRegistrado,
+        NO_EXISTE_ENTRADA_ACTIVA = UsuarioNoRegistrado,
+        passwordIncorrecto = PasswordIncorrecto,
+        PasswordNoValido = PasswordIncorrecto,
+        usuarioSinSeccion = UsuarioNoAsignadoSeccion,
+        UsuarioSinAccesoMostrador = UsuarioNoAsignadoSeccion
     }
 }

@@ -7,6 +7,11 @@ namespace DRADEVO.Base
     {
         bmp,
         png,
-        jpg
+        jpg,
+        // Names the other parts use for the same values.
+        Png = png,
+        Jpg = jpg,
+        JPEG = jpg,
+        Jpge = jpg
     }
 }

@@ -9,6 +9,8 @@ namespace DRADEVO.Base
         Top,
         Right,
         Bottom,
-        None
+        None,
+        // Names the other parts use for the same values.
+        Ninguna = None
     }
 }

@@ -6,6 +6,8 @@ namespace DRADEVO.Base
     public enum enumTipoGrafico
     {
         Lineas,
-        Barras
+        Barras,
+        // Names the other parts use for the same values.
+        Linea = Lineas
     }
 }

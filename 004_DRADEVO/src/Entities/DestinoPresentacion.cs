@@ -8,6 +8,10 @@ namespace DRADEVO.Entities
     { 
         PorSistema,
         PorMostrador,
-        PorTerminal 
+        PorTerminal,
+        // Names the other parts use for the same values.
+        Sistema = PorSistema,
+        Mostrador = PorMostrador,
+        Terminal = PorTerminal 
     }
 }

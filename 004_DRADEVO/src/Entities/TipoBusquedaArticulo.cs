@@ -8,5 +8,11 @@ namespace DRADEVO.Entities
         Codigo,
         Referencia,
         CodigoBarras,
+        // Names the other parts use for the same values.
+        PorCodigo = Codigo,
+        POR_CODIGO = Codigo,
+        PorPLU = Referencia,
+        POR_PLU = Referencia,
+        PorCodigoBarras = CodigoBarras
     }
 }

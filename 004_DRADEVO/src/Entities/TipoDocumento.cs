@@ -9,6 +9,10 @@ namespace DRADEVO.Entities
         Factura, 
         Tiquet, 
         Envasado,
-        AutoServicio
+        AutoServicio,
+        // Names the other parts use for the same values.
+        Ticket = Tiquet,
+        Tiquets = Tiquet,
+        Facturas = Factura
     }
 }

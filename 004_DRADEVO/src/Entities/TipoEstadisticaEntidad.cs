@@ -7,6 +7,12 @@ namespace DRADEVO.Entities
     {
         PorImporte,
         PorPeso,
-        PorUnidades
+        PorUnidades,
+        // Names the other parts use for the same values.
+        Importe = PorImporte,
+        Peso = PorPeso,
+        Kilos = PorPeso,
+        Unidades = PorUnidades,
+        Unidad = PorUnidades
     }
 }

@@ -7,6 +7,13 @@ namespace DRADEVO.Entities
     {
         EtiquetaArticulo,
         EtiquetaTotalVenta,
-        EtiquetaTotalEnvasado
+        EtiquetaTotalEnvasado,
+        // Names the other parts use for the same values.
+        Articulo = EtiquetaArticulo,
+        Producto = EtiquetaArticulo,
+        Documento = EtiquetaTotalVenta,
+        TotalDocumento = EtiquetaTotalVenta,
+        EnvasadoTotal = EtiquetaTotalEnvasado,
+        TotalEnvasado = EtiquetaTotalEnvasado
     }
 }
