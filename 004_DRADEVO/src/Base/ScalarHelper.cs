@@ -109,6 +109,18 @@ namespace DRADEVO.Base
                 return (bool)value;
             }
         }
+
+        public static Guid GetGuid(object value)
+        {
+            if ((value == null) || (value == DBNull.Value))
+            {
+                return Guid.Empty;
+            }
+            else
+            {
+                return (Guid)value;
+            }
+        }
        
     }
 }
