@@ -11,7 +11,7 @@ namespace DRADEVO.Base
         /// With value 1.23 and 2 decimals: 123 → 120 and 125 → 1.20 and 1.25; 1.23 is 0.02 from
         /// 1.25, so 1.25 is returned. An exact tie goes to the lower bound.
         /// </summary>
-        public static decimal RoundTo5(decimal value, int numeroDecimales)
+        public static decimal RoundTo5(this decimal value, int numeroDecimales)
         {
             decimal Resultado = 0.0M;
             decimal valorRedondeadobajo;

@@ -5,7 +5,7 @@ namespace DRADEVO.Base
 	/// </summary>
 	public interface IValorGrafica
 	{  
-        string Caption { get; }     
-        decimal Value { get; }
+        string Caption { get; set; }     
+        decimal Value { get; set; }
 	}
 }

@@ -11,6 +11,8 @@ namespace DRADEVO.Entities
 
         public Guid IdBalanza { get; set; }
 
+        public int NumeroBalanza { get; set; }
+
         public TipoDocumento Tipo { get; set; }
 
         private decimal importe;

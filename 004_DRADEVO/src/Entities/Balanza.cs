@@ -11,6 +11,14 @@ namespace DRADEVO.Entities
     [DataContract]
     public class Balanza : DRADEVO.Base.Entidad
     {
+        /// <summary>
+        /// Valores de TipoConexion (los de Terminal): una balanza cliente es un terminal en red.
+        /// </summary>
+        public enum enumTipoConexion
+        {
+            TerminalEnRed = Terminal.CLIENTE_RED
+        }
+
         [DataMember]
         public Guid IdBalanza { get; set; }
 
@@ -54,9 +62,9 @@ namespace DRADEVO.Entities
             {
                 switch (TipoConexion)
                 {
-                    case 0:
+                    case Terminal.SERVIDOR_RED:
                         return Strings.Get("sServidorRed");
-                    case 1:
+                    case Terminal.CLIENTE_RED:
                         return Strings.Get("sClienteRed");
                     default:
                         return Strings.Get("sSinConexionRed");

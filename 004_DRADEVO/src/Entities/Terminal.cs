@@ -10,6 +10,19 @@ namespace DRADEVO.Entities
     [DataContract]
     public class Terminal : DRADEVO.Base.Entidad
     {
+        // Valores de TipoConexion.
+        public const short SERVIDOR_RED = 0;
+        public const short CLIENTE_RED = 1;
+        public const short SIN_CONEXION = 2;
+
+        /// <summary>
+        /// Copia de los valores, para comparar después con la configuración editada.
+        /// </summary>
+        public Terminal Clone()
+        {
+            return (Terminal)this.MemberwiseClone();
+        }
+
         [DataMember]
         public Guid IdBalanza { get; set; }
 

@@ -1,3 +1,4 @@
+using System.Windows.Media.Imaging;
 
 namespace DRADEVO.Entities
 {
@@ -19,6 +20,23 @@ namespace DRADEVO.Entities
                     imagen = value;
                     IsModified = true;
                     SendPropertyChanged("Imagen");
+                }
+            }
+        }
+
+        private BitmapImage bitmapImage;
+        /// <summary>
+        /// Imagen ya decodificada para mostrarla; la asigna quien carga los usuarios.
+        /// </summary>
+        public BitmapImage BitmapImage
+        {
+            get { return bitmapImage; }
+            set
+            {
+                if (bitmapImage != value)
+                {
+                    bitmapImage = value;
+                    SendPropertyChanged("BitmapImage");
                 }
             }
         }

@@ -170,7 +170,7 @@ namespace DRADEVO.Base.Informes
             return fila;
         }
 
-        public FormatoFila AddFila(string texto, TextAlignment alignment, enumEstiloCampo estilo)
+        public FormatoFila AddFila(string texto, TextAlignment alignment = TextAlignment.Left, enumEstiloCampo estilo = enumEstiloCampo.Normal)
         {
             FormatoFila fila = new FormatoFila();
             fila.AddCampo(texto, alignment, estilo);

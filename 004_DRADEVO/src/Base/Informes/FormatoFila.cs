@@ -32,7 +32,7 @@ namespace DRADEVO.Base.Informes
             Inicializar(new List<FormatoCampo>());
         }
 
-        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext)
+        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext = null)
         {
             Inicializar(campos);
             // Set after Inicializar, because the DataContext setter pushes the context into the
