@@ -320,7 +320,7 @@ namespace DRADEVO.Controls
         /// The source's contents changed, so every cached page and every in-flight request is
         /// discarded, and the view restarts at page 0.
         /// </summary>
-        public void SourceChanged(object sender, SourceChangedEventArgs e)
+        public void SourceChanged(object sender, DRADEVO.Base.SourceChangedEventArgs e)
         {
             //establece el idPeticionesValidas como el siguiente que se usará por si se envian peticiones anteriores
             this.idPeticionesValidas = this.idPeticion + 1;

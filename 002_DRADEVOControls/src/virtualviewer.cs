@@ -165,7 +165,7 @@ namespace DRADEVO.Controls
         /// first line, CreatedNew to the page holding the new record, Loaded to the page holding
         /// Current. Other actions keep the current view and only refresh the selection.
         /// </summary>
-        private void SourceChanged(object sender, SourceChangedEventArgs e)
+        private void SourceChanged(object sender, DRADEVO.Base.SourceChangedEventArgs e)
         {
             // Problemas con cambios de origen de datos mientras se cargan los datos.
             idPeticionesValidas = idPeticion + 1;
