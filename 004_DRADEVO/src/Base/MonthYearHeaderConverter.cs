@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
-using DRADEVO.Recursos.Strings;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Base
 {

@@ -32,7 +32,7 @@ namespace DRADEVO.Base.Informes
             Inicializar(new List<FormatoCampo>());
         }
 
-        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext)
+        public FormatoFila(IEnumerable<FormatoCampo> campos, object dataContext = null)
         {
             Inicializar(campos);
             // Set after Inicializar, because the DataContext setter pushes the context into the
@@ -163,7 +163,7 @@ namespace DRADEVO.Base.Informes
                     string barcodeValue = "";
                     if (paramsBarrasBarras.Documento != null)
                     {
-                        IDataServiceEtiqueta dataBarras = Container.Instance.Get<IDataServiceEtiqueta>();
+                        IDataServiceEtiqueta dataBarras = Base.Container.Instance.Get<IDataServiceEtiqueta>();
                         barcodeValue = dataBarras.GetDatosCodigoBarras(paramsBarrasBarras.Documento, paramsBarrasBarras.CodigoBarras, paramsBarrasBarras.IsOnline);
                     }
                     if (string.IsNullOrEmpty(barcodeValue))
