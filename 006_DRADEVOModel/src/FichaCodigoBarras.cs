@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 
 using DRADEVO.Base;
+
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Model

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Model

@@ -98,7 +98,6 @@ namespace DRADEVO.Model
                     pieza.IdMoneda = moneda.IdMoneda;
                     pieza.Importe = Dec(rowPieza, "Importe");
                     pieza.Posicion = Int(rowPieza, "Posicion");
-                    pieza.Descripcion = Str(rowPieza, "Descripcion");
                     moneda.Piezas.Add(pieza);
                 }
                 monedas.Add(moneda);
@@ -129,7 +128,6 @@ namespace DRADEVO.Model
                 impuesto.IdTipoImpuesto1 = Int(row, "IdTipoImpuesto1");
                 impuesto.IdTipoImpuesto2 = Int(row, "IdTipoImpuesto2");
                 impuesto.IdTipoImpuesto3 = Int(row, "IdTipoImpuesto3");
-                impuesto.NumeroTiposImpuesto = (short)Int(row, "NumeroTiposImpuesto");
                 impuesto.TipoImpuesto1 = GetTipo(tipos, impuesto.IdTipoImpuesto1);
                 impuesto.TipoImpuesto2 = GetTipo(tipos, impuesto.IdTipoImpuesto2);
                 impuesto.TipoImpuesto3 = GetTipo(tipos, impuesto.IdTipoImpuesto3);

@@ -1,5 +1,6 @@
 using DRADEVO.Entities;
 using System;
+using DRADEVO.Base;
 
 namespace DRADEVO.Model
 {

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using DRADEVO.Recursos;
 using DRADEVO.Entities;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 
 namespace DRADEVO.Model
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using System.Windows;
 using System.Configuration;

@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Recursos;
 using DRADEVO.Entities;
 using System;

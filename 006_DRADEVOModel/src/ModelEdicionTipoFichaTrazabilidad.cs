@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 using System.ComponentModel;

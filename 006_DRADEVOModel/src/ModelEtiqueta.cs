@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using System.ComponentModel;
 using System.Windows.Data;

@@ -4,6 +4,7 @@ using System.Windows;
 using System.ComponentModel;
 using System.Threading;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using System.Windows.Threading;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading;
 using EPELSA;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Model

@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using System;
 using System.Collections.Generic;
