@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using DRADEVO.Base;
+using DRADEVO.Entities;
+using DRADEVO.Model;
+using Xunit;
+
+namespace ScalePos.Tests.Model
+{
+    [Collection("Container")]
+    public class ModelVentaTests
+    {
+        private class DocumentoVenta : ModelDocumento { }
+
+        private static readonly TipoImpuesto Iva21 = new TipoImpuesto { IdTipoImpuesto = 1, Porcentaje = 21 };
+        private static readonly TipoImpuesto Iva10 = new TipoImpuesto { IdTipoImpuesto = 2, Porcentaje = 10 };
+        private static readonly Moneda Euro = new Moneda { IdMoneda = 1, Decimales = 2 };
+
+        public ModelVentaTests()
+        {
+            Container.Instance.UnRegisterAll();
+            var sistema = new Fake<IDataServiceSistema>()
+                .On("GetSistema", a => new Sistema { ImpuestosIncluidos = true, IdImpuestoDefecto = 1 })
+                .On("GetMonedaSistema", a => Euro);
+            var impuestos = new Fake<IDataServiceImpuesto>()
+                .On("GetPrimerTipoImpuesto", a => (int)a[0] == 1 ? Iva21 : Iva10)
+                .On("GetImpuestos", a => new List<Impuesto> {
+                    new Impuesto { IdImpuesto = 1, IdTipoImpuesto1 = 1, TipoImpuesto1 = Iva21 },
+                    new Impuesto { IdImpuesto = 2, IdTipoImpuesto1 = 2, TipoImpuesto1 = Iva10 } });
+            Container.Instance.RegisterInstance<IDataServiceSistema>(sistema.Object);
+            Container.Instance.RegisterInstance<IDataServiceImpuesto>(impuestos.Object);
+        }
+
+        [Fact]
+        public void WeighedAndUnitItemsArePricedTotalledAndTheirTaxesSummed()
+        {
+            var model = new DocumentoVenta();
+            var documento = new Documento { ImpuestosIncluidos = true, Moneda = Euro };
+            var pesada = new LineaDocumento { IsVentaPorPeso = true, Peso = 1.250m, Unidades = 1, Precio = 2.99m, IdImpuesto = 2 };
+            var unidades = new LineaDocumento { IsVentaPorPeso = false, Unidades = 3, Precio = 1.50m, IdImpuesto = 1 };
+            documento.Lineas.Add(pesada);
+            documento.Lineas.Add(unidades);
+
+            model.CalcularImportesLinea(pesada);
+            model.CalcularImportesLinea(unidades);
+            model.CalcularImportesTotal(documento);
+
+            Assert.Equal(3.74m, pesada.ImporteConImpuestos);     // 1.250 kg x 2.99 = 3.7375
+            Assert.Equal(3.40m, pesada.Importe);                 // less 10%: 0.34
+            Assert.Equal(4.50m, unidades.ImporteConImpuestos);
+            Assert.Equal(3.72m, unidades.Importe);               // less 21%: 0.78
+            Assert.Equal(8.24m, documento.TotalNeto);
+            Assert.Equal(1.12m, documento.TotalImpuestos);
+            Assert.Equal(7.12m, documento.TotalBruto);
+            Assert.Equal(new[] { 0.34m, 0.78m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.Importe));
+            Assert.Equal(new[] { 3.40m, 3.72m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.BaseImponible));
+        }
+    }
+}
