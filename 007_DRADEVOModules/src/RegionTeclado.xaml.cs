@@ -86,14 +86,14 @@ namespace DRADEVO.Modules
                 // typed.
                 if (e.Key == System.Windows.Input.Key.Clear)
                 { 
-                    SendNotificacionTeclado(TipoNotificacionTeclado.CLEAR);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Clear);
                 }
                 else
                 {
                     // Text is assigned before the notification is sent because
                     // SendNotificacionTeclado reads Text into the event args.
                     Text = e.TextoPulsado;
-                    SendNotificacionTeclado(TipoNotificacionTeclado.TECLA_NUMERICA);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.TextoCambiado);
                 }
             } 
         }
@@ -110,33 +110,33 @@ namespace DRADEVO.Modules
             switch (key)
             {
                 case System.Windows.Input.Key.Return:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.ENTER);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Intro);
                     return true;
 
                 case System.Windows.Input.Key.Escape:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.ESCAPE);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Escape);
                     return true;
 
                 case System.Windows.Input.Key.OemPlus:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.PLUS);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Mas);
                     return true;
 
                 case System.Windows.Input.Key.OemMinus:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.MINUS);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Menos);
                     return true;
 
                  case System.Windows.Input.Key.Multiply:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.PAGE);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Precio);
                     return true;
 
                 // Back and Delete are treated as the same key and both send DEL.
                 case System.Windows.Input.Key.Back:
                 case System.Windows.Input.Key.Delete:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.DEL);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Delete);
                     return true;
 
                 case System.Windows.Input.Key.F7:
-                    SendNotificacionTeclado(TipoNotificacionTeclado.F7);
+                    SendNotificacionTeclado(TipoNotificacionTeclado.Fix);
                     return true;
             }
             return false;           

@@ -198,7 +198,7 @@ namespace DRADEVO.Modules.Venta
             ticksEdition = DateTime.Now.Ticks;
             switch (args.TipoNotificacion)
             {
-                case DRADEVOBase.TipoNotificacionTeclado.char_input:
+                case DRADEVOBase.TipoNotificacionTeclado.TextoCambiado:
                     #region Ingreso un caracter
                     if (!HelperString.IsNumeric(args.Text))
                     {
@@ -230,7 +230,7 @@ namespace DRADEVO.Modules.Venta
 
                     #endregion
                     break;
-                case DRADEVOBase.TipoNotificacionTeclado.clear:
+                case DRADEVOBase.TipoNotificacionTeclado.Clear:
                     #region Ingreso borrado
                     // Clear empties the text and first sends the current field as 0, for price or
                     // units if one is selected, then sends the separate clear event.
@@ -239,7 +239,7 @@ namespace DRADEVO.Modules.Venta
                     SendClear();
                     #endregion
                     break;
-                case DRADEVOBase.TipoNotificacionTeclado.backspace:
+                case DRADEVOBase.TipoNotificacionTeclado.Delete:
                     #region Ingreso un borrado
                     if (editType != DisplayEditType.None)
                     {
@@ -251,7 +251,7 @@ namespace DRADEVO.Modules.Venta
                     SendChanges();
                     #endregion
                     break;
-                case DRADEVOBase.TipoNotificacionTeclado.price_selected:
+                case DRADEVOBase.TipoNotificacionTeclado.Precio:
                     #region Ingreso precio
                     // Selecting price from the keypad is ignored when price changes are disabled.
                     // A display click on the price selects it regardless, see
@@ -262,27 +262,15 @@ namespace DRADEVO.Modules.Venta
                     }
                     #endregion
                     break;
-                case DRADEVOBase.TipoNotificacionTeclado.units_selected:
-                    #region Unidades unidades
-                    SelectWeightInDisplay();
-                    #endregion
-                    break;
-                case DRADEVOBase.TipoNotificacionTeclado.unitssign_changed:
-                    #region Ingreso cambio signo
-                    SendSignChanged();
-                    #endregion
-                    break;
-                case DRADEVOBase.TipoNotificacionTeclado.fix:
+                case DRADEVOBase.TipoNotificacionTeclado.Fix:
                     #region Ingreso fijar
                     SendFix();
                     #endregion
                     break;
-                // Totals and arithmetic keys are accepted but do nothing here apart from
+                // Arithmetic keys are accepted but do nothing here apart from
                 // refreshing the idle timestamp above.
-                case DRADEVOBase.TipoNotificacionTeclado.add:
-                case DRADEVOBase.TipoNotificacionTeclado.sub:
-                case DRADEVOBase.TipoNotificacionTeclado.subtotal:
-                case DRADEVOBase.TipoNotificacionTeclado.total:
+                case DRADEVOBase.TipoNotificacionTeclado.Mas:
+                case DRADEVOBase.TipoNotificacionTeclado.Menos:
                     break;
             }
         }

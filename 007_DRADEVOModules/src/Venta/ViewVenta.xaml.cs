@@ -299,10 +299,10 @@ namespace DRADEVO.Modules.Venta
 
             // Si es un evento de entrada de numero o si estamos en modo edicion de precio gestionamos la entrada por los valores del display
             // Si es la edicin de unidades disponibles gestionaremos la entrada por el display
-            if (e.TipoNotificacion == TipoNotificacionTeclado.Numeros ||
-                e.TipoNotificacion == TipoNotificacionTeclado.ComandoSustituirPrecio ||
-                e.TipoNotificacion == TipoNotificacionTeclado.ComandoFijarArticulo ||
-                e.TipoNotificacion == TipoNotificacionTeclado.ComandoConfirmarLecturaCodigoManual ||
+            if (e.TipoNotificacion == TipoNotificacionTeclado.TextoCambiado ||
+                e.TipoNotificacion == TipoNotificacionTeclado.Precio ||
+                e.TipoNotificacion == TipoNotificacionTeclado.Fix ||
+                e.TipoNotificacion == TipoNotificacionTeclado.Intro ||
                 this.ControllerDisplay.TipoEdicion == DisplayEditType.Units)
             {
                 this.ControllerDisplay.HandleKeyboardInput(e);
@@ -314,12 +314,12 @@ namespace DRADEVO.Modules.Venta
                 this.ControllerDisplay.HandleKeyboardInput(e);
                 return;
             }            
-            else if (this.RegionToolBarVenta.IsPLUEnabled && e.TipoNotificacion == TipoNotificacionTeclado.Texto)
+            else if (this.RegionToolBarVenta.IsPLUEnabled && e.TipoNotificacion == TipoNotificacionTeclado.Referencia)
             {
                 this.RegionPopupBusquedaPLU.SetBusquedaPLU(e.Text);
                 this.LayoutVenta.ShowRegion(TipoRegionVenta.RegionPopupBusquedaPLU);
             }
-            else if (this.RegionToolBarVenta.IsCodigoEnabled && e.TipoNotificacion == TipoNotificacionTeclado.Texto)
+            else if (this.RegionToolBarVenta.IsCodigoEnabled && e.TipoNotificacion == TipoNotificacionTeclado.Referencia)
             {
                 this.RegionPopupBusquedaPLU.SetBusquedaCodigo(e.Text);
                 this.LayoutVenta.ShowRegion(TipoRegionVenta.RegionPopupBusquedaPLU);
