@@ -52,11 +52,11 @@ namespace DRADEVO.Modules.Venta
             // Clear first so calling Initialize again with other permissions rebuilds the list
             // instead of adding duplicates.
             Clear();
-            if (permisos.GetPermiso(DRADEVO.Model.Enumerados.EnumModulos.PermisoDescuentoTotalTicket))
+            if (permisos.GetPermiso(DRADEVO.Model.ModelPermisosSubTotal.AplicarDescuentoTotal))
             {
                 AddComando(CMD_DESCUENTOTOTAL);
             }
-            if (permisos.GetPermiso(DRADEVO.Model.Enumerados.EnumModulos.PermisoCambiarTarifa))
+            if (permisos.GetPermiso(DRADEVO.Model.ModelPermisosSubTotal.CambiarTarifa))
             {
                 AddComando(CMD_TARIFA);
             }
