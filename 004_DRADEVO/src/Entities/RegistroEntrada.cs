@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using DRADEVO.Base;
-using DRADEVO.Recursos.Strings;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>
