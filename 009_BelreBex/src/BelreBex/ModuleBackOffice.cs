@@ -42,17 +42,17 @@ namespace BelreBex
         {
             switch ((OpcionMenuBackupOffice)e.Result)
             {
-                case OpcionMenuBackupOffice.CONFIGURACION:
+                case OpcionMenuBackupOffice.EjecutarModuloConfiguracion:
                     Close(TypeModule.Configuracion);
                     break;
-                case OpcionMenuBackupOffice.ESTADISTICAS:
+                case OpcionMenuBackupOffice.EjecutarModuloEstadistica:
                     Close(TypeModule.Estadistica);
                     break;
-                case OpcionMenuBackupOffice.CONSULTAVENTAS:
+                case OpcionMenuBackupOffice.EjecutarModuloConsultaVentas:
                     Close(TypeModule.ConsultaVentas);
                     break;
                 // Exit maps to TypeModule.None rather than to another module.
-                case OpcionMenuBackupOffice.SALIR:
+                case OpcionMenuBackupOffice.SalirAplicacion:
                     Close(TypeModule.None);
                     break;
             }

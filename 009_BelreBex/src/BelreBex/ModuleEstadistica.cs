@@ -3,7 +3,6 @@ using DRADEVO.Controls;
 using DRADEVO.Base;
 using DRADEVO.Modules.Estadistica;
 using DRADEVO.DataService;
-using DRADEVO.BackOffice;
 
 
 namespace BelreBex

@@ -11,7 +11,6 @@ using DRADEVO.Modules.ConsultaVentas;
 using DRADEVO.Modules.Estadistica;
 using DRADEVO.Modules.ControlPresencia;
 using DRADEVO.Modules.Arqueo;
-using DRADEVO.BackOffice;
 
 
 namespace BelreBex
@@ -69,7 +68,7 @@ namespace BelreBex
 
             switch (result)
             {
-                case ResultTestSistema.TestCompleto:
+                case ResultTestSistema.Ok:
 
                     // Back-office mode opens the replication server. Sales mode instead uses
                     // Replication, restarted in ExecuteModuleVenta.
@@ -83,20 +82,20 @@ namespace BelreBex
 
                     break;
 
-                case ResultTestSistema.LicenciaInvalida:
+                case ResultTestSistema.LicenseInvalid:
                     // After activation, licencia_OnClosed runs the system check again.
                     ExecuteModuleLicencia();
                     break;
 
-                case ResultTestSistema.Cliente:
-                case ResultTestSistema.BaseDatos:
-                case ResultTestSistema.Impresora:
+                case ResultTestSistema.SharedConnectionInvalid:
+                case ResultTestSistema.DatabaseNotConfigured:
+                case ResultTestSistema.LocalConnectionInvalid:
                     // These failures lead to installation. A true installation result reruns the
                     // check, and anything else shuts down.
                     ExecuteModuleInstalacion();
                     break;
 
-                case ResultTestSistema.PeticionUsuario:
+                case ResultTestSistema.UnknownError:
                     Application.Current.Shutdown();
                     break;                
             }
@@ -147,27 +146,27 @@ namespace BelreBex
 
             switch (modo)
             {
-                case MotivoCierreVenta.Configuracion:
+                case MotivoCierreVenta.IrConfiguracion:
                     ExecuteModuleConfiguracion();
                     break;
 
-                case MotivoCierreVenta.ConsultaVentas:
+                case MotivoCierreVenta.IrConsultaVentas:
                     ExecuteModuleConsultaVentas();
                     break;
 
-                case MotivoCierreVenta.Estadistica:
+                case MotivoCierreVenta.IrEstadistica:
                     ExecuteModuleEstadistica();
                     break;
 
-                case MotivoCierreVenta.ControlPresencia:
+                case MotivoCierreVenta.IrControlPresencia:
                     ExecuteModuleControlPresencia();
                     break;
 
-                case MotivoCierreVenta.Arqueo:
+                case MotivoCierreVenta.IrArqueo:
                     ExecuteModuleArqueo();
                     break;
 
-                case MotivoCierreVenta.Remoto:
+                case MotivoCierreVenta.SalirPrograma:
                     Application.Current.Shutdown();
                     break;
             }
