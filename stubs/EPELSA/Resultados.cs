@@ -6,12 +6,13 @@ using System.Globalization;
 namespace EPELSA
 {
     /// <summary>
-    /// Result of a scale function: Ok, or the error the scale gave.
+    /// Result of a scale function: Ok unless the scale gave an error.
     /// </summary>
     public class ResultFunction
     {
         public ResultFunction()
         {
+            this.Ok = true;
         }
 
         public ResultFunction(TypeScaleError error)
@@ -50,7 +51,6 @@ namespace EPELSA
         /// </summary>
         public TareResult(decimal tare)
         {
-            this.Ok = true;
             this.Tare = tare;
             this.ExistsTare = tare != 0;
         }
@@ -174,7 +174,6 @@ namespace EPELSA
                     numero = numero / (decimal)Math.Pow(10, decimalPoint);
                 this.Totals[nombre] = numero;
             }
-            this.Ok = true;
         }
 
         public Dictionary<string, decimal> Totals { get; private set; }
@@ -230,7 +229,6 @@ namespace EPELSA
     {
         public DisplayInfo()
         {
-            this.Ok = true;
             this.IsEnabled = true;
             this.IsConnected = true;
             this.Flags = new DisplayFlags();
