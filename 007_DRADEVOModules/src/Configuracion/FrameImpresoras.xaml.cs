@@ -43,7 +43,7 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         private Int16 tabSelected = 1;
         private TipoImpresora tipoImpresora;
-        private VALTARA.Configuration configuracion;
+        private EPELSA.Configuration configuracion;
         /// <summary>
         /// Set only when a printer name is picked; it controls whether the configuration file is
         /// saved and backed up. Per-printer parameter changes are tracked separately by each
@@ -85,7 +85,7 @@ namespace DRADEVO.Modules.Configuracion
             ListBoxValoresContraste.ItemsSource = menu;
 
             //obtenemos la configuración para el puerto de comunicación con la impresora tiquets y la impresora de etiquetas
-            this.configuracion = new VALTARA.Configuration();
+            this.configuracion = new EPELSA.Configuration();
             this.configuracion.Load();
           
             // Must match the tab made current on the next line, so that a contrast pick before any

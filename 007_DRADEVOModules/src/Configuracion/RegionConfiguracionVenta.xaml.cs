@@ -1,16 +1,11 @@
 namespace DRADEVO.Modules.Configuracion
 {
-    using DRADEVO.Recursos.Textos;
-    using Securities;
-    using Model.General;
     using System;
     using System.Windows;
     using System.Windows.Controls;
     using Utils;
     using Model;
-    using GUIComponents;
     using Etiquetas;
-    using DRADEVO.Modules.Configuracion.SelectorTiquet;
 
     /// <summary>
     /// Interaction logic for RegionConfiguracionVenta.xaml
