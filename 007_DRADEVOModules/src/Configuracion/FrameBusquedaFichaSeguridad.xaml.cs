@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using DRADEVO.Controls.Keys;
 using DRADEVO.Entities;
 using DRADEVO.Model;
 using DRADEVO.Utils;

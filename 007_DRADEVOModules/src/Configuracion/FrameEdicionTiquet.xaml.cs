@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
-using DRADEVO.Model.Base;
-using DRADEVO.Model.Base.Entities;
 using DRADEVO.Recursos;
 using DRADEVO.Controls;
 

@@ -7,7 +7,6 @@ using DRADEVO.Base;
 using DRADEVO.Controls;
 using DRADEVO.Base.Dispositivos;
 using DRADEVO.Recursos;
-using DRADEVO.Base.Utilidades;
 
 namespace DRADEVO.Modules.Configuracion
 {

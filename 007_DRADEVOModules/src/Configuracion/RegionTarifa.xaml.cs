@@ -10,7 +10,6 @@ using DRADEVO.Entities;
 using DRADEVO.Controls;
 using DRADEVO.Utils;
 using DRADEVO.Recursos;
-using DRADEVO.Utils.Wrappers;
 
 namespace DRADEVO.Modules.Configuracion
 {

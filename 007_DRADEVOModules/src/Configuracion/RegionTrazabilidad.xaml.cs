@@ -1,14 +1,10 @@
 using System;
 using DRADEVO.Base;
-using DRADEVO.Controls.Form;
 using DRADEVO.Entities;
 using DRADEVO.Model;
-using DRADEVO.Utils.Extensions;
 using System.Windows.Controls;
 using System.Windows;
-using DRADEVO.Resources;
 using DRADEVO.Modules.Configuracion;
-using DRADEVO.Utils.Printer;
 
 namespace DRADEVO.Modules.Configuracion
 {

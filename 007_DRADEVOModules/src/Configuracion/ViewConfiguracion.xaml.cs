@@ -6,10 +6,8 @@ namespace DRADEVO.Modules.Configuracion
     using System.Windows.Controls;
     using DRADEVO.Base;
     using DRADEVO.Model;
-    using DRADEVO.Model.Models;
     using DRADEVO.Controls;
     using DRADEVO.Recursos;
-    using DRADEVO.Model.Containers;
 
     public partial class ViewConfiguracion : UserControl, IViewConfiguracion, IRegion
     {

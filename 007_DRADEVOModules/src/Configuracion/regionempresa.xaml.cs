@@ -1,5 +1,4 @@
 using DRADEVO.Base;
-using DRADEVO.Controls.SplashScreen;
 using DRADEVO.Model;
 using System;
 using System.Collections.Generic;
