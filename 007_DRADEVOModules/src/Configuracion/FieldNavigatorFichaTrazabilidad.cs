@@ -26,9 +26,9 @@ namespace DRADEVO.Modules.Configuracion
             // The listed fields are fixed, so moving past the last row must not add a record.
             base.CanCreateNewRecord = false;
 
-            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_VALOR_NUMERICO, TypeControl.TEXTBOX);
-            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_VALOR_TEXTO, TypeControl.TEXTBOX);
-            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_FILTRO_LOOKUP, TypeControl.TEXTBOX);             
+            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_VALOR_NUMERICO, TypeControl.TextBox);
+            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_VALOR_TEXTO, TypeControl.TextBox);
+            base.AddField("", FieldNavigatorFichaTrazabilidad.TEXT_BOX_FILTRO_LOOKUP, TypeControl.TextBox);             
         }
 
         public override FieldNavigationAction GetActionFromKey(object currentItem,
@@ -36,9 +36,9 @@ namespace DRADEVO.Modules.Configuracion
                                                                Key key,
                                                                bool isLastItem)
         {
-            // The default is Finish, kept on the last row for Return/Down, on the first row for
+            // The default is ConfirmEdition, kept on the last row for Return/Down, on the first row for
             // Up, and for any other key.
-            FieldNavigationAction action = new FieldNavigationAction(FieldNavigationAction.TypeAction.Finish, field);
+            FieldNavigationAction action = new FieldNavigationAction(FieldNavigationAction.TypeAction.ConfirmEdition, field);
 
             // The current row's position is needed to fetch the neighbour whose type decides the
             // target text box.
@@ -51,14 +51,14 @@ namespace DRADEVO.Modules.Configuracion
                 case Key.Down:
                     if (!isLastItem)
                     {
-                        action.Action = FieldNavigationAction.TypeAction.MoveNext;
+                        action.Action = FieldNavigationAction.TypeAction.EditNextRegister;
                         siguienteCampo = this.sourceCampos.GetElementAt(numeroregistroActual + 1);
                     }
                     break;
                 case Key.Up:
                     if (numeroregistroActual != 0)
                     {
-                        action.Action = FieldNavigationAction.TypeAction.MovePrevious;
+                        action.Action = FieldNavigationAction.TypeAction.EditPreviousRegister;
                         siguienteCampo = this.sourceCampos.GetElementAt(numeroregistroActual - 1);
                     }
                     break;                

@@ -21,7 +21,7 @@ namespace DRADEVO.Modules.Configuracion
             // Only existing exchange rates can be edited; the navigator never adds rows. The
             // single field is the tBoxCotizacion text box inside each item style.
             viewerCotizaciones.FieldNavigator.CanCreateNewRecord = false;
-            viewerCotizaciones.FieldNavigator.AddField("", "tBoxCotizacion", TypeControl.Text);
+            viewerCotizaciones.FieldNavigator.AddField("", "tBoxCotizacion", TypeControl.TextBox);
             viewerCotizaciones.FieldNavigator.OnEditionFinished += FieldNavigator_OnEditionFinished;
             viewerCotizaciones.OnKeyPressed += viewerCotizaciones_OnKeyPressed;
         }

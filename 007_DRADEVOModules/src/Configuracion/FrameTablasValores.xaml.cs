@@ -31,8 +31,8 @@ namespace DRADEVO.Modules.Configuracion
             this.Loaded += new RoutedEventHandler(FrameTablasValores_Loaded);
             // The field names registered here are the ones FieldNavigator_OnButtonClick switches
             // on; renaming one here means renaming it there too.
-            this.viewerValores.FieldNavigator.AddField("PanelFieldValor", "tBoxValor", TypeControl.Textbox);
-            this.viewerValores.FieldNavigator.AddField("PanelFieldComentario", "tBoxComentario", TypeControl.Textbox);
+            this.viewerValores.FieldNavigator.AddField("PanelFieldValor", "tBoxValor", TypeControl.TextBox);
+            this.viewerValores.FieldNavigator.AddField("PanelFieldComentario", "tBoxComentario", TypeControl.TextBox);
             this.viewerValores.FieldNavigator.AddField("PanelFieldBorrarValor", "btBorrarValor", TypeControl.Button);
 
             this.viewerTablas.ItemSelelected += new ItemSelectedEventHandler(viewerTablas_ItemSelelected);

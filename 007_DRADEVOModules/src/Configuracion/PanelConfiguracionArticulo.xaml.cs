@@ -26,10 +26,10 @@ namespace DRADEVO.Modules.Configuracion
         public PanelConfiguracionArticulo()
         {
             InitializeComponent();
-            listBoxCodigosBarra.FieldNavigator.AddField("PanelFieldCodigo", "tBoxCodigo", TypeControl.Text);
+            listBoxCodigosBarra.FieldNavigator.AddField("PanelFieldCodigo", "tBoxCodigo", TypeControl.TextBox);
             listBoxCodigosBarra.FieldNavigator.OnNewRecord += new EventHandler<CreateNewRecordRequieredEventArgs>(FieldNavigatorCodigoBarra_OnNewRecord);
             listBoxCodigosBarra.FieldNavigator.OnEditionFinished += new EventHandler<FieldEditionFinishedEventArgs>(FieldNavigatorCodigoBarra_OnEditionFinished);
-            listBoxReferencias.FieldNavigator.AddField("PanelFieldReferencia", "tBoxReferencia", TypeControl.Text);
+            listBoxReferencias.FieldNavigator.AddField("PanelFieldReferencia", "tBoxReferencia", TypeControl.TextBox);
             // References can only be edited, so the navigator must not create a new row when
             // moving past the last one; barcodes can.
             listBoxReferencias.FieldNavigator.CanCreateNewRecord = false;

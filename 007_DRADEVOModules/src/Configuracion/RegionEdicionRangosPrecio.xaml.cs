@@ -230,7 +230,7 @@ namespace DRADEVO.Modules.Configuracion
             // Moving past the last row may request a new record, which the region turns into
             // committing the maximum-units edit.
             CanCreateNewRecord = true;
-            AddField("PanelFieldMaximoUnidades", TEXTBOX_UNIDADES_MAXIMO, TypeControl.Text);
+            AddField("PanelFieldMaximoUnidades", TEXTBOX_UNIDADES_MAXIMO, TypeControl.TextBox);
             AddField("", BUTTON_ADD_RANGO, TypeControl.Button);
             AddField("", BUTTON_BORRAR_RANGO, TypeControl.Button);
         }

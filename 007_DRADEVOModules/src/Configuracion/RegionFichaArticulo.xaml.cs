@@ -145,7 +145,7 @@ namespace DRADEVO.Modules.Configuracion
             this.frameSelectorImpuesto.OnImpuestoSelected += new EventHandler<ImpuestoSelectedEventArgs>(frameSelectorImpuesto_OnImpuestoSelected);
             
             // listbox de las descripciones extendidas
-            listBoxDescripcionExtendida.FieldNavigator.AddField("PanelFieldDescripcion", "tBoxDescripcion", TypeControl.Text);
+            listBoxDescripcionExtendida.FieldNavigator.AddField("PanelFieldDescripcion", "tBoxDescripcion", TypeControl.TextBox);
             listBoxDescripcionExtendida.FieldNavigator.AddField("PanelFieldBorrarDescripcion", "btBorrarLinea", TypeControl.Button);
             listBoxDescripcionExtendida.FieldNavigator.OnNewRecord += new EventHandler<CreateNewRecordRequieredEventArgs>(FieldNavigatorDescripcionExtendida_OnNewRecord);
             listBoxDescripcionExtendida.FieldNavigator.OnButtonClick += new EventHandler<FieldClickedEventArgs>(FieldNavigatorDescripcionExtendida_OnButtonClick);

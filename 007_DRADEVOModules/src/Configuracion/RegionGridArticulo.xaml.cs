@@ -41,11 +41,11 @@ namespace DRADEVO.Modules.Configuracion
 
 
             #region FieldNavigator
-            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldCodigo", "tBoxCodigo", TypeControl.Numeric);
+            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldCodigo", "tBoxCodigo", TypeControl.TextBox);
  
-            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldDescripcion", "tBoxDescripcion", TypeControl.Alpha);
-            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldCodigoBarras", "tBoxCodigoBarras", TypeControl.Numeric);
-            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldPrecio", "tBoxPrecio", TypeControl.Numeric);
+            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldDescripcion", "tBoxDescripcion", TypeControl.TextBox);
+            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldCodigoBarras", "tBoxCodigoBarras", TypeControl.TextBox);
+            viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldPrecio", "tBoxPrecio", TypeControl.TextBox);
             viewerEntradaRapidaArticulo.FieldNavigator.AddField("PanelFieldBorrarArticulo", "btBorrarArticulo", TypeControl.Button);
             viewerEntradaRapidaArticulo.FieldNavigator.OnNewRecord += new EventHandler<CreateNewRecordRequieredEventArgs>(FieldNavigator_OnNewRecord);
             viewerEntradaRapidaArticulo.FieldNavigator.OnButtonClick += new EventHandler<FieldClickedEventArgs>(FieldNavigator_OnButtonClick);

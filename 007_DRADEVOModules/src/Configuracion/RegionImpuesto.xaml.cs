@@ -57,8 +57,8 @@ namespace DRADEVO.Modules.Configuracion
             // Also runs on every load, because the field is focused again after Inicializar.
             this.Loaded += (sender, e) => viewerImpuesto.SetFocusToField("tBoxDescripcion");
 
-            this.viewerImpuesto.FieldNavigator.AddField("PanelDescripcion", "tBoxDescripcion", TypeControl.Textbox);
-            this.viewerImpuesto.FieldNavigator.AddField("PanelPorcentaje", "tBoxPorcentaje", TypeControl.Textbox);
+            this.viewerImpuesto.FieldNavigator.AddField("PanelDescripcion", "tBoxDescripcion", TypeControl.TextBox);
+            this.viewerImpuesto.FieldNavigator.AddField("PanelPorcentaje", "tBoxPorcentaje", TypeControl.TextBox);
             this.viewerImpuesto.FieldNavigator.AddField("PanelBorrarImpuesto", "btBorrarImpuesto", TypeControl.Button);
             // The navigator raises this when moving past the last row, so a new record is added
             // and shown as in the button handler.

@@ -503,9 +503,9 @@ namespace DRADEVO.Modules.Configuracion
             //Item actual
             this.CanCreateNewRecord = false;
             //Paneles de edicion
-            this.AddField("PanelPrecio", "tBoxPrecioDefecto", TypeControl.TextBoxExtended);
-            this.AddField("PanelPrecioOferta", "tBoxPrecioOferta", TypeControl.TextBoxExtended);
-            this.AddField("PanelBorrarOferta", "btBorrarOferta", TypeControl.Control);
+            this.AddField("PanelPrecio", "tBoxPrecioDefecto", TypeControl.TextBox);
+            this.AddField("PanelPrecioOferta", "tBoxPrecioOferta", TypeControl.TextBox);
+            this.AddField("PanelBorrarOferta", "btBorrarOferta", TypeControl.Button);
         }
 
         /// <summary>
@@ -514,7 +514,7 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         public override FieldNavigationAction GetActionFromKey(object currentItem, string field, Key key, bool isLastItem)
         {
-            FieldNavigationAction action = new FieldNavigationAction(FieldNavigationAction.TypeAction.Nothing, field);
+            FieldNavigationAction action = new FieldNavigationAction(FieldNavigationAction.TypeAction.None, field);
             switch (key)
             {                
                 case (Key.Return):
@@ -525,12 +525,12 @@ namespace DRADEVO.Modules.Configuracion
                                 if (isLastItem)
                                 {
                                     action.Field = field.Equals("tBoxPrecioDefecto") ? "tBoxPrecioOferta" : "tBoxPrecioDefecto";
-                                    action.Action = FieldNavigationAction.TypeAction.GoTo;
+                                    action.Action = FieldNavigationAction.TypeAction.EditField;
                                 }
                                 else
                                 {
                                     action.Field = "tBoxPrecioDefecto";
-                                    action.Action = FieldNavigationAction.TypeAction.Next;
+                                    action.Action = FieldNavigationAction.TypeAction.EditNextRegister;
                                 }
                                 break;
                         }

@@ -33,8 +33,8 @@ namespace DRADEVO.Modules.Configuracion
          datosTipoCampo.Add(Strings.Get("sTablaValores"));
 
          this.AddField("PanelFieldDescripcion", TEXT_BOX_DESCRIPCION, TypeControl.TextBox);
-         this.AddField("PanelFieldTipoCampo", COMBO_BOX_TIPO_CAMPO, TypeControl.ComboBoxViewer, datosTipoCampo);
-         this.AddField("PanelFieldLookUp", COMBO_BOX_LOOK_UP, TypeControl.ComboBoxViewer);
+         this.AddField("PanelFieldTipoCampo", COMBO_BOX_TIPO_CAMPO, TypeControl.ComboBox, datosTipoCampo);
+         this.AddField("PanelFieldLookUp", COMBO_BOX_LOOK_UP, TypeControl.ComboBox);
          this.AddField("PanelFieldBorrarCampo", BOTON_BORRAR_CAMPO, TypeControl.Button);
 
       }
@@ -66,7 +66,7 @@ namespace DRADEVO.Modules.Configuracion
                         Boolean isNuevoRegistroCreado = this.SendOnCreateNewRecordRequiered();
                         if (isNuevoRegistroCreado == true)
                         {
-                           navigationAction.Action = FieldNavigationAction.TypeAction.NewRecordAndMovePreviousFocus;                           
+                           navigationAction.Action = FieldNavigationAction.TypeAction.EditLastRegister;                           
                         }
                         else
                         {
@@ -75,7 +75,7 @@ namespace DRADEVO.Modules.Configuracion
                      }
                      else
                      {
-                        navigationAction.Action = FieldNavigationAction.TypeAction.MoveNextFocus;
+                        navigationAction.Action = FieldNavigationAction.TypeAction.EditNextRegister;
                      }
                   }
                }
@@ -86,7 +86,7 @@ namespace DRADEVO.Modules.Configuracion
                
                break;
             case Key.Up:
-               navigationAction.Action = FieldNavigationAction.TypeAction.MovePreviousFocus;
+               navigationAction.Action = FieldNavigationAction.TypeAction.EditPreviousRegister;
                navigationAction.Field = TEXT_BOX_DESCRIPCION;
                break;
             // Down always moves to the description field of the next row, creating a record past
@@ -98,7 +98,7 @@ namespace DRADEVO.Modules.Configuracion
                   Boolean isNuevoRegistroCreado = this.SendOnCreateNewRecordRequiered();
                   if (isNuevoRegistroCreado == true)
                   {
-                     navigationAction.Action = FieldNavigationAction.TypeAction.NewRecordAndMovePreviousFocus;                                             
+                     navigationAction.Action = FieldNavigationAction.TypeAction.EditLastRegister;                                             
                   }
                   else
                   {
@@ -107,7 +107,7 @@ namespace DRADEVO.Modules.Configuracion
                }
                else
                {
-                  navigationAction.Action = FieldNavigationAction.TypeAction.MoveNextFocus;
+                  navigationAction.Action = FieldNavigationAction.TypeAction.EditNextRegister;
                }
                break;
             // Right and any other key leave the action at its defaults.
