@@ -347,7 +347,7 @@ namespace DRADEVO.Modules.Configuracion
 			}
 		}
 
-		void SourceArticulo_SourceChanged(object sender, SourceChangedEventArgs e)
+		void SourceArticulo_SourceChanged(object sender, DRADEVO.Base.SourceChangedEventArgs e)
 		{
 			RefreshControles();
 		}

@@ -233,7 +233,7 @@ namespace DRADEVO.Modules.Configuracion
             }
         }
 
-        private void SourceArticulo_SourceChanged(object sender, SourceChangedEventArgs e)
+        private void SourceArticulo_SourceChanged(object sender, DRADEVO.Base.SourceChangedEventArgs e)
         {
             RefreshControles();
         }
