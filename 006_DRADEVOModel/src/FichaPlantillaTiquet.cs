@@ -51,7 +51,7 @@ namespace DRADEVO.Model
                 {
                     // For barcode elements ValorTexto must hold a Guid; a non-empty value that is
                     // not one makes the Guid constructor throw.
-                    if (elemento.TipoElemento == (short)TipoElementoTiquet.CodigoBarras && !String.IsNullOrEmpty(elemento.ValorTexto))
+                    if (elemento.TipoElemento == ElementoTiquet.TIPO_CODIGOBARRAS && !String.IsNullOrEmpty(elemento.ValorTexto))
                     {
                         IDataServiceCodigoBarras dataServiceCB = DRADEVO.Base.Container.Instance.Get<IDataServiceCodigoBarras>();
                         ConfigCodigoBarras configCB = dataServiceCB.GetCodigoBarrasById(new Guid(elemento.ValorTexto));

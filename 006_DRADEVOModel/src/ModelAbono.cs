@@ -29,7 +29,7 @@ namespace DRADEVO.Model
             }
             try
             {
-                if (documento.TipoDocumento == (int)eTipoDocumento.TICKET)
+                if (documento.TipoDocumento == (int)TipoDocumento.Tiquet)
                 {
                     if (!documento.ModoTraining)
                     {
@@ -207,7 +207,7 @@ namespace DRADEVO.Model
                 return ResultEditarDocumento.ExisteVentaEsperaUsuario;
             }
 
-            if (documento.TipoDocumento == (int)eTipoDocumento.TICKET)
+            if (documento.TipoDocumento == (int)TipoDocumento.Tiquet)
             {
                 if (!documento.ModoTraining)
                 {

@@ -82,7 +82,7 @@ namespace DRADEVO.Model
             {
                 if (!this.Service.ExistenVentasFinalizadas(fecha))
                 {
-                    this.ViewManager.ShowMessagePopup(Strings.Get("sNoExistenVentasABorrar"), MessageBoxColor.Error);
+                    this.ViewManager.ShowMessagePopup(Strings.Get("sNoExistenVentasABorrar"), 3);
                     return;
                 }
             }
@@ -127,7 +127,7 @@ namespace DRADEVO.Model
                     {
                         string message = Strings.Get("sNoSeHaPodidoBorrarGranTotalGenerico");
 
-                        this.ViewManager.ShowMessagePopup(message, MessageBoxColor.Error);
+                        this.ViewManager.ShowMessagePopup(message, 3);
                     }
                     else
                     {

@@ -222,7 +222,7 @@ namespace DRADEVO.Model
         {
             IDataServiceArticulo service = Container.Instance.Get<IDataServiceArticulo>();
             int? idFamilia = null;
-            if (articulosCambioPrecio != ConjuntoArticulosCambioPrecio.Todos)
+            if (articulosCambioPrecio != ConjuntoArticulosCambioPrecio.Tarifa)
                 idFamilia = familiaArticulos.IdFamilia;
 
             List<Precio> precios = service.GetPreciosFamilia(idFamilia, this.TarifaBase.IdTarifa);

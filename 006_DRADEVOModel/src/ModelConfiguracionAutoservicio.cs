@@ -112,7 +112,7 @@ namespace DRADEVO.Model
                 }
                 else
                 {
-                    ViewManager.ShowMessagePopup(Strings.Get("sArticuloYaExiste"), MessagePopupType.ERROR);
+                    ViewManager.ShowMessagePopup(Strings.Get("sArticuloYaExiste"), 3);
                 }
             }
             catch (Exception ex)

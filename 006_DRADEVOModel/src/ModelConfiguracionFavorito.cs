@@ -131,7 +131,7 @@ namespace DRADEVO.Model
                 }
                 else
                 {
-                    ViewManager.ShowMessagePopup(Strings.Get("sArticuloYaExiste"), MessagePopupType.ErrorBad);
+                    ViewManager.ShowMessagePopup(Strings.Get("sArticuloYaExiste"), 3);
                 }
             }
             catch (Exception ex)

@@ -168,7 +168,7 @@ namespace DRADEVO.Model
 				// accepted.
 				if (registroEntrada.FechaEntrada.CompareTo(fechaSalida) > 0)
 				{
-					this.ViewManager.ShowMessagePopup(Strings.Get("sHoraSalidaDebeSerMasGrandeHoraEntrada"), MessageBoxIcon.Exclamation);
+					this.ViewManager.ShowMessagePopup(Strings.Get("sHoraSalidaDebeSerMasGrandeHoraEntrada"), 3);
 					return;
 				}
 

@@ -168,7 +168,7 @@ namespace DRADEVO.Model
                 // disconnect the networked terminal first.
                 if (modelNetwork.CurrentTerminal != null)
                 {
-                    if (modelNetwork.CurrentTerminal.TipoConexion != (short)TipoConexion.Local)
+                    if (modelNetwork.CurrentTerminal.TipoConexion != (short)TipoConexionRed.NoConectado)
                     {
                         string terminal = modelNetwork.CurrentTerminal.Numero.ToString();
                         string mensaje = String.Format(Strings.Get("sDesconectarBalanzaRed"), terminal);
@@ -235,7 +235,7 @@ namespace DRADEVO.Model
                     {
                         // After a restore the terminal record is forced back to a Local connection
                         // type, since the restored data may carry another value.
-                        t.TipoConexion = (short)TipoConexion.Local;
+                        t.TipoConexion = (short)TipoConexionRed.NoConectado;
                         service.UpdateTerminal(t);
                     }
 

@@ -788,7 +788,7 @@ namespace DRADEVO.Model
             sistema.IdMonedaPrincipal = 0;
             sistema.PermisosVenta = HelperString.FillTextWithCharacter("", "1", 30);
             sistema.PermisosSubTotal = HelperString.FillTextWithCharacter("", "1", 30);
-            sistema.TipoNumeracionTiquets = (short)DRADEVO.Entities.TipoNumeracionTicket.UltimoOperador;
+            sistema.TipoNumeracionTiquets = (short)DRADEVO.Entities.TipoNumeracionTiquets.PorSistema;
 
             IDataServiceSistema dataService = Container.Instance.Get<IDataServiceSistema>();
             dataService.InsertSistema(sistema);

@@ -6,6 +6,7 @@ using System.Windows.Data;
 using System.Threading;
 using System.Windows.Threading;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 
@@ -706,7 +707,7 @@ namespace DRADEVO.Model
                 {
                     if (DataServiceArticulo.ExisteCodigoSeccion(seccion.IdSeccion, seccion.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoSeccionEstaAsignado"), MessageType.WARNING);
+                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoSeccionEstaAsignado"), 3);
                         SendOnAction(ActionEdicionArticulo.CodigoSeccionDuplicado);
                         result = false;
                     }
@@ -990,7 +991,7 @@ namespace DRADEVO.Model
                 else
                 {
                     seccion.IsSelected = true;
-                    ViewManager.ShowMessagePopup(Strings.Get("sFamiliaDebePertenecerUnaSeccion"), MessageType.WARNING);
+                    ViewManager.ShowMessagePopup(Strings.Get("sFamiliaDebePertenecerUnaSeccion"), 3);
                 }
             }
             catch (Exception ex)
@@ -1098,13 +1099,13 @@ namespace DRADEVO.Model
                 {
                     if (string.IsNullOrEmpty(familia.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirCodigoFamilia"), MessageType.WARNING);
+                        ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirCodigoFamilia"), 3);
                         SendOnAction(ActionEdicionArticulo.CodigoFamiliaVacio);
                         result = false;
                     }
                     else if (DataServiceArticulo.ExisteCodigoFamilia(familia.IdFamilia, familia.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoFamiliaEstaAsignado"), MessageType.WARNING);
+                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoFamiliaEstaAsignado"), 3);
                         SendOnAction(ActionEdicionArticulo.CodigoFamiliaDuplicado);
                         result = false;
                     }
@@ -2926,7 +2927,7 @@ namespace DRADEVO.Model
                         ViewManager.ShowMessageBox(MessageType.WARNING, edicionArticuloException.Message);
                         break;
                     default:
-                        ViewManager.ShowMessagePopup(edicionArticuloException.Message, MessageType.WARNING);
+                        ViewManager.ShowMessagePopup(edicionArticuloException.Message, 3);
                         break;
                 }
             }

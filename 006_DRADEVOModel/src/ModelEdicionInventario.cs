@@ -262,7 +262,7 @@ namespace DRADEVO.Model
                 if (result.IsFound)
                     CargarStock(result.IdArticulo);
                 else
-                    ViewManager.ShowMessagePopup(Strings.Get("sCodigoBarrasIncorrecto"), PopupType.INFORMATION);
+                    ViewManager.ShowMessagePopup(Strings.Get("sCodigoBarrasIncorrecto"), 3);
             }
             catch (Exception ex)
             {

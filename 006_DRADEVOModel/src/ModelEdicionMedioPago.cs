@@ -109,7 +109,7 @@ namespace DRADEVO.Model
                 // The only cash method cannot be deleted.
                 if (!this.Current.IsNew && idsMedioPagoMetalico.Count == 1 && idsMedioPagoMetalico[0] == this.Current.IdMedioPago)
                 {
-                    this.ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirUnMedioPagoMetalico"), MessageBoxColor.Error);
+                    this.ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirUnMedioPagoMetalico"), 3);
                     return;
                 }
 
@@ -193,7 +193,7 @@ namespace DRADEVO.Model
                     if ((idsMedioPagoMetalico.Count() == 1) && (this.Current.IdMedioPago == idsMedioPagoMetalico[0]) && !this.Current.IsMetalico)
                     {
                         isValido = false;
-                        this.ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirUnMedioPagoMetalico"), MessageBoxColor.Error);
+                        this.ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirUnMedioPagoMetalico"), 3);
                         return isValido;
                     }
                 }

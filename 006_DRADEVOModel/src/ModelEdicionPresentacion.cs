@@ -239,7 +239,7 @@ namespace DRADEVO.Model
             // An empty description is rejected. A string of only spaces passes this check.
             if (string.IsNullOrEmpty(currentPresentacion.Descripcion))
             {
-                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sDebeEntrarUnaDescripcion"), MessagePopupType.Warning);
+                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sDebeEntrarUnaDescripcion"), 3);
                 SendOnErrorValidacion(ErrorValidacion.DescripcionEmpty);
                 return false;
             }
@@ -430,7 +430,7 @@ namespace DRADEVO.Model
                 }
             }
             else
-                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sFicheroNoEncontrado"), MessagePopupType.Warning);   
+                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sFicheroNoEncontrado"), 3);   
 
             return bRestaurada;
         }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 using DRADEVO.Entities;
 using DRADEVO.Base;
+using DRADEVO.Recursos;
 
 namespace DRADEVO.Model {
 	public class ModelIdioma: IModelIdioma {

@@ -86,7 +86,7 @@ namespace DRADEVO.Model
 							articulo.IdImpuestoTakeAway = sistema.IdImpuestoDefecto;
 							articulo.Codigo = articulo.IdArticulo.ToString();
 
-							articulo.TipoEtiqueta = (Int16)ETipoEtiquetaCodigoBarras.EAN13;
+							articulo.TipoEtiqueta = Articulo.TIPOETIQUETA_DEFECTO;
 							pos++;
 						}
 

@@ -251,7 +251,7 @@ namespace DRADEVO.Model
 				}
 				else
 				{
-					ViewManager.ShowMessagePopup(Strings.Get("sNoHayDocumentos"), MessagePopupType.Information);
+					ViewManager.ShowMessagePopup(Strings.Get("sNoHayDocumentos"), 3);
 					FinalizarImpresionTiquets();
 				}
 			}

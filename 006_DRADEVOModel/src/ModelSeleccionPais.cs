@@ -87,7 +87,7 @@ namespace DRADEVO.Model
             else
             {
                 IViewManager viewManager = Container.Instance.Get<IViewManager>();
-                viewManager.ShowMessagePopup("Seleccione una región", MessageType.Warning);
+                viewManager.ShowMessagePopup("Seleccione una región", 3);
             }
             return region;
         }

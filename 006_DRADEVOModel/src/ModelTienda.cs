@@ -272,14 +272,14 @@ namespace DRADEVO.Model
                 // Rejects names that are empty or only trailing whitespace.
                 if (String.IsNullOrEmpty(this.Tienda.Nombre) || string.IsNullOrEmpty(this.Tienda.Nombre.TrimEnd()))
                 {
-                    this.ViewManager.ShowMessagePopup(Strings.Get("sDebeEntrarNombreTienda"), MessagePopupType.warning);
+                    this.ViewManager.ShowMessagePopup(Strings.Get("sDebeEntrarNombreTienda"), 3);
                     return false;
                 }
                 else
                 {
                     if (this.ExisteNombreTienda(this.Tienda))
                     {
-                        this.ViewManager.ShowMessagePopup(Strings.Get("sNombreTiendaYaExiste"), MessagePopupType.warning);
+                        this.ViewManager.ShowMessagePopup(Strings.Get("sNombreTiendaYaExiste"), 3);
                         return false;
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using Strings = DRADEVO.Recursos.Strings;
 
@@ -112,20 +113,20 @@ namespace DRADEVO.Model
 
 			switch (tipoVenta.IdTipoVenta)
 			{
-				case TiposVentas.VentasBalanza:
-				case TiposVentas.VentasExpress:
+				case Entities.TipoVenta.MODO_VENTA:
+				case Entities.TipoVenta.MODO_MIXTO:
 					Proceso = new ProcesoVentaBalanza(ModelScale, this.tipoVenta, ModelDocumento, ModelArqueo);
 					break;
-				case TiposVentas.Autorizaciones:
+				case Entities.TipoVenta.MODO_SUPER:
 					Proceso = new ProcesoSuper(ModelScale, this.tipoVenta, ModelArqueo);
 					break;
-				case TiposVentas.VentasMostrador:
+				case Entities.TipoVenta.MODO_TPV:
 					Proceso = new ProcesoVentaTPV(ModelScale, this.tipoVenta, ModelDocumento, ModelArqueo);
 					break;
-				case TiposVentas.VentasEnvasado:
+				case Entities.TipoVenta.MODO_ENVASADO:
 					Proceso = new ProcesoEnvasado(ModelScale, ModelLote, this.tipoVenta, ModelArqueo);
 					break;
-				case TiposVentas.VentasAutoservicio:
+				case Entities.TipoVenta.MODO_AUTOSERVICIO:
 					Proceso = new ProcesoAutoServicio(ModelScale, this.tipoVenta, ModelArqueo);
 					break;
 			}
@@ -352,7 +353,7 @@ namespace DRADEVO.Model
 				dataService.TestSharedConnection();
 			}
 			else
-				if (tipoVenta.IdTipoVenta == TiposVentas.VentasMostrador)
+				if (tipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_TPV)
 					Proceso.Estado = EstadoVenta.SeleccionVendedor;
 			
 			LoadVendedores();
@@ -545,7 +546,7 @@ namespace DRADEVO.Model
 
 				if (!isEjecutadoDesdeSubTotal)
 				{
-					if (tipoVenta.IdTipoVenta == TiposVentas.VentasBalanza || tipoVenta.IdTipoVenta == TiposVentas.VentasExpress)
+					if (tipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA || tipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_MIXTO)
 					{
 						if (currentVendedor.HasDocumentLocal)
 						{
@@ -679,7 +680,7 @@ namespace DRADEVO.Model
 					break;
 
 				case TipoContenidoCodBarras.MultiplesCampos:
-					if (TipoVenta.IdTipoVenta == TiposVentas.VentasBalanza || tipoVenta.IdTipoVenta == TiposVentas.VentasExpress || tipoVenta.IdTipoVenta == TiposVentas.Autorizaciones)
+					if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA || tipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_MIXTO || tipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_SUPER)
 					{
 						// The article id from the decoded entity is preferred over the raw one
 						// read from the label.
@@ -692,7 +693,7 @@ namespace DRADEVO.Model
 							var dataService = Container.Instance.Get<IDataServiceArticulo>();
 							if (!dataService.ExisteIdArticulo(idArticulo))
 							{
-								ViewManager.ShowMessagePopup(Strings.Get("sArticuloNoEncontrado"), MessagePopupType.Warning);
+								ViewManager.ShowMessagePopup(Strings.Get("sArticuloNoEncontrado"), 3);
 							}
 						}
 						catch
@@ -715,7 +716,7 @@ namespace DRADEVO.Model
 							Proceso.UnidadesSeleccionadas(result.Unidades);
 						}
 					}
-					else if (TipoVenta.IdTipoVenta == TiposVentas.VentasMostrador)
+					else if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_TPV)
 					{
 						Proceso.CodigoBarrasCapturado(result, tarifaDefecto.IdTarifa);
 					}

@@ -95,7 +95,7 @@ namespace DRADEVO.Model
             this.SourceEtiquetasArticulo.Clear();
             // The totals mode follows the product's sale type; the label text below must be kept
             // in step with it.
-            this.SourceEtiquetasArticulo.Totales.IsPorPeso = articulo.TipoVenta == TipoVentaArticulo.Peso;
+            this.SourceEtiquetasArticulo.Totales.IsPorPeso = articulo.TipoVenta == Articulo.TIPOVENTA_PORPESO;
 
             LabelPesoUnidades = SourceEtiquetasArticulo.Totales.IsPorPeso == true ?
                 Strings.Get("sPesoTotal") : Strings.Get("sTotalUnidades");
@@ -143,7 +143,7 @@ namespace DRADEVO.Model
                 ModelScale.RemoveNumericTare();
             }
 
-            SaleType tipoVenta = this.CurrentArticulo.TipoVenta == TipoVentaArticulo.Peso ?
+            SaleType tipoVenta = this.CurrentArticulo.TipoVenta == Articulo.TIPOVENTA_PORPESO ?
                 SaleType.PriceValue_Weight : SaleType.PriceValue_Units;
             // Weight sales pass 0 and unit sales pass 1 in this parameter; UnidadesSeleccionadas
             // passes the unit count in the same place.
@@ -436,23 +436,23 @@ namespace DRADEVO.Model
             if (this.CurrentArticulo != null &&
                 this.CurrentArticulo.UnidadesPreseleccion > 0)
             {
-                switch ((TipoPreseleccion)this.CurrentArticulo.TipoPreseleccion)
+                switch (this.CurrentArticulo.TipoPreseleccion)
                 {
-                    case TipoPreseleccion.Paquetes:
+                    case Articulo.TIPOPRESELECCION_UNIDADES:
                         if (this.sourceEtiquetasArticulo.Totales.Paquetes >= this.CurrentArticulo.UnidadesPreseleccion)
                         {
                             this.GenerarEtiquetaTotal();
                         }
                         break;
 
-                    case TipoPreseleccion.Peso:
+                    case Articulo.TIPOPRESELECCION_PESO:
                         if (this.sourceEtiquetasArticulo.Totales.Peso >= this.CurrentArticulo.UnidadesPreseleccion)
                         {
                             this.GenerarEtiquetaTotal();
                         }
                         break;
 
-                    case TipoPreseleccion.Importe:
+                    case Articulo.TIPOPRESELECCION_IMPORTE:
                         if (this.sourceEtiquetasArticulo.Totales.Importe >= this.CurrentArticulo.UnidadesPreseleccion)
                         {
                             this.GenerarEtiquetaTotal();

@@ -39,7 +39,7 @@ namespace DRADEVO.Model
         {
             // Weight articles are priced from the weight on the scale right now. Unit articles are
             // priced with weight 0.
-            EPELSA.SaleType saleType = (articulo.TipoVenta == Entities.SaleType.Weight) ? EPELSA.SaleType.Weight : EPELSA.SaleType.Units;
+            EPELSA.SaleType saleType = (articulo.TipoVenta == Articulo.TIPOVENTA_PORPESO) ? EPELSA.SaleType.Weight : EPELSA.SaleType.Units;
             decimal precioVenta = 0;
             int tipoPrecio = 0;
 
@@ -91,7 +91,7 @@ namespace DRADEVO.Model
 
                 if (this.TipoVenta.Total_FormatoEtiqueta == 0)
                 {
-                    SendNotificacion(DRADEVO.Base.TipoNotificacionVenta.EtiquetaNotConfigured, "");
+                    SendNotificacion(TipoNotificacionVenta.EtiquetaNotConfigured, "");
                     return;
                 }
             }
@@ -266,13 +266,13 @@ namespace DRADEVO.Model
                 switch (typeScaleError)
                 {
                     case TypeScaleError.PriceZero:
-                        SendNotificacion(DRADEVO.Base.TipoNotificacionVenta.PriceZero, message);
+                        SendNotificacion(TipoNotificacionVenta.PriceZero, message);
                         break;
                     case TypeScaleError.WeightZero:
-                        SendNotificacion(DRADEVO.Base.TipoNotificacionVenta.WeightZero, message);
+                        SendNotificacion(TipoNotificacionVenta.WeightZero, message);
                         break;
                     default:
-                        SendNotificacion(DRADEVO.Base.TipoNotificacionVenta.ScaleException, message);
+                        SendNotificacion(TipoNotificacionVenta.ScaleException, message);
                         break;
                 }
             }

@@ -94,7 +94,7 @@ namespace DRADEVO.Model
         public override void ArticuloSeleccionado(Articulo articulo, PrecioArticulo precio, bool tieneTrazabilidad)
         {
             // preparar la línea
-            EPELSA.SaleType saleType = articulo.TipoVenta == (int)TipoVentaArticulo.PorPeso ? EPELSA.SaleType.ByWeight : EPELSA.SaleType.ByUnits;
+            EPELSA.SaleType saleType = articulo.TipoVenta == Articulo.TIPOVENTA_PORPESO ? EPELSA.SaleType.ByWeight : EPELSA.SaleType.ByUnits;
 
             decimal precioVenta = 0;
             int unidadesVenta = 0;
@@ -152,7 +152,7 @@ namespace DRADEVO.Model
                 //comprobar que exista el fichero de etiquetas
                 if (lineaDocumento != null || precioFijado != 0)
                 {
-                    if (TipoVenta.IdTipoVenta == (int)TipoVentaType.Balanza && TipoVenta.Venta_ImprimirEtiqueta)
+                    if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA && TipoVenta.Venta_ImprimirEtiqueta)
                     {
                         // A manual-price sale has no article, so id 0 is used for the label
                         // lookup.
@@ -200,7 +200,7 @@ namespace DRADEVO.Model
                 // caso de precio fijado
                 if (lineaDocumento == null && precioFijado != 0)
                 {
-                    if (!ModelPermisos.GetPermiso((int)TipoPermiso.InformarPrecioManual))
+                    if (!ModelPermisos.GetPermiso(ModelPermisosVenta.FijarPrecioVenta))
                     {
                         SendNotificacion(TipoNotificacionVenta.ActionNotAuthorized, "");
                         isVendiendo = false;
@@ -340,7 +340,7 @@ namespace DRADEVO.Model
                         }
 
                         //imprimir etiqueta, se busca el tipo de etiqueta asignada al artículo
-                        if (TipoVenta.IdTipoVenta == (int)TipoVentaType.Balanza && 
+                        if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA && 
                             TipoVenta.Venta_ImprimirEtiqueta && 
                             modelInfoArticulo.GetTipoEtiquetaArticulo(lineaDocumento.IdArticulo) != 0)
                         {
@@ -370,7 +370,7 @@ namespace DRADEVO.Model
                     }
                     catch (Exception ex) 
                     {
-                        SendException(ex, EPELSA.Strings.Get("sErrorInesperado"));
+                        SendException(ex, DRADEVO.Recursos.Strings.Get("sErrorInesperado"));
                     }
 
                     // Runs even when an inner exception was caught, so the buttons reflect whether
@@ -487,7 +487,7 @@ namespace DRADEVO.Model
                 {
                     return false;
                 }
-                if (TipoVenta.IdTipoVenta == (int)TipoVentaType.Balanza && 
+                if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA && 
                     TipoVenta.Total_ImprimirEtiqueta && 
                     !ComprobarImpresora(TipoImpresion.EtiquetaTotal))
                 {
@@ -500,18 +500,18 @@ namespace DRADEVO.Model
                     //venta por tipo
                     if (TipoVenta.CobrarVenta)
                     {
-                        modelDocumento.Documento.TipoDocumento = (int)TiposDocumentoVenta.Ticket;
+                        modelDocumento.Documento.TipoDocumento = (int)TipoDocumento.Ticket;
                     }
                     else
                     {
-                        modelDocumento.Documento.TipoDocumento = (int)TiposDocumentoVenta.Factura;
+                        modelDocumento.Documento.TipoDocumento = (int)TipoDocumento.Factura;
                     }
                     //asignar arqueo
                     modelDocumento.Documento.IdPlantilla = TipoVenta.Total_FormatoTiquet;
                     modelDocumento.Documento.IdArqueo = ModelArqueo.CurrentArqueo.IdArqueo;
 
                     //comprobar la serie en venta real
-                    if (modelDocumento.Documento.TipoDocumento == (int)TiposDocumentoVenta.Ticket && !modelDocumento.Documento.ModoTraining)
+                    if (modelDocumento.Documento.TipoDocumento == (int)TipoDocumento.Ticket && !modelDocumento.Documento.ModoTraining)
                     {
                         ModelSerieDocumento modelSerie = new ModelSerieDocumento();
                         serie = modelSerie.GetSerieActiva();
@@ -556,7 +556,7 @@ namespace DRADEVO.Model
                     ImprimirTiquet(modelDocumento.Documento);
                 }
 
-                if (TipoVenta.IdTipoVenta == (int)TipoVentaType.Balanza)
+                if (TipoVenta.IdTipoVenta == Entities.TipoVenta.MODO_VENTA)
                 {
                     // imprimir Etiqueta
                     if (TipoVenta.Total_ImprimirEtiqueta)
@@ -611,7 +611,7 @@ namespace DRADEVO.Model
         public override void UnidadesSeleccionadas(int unidades)
         {
             // Switching a weighed line to units needs the InvitarLinea permission.
-            if (lineaDocumento != null && lineaDocumento.IsVentaPorPeso && !ModelPermisos.GetPermiso((int)TipoPermiso.InvitarLinea))
+            if (lineaDocumento != null && lineaDocumento.IsVentaPorPeso && !ModelPermisos.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados))
             {
                 SendNotificacion(TipoNotificacionVenta.ActionNotAuthorized, "");
                 return;

@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Base.Dispositivos;
 using DRADEVO.Base.Informes;
 using DRADEVO.Model.Informes;
@@ -134,7 +135,7 @@ namespace DRADEVO.Model
             {
                 if (ModelScale.Scale.CurrentItem.SaleType == EPELSA.SaleType.Pre)
                 {
-                    if (!ModelPermisos.GetPermiso(VentaPermiso.CambioItemALibreKg))
+                    if (!ModelPermisos.GetPermiso(ModelPermisosVenta.VenderNoPesadosComoPesados))
                     {
                         SendNotificacion(TipoNotificacionVenta.ActionNotAuthorized, "");
                         return;
@@ -142,7 +143,7 @@ namespace DRADEVO.Model
                 }
                 else if (ModelScale.Scale.CurrentItem.SaleType == EPELSA.SaleType.Free)
                 {
-                    if (!ModelPermisos.GetPermiso(VentaPermiso.CambioItemAPreEnvasadoKg))
+                    if (!ModelPermisos.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados))
                     {
                         SendNotificacion(TipoNotificacionVenta.ActionNotAuthorized, "");
                         return;
@@ -439,7 +440,7 @@ namespace DRADEVO.Model
         }
 
         public event NotificacionVentaEventHandler OnNotificacion;
-        public void SendNotificacion(TipoNotificacionVenta tipoNotificacion, string message)
+        public void SendNotificacion(TipoNotificacionVenta tipoNotificacion, string message = "")
         {
             if (OnNotificacion != null)
             {
@@ -448,7 +449,7 @@ namespace DRADEVO.Model
         }
 
         public event EventHandler<ExceptionEventArgs> OnException;
-        public void SendException(Exception exception, string titulo)
+        public void SendException(Exception exception, string titulo = null)
         {
             if (OnException != null)
                 OnException(this, new ExceptionEventArgs(exception, titulo));

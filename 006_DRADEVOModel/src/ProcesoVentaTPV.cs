@@ -144,7 +144,7 @@ namespace DRADEVO.Model
             {
                 // Without permission to change the sale type, the scale is switched to weight and
                 // any fixed units are discarded.
-                if (!ModelPermisos.GetPermiso(Permiso.CambiarTipoVentaON))
+                if (!ModelPermisos.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados))
                 {
                     this.ModelScale.ChangeSaleType();
                     this.areUnidadesFijadas = false;
@@ -170,7 +170,7 @@ namespace DRADEVO.Model
                 
                 // A weight article keeps fixed units only with that permission; otherwise it is
                 // weighed with the article's own tare.
-                if (areUnidadesFijadas && ModelPermisos.GetPermiso(Permiso.CambiarTipoVentaON))
+                if (areUnidadesFijadas && ModelPermisos.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados))
                 {
                     originalUnits = (int)unidadesFijadas;
                 }
@@ -548,7 +548,7 @@ namespace DRADEVO.Model
             // Switching a weight line to units requires the change-sale-type permission.
             if (lineaDocumento != null && 
                 lineaDocumento.IsVentaPorPeso &&
-                !ModelPermisos.GetPermiso(Permiso.CambiarTipoVentaON))
+                !ModelPermisos.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados))
             {
                 this.SendNotificacion(TipoNotificacionVenta.ActionNotAuthorized, "");
                 return;

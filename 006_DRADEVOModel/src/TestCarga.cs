@@ -124,7 +124,7 @@ namespace DRADEVO.Model
                 Terminal terminal = dataServiceSistema.GetTerminal();
                 // Simulates only on a counter terminal that is idle in TPV sale state; other
                 // states would mix test lines into a real sale.
-                if (terminal == null || terminal.IdTipoVenta != (int)TipoVentaType.Mostrador ||
+                if (terminal == null || terminal.IdTipoVenta != Entities.TipoVenta.MODO_TPV ||
                     modelVenta.Proceso.Estado != EstadoVenta.VentaTPV)
                 {
                     return;

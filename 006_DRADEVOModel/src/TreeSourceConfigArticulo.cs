@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using DRADEVO.Entities;
 using DRADEVO.Recursos;
 namespace DRADEVO.Model
 {
@@ -12,21 +13,21 @@ namespace DRADEVO.Model
 
         public TreeSourceConfigArticulo()
         {
-            root = new ItemConfiguracion((int)TipoPestañaPrincipal.CONFIG_ARTICULO, Strings.Get("sMostradores"), "", "Img_BMostrador", true);
+            root = new ItemConfiguracion(TipoPermiso.CONFIG_MOSTRADORES, Strings.Get("sMostradores"), "", "Img_BMostrador", true);
 
-            ItemConfiguracion familiasNode = new ItemConfiguracion((int)TipoPestañaPrincipal.FAMILIAS, Strings.Get("sFamilias"), "", "Img_BFamilias", true);
+            ItemConfiguracion familiasNode = new ItemConfiguracion(TipoPermiso.CONFIG_FAMILIAS, Strings.Get("sFamilias"), "", "Img_BFamilias", true);
             root.Children.Add(familiasNode);
 
-            root.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.ZOOM_ARTICULOS, Strings.Get("sPantallaVenta"), "", "Img_BOrdenacionPantalla", true));
-            root.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.DISEÑO_DOCUMENTOS, Strings.Get("sDisenoTiquets"), "", "Img_BDocumento", true));
-            root.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.DISEÑO_ETIQUETAS, Strings.Get("sDisenoEtiquetas"), "", "Img_BEtiqueta", true));
+            root.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_PANTALLAVENTA, Strings.Get("sPantallaVenta"), "", "Img_BOrdenacionPantalla", true));
+            root.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_TIQUETS, Strings.Get("sDisenoTiquets"), "", "Img_BDocumento", true));
+            root.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_ETIQUETAS, Strings.Get("sDisenoEtiquetas"), "", "Img_BEtiqueta", true));
 
-			ItemConfiguracion articulosNode = new ItemConfiguracion((int)TipoPestañaPrincipal.ARTICULOS, Strings.Get("sArticulo"), "", "Img_BArticulos", true);
+			ItemConfiguracion articulosNode = new ItemConfiguracion(TipoPermiso.CONFIG_ARTICULO, Strings.Get("sArticulo"), "", "Img_BArticulos", true);
 			familiasNode.Children.Add(articulosNode);
-			articulosNode.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.TARIFAS, Strings.Get("sTarifas"), "", "Img_BTarifas", true));
-            articulosNode.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.TALLA_COLOR, Strings.Get("sFichasTrazabilidad"), "", "Img_BFichaTrazabilidad", true));
-            articulosNode.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.CODIGOS_BARRA, Strings.Get("sCodigosBarra"), "", "Img_BCodigoBarras", true));
-            articulosNode.Children.Add(new ItemConfiguracion((int)TipoPestañaPrincipal.INVENTARIO_ARTICULO, Strings.Get("sInventario"), "", "Img_BInventario", true));
+			articulosNode.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_TARIFAS, Strings.Get("sTarifas"), "", "Img_BTarifas", true));
+            articulosNode.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_TRAZABILIDAD, Strings.Get("sFichasTrazabilidad"), "", "Img_BFichaTrazabilidad", true));
+            articulosNode.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_CODIGOSBARRA, Strings.Get("sCodigosBarra"), "", "Img_BCodigoBarras", true));
+            articulosNode.Children.Add(new ItemConfiguracion(TipoPermiso.CONFIG_INVENTARIO, Strings.Get("sInventario"), "", "Img_BInventario", true));
         }
         #endregion
 	}

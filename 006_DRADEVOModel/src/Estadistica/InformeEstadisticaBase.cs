@@ -245,16 +245,16 @@ namespace DRADEVO.Model.Estadistica
                 // before them is still appended.
                 switch (tiposDocumento[i])
                 {
-                    case EnumTiposDocumento.AutoServicio:
+                    case TipoDocumento.AutoServicio:
                         strTiposDocumento.Append(Strings.Get("sAutoServicio"));
                         break;
-                    case EnumTiposDocumento.Envasado:
+                    case TipoDocumento.Envasado:
                         strTiposDocumento.Append(Strings.Get("sEnvasado"));
                         break;
-                    case EnumTiposDocumento.Factura:
+                    case TipoDocumento.Factura:
                         strTiposDocumento.Append(Strings.Get("sFacturas"));
                         break;
-                    case EnumTiposDocumento.Tiquet:
+                    case TipoDocumento.Tiquet:
                         strTiposDocumento.Append(Strings.Get("sTiquets"));
                         break;
                 }

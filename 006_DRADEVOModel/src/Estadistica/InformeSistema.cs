@@ -107,12 +107,12 @@ namespace DRADEVO.Model.Estadistica
 
             banda.AddFilaEnBlanco();
             AddFila("sAccionesPermitidasVenta", enumEstiloCampo.Bold);
-            AddFila("sVenderArticulosPesComoNoPesad", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.PesComoNoPes));
-            AddFila("sVenderArticulosNoPesComoPes", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.NoPesComoPes));
-            AddFila("sVenderArticulosVarios", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.Varios));
-            AddFila("sCambiarPrecioArticulosExist", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.CambiarPrecioArticulo));
-            AddFila("sEntrarPLULocalizarArtic", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.EntrarPLU));
-            AddFila("sEntrarCodLocalizarArtic", modelPermisosVenta.GetPermiso(enumeracionPermisosVenta.EntrarCodigo));
+            AddFila("sVenderArticulosPesComoNoPesad", modelPermisosVenta.GetPermiso(ModelPermisosVenta.VenderPesadosComoNoPesados));
+            AddFila("sVenderArticulosNoPesComoPes", modelPermisosVenta.GetPermiso(ModelPermisosVenta.VenderNoPesadosComoPesados));
+            AddFila("sVenderArticulosVarios", modelPermisosVenta.GetPermiso(ModelPermisosVenta.VenderArticulosVarios));
+            AddFila("sCambiarPrecioArticulosExist", modelPermisosVenta.GetPermiso(ModelPermisosVenta.FijarPrecioVenta));
+            AddFila("sEntrarPLULocalizarArtic", modelPermisosVenta.GetPermiso(ModelPermisosVenta.EntrarPLU));
+            AddFila("sEntrarCodLocalizarArtic", modelPermisosVenta.GetPermiso(ModelPermisosVenta.EntrarCodigo));
         }
 
         private void AddPermisosSubTotal()
@@ -122,14 +122,14 @@ namespace DRADEVO.Model.Estadistica
 
             banda.AddFilaEnBlanco();
             AddFila("sAccionesPermitidasSubTotal", enumEstiloCampo.Bold);
-            AddFila("sAplicarDtoLinea", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.AplicarDtoLinea));
-            AddFila("sDejarPrecioACero", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.DejarACero));
-            AddFila("sCambiarPrecioLinea", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.CambiarPrecio));
-            AddFila("sCambiarUnidadesLinea", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.CambiarUnidades));
-            AddFila("sBorrarLinea", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.BorrarLinea));
-            AddFila("sAbonarLinea", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.AbonarLinea));
-            AddFila("sCambiarDeTarifa", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.CambiarTarifa));
-            AddFila("sAplicarDescuentoTotal", modelPermisosSubTotal.GetPermiso(enumeracionPermisosSubTotal.DescuentoBase));
+            AddFila("sAplicarDtoLinea", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.AplicarDescuentoLinea));
+            AddFila("sDejarPrecioACero", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.InvitarLinea));
+            AddFila("sCambiarPrecioLinea", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.CambiarPrecioLinea));
+            AddFila("sCambiarUnidadesLinea", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.CambiarUnidadesLinea));
+            AddFila("sBorrarLinea", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.BorrarLinea));
+            AddFila("sAbonarLinea", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.AbonarLinea));
+            AddFila("sCambiarDeTarifa", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.CambiarTarifa));
+            AddFila("sAplicarDescuentoTotal", modelPermisosSubTotal.GetPermiso(ModelPermisosSubTotal.AplicarDescuentoTotal));
         }
 
         /// <summary>

@@ -39,10 +39,10 @@ namespace DRADEVO.Model.Informes
                 // band, so a type repeated in the template prints twice.
                 switch (item.TipoElemento)
                 {
-                    case (short)EnumTipoElemento.CabeceraTiquet:
+                    case ElementoTiquet.TIPO_CABECERA_EMPRESA:
                         this.GenerarCabeceraTiquet(documento, item);
                         break;
-                    case (short)EnumTipoElemento.TextoFechaNumeroTiquet:
+                    case ElementoTiquet.TIPO_FECHA_NUMERO:
                         // The copy notice goes in its own band just before the date and number
                         // band, so it appears only if the template has a date/number element.
                         if (documento.NumCopias > 1)
@@ -54,25 +54,25 @@ namespace DRADEVO.Model.Informes
                         
                         this.GenerarFechaNumero(documento, item);
                         break;
-                    case (short)EnumTipoElemento.LineasDocumento:
+                    case ElementoTiquet.TIPO_LINEAS:
                         this.GenerarLineas(documento, item);
                         break;
-                    case (short)EnumTipoElemento.TotalDocumento:
+                    case ElementoTiquet.TIPO_TOTAL:
                         this.GenerarTotal(documento, item);
                         break;
-                    case (short)EnumTipoElemento.VendedorDocumento:
+                    case ElementoTiquet.TIPO_VENDEDOR:
                         this.GenerarVendedor(documento, item);
                         break;
-                    case (short)EnumTipoElemento.LibreTextoTiquet:
+                    case ElementoTiquet.TIPO_TEXTOLIBRE:
                         this.GenerarTextoLibre(documento, item);
                         break;
-                    case (short)EnumTipoElemento.MediosPagoDocumento:
+                    case ElementoTiquet.TIPO_MEDIOSPAGO:
                         this.GenerarMediosPago(documento, item);
                         break;
-                    case (short)EnumTipoElemento.ImpuestosTiquet:
+                    case ElementoTiquet.TIPO_DESGLOSE_IMPUESTOS:
                         this.GenerarImpuestos(documento, item);
                         break;
-                    case (short)EnumTipoElemento.CodigoBarrasTiquet:
+                    case ElementoTiquet.TIPO_CODIGOBARRAS:
                         this.GenerarCodigoBarras(documento, item);
                         break;
                 }

@@ -279,7 +279,7 @@ namespace DRADEVO.Model.Trazabilidad
                     }
                     else
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sExisteCampoAsociadoTabla"), MessagePopupType.ERROR);
+                        ViewManager.ShowMessagePopup(Strings.Get("sExisteCampoAsociadoTabla"), 3);
                     }
                 }
                 else
