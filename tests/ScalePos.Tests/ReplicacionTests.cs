@@ -130,5 +130,26 @@ namespace ScalePos.Tests.Replicacion
                 replication.Stop();
             }
         }
+
+        [Fact]
+        public void ElServidorSoloMarcaComoEnviadasLasVentasQueLaCentralGuarda()
+        {
+            var local = new FakeService();
+            local.Respond = (method, args) =>
+            {
+                if (method == "GetInfoTerminal") return new InfoTerminal { IsServerConnectedToCentral = true, IPCentral = "central", DatabaseCentral = "Tienda1" };
+                if (method == "GetIdsVentasAEnviarACentral") return new List<int> { 1, 2 };
+                if (method == "GetDocumento") return new Documento { IdDocumento = (int)args[0] };
+                return null;
+            };
+            var factory = new FakeFactory();
+            factory.Central.Respond = (method, args) => method == "InsertDocumentoWithId" ? (object)(((Documento)args[0]).IdDocumento == 2) : null;
+            var replication = new Replication(local.Service, factory);
+            replication.Configure();
+            replication.Initialize();
+
+            Assert.Equal(2, factory.Central.Args("InsertDocumentoWithId").Count());
+            Assert.Equal(new object[] { 2, "LocalConnection" }, local.Args("MarcarDocumentoSincronizado").Single());
+        }
     }
 }
