@@ -80,7 +80,7 @@ namespace DRADEVO.Base.Dispositivos
         {
             if (string.IsNullOrEmpty(nombre))
                 return null;
-            return new Impresora(nombre, Dispatcher.CurrentDispatcher);
+            return new Impresora(nombre, GetDispatcher());
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace DRADEVO.Base.Dispositivos
             PrintQueue cola = GetLocalPrintQueue(nombre);
             if (cola == null)
                 return null;
-            return new Impresora(cola, Dispatcher.CurrentDispatcher);
+            return new Impresora(cola, GetDispatcher());
         }
 
         /// <summary>
@@ -152,7 +152,15 @@ namespace DRADEVO.Base.Dispositivos
             {
                 return null;
             }
-            return new Impresora(cola, Dispatcher.CurrentDispatcher);
+            return new Impresora(cola, GetDispatcher());
+        }
+
+        /// <summary>
+        /// El de la aplicación, aunque la impresora se pida desde otro hilo.
+        /// </summary>
+        private static Dispatcher GetDispatcher()
+        {
+            return System.Windows.Application.Current != null ? System.Windows.Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
         }
 
         public static ControlImpresion GetControlImpresion(Impresora impresora)
