@@ -47,11 +47,24 @@ namespace DRADEVO.Base.Informes
         public FixedDocument FixedDocument { get; private set; }
 
         /// <summary>
+        /// Escala con la que se dibujó el contenido (la vista previa de etiquetas).
+        /// </summary>
+        public double Escala { get; set; }
+
+        /// <summary>
         /// Añade el panel de una etiqueta como una página nueva.
         /// </summary>
         public void AddElementoEtiqueta(Panel panel)
         {
             AddPagina(panel, height);
+        }
+
+        /// <summary>
+        /// Añade un elemento cualquiera como una página nueva.
+        /// </summary>
+        public void AddElemento(UIElement elemento)
+        {
+            AddPagina(elemento, height);
         }
 
         private void AddPagina(UIElement contenido, double heightPagina)
