@@ -13,6 +13,7 @@ namespace DRADEVO.Base
 		void HideRegion(IRegion region, IView hostView, string regionName);
 
 		void ShowMessagePopup(string text, int segundos);
+		void ShowMessagePopup(string text, MessageType messageType);
 		void HideMessagePopup();
 
 		/// <summary>

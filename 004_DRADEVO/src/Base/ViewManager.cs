@@ -200,6 +200,15 @@ namespace DRADEVO.Base
         /// </summary>
         /// <param name="text"></param>
         /// <param name="segundos"></param>
+        /// <summary>
+        /// The popup shows only text, so the type just selects the form of the call; it stays
+        /// the usual 3 seconds.
+        /// </summary>
+        public void ShowMessagePopup(string text, MessageType messageType)
+        {
+            ShowMessagePopup(text, 3);
+        }
+
         public void ShowMessagePopup(string text, int segundos)
         {
             // The popup is resolved from the container on first use and added to the panel once.

@@ -12,6 +12,13 @@ namespace DRADEVO.Base.Informes
         Resaltado,
         Subrayado,
         Pequeno,
-        PequenoResaltado
+        PequenoResaltado,
+        // Names the reports of the model use: plain text, bold text and headings.
+        None = Normal, SinEstilo = Normal, normal = Normal, Corriente = Normal, Cuerpo = Normal,
+        cEsInformeNormal = Normal, cEsInformeCampoDesc = Normal, ETIQUETA = Normal, VALOR = Normal,
+        TextoPlanoInterlineado = Normal, Italic = Normal, RojoNormal = Normal,
+        Negrita = Resaltado, Bold = Resaltado, BoldItalic = Resaltado, Destacado = Resaltado,
+        Emphasized = Resaltado, RojoNegrita = Resaltado, magenta = Resaltado, NegritaMediana = Grande,
+        NegritaGrande = Subtitulo, Cabecera = Titulo
     }
 }
