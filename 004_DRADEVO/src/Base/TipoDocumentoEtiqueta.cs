@@ -6,6 +6,8 @@ namespace DRADEVO.Base
     public enum TipoDocumentoEtiqueta
     {
         Documento,
-        LineaDocumento
+        LineaDocumento,
+        // Names the other parts use for the same values.
+        Ticket = LineaDocumento
     }
 }

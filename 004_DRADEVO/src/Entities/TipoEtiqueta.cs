@@ -14,6 +14,8 @@ namespace DRADEVO.Entities
         Documento = EtiquetaTotalVenta,
         TotalDocumento = EtiquetaTotalVenta,
         EnvasadoTotal = EtiquetaTotalEnvasado,
-        TotalEnvasado = EtiquetaTotalEnvasado
+        TotalEnvasado = EtiquetaTotalEnvasado,
+        Ticket = EtiquetaArticulo,
+        VentaPesables = EtiquetaArticulo
     }
 }

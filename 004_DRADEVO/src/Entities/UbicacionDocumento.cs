@@ -6,6 +6,10 @@ namespace DRADEVO.Entities
     public enum UbicacionDocumento : int
     {
         Servidor, 
-        Local
+        Local,
+        // Names the other parts use for the same values.
+        OnLine = Servidor,
+        OffLine = Local,
+        Documentos = Local
     }
 } 
