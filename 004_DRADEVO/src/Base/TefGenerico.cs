@@ -105,7 +105,7 @@ namespace DRADEVO.Base
 
         private TransactionResult SinLibreria()
         {
-            return new TransactionResult() { IsCaptured = false, Message = DRADEVO.Recursos.Strings.Get("sTerminalNoDisponible") };
+            return new TransactionResult() { IsCaptured = false, Message = DRADEVO.Recursos.Strings.Get("sNoHayTefConfigurado") };
         }
         #endregion Operaciones
     }

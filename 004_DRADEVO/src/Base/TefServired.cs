@@ -47,7 +47,7 @@ namespace DRADEVO.Base
 
         private TransactionResult SinTerminal()
         {
-            return new TransactionResult() { IsCaptured = false, Message = DRADEVO.Recursos.Strings.Get("sTerminalNoDisponible") };
+            return new TransactionResult() { IsCaptured = false, Message = DRADEVO.Recursos.Strings.Get("sNoHayTefConfigurado") };
         }
     }
 }

@@ -5,7 +5,7 @@ using DRADEVO.Recursos;
 namespace DRADEVO.Base.Informes
 {
     /// <summary>
-    /// Página de prueba de la impresora de tiquets: título, número de prueba, fecha y hora.
+    /// Página de prueba de la impresora de tiquets: su nombre, el número de prueba, fecha y hora.
     /// </summary>
     public class InformeTest : Informe
     {
@@ -18,7 +18,7 @@ namespace DRADEVO.Base.Informes
         {
             Clear();
             BandaInforme banda = AddBanda();
-            banda.AddFila(Strings.Get("sPruebaImpresion"), TextAlignment.Center, enumEstiloCampo.Titulo);
+            banda.AddFila(Strings.Get("sImpresoraTiquets"), TextAlignment.Center, enumEstiloCampo.Titulo);
             banda.AddFila(numeroPrueba.ToString(), TextAlignment.Center, enumEstiloCampo.Normal);
             banda.AddFila(DateTime.Now.ToString("G", Strings.Cultura), TextAlignment.Center, enumEstiloCampo.Normal);
             banda.AddFilaSeparacionGuiones();
