@@ -320,7 +320,7 @@ namespace DRADEVO.Controls
                 Dispatcher.BeginInvoke(new Action(() => AsignarDatos(e.BloqueDatos)));
         }
 
-        private void ItemsSource_SourceChanged(object sender, SourceChangedEventArgs e)
+        private void ItemsSource_SourceChanged(object sender, DRADEVO.Base.SourceChangedEventArgs e)
         {
             Dispatcher.BeginInvoke(new Action(Recargar));
         }

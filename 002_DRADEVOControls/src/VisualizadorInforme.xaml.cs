@@ -2,7 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using DRADEVO.Base;
 using DRADEVO.Base.Informes;
+using DRADEVO.Entities;
 
 namespace DRADEVO.Controls
 {
@@ -106,6 +108,30 @@ namespace DRADEVO.Controls
         {
             get { return (bool)GetValue(IsImagenesVisibleProperty); }
             set { SetValue(IsImagenesVisibleProperty, value); }
+        }
+
+        /// <summary>
+        /// Muestra la etiqueta: carga en su plantilla los valores de la línea de documento y la
+        /// dibuja como en la vista previa de impresión. Sin etiqueta, el visualizador queda vacío.
+        /// </summary>
+        private void MostrarEtiqueta()
+        {
+            this.RootStackPanel.Children.Clear();
+            if (etiqueta == null || etiqueta.Plantilla == null)
+                return;
+
+            IPlantillaEtiqueta plantilla = etiqueta.Plantilla;
+            plantilla.LoaderDataSource = new LoaderDataSourceEtiqueta { Plantilla = plantilla };
+            plantilla.LoaderDataSource.Cargar(TipoDocumentoEtiqueta.LineaDocumento, etiqueta.IdLineaDocumento, etiqueta.IsOnline);
+
+            Canvas panel = new Canvas { Width = (int)plantilla.Width, Height = (int)plantilla.Height, Background = System.Windows.Media.Brushes.White };
+            GraphicElementsBuilder builder = new GraphicElementsBuilder(panel, plantilla);
+            builder.IsVistaPreliminar = true;
+            builder.Build();
+
+            this.RootStackPanel.Width = panel.Width;
+            this.RootStackPanel.Children.Add(panel);
+            this.ScrollTop();
         }
 
         #region IVisualizador

@@ -178,11 +178,11 @@ namespace DRADEVO.Controls
             {
                 switch (e.Action)
                 {
-                    case SourceChangedAction.Saved:
+                    case SourceChangedAction.ItemRemoved:
                         ShowPaginaAtLine(0);
                         break;
                     // Esta es para cuando añades
-                    case SourceChangedAction.CreatedNew:
+                    case SourceChangedAction.ItemAdded:
                         int posAction = ItemsSource.GetNumeroRegistro(e.ItemAction);
 
                         // A position of 0 or negative (not found) leaves page 0. For example,
@@ -192,7 +192,7 @@ namespace DRADEVO.Controls
 
                         ShowPagina(pagina);
                         break;
-                    case SourceChangedAction.Loaded:
+                    case SourceChangedAction.SourceChanged:
                         int posActual = ItemsSource.GetNumeroRegistro(ItemsSource.Current);
 
                         if (posActual > 0)
