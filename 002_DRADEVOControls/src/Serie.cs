@@ -12,7 +12,15 @@ namespace DRADEVO.Controls {
   /// Chart series defined as a WPF element so its properties can be bound and styled, and it also
   /// raises PropertyChanged for views bound through that interface.
   /// </summary>
-  public class Serie : FrameworkElement, INotifyPropertyChanged {
+  public class Serie : FrameworkElement, INotifyPropertyChanged, System.IComparable<Serie> {
+    // GraficoSeries guarda las series en una lista ordenada: van en el orden en que se crean
+    private static int contador;
+    private readonly int orden = contador++;
+
+    public int CompareTo(Serie other) {
+      return other == null ? 1 : orden.CompareTo(other.orden);
+    }
+
     /// <summary>
     /// Only Source has a change callback, so Source is the only dependency property here that also
     /// raises PropertyChanged.
