@@ -1,6 +1,6 @@
 using System;
 using DRADEVO.Base;
-using DRADEVO.Recursos.Strings;
+using static DRADEVO.Recursos.Strings;
 
 namespace DRADEVO.Entities {
     /// <summary>

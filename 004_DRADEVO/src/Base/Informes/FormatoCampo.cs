@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DRADEVO.Configuration;
 using System.Windows.Data;
 using System.Windows;
 using System.Reflection;
-using DRADEVO.Recursos.Clb;
 using System.Windows.Controls;
 using DRADEVO.Recursos;
-using DRADEVO.Utiles;
-using DRADEVO.Recursos.BD;
 using DRADEVO.Entities;
 
 namespace DRADEVO.Base.Informes
@@ -104,7 +100,7 @@ namespace DRADEVO.Base.Informes
         /// A value that HelperBinding recognises as a binding goes through the overridable
         /// CrearBinding. Any other string is a literal value for the property.
         /// </summary>
-        internal void SetBinding(DependencyObject element, DependencyProperty dp, string pathValue, object converter)
+        internal void SetBinding(DependencyObject element, DependencyProperty dp, string pathValue, object converter = null)
         {
             HelperReflexion helper = new HelperReflexion();
             if (HelperBinding.IsBinding(pathValue))
