@@ -83,6 +83,48 @@ namespace ScalePos.Tests.Controls
         }
     }
 
+    public class ControlsHelperKeyTests
+    {
+        [Theory]
+        [InlineData(Key.D7, true, "7")]
+        [InlineData(Key.NumPad3, true, "3")]
+        [InlineData(Key.OemMinus, true, "-")]
+        [InlineData(Key.Add, true, "+")]
+        [InlineData(Key.A, true, null)]
+        [InlineData(Key.C, false, "c")]
+        [InlineData(Key.Escape, false, null)]
+        public void KeysWriteTheirTextAndLettersOnlyOutsideNumbers(Key key, bool soloNumerico, string texto)
+        {
+            Assert.Equal(texto, HelperKey.GetTextoFromKey(key, soloNumerico));
+        }
+
+        [Fact]
+        public void TheKeypadSeparatorWritesTheCultureSeparator()
+        {
+            System.Globalization.CultureInfo anterior = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+                Assert.Equal(",", HelperKey.GetTextoFromKey(Key.Decimal, true));
+                Assert.True(HelperKey.IsTeclaSeparadorNumerico(Key.Decimal));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = anterior;
+            }
+        }
+
+        [Fact]
+        public void ClearDeletesAndArrowsNavigate()
+        {
+            Assert.True(HelperKey.IsTeclaBorrado(Key.Clear));
+            Assert.True(HelperKey.IsTeclaBorrado(Key.Back));
+            Assert.False(HelperKey.IsTeclaBorrado(Key.Return));
+            Assert.True(HelperKey.IsTeclaNavegacion(Key.Return));
+            Assert.False(HelperKey.IsTeclaNavegacion(Key.Tab));
+        }
+    }
+
     public class ControlsGestureControlTests
     {
         [Fact]
