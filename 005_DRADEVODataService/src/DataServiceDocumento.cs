@@ -205,6 +205,7 @@ namespace DRADEVO.DataService
             ExecuteInTransaction(isOnLine, transaction =>
             {
                 documento.Numero = GetNumeroDocumento(documento, transaction);
+                AsignarSerie(documento, transaction);
                 documento.IsFinalizado = true;
                 InsertDocumentoCompleto(documento, transaction);
             });
@@ -219,10 +220,13 @@ namespace DRADEVO.DataService
             ExecuteInTransaction(isOnLine, transaction =>
             {
                 documento.Numero = GetNumeroDocumento(documento, transaction);
+                AsignarSerie(documento, transaction);
                 documento.IsFinalizado = true;
 
-                SqlCommand command = new SqlCommand("UPDATE Documento SET Numero = @Numero, IsFinalizado = 1 WHERE IdDocumento = @IdDocumento", transaction.Connection, transaction);
+                SqlCommand command = new SqlCommand("UPDATE Documento SET Numero = @Numero, Serie = @Serie, NumeroSerie = @NumeroSerie, IsFinalizado = 1 WHERE IdDocumento = @IdDocumento", transaction.Connection, transaction);
                 command.Parameters.AddWithValue("@Numero", documento.Numero);
+                command.Parameters.AddWithValue("@Serie", ParamsHelper.GetStringOrDBNull(documento.Serie));
+                command.Parameters.AddWithValue("@NumeroSerie", documento.NumeroSerie);
                 command.Parameters.AddWithValue("@IdDocumento", documento.IdDocumento);
                 command.ExecuteNonQuery();
 
@@ -501,6 +505,25 @@ namespace DRADEVO.DataService
             if (numero < 0)
                 throw new DataServiceException(TipoDataServiceException.Generico);
             return numero;
+        }
+
+        /// <summary>
+        /// Los tiquets reales toman la serie activa y su siguiente número.
+        /// </summary>
+        private void AsignarSerie(Documento documento, SqlTransaction transaction)
+        {
+            if (documento.ModoTraining || documento.TipoDocumento != (int)TipoDocumento.Tiquet)
+                return;
+
+            SerieDocumento serie = DataServiceSerieDocumento.GetSerieActiva(transaction.Connection, transaction);
+            if (serie == null)
+                return;
+
+            documento.Serie = serie.Serie;
+            documento.NumeroSerie = serie.SiguienteNumero;
+            SqlCommand command = new SqlCommand("UPDATE SerieDocumento SET SiguienteNumero = SiguienteNumero + 1 WHERE Serie = @Serie", transaction.Connection, transaction);
+            command.Parameters.AddWithValue("@Serie", serie.Serie);
+            command.ExecuteNonQuery();
         }
 
         #endregion

@@ -229,10 +229,11 @@ GO
 ALTER TABLE [dbo].[PiezaMoneda] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[Cotizacion] (
-    [IdMoneda] int NOT NULL,
-    [Fecha] datetime NOT NULL,
+    [IdCotizacion] int NOT NULL,
+    [IdMoneda] int NULL,
+    [Fecha] datetime NULL,
     [Factor] decimal(18,6) NULL,
-    CONSTRAINT [PK_Cotizacion] PRIMARY KEY ([IdMoneda], [Fecha])
+    CONSTRAINT [PK_Cotizacion] PRIMARY KEY ([IdCotizacion])
 )
 GO
 ALTER TABLE [dbo].[Cotizacion] ENABLE CHANGE_TRACKING
@@ -601,6 +602,13 @@ CREATE TABLE [dbo].[Caja] (
     [IdCaja] int NOT NULL,
     [Numero] int NULL,
     CONSTRAINT [PK_Caja] PRIMARY KEY ([IdCaja])
+)
+GO
+CREATE TABLE [dbo].[SerieDocumento] (
+    [Serie] nvarchar(12) NOT NULL,
+    [SiguienteNumero] int NULL,
+    [IsActiva] bit NULL,
+    CONSTRAINT [PK_SerieDocumento] PRIMARY KEY ([Serie])
 )
 GO
 CREATE TABLE [dbo].[Arqueo] (
