@@ -417,9 +417,10 @@ GO
 ALTER TABLE [dbo].[ArticuloImagen] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[ArticuloReferencia] (
+    [IdSeccion] int NOT NULL,
     [IdArticulo] int NOT NULL,
     [Referencia] nvarchar(50) NOT NULL,
-    CONSTRAINT [PK_ArticuloReferencia] PRIMARY KEY ([IdArticulo], [Referencia])
+    CONSTRAINT [PK_ArticuloReferencia] PRIMARY KEY ([IdSeccion], [IdArticulo], [Referencia])
 )
 GO
 ALTER TABLE [dbo].[ArticuloReferencia] ENABLE CHANGE_TRACKING
@@ -563,6 +564,15 @@ CREATE TABLE [dbo].[Favorito] (
 )
 GO
 ALTER TABLE [dbo].[Favorito] ENABLE CHANGE_TRACKING
+GO
+CREATE TABLE [dbo].[ArticuloAutoservicio] (
+    [IdArticulo] int NOT NULL,
+    [Posicion] smallint NULL,
+    [IdEstilo] smallint NULL,
+    CONSTRAINT [PK_ArticuloAutoservicio] PRIMARY KEY ([IdArticulo])
+)
+GO
+ALTER TABLE [dbo].[ArticuloAutoservicio] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[Stock] (
     [IdArticulo] int NOT NULL,
