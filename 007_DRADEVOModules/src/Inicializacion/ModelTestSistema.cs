@@ -83,7 +83,7 @@ namespace DRADEVO.Modules.Inicializacion
                     // The handler is attached only when an error box is shown and detached on the
                     // first close, so it never stays subscribed after that.
                     ViewManager.OnMessageBoxClosed += new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
-                    idMsgBoxErrorInesperado = ViewManager.ShowMessageBox(MessageType.Exclamation, ex.Message);
+                    idMsgBoxErrorInesperado = ViewManager.ShowMessageBox(MessageType.Warning, ex.Message);
                 }));
             }
         }

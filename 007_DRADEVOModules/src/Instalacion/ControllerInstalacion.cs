@@ -251,7 +251,7 @@ namespace DRADEVO.Modules.Instalacion
             // Subscribed for a single dialog and removed when it closes, so handlers do not pile
             // up across repeated exits.
             this.ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
-            this.ViewManager.ShowMessageBox(MessageType.TipoAceptarCancelar, Strings.Get("sSalir"), MessageBoxColorButton.Rojo,
+            this.ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sSalir"), MessageBoxColorButton.Rojo,
                 new string[] { Strings.Get("sAsistenteNoHaFinalizado"), Strings.Get("sProximaEjecucionEmpezaraInstalacion") });
         }
 

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using PrintStatusEventArgs = DRADEVO.Base.Dispositivos.PrintStatusEventArgs;
 
 namespace DRADEVO.Modules.Venta
 {
