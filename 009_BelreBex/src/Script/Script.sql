@@ -229,10 +229,11 @@ GO
 ALTER TABLE [dbo].[PiezaMoneda] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[Cotizacion] (
-    [IdMoneda] int NOT NULL,
-    [Fecha] datetime NOT NULL,
+    [IdCotizacion] int NOT NULL,
+    [IdMoneda] int NULL,
+    [Fecha] datetime NULL,
     [Factor] decimal(18,6) NULL,
-    CONSTRAINT [PK_Cotizacion] PRIMARY KEY ([IdMoneda], [Fecha])
+    CONSTRAINT [PK_Cotizacion] PRIMARY KEY ([IdCotizacion])
 )
 GO
 ALTER TABLE [dbo].[Cotizacion] ENABLE CHANGE_TRACKING
@@ -416,9 +417,10 @@ GO
 ALTER TABLE [dbo].[ArticuloImagen] ENABLE CHANGE_TRACKING
 GO
 CREATE TABLE [dbo].[ArticuloReferencia] (
+    [IdSeccion] int NOT NULL,
     [IdArticulo] int NOT NULL,
     [Referencia] nvarchar(50) NOT NULL,
-    CONSTRAINT [PK_ArticuloReferencia] PRIMARY KEY ([IdArticulo], [Referencia])
+    CONSTRAINT [PK_ArticuloReferencia] PRIMARY KEY ([IdSeccion], [IdArticulo], [Referencia])
 )
 GO
 ALTER TABLE [dbo].[ArticuloReferencia] ENABLE CHANGE_TRACKING
@@ -563,6 +565,15 @@ CREATE TABLE [dbo].[Favorito] (
 GO
 ALTER TABLE [dbo].[Favorito] ENABLE CHANGE_TRACKING
 GO
+CREATE TABLE [dbo].[ArticuloAutoservicio] (
+    [IdArticulo] int NOT NULL,
+    [Posicion] smallint NULL,
+    [IdEstilo] smallint NULL,
+    CONSTRAINT [PK_ArticuloAutoservicio] PRIMARY KEY ([IdArticulo])
+)
+GO
+ALTER TABLE [dbo].[ArticuloAutoservicio] ENABLE CHANGE_TRACKING
+GO
 CREATE TABLE [dbo].[Stock] (
     [IdArticulo] int NOT NULL,
     [Unidades] decimal(14,4) NULL,
@@ -601,6 +612,13 @@ CREATE TABLE [dbo].[Caja] (
     [IdCaja] int NOT NULL,
     [Numero] int NULL,
     CONSTRAINT [PK_Caja] PRIMARY KEY ([IdCaja])
+)
+GO
+CREATE TABLE [dbo].[SerieDocumento] (
+    [Serie] nvarchar(12) NOT NULL,
+    [SiguienteNumero] int NULL,
+    [IsActiva] bit NULL,
+    CONSTRAINT [PK_SerieDocumento] PRIMARY KEY ([Serie])
 )
 GO
 CREATE TABLE [dbo].[Arqueo] (
