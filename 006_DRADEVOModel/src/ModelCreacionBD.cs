@@ -102,7 +102,7 @@ namespace DRADEVO.Model
                 bool isConectado = ValidarConexionServidor(serversName, out serverName);
                 if (!isConectado)
                 {
-                    this.ShowErrorDatabase(TipoErrorSQL.NoConexionServidorSQL, null);
+                    this.ShowErrorDatabase(TipoErrorSQL.ErrorConexion, null);
                     return;
                 }
 
@@ -110,7 +110,7 @@ namespace DRADEVO.Model
 
                 if (!this.CanUserCreateDatabase(connectionString))
                 {
-                    this.ShowErrorDatabase(TipoErrorSQL.UsuarioSinPermisosCreacionBD, null);
+                    this.ShowErrorDatabase(TipoErrorSQL.NoHayPermisoCreacion, null);
                     return;
                 }
 
@@ -123,7 +123,7 @@ namespace DRADEVO.Model
                     }
                     catch
                     {
-                        this.ShowErrorDatabase(TipoErrorSQL.NoSeHaPodidoBorrarBasedatosExistente, null);
+                        this.ShowErrorDatabase(TipoErrorSQL.NoSeHaPodidoBorrarBasedatos, null);
                         return;
                     }
                 }
@@ -210,7 +210,7 @@ namespace DRADEVO.Model
                 bool isConectado = ValidarConexionServidor(serversName, out serverName);                    
                 if (!isConectado)
                 {
-                    this.ShowErrorDatabase(TipoErrorSQL.NoConexionServidorSQL, null);
+                    this.ShowErrorDatabase(TipoErrorSQL.ErrorConexion, null);
                     return;
                 }
                
@@ -218,7 +218,7 @@ namespace DRADEVO.Model
 
                 if (!this.CanUserCreateDatabase(connectionString))
                 {
-                    this.ShowErrorDatabase(TipoErrorSQL.UsuarioSinPermisosCreacionBD, null);
+                    this.ShowErrorDatabase(TipoErrorSQL.NoHayPermisoCreacion, null);
                     return;
                 }
 
@@ -1091,7 +1091,7 @@ namespace DRADEVO.Model
             {
                 TipoErrorSQL tipoError = ErrorSQL.GetTipoErrorByErrorNumber(sqlException.Number);
 
-                if (tipoError == TipoErrorSQL.LoginYaExiste)
+                if (tipoError == TipoErrorSQL.LoginAsignadoOtroUsuario)
                 {
                     this.dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                     {
@@ -1123,23 +1123,23 @@ namespace DRADEVO.Model
 
             switch (tipoError)
             {
-                case TipoErrorSQL.ArchivosDatosInaccesibles:
-                case TipoErrorSQL.ArchivoDatosYaExisteEnDisco:
-                case TipoErrorSQL.ArchivoDatosNoEncontrado:
-                case TipoErrorSQL.ArchivoTemporalYaExisteEnDisco:
+                case TipoErrorSQL.NoHayPermisoAccesoFicheroDatos:
+                case TipoErrorSQL.NombreFicheroDatosYaExiste:
+                case TipoErrorSQL.NoExistePathFicheroDatos:
+                case TipoErrorSQL.NombreFicheroDatosNoValido:
                     message = Strings.Get("sErrorFicheroDatos");
                     mostrarErrorNumber = true;
                     break;
 
-                case TipoErrorSQL.UsuarioSinPermisosCreacionBD:
+                case TipoErrorSQL.NoHayPermisoCreacion:
                     message = Strings.Get("sUsuarioSinPermisosCreacionBD");
                     break;
 
-                case TipoErrorSQL.NoConexionConServidor:
+                case TipoErrorSQL.ErrorIdentificacionBaseDatos:
                     message = Strings.Get("sUsuarioSinPermisosConexionSQLServer");
                     break;
 
-                case TipoErrorSQL.NoConexionServidorSQL:
+                case TipoErrorSQL.ErrorConexion:
                     message = Strings.Get("sErrorConexionServidorSQL");
                     break;
 
@@ -1147,8 +1147,8 @@ namespace DRADEVO.Model
                     message = Strings.Get("sServidorLocalNoEncontrado");
                     break;
 
-                case TipoErrorSQL.NoSeHaPodidoBorrarBasedatosExistente:
-                case TipoErrorSQL.ErrorDesconocido:
+                case TipoErrorSQL.NoSeHaPodidoBorrarBasedatos:
+                case TipoErrorSQL.ErrorNoDefinido:
                     message = Strings.Get("sNoSeHaPodidoBorrarBasedatosExistente");
                     break;
 

@@ -88,7 +88,7 @@ namespace DRADEVO.Model
             }
             ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
             idMsgBoxConfirmacionBorrado = ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sBorrar"),
-                MessageBoxColorButton.Aceptar, Strings.Get("sBorrar") + " " + Strings.Get("sCliente") + "?");
+                MessageBoxColorButton.Red, Strings.Get("sBorrar") + " " + Strings.Get("sCliente") + "?");
         }
 
         public void Guardar()

@@ -90,7 +90,7 @@ namespace DRADEVO.Model
 
             ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
             idMsgBoxConfirmacionBorrado = ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sBorrar"),
-                MessageBoxColorButton.Aceptar, Strings.Get("sBorrar") + " " + Strings.Get("sImpuesto") + "?");
+                MessageBoxColorButton.Red, Strings.Get("sBorrar") + " " + Strings.Get("sImpuesto") + "?");
         }
 
         public void Guardar(Impuesto impuesto)
