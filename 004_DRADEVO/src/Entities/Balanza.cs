@@ -55,7 +55,6 @@ namespace DRADEVO.Entities
         /// <summary>
         /// Texto del tipo de conexión (TipoConexion: 0 servidor de red, 1 cliente de red, 2 sin conexión).
         /// </summary>
-        [DataMember]
         public string LabelTipoConexion
         {
             get
