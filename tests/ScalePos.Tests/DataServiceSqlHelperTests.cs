@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using DRADEVO.Base;
+using DRADEVO.Model;
 using DRADEVO.DataService;
 using DRADEVO.Entities;
 using Xunit;
@@ -253,6 +257,35 @@ namespace ScalePos.Tests.DataService
             string sql = SqlHelperUsuario.GetSelect(filtro, true);
             Assert.Contains("WHERE U.IdUsuario IN (3,7)", sql);
             Assert.Contains("LEFT JOIN UsuarioImagen UI", sql);
+        }
+    }
+
+    public class ScriptTablasTests
+    {
+        [Fact]
+        public void ScriptCreatesEveryTableAndColumnTheDataMapsReadAndWrite()
+        {
+            string[] sentencias = new ScriptLoader().LoadScripts(Assembly.Load("ScalePos"), "ScalePos.Script.Script.sql",
+                "ScalePos", "ScalePos.mdf", "usuario", "clave");
+            Dictionary<string, string> tablas = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string sentencia in sentencias)
+            {
+                Match m = Regex.Match(sentencia, @"CREATE TABLE \[dbo\]\.\[(\w+)\]");
+                if (m.Success)
+                    tablas[m.Groups[1].Value] = sentencia;
+            }
+
+            var mapas = typeof(SqlHelperDocumento).Assembly.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Static))
+                .Where(m => m.ReturnType == typeof(DataMap) && m.GetParameters().Length == 0)
+                .Select(m => (DataMap)m.Invoke(null, null)).ToList();
+            Assert.True(mapas.Count > 20);
+            foreach (DataMap mapa in mapas)
+            {
+                Assert.True(tablas.ContainsKey(mapa.TableName), mapa.TableName);
+                foreach (FieldMap campo in mapa.Fields)
+                    Assert.True(tablas[mapa.TableName].Contains("[" + campo.FieldName + "]"), mapa.TableName + "." + campo.FieldName);
+            }
         }
     }
 }
