@@ -25,6 +25,8 @@ namespace DRADEVO.Controls
         public ListBoxViewer()
         {
             IsAutoScrollEnabled = true;
+            // Como VirtualViewer, trae un navegador vacío al que las pantallas añaden sus campos
+            FieldNavigator = new FieldNavigator();
             AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(Field_Click));
             AddHandler(UIElement.LostFocusEvent, new RoutedEventHandler(Field_LostFocus));
         }
