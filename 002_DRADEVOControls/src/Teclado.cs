@@ -146,7 +146,7 @@ namespace DRADEVO.Controls
             }
 
             char? caracter = tecla.CaracterTeclaPpal;
-            Key key = isModoExtendido && caracter.HasValue && char.IsDigit(caracter.Value) ? Key.D0 + (caracter.Value - '0') : tecla.KeyAsociada;
+            Key key = isModoExtendido && caracter.HasValue ? GetKeyExtendida(caracter.Value) : tecla.KeyAsociada;
             SendTeclaPulsada(key, caracter.HasValue ? caracter.Value.ToString() : "");
 
             // Mayús solo vale para una tecla; Bloq Mayús se mantiene
@@ -171,6 +171,22 @@ namespace DRADEVO.Controls
             if (caracter == '.')
                 return Key.OemPeriod;
             return Key.None;
+        }
+
+        /// <summary>
+        /// En modo extendido la tecla es la del dígito o signo que escribe, no la de la letra.
+        /// </summary>
+        private static Key GetKeyExtendida(char caracter)
+        {
+            if (char.IsDigit(caracter))
+                return Key.D0 + (caracter - '0');
+            switch (caracter)
+            {
+                case '-': return Key.OemMinus;
+                case '+': return Key.OemPlus;
+                case '*': return Key.Multiply;
+                default: return Key.None;
+            }
         }
 
         private void SendTeclaPulsada(Key key, string texto)
