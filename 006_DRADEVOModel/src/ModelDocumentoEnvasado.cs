@@ -20,7 +20,7 @@ namespace DRADEVO.Model
 
             documento.Moneda = ValoresDefecto.Moneda;
             documento.IdGlobal = System.Guid.NewGuid();
-            documento.TipoDocumento = TipoDocumento.Envasado;
+            documento.TipoDocumento = (int)TipoDocumento.Envasado;
             documento.IdSeccion = ValoresDefecto.Terminal.IdSeccion;
             documento.NumeroTerminal = ValoresDefecto.Terminal.Numero;
             documento.ImpuestosIncluidos = ValoresDefecto.ImpuestosIncluidos;

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using System.ComponentModel;
 using DRADEVO.Recursos;

@@ -245,16 +245,16 @@ namespace DRADEVO.Model.Estadistica
                 // before them is still appended.
                 switch (tiposDocumento[i])
                 {
-                    case TipoDocumento.AutoServicio:
+                    case (int)TipoDocumento.AutoServicio:
                         strTiposDocumento.Append(Strings.Get("sAutoServicio"));
                         break;
-                    case TipoDocumento.Envasado:
+                    case (int)TipoDocumento.Envasado:
                         strTiposDocumento.Append(Strings.Get("sEnvasado"));
                         break;
-                    case TipoDocumento.Factura:
+                    case (int)TipoDocumento.Factura:
                         strTiposDocumento.Append(Strings.Get("sFacturas"));
                         break;
-                    case TipoDocumento.Tiquet:
+                    case (int)TipoDocumento.Tiquet:
                         strTiposDocumento.Append(Strings.Get("sTiquets"));
                         break;
                 }
