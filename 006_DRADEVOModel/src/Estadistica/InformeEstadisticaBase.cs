@@ -38,6 +38,33 @@ namespace DRADEVO.Model.Estadistica
         protected int NumeroItemsAGenerar { get; private set; }
         public bool IsInformePapelA4 { get; private set; }
 
+        /// <summary>
+        /// Genera el informe al crearse: cabecera segun el papel y despues el cuerpo, con como mucho
+        /// topItems filas de la fuente (todas con 0).
+        /// </summary>
+        protected InformeEstadisticaBase(T source, int topItems, string descripcionInforme, bool isInformePapelA4)
+            : base(isInformePapelA4 ? WIDTH_PAPEL_A4 : WIDTH_PAPEL_TIQUET)
+        {
+            this.Source = source;
+            this.descripcionInforme = descripcionInforme;
+            this.IsInformePapelA4 = isInformePapelA4;
+            // Un limite de 0 (la copia para imprimir) genera todas las filas.
+            this.NumeroItemsAGenerar = source == null ? 0
+                : (topItems > 0 ? Math.Min(topItems, source.NumeroTotalRegistros) : source.NumeroTotalRegistros);
+
+            CargarInformacionInicial();
+            if (isInformePapelA4)
+            {
+                GenerarCabeceraInformeA4();
+                GenerarInformeA4();
+            }
+            else
+            {
+                GenerarCabeceraInformeTiquet();
+                GenerarInformeTiquet();
+            }
+        }
+
         protected abstract void GenerarInformeTiquet();
 
         protected abstract void GenerarInformeA4();
