@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
+using DRADEVO.Base;
 
 namespace DRADEVO.Replicacion
 {

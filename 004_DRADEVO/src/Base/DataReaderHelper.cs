@@ -44,6 +44,23 @@ namespace DRADEVO.Base
         }
 
         /// <summary>
+        /// Used for NUMERIC_PRECISION, which is tinyint in INFORMATION_SCHEMA, so a NULL precision
+        /// becomes 0.
+        /// </summary>
+        [System.Diagnostics.DebuggerStepThrough()]
+        public static Byte GetByte(IDataReader reader, int index)
+        {
+            if (reader.IsDBNull(index))
+            {
+                return 0;
+            }
+            else
+            {
+                return reader.GetByte(index);
+            }
+        }
+
+        /// <summary>
         /// Obtiene un int a partir de la posición de una columna. Si DB es null, retorna 0.
         /// </summary>
         /// <param name="reader">IDataReader</param>
