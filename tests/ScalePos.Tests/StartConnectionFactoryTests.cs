@@ -1,5 +1,3 @@
-using System.Configuration;
-using System.IO;
 using BelreBex;
 using Xunit;
 
@@ -16,29 +14,12 @@ namespace ScalePos.Tests.Start
         [Fact]
         public void EnLineaAbreLaCompartida_FueraDeLineaLaLocal()
         {
-            // The two connections go in the test's own config file, which is put back afterwards.
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            string original = File.Exists(config.FilePath) ? File.ReadAllText(config.FilePath) : null;
-            config.ConnectionStrings.ConnectionStrings.Add(new ConnectionStringSettings("LocalConnection", LOCAL));
-            config.ConnectionStrings.ConnectionStrings.Add(new ConnectionStringSettings("SharedConnection", SHARED));
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("connectionStrings");
-            try
-            {
-                var factory = new SharedConnectionFactory();
-                Assert.Equal(SHARED, factory.GetConnection(true).ConnectionString);
-                Assert.Equal(LOCAL, factory.GetConnection(false).ConnectionString);
-                Assert.Equal(SHARED, factory.GetSharedConnectionString());
-                Assert.Equal(LOCAL, new LocalConnectionFactory().GetConnection().ConnectionString);
-            }
-            finally
-            {
-                if (original != null)
-                    File.WriteAllText(config.FilePath, original);
-                else
-                    File.Delete(config.FilePath);
-                ConfigurationManager.RefreshSection("connectionStrings");
-            }
+            // The two connections are in the test assembly's App.config.
+            var factory = new SharedConnectionFactory();
+            Assert.Equal(SHARED, factory.GetConnection(true).ConnectionString);
+            Assert.Equal(LOCAL, factory.GetConnection(false).ConnectionString);
+            Assert.Equal(SHARED, factory.GetSharedConnectionString());
+            Assert.Equal(LOCAL, new LocalConnectionFactory().GetConnection().ConnectionString);
         }
     }
 }
