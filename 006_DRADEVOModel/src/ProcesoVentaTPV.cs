@@ -468,7 +468,7 @@ namespace DRADEVO.Model
                 this.modelDocumento.Documento.IdPlantilla = TipoVenta.Total_FormatoTiquet;
                 modelDocumento.Documento.IdArqueo = this.ModelArqueo.CurrentArqueo.IdArqueo;
                 
-                if (modelDocumento.Documento.TipoDocumento == (int)Entities.TipoDocumento.VENTA &&
+                if (modelDocumento.Documento.TipoDocumento == (int)Entities.TipoDocumento.Tiquet &&
                     !modelDocumento.Documento.ModoTraining)
                 {
                     // A document series is required only for real sales, not for training mode or
