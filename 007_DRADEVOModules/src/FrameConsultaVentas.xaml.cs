@@ -13,6 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 
 namespace DRADEVO.Modules
 {

@@ -5,6 +5,7 @@ using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
 using DRADEVO.Recursos;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 
 namespace DRADEVO.Modules
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
+using Container = DRADEVO.Base.Container;
 
 namespace DRADEVO.Modules.Instalacion
 {
