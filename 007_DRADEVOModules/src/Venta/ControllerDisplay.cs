@@ -200,7 +200,7 @@ namespace DRADEVO.Modules.Venta
             {
                 case DRADEVOBase.TipoNotificacionTeclado.TextoCambiado:
                     #region Ingreso un caracter
-                    if (!HelperString.IsNumeric(args.Text))
+                    if (!DRADEVOBase.HelperString.IsNumeric(args.Text))
                     {
                         return;
                     }
