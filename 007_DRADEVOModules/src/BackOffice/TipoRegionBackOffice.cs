@@ -1,5 +1,4 @@
 using System.Windows;
-using DevExpress.Xpf.Core;
 using DRADEVO.Base;
 using DRADEVO.Controls;
 using DRADEVO.Entities;

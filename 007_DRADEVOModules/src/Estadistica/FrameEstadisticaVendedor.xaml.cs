@@ -7,9 +7,7 @@ namespace DRADEVO.Modules.Estadistica
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Controls;
-    using DRADEVO.Windows;
     using DRADEVO.Controls;
-    using DRADEVO.Infrastructure.Base;
     using DRADEVO.Recursos;
 
     /// <summary>

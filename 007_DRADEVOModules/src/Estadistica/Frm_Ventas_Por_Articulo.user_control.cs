@@ -7,6 +7,7 @@ namespace DRADEVO.Modules.Estadistica
  using DRADEVO.Model.Estadistica;
  using DRADEVO.Entities;
  using DRADEVO.Base;
+ using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
  using DRADEVO.Controls;
  using DRADEVO.Recursos;
  using EPELSA;

@@ -1,5 +1,4 @@
 using System;
-using DevExpress.XtraPrinting;
 using DRADEVO.Model.Estadistica;
 
 namespace DRADEVO.Modules.Estadistica

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 
 namespace DRADEVO.Modules.Estadistica
 {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 
 namespace DRADEVO.Modules.Estadistica
 {

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;
 

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Controls;
 using DRADEVO.Entities;
 using DRADEVO.Model.Estadistica;

@@ -1,11 +1,11 @@
 namespace DRADEVO.Modules.Estadistica {
     using DRADEVO.Model.Estadistica;
-    using DRADEVO.Replicacion.Estadistica;
     using System;
     using System.Windows.Controls;
     using DRADEVO.Entities;
     using System.Windows;
     using DRADEVO.Base;
+    using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
     using DRADEVO.Utils;
 
     public partial class RegionEstadisticaControlPresencia : RegionVentasBase {

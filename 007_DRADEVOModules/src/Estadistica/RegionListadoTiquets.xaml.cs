@@ -4,7 +4,6 @@ namespace DRADEVO.Modules.Estadistica {
     using System.Windows.Controls.Primitives;
     using DRADEVO.Base;
     using DRADEVO.Utils;
-    using DRADEVO.Replicacion.Estadistica;
     using DRADEVO.Entities;
     using DRADEVO.Model;
     using System;

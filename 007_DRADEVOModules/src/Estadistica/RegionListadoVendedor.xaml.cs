@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DRADEVO.Base.Regiones;
 using DRADEVO.Entities;
 using DRADEVO.Base;
 using DRADEVO.Base.Dispositivos;

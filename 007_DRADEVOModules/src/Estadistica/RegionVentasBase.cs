@@ -6,7 +6,6 @@ using DRADEVO.Base.Informes;
 using DRADEVO.Entities;
 using DRADEVO.Model;
 using DRADEVO.Model.Estadistica;
-using DRADEVO.Entities.DataReaders;
 using System.Windows;
 
 namespace DRADEVO.Modules.Estadistica

@@ -7,6 +7,7 @@ namespace DRADEVO.Modules.Estadistica
     using DRADEVO.Modules.Configuracion;
     using DRADEVO.Model.Estadistica;
     using DRADEVO.Base;
+    using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
     using DRADEVO.Recursos;
 
     public partial class RegionVentasMedioPago : UserControl, IRegionEstadistica

@@ -1,4 +1,5 @@
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Base.Dispositivos;
 using DRADEVO.Entities;
 using DRADEVO.Model.Estadistica;

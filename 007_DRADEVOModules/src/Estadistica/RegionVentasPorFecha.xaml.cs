@@ -6,6 +6,7 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using DRADEVO.Entities;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Controls;
 using DRADEVO.Base.Dispositivos;

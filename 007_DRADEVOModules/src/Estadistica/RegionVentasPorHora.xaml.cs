@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Entities;
 using DRADEVO.Model.Estadistica;
-using DRADEVO.Controls.Tables;
 using DRADEVO.Controls;
 
 namespace DRADEVO.Modules.Estadistica

@@ -1,12 +1,12 @@
 namespace DRADEVO.Modules.Estadistica
 {
     using DRADEVO.Base;
+    using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
     using DRADEVO.Entities;
     using DRADEVO.Model.Estadistica;
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using DRADEVO.Windows;
     using DRADEVO.Recursos;
 
     /// <summary>

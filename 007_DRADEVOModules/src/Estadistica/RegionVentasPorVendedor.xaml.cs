@@ -8,6 +8,7 @@ using DRADEVO.Base.Dispositivos;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 
 namespace DRADEVO.Modules.Estadistica
 {

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 using DRADEVO.Model.Estadistica;

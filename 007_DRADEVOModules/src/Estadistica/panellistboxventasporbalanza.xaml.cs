@@ -1,8 +1,8 @@
 #region Using Directives
 
 using System;
-using DRADEVO.Core;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using System.Windows.Controls;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;

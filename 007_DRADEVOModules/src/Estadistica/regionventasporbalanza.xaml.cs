@@ -1,9 +1,8 @@
 using System;
-using DRADEVO.Core;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using System.Windows.Controls;
 using DRADEVO.Entities;
-using DRADEVO.Entities.DataReaders;
 using DRADEVO.Model;
 using DRADEVO.Model.Estadistica;
 using System.Windows;
