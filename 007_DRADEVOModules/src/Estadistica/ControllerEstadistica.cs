@@ -1,5 +1,6 @@
 using System;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using System.ComponentModel;
 using System.Windows;
 

@@ -57,35 +57,35 @@ namespace DRADEVO.Modules.Estadistica
 
         void btProvincia_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STProvincia);
+            this.Source.Sort(SourceListadoCliente.SortType.porProvincia);
         }
 
         void btPoblacion_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STPoblacion);
+            this.Source.Sort(SourceListadoCliente.SortType.porPoblacion);
         }
 
         void btNombre_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STNombre);
+            this.Source.Sort(SourceListadoCliente.SortType.porNombre);
         }
 
         void btCodigoPostal_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STCodigoPostal);
+            this.Source.Sort(SourceListadoCliente.SortType.porCodigoPostal);
         }
 
         void btCodigo_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STCodigo);
+            this.Source.Sort(SourceListadoCliente.SortType.porCodigoCliente);
         }
         void btTelefono_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STTelefono);
+            this.Source.Sort(SourceListadoCliente.SortType.porTelefono);
         }
         void btNIF_Click(object sender, RoutedEventArgs e)
         {
-            this.Source.Sort(SourceListadoCliente.SortType.STNif);
+            this.Source.Sort(SourceListadoCliente.SortType.porNIF);
         }
 		
 

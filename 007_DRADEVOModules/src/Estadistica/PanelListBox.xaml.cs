@@ -55,38 +55,38 @@ namespace DRADEVO.Modules.Estadistica
 
         private void btOperaciones_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorNumeroOperaciones);
+            source.Sort(SortType.porOperaciones);
         }
 
         private void btUnidades_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorNumeroUnidades);
+            source.Sort(SortType.porUnidades);
         }
 
         private void btPeso_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorPeso);
+            source.Sort(SortType.porPeso);
         }
 
         private void btImporte_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorImporte);
+            source.Sort(SortType.porImporte);
         }
 
         private void btCodigo_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorCodigoArticulo);
+            source.Sort(SortType.porCodigo);
         }
 
         private void btDescripcion_Click(object sender, RoutedEventArgs e)
         {
-            source.Sort(SortType.PorNombreArticulo);
+            source.Sort(SortType.porDescripcion);
         }
 
         private void btGrafica_Click(object sender, RoutedEventArgs e)
         {
             // The chart column header sorts by each item's share of the total amount.
-            source.Sort(SortType.PorParticipacionImporte);
+            source.Sort(SortType.porPorcentaje);
         }
 
         public void SetDataSource(IVirtualSource source)

@@ -44,7 +44,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -52,7 +52,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -60,7 +60,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -68,7 +68,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Descripcion);
+                Source.Sort(SortType.porDescripcion);
             }
         }
 
@@ -76,7 +76,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Codigo);
+                Source.Sort(SortType.porCodigo);
             }
         }
 

@@ -50,35 +50,35 @@ namespace DRADEVO.Modules.Estadistica
             {
                 // The sorts by amount, discount and percentage use the SIVA variants, matching the
                 // totals.
-                this.Source.Sort(SortType.ByImporteSIVA);
+                this.Source.Sort(SortType.porImporte);
             }
         }
         private void btPorcentaje_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ByPorcentajeSIVA);
+                this.Source.Sort(SortType.porPorcentaje);
             }
         }
         private void btDescuento_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ByDescuentoSIVA);
+                this.Source.Sort(SortType.porDescuento);
             }
         }
         private void btDescripcion_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ByDescripcion);
+                this.Source.Sort(SortType.porDescripcion);
             }
         }
         private void btCodigo_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ById);
+                this.Source.Sort(SortType.porCodigo);
             }
         }
         #endregion

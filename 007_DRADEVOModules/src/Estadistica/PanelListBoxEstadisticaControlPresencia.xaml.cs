@@ -35,7 +35,7 @@ namespace DRADEVO.Modules.Estadistica
             // Every sort handler ignores clicks until a source of the expected type is set.
             if (Source != null)
             {
-                Source.Sort(SortType.VentasPorHora);
+                Source.Sort(SortType.porVentasPorHora);
             }
         }
 
@@ -43,7 +43,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Vendedor);
+                Source.Sort(SortType.porDescripcion);
             }
         }
 
@@ -51,7 +51,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Porcentaje);
+                Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -59,7 +59,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -67,7 +67,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Horas);
+                Source.Sort(SortType.porTiempoVenta);
             }
         }
 
@@ -75,7 +75,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Codigo);
+                Source.Sort(SortType.porCodigo);
             }
         }
 

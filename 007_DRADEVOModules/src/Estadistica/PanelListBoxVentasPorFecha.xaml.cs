@@ -90,7 +90,7 @@ namespace DRADEVO.Modules.Estadistica
             // Clicking before any data source is assigned is ignored.
             if (Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -102,7 +102,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Porcentaje);
+                Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -114,7 +114,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -126,7 +126,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Operaciones);
+                Source.Sort(SortType.porOperaciones);
             }
         }
 
@@ -138,7 +138,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -150,7 +150,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Fecha);
+                Source.Sort(SortType.porFecha);
             }
         }
 

@@ -49,7 +49,7 @@ namespace DRADEVO.Modules.Estadistica
             // Sorting is skipped until a source of the expected type has been set.
             if(Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -62,7 +62,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Porcentaje);
+                Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -75,7 +75,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -88,7 +88,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Operaciones);
+                Source.Sort(SortType.porOperaciones);
             }
         }
 
@@ -101,7 +101,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -114,7 +114,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Hora);
+                Source.Sort(SortType.porHora);
             }
         }
 

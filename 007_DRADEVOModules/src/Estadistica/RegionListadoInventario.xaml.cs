@@ -195,25 +195,25 @@ namespace DRADEVO.Modules.Estadistica
         void btCodigo_Click(object sender, RoutedEventArgs e)
         {
             if (source != null)
-                source.Sort(SourceListadoInventario.SortType.Codigo);
+                source.Sort(SourceListadoInventario.SortType.porCodigoArticulo);
         }
 
         void btUnidades_Click(object sender, RoutedEventArgs e)
         {
             if (source != null)
-                source.Sort(SourceListadoInventario.SortType.Unidades);
+                source.Sort(SourceListadoInventario.SortType.porUnidades);
         }
 
         void btFamilia_Click(object sender, RoutedEventArgs e)
         {
             if (source != null)
-                source.Sort(SourceListadoInventario.SortType.Familia);
+                source.Sort(SourceListadoInventario.SortType.porFamilia);
         }
 
         void btArticulo_Click(object sender, RoutedEventArgs e)
         {
             if (source != null)
-                source.Sort(SourceListadoInventario.SortType.Articulo);
+                source.Sort(SourceListadoInventario.SortType.porDescripcionArticulo);
         }
 
         /// <summary>

@@ -162,7 +162,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (source != null)
             {
-                source.Sort(SourceListadoPrecios.SortType.Precio);
+                source.Sort(SourceListadoPrecios.SortType.porPrecioDefecto);
             }
         }
 
@@ -170,7 +170,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (source != null)
             {
-                source.Sort(SourceListadoPrecios.SortType.PrecioOferta);
+                source.Sort(SourceListadoPrecios.SortType.porPrecioOferta);
             }
         }
 
@@ -178,7 +178,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (source != null)
             {
-                source.Sort(SourceListadoPrecios.SortType.FechaOferta);
+                source.Sort(SourceListadoPrecios.SortType.porFechaOferta);
             }
         }
 
@@ -186,7 +186,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (source != null)
             {
-                source.Sort(SourceListadoPrecios.SortType.Descripcion);
+                source.Sort(SourceListadoPrecios.SortType.porDescripcionArticulo);
             }
         }
 
@@ -194,7 +194,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (source != null)
             {
-                source.Sort(SourceListadoPrecios.SortType.Codigo);
+                source.Sort(SourceListadoPrecios.SortType.porCodigoArticulo);
             }
         }
 

@@ -153,7 +153,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ImporteAscendente);
+                this.Source.Sort(SortType.porImporte);
             }
         }
 
@@ -161,7 +161,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.PorcentajeAscendente);
+                this.Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -169,7 +169,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.DescripcionAscendente);
+                this.Source.Sort(SortType.porDescripcion);
             }
         }
 

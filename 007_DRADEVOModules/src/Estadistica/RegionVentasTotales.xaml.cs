@@ -134,7 +134,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Unidades);
+                Source.Sort(SourceVentasTotales.SortType.porUnidades);
             }
         }
 
@@ -142,7 +142,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Porcentaje);
+                Source.Sort(SourceVentasTotales.SortType.porPorcentaje);
             }
         }
 
@@ -150,7 +150,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Peso);
+                Source.Sort(SourceVentasTotales.SortType.porPeso);
             }
         }
 
@@ -158,7 +158,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Operaciones);
+                Source.Sort(SourceVentasTotales.SortType.porOperaciones);
             }
         }
 
@@ -166,7 +166,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Importe);
+                Source.Sort(SourceVentasTotales.SortType.porImporte);
             }
         }
 
@@ -175,7 +175,7 @@ namespace DRADEVO.Modules.Estadistica
             if (Source != null)
             {
                 // The scale button restores the default order.
-                Source.Sort(SourceVentasTotales.SortType.Default);
+                Source.Sort(SourceVentasTotales.SortType.porNumeroBalanza);
             }
         }
 

@@ -44,39 +44,39 @@ namespace DRADEVO.Modules.Estadistica
         private void btUnidades_Click(object sender, RoutedEventArgs e)
         {
             if (Source != null)
-                Source.Sort(SortType.ByUnidades);
+                Source.Sort(SortType.porUnidades);
         }
 
         private void btPorcentaje_Click(object sender, RoutedEventArgs e)
         {
             // The percentage column sorts by net amount.
             if (Source != null)
-                Source.Sort(SortType.ByNetoImporte);
+                Source.Sort(SortType.porPorcentaje);
         }
 
         private void btPeso_Click(object sender, RoutedEventArgs e)
         {
             if (Source != null)
-                Source.Sort(SortType.ByPesoArticulos);
+                Source.Sort(SortType.porPeso);
         }
 
         private void btOperaciones_Click(object sender, RoutedEventArgs e)
         {
             if (Source != null)
-                Source.Sort(SortType.ByNumeroOperaciones);
+                Source.Sort(SortType.porOperaciones);
         }
 
         private void btImporte_Click(object sender, RoutedEventArgs e)
         {
             if (Source != null)
-                Source.Sort(SortType.ByImporte);
+                Source.Sort(SortType.porImporte);
         }
 
         private void btBalanza_Click(object sender, RoutedEventArgs e)
         {
             // The scale column sorts with ByDepArticulo.
             if (Source != null)
-                Source.Sort(SortType.ByDepArticulo);
+                Source.Sort(SortType.porCodigo);
         }
 
         public void SetDataSource(IVirtualSource source)
