@@ -53,10 +53,10 @@ namespace DRADEVO.Modules.Estadistica
             this.SelectorFecha.Initialize();
 
             this.filtro.TiposDocumento.Clear();
-            this.filtro.TiposDocumento.Add((int)TipoDocumentoBase.DocType.REGULARIZACION);
-            this.filtro.TiposDocumento.Add((int)TipoDocumentoBase.DocType.TICKET);
-            this.filtro.TiposDocumento.Add((int)TipoDocumentoBase.DocType.ALBARAN);
-            this.filtro.TiposDocumento.Add((int)TipoDocumentoBase.DocType.FACTURA);
+            this.filtro.TiposDocumento.Add((int)TipoDocumento.Factura);
+            this.filtro.TiposDocumento.Add((int)TipoDocumento.Tiquet);
+            this.filtro.TiposDocumento.Add((int)TipoDocumento.Envasado);
+            this.filtro.TiposDocumento.Add((int)TipoDocumento.AutoServicio);
             this.CheckVerVentasModoTraining.IsChecked = filtro.ModoTraining;
 
             this.SelectorTipoDocumento.SeleccionarTipoDocumento(true);

@@ -55,10 +55,10 @@ namespace DRADEVO.Modules.Estadistica
             // document types.
             filtro = new FiltroVentasPorEntidad(DateTime.Today, DateTime.Today);
             filtro.ModoTraining = false;
-            filtro.TiposDocumento.Add(DRADEVO.Entities.Venta.TipoDocumento.Factura);
-            filtro.TiposDocumento.Add(DRADEVO.Entities.Venta.TipoDocumento.Albaran);
-            filtro.TiposDocumento.Add(DRADEVO.Entities.Venta.TipoDocumento.Presupuesto);
-            filtro.TiposDocumento.Add(DRADEVO.Entities.Venta.TipoDocumento.FacturaSimplificada);
+            filtro.TiposDocumento.Add((int)DRADEVO.Entities.TipoDocumento.Factura);
+            filtro.TiposDocumento.Add((int)DRADEVO.Entities.TipoDocumento.Tiquet);
+            filtro.TiposDocumento.Add((int)DRADEVO.Entities.TipoDocumento.Envasado);
+            filtro.TiposDocumento.Add((int)DRADEVO.Entities.TipoDocumento.AutoServicio);
 
             SelectorTipoDocumento.SeleccionarTipoDocumento(true);
             SelectorFecha.Initialize();
