@@ -36,7 +36,7 @@ namespace DRADEVO.Modules.Etiquetas
             viewManager = Container.Instance.Get<IViewManager>();
             viewManager.OnMessageBoxClosed += new EventHandler<MessageBoxClosedEventArgs>(viewManager_OnMessageBoxClosed);
             toolbarEdicionEtiquetas.Comandos = new ComandosEdicionEtiquetas();
-            comandoGuardar = toolbarEdicionEtiquetas.Comandos.FirstOrDefault(c => c.Id == ComandosEdicionEtiquetas.Guardar);
+            comandoGuardar = toolbarEdicionEtiquetas.Comandos.FirstOrDefault(c => c.Id == ComandosEdicionEtiquetas.CMD_GUARDAR);
             regionEdicionEtiquetas.editorEtiqueta.OnPlantillaModificada += new PropertyChangedEventHandler(editorEtiqueta_OnPlantillaModificada);
             regionBusquedaCodigoBarra.OnCodigoBarrasSeleccionado += new EventHandler<CodigoBarrasSeleccionadoEventArgs>(regionBusquedaCodigoBarra_OnCodigoBarrasSeleccionado);
             regionBusquedaCodigoBarra.OnClosed += new EventHandler(regionBusquedaCodigoBarra_OnClosed);
@@ -344,14 +344,14 @@ namespace DRADEVO.Modules.Etiquetas
         {
             switch (e.Comando.Id)
             {
-                case ComandosEdicionEtiquetas.Nuevo:
+                case ComandosEdicionEtiquetas.CMD_NUEVO:
                     NuevaPlantilla();
                     // After a new template Guardar is enabled right away, overriding the disable
                     // done when the editor opened.
                     comandoGuardar.IsEnabled = true;
                     break;
 
-                case ComandosEdicionEtiquetas.Guardar:
+                case ComandosEdicionEtiquetas.CMD_GUARDAR:
                     // Comprueba que tenga una descripción antes de guardar.
                     if (String.IsNullOrEmpty(regionEdicionEtiquetas.editorEtiqueta.Plantilla.Descripcion))
                     {
@@ -367,7 +367,7 @@ namespace DRADEVO.Modules.Etiquetas
                     }
                     break;
 
-                case ComandosEdicionEtiquetas.Borrar:
+                case ComandosEdicionEtiquetas.CMD_BORRAR:
                     // Confirma el borrado de la plantilla.
                     messageBoxBorrar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Warning, Strings.Get("sNo"), MessageBoxColorButton.Cancel, Strings.Get("sDeseaBorrarEtiqueta"));
                     break;
