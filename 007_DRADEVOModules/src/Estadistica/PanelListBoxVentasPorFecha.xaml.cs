@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model.Estadistica;
 
 namespace DRADEVO.Modules.Estadistica
@@ -89,7 +90,7 @@ namespace DRADEVO.Modules.Estadistica
             // Clicking before any data source is assigned is ignored.
             if (Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -101,7 +102,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Porcentaje);
+                Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -113,7 +114,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -125,7 +126,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Operaciones);
+                Source.Sort(SortType.porOperaciones);
             }
         }
 
@@ -137,7 +138,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -149,7 +150,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Fecha);
+                Source.Sort(SortType.porFecha);
             }
         }
 

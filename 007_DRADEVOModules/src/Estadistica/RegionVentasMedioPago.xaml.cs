@@ -7,6 +7,7 @@ namespace DRADEVO.Modules.Estadistica
     using DRADEVO.Modules.Configuracion;
     using DRADEVO.Model.Estadistica;
     using DRADEVO.Base;
+    using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
     using DRADEVO.Recursos;
 
     public partial class RegionVentasMedioPago : UserControl, IRegionEstadistica
@@ -152,7 +153,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.ImporteAscendente);
+                this.Source.Sort(SortType.porImporte);
             }
         }
 
@@ -160,7 +161,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.PorcentajeAscendente);
+                this.Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -168,7 +169,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(SortType.DescripcionAscendente);
+                this.Source.Sort(SortType.porDescripcion);
             }
         }
 
