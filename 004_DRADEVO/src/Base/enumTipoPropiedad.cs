@@ -7,6 +7,7 @@ namespace DRADEVO.Base
     {
         Numero,
         Moneda,
-        Porcentaje
+        Porcentaje,
+        Unidades
     }
 }
