@@ -11,7 +11,10 @@ namespace DRADEVO.Controls
             EditNextRegister, 
             EditLastRegister,
             ConfirmEdition,
-            None
+            None,
+            // Names the other parts use: Move edits the field named in Field, Exit leaves the key alone.
+            Move = EditField,
+            Exit = None
         }
 
         /// <summary>

@@ -89,6 +89,12 @@ namespace DRADEVO.Controls
                     return Brushes.ForestGreen;
                 case MessageBoxColorButton.Red:
                     return Brushes.Firebrick;
+                case MessageBoxColorButton.Blue:
+                    return Brushes.RoyalBlue;
+                case MessageBoxColorButton.Yellow:
+                    return Brushes.Goldenrod;
+                case MessageBoxColorButton.Grey:
+                    return Brushes.Gray;
                 default:
                     return Brushes.Transparent;
             }

@@ -43,6 +43,19 @@ namespace DRADEVO.Controls
             timer.Start();
         }
 
+        /// <summary>
+        /// The popup shows only text, so the type keeps the usual 3 seconds.
+        /// </summary>
+        public void Show(string text, MessagePopupType tipo)
+        {
+            Show(text, 3);
+        }
+
+        public void Show(string text, TimeSpanMessagePopup tiempo)
+        {
+            Show(text, (int)tiempo);
+        }
+
         public void Hide()
         {
             timer.Stop();

@@ -405,11 +405,14 @@ namespace DRADEVO.DataService
                 case TipoBusquedaArticulo.CodigoBarras:
                     sql.AppendLine("INNER JOIN CodigoBarra CB ON CB.IdArticulo = A.IdArticulo AND CB.CodigoBarra = @Texto");
                     break;
+                case TipoBusquedaArticulo.Descripcion:
+                    sql.AppendLine("WHERE A.Descripcion LIKE '%' + @Texto + '%'");
+                    break;
                 default:
                     sql.AppendLine("WHERE A.Codigo = @Texto");
                     break;
             }
-            sql.AppendLine(tipoBusqueda == TipoBusquedaArticulo.Codigo ? "AND " : "WHERE ");
+            sql.AppendLine(tipoBusqueda == TipoBusquedaArticulo.Codigo || tipoBusqueda == TipoBusquedaArticulo.Descripcion ? "AND " : "WHERE ");
             sql.AppendLine("IsNull(A.IsDescatalogado,'False') = 'False'");
 
             Leer(sql.ToString(), c =>

@@ -9,8 +9,10 @@ namespace DRADEVO.Base
     public delegate void IndexSelectedEventHandler(object sender, IndexSelectedEventArgs e);
 	public delegate void ItemsPositionChangedEventHandler(object sender, ItemsPositionChangedEventArgs e);
 
-	public enum MessageType { Info, Aviso, Alerta, Error = Alerta, ERROR = Alerta, error = Alerta, MessageError = Alerta, Information = Info, INFO = Info, Warning = Aviso, WARNING = Aviso, Question = Aviso, QUESTION = Aviso };
-	public enum MessageBoxColorButton { Green, Red, Transparent, Verde = Green, Rojo = Red, RED = Red };
+	public enum MessageType { Info, Aviso, Alerta, Error = Alerta, ERROR = Alerta, error = Alerta, MessageError = Alerta, Information = Info, INFO = Info, Warning = Aviso, WARNING = Aviso, Question = Aviso, QUESTION = Aviso, INPUT = Aviso, Confirmation = Aviso };
+	public enum MessageBoxColorButton { Green, Red, Transparent, Blue, Yellow, Grey, Verde = Green, Rojo = Red, RED = Red, Azul = Blue, YELLOW = Yellow,
+		// Names of an accept button that stands beside a cancel button: the first colour is the accept button's.
+		Aceptar = Green, OkCancel = Green, YesNo = Green, Green_Red = Green, RedGreen = Red };
     
 	public interface IMessageBox
     {

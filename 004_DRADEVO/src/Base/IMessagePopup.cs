@@ -1,5 +1,15 @@
 namespace DRADEVO.Base
 {
+	/// <summary>
+	/// Kind of message of a popup; the popup shows only text, so it does not change how it looks.
+	/// </summary>
+	public enum MessagePopupType { Info, Warning, Error }
+
+	/// <summary>
+	/// Seconds a popup stays on screen.
+	/// </summary>
+	public enum TimeSpanMessagePopup { Sg4 = 4 }
+
 	public interface IMessagePopup
 	{
 		/// <summary>

@@ -14,6 +14,7 @@ namespace DRADEVO.Base
 
 		void ShowMessagePopup(string text, int segundos);
 		void ShowMessagePopup(string text, MessageType messageType);
+		void ShowMessagePopup(string text, MessagePopupType tipo);
 		void HideMessagePopup();
 
 		/// <summary>

@@ -3,5 +3,5 @@ namespace DRADEVO.Base
 	/// <summary>
 	/// Which screen something is shown on.
 	/// </summary>
-	public enum TargetScreen { Front, Back, Both };
+	public enum TargetScreen { Front, Back, Both, MainScreen = Front, ManagerScreen = Back };
 }

@@ -15,6 +15,7 @@ namespace DRADEVO.Base
         Fichero,
         Imagen,
         MisDocumentos,
-        MiPC
+        MiPC,
+        Backup = Fichero
     }
 }

@@ -209,6 +209,11 @@ namespace DRADEVO.Base
             ShowMessagePopup(text, 3);
         }
 
+        public void ShowMessagePopup(string text, MessagePopupType tipo)
+        {
+            ShowMessagePopup(text, 3);
+        }
+
         public void ShowMessagePopup(string text, int segundos)
         {
             // The popup is resolved from the container on first use and added to the panel once.

@@ -8,6 +8,10 @@ namespace DRADEVO.Base
         Numero,
         Moneda,
         Porcentaje,
-        Unidades
+        Unidades,
+        // Names the other parts use for the same values.
+        Integer = Unidades,
+        cHabilitarPeso = Unidades,
+        cHabilitarSales = Moneda
     }
 }

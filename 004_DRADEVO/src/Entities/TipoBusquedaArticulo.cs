@@ -8,11 +8,13 @@ namespace DRADEVO.Entities
         Codigo,
         Referencia,
         CodigoBarras,
+        Descripcion,
         // Names the other parts use for the same values.
         PorCodigo = Codigo,
         POR_CODIGO = Codigo,
         PorPLU = Referencia,
         POR_PLU = Referencia,
-        PorCodigoBarras = CodigoBarras
+        PorCodigoBarras = CodigoBarras,
+        POR_DESCRIPCION = Descripcion
     }
 }

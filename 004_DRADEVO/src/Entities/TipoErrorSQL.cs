@@ -48,6 +48,16 @@ namespace DRADEVO.Entities
         NoSeHaPodidoBorrarBasedatos = 16,
 
         // ERROR NO DEFINIDO  
-        ErrorNoDefinido = 17
+        ErrorNoDefinido = 17,
+
+        // Names the other parts use for the same values.
+        NoError = SinError,
+        UnknownError = ErrorNoDefinido,
+        ErrorServidorInaccesible = ErrorConexion,
+        ErrorServicioInstanciaSQLServerCerrado = ErrorConexion,
+        ConnectionBusy = ErrorConexion,
+        ErrorBaseDatosIncorrecta = ErrorIdentificacionBaseDatos,
+        LogonFailed = ErrorIdentificacionBaseDatos,
+        ErrorPermisosInsuficientesUsuario = NoHayPermisoCreacion
     }
 }

@@ -199,6 +199,16 @@ namespace DRADEVO.Base.Informes
         {
             return new FormatoCampo(this.Width, this.NumCaracteres, this.TextAlignment, this.Body.Estilo, this.Valor);
         }
+
+        /// <summary>
+        /// Fila a la que se ha añadido el campo; permite encadenar fila.AddCampo(a).AddCampo(b).
+        /// </summary>
+        internal FormatoFila Fila { get; set; }
+
+        public FormatoCampo AddCampo(FormatoCampo campo)
+        {
+            return Fila.AddCampo(campo);
+        }
         
         #endregion
     }

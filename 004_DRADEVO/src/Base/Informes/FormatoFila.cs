@@ -118,14 +118,13 @@ namespace DRADEVO.Base.Informes
 
         public FormatoCampo AddCampo()
         {
-            FormatoCampo formatoCampo = new FormatoCampo();
-            campos.Add(formatoCampo);
-            return formatoCampo;
+            return AddCampo(new FormatoCampo());
         }
 
         public FormatoCampo AddCampo(FormatoCampo campo)
         {
             campos.Add(campo);
+            campo.Fila = this;
             return campo;
         }
 

@@ -9,6 +9,7 @@ namespace DRADEVO.Base.Informes
         Importe,
         Porcentaje,
         Unidades,
-        Peso
+        Peso,
+        Cantidad = Unidades
     }
 }
