@@ -76,6 +76,14 @@ namespace DRADEVO.Controls
                 HelperView.SetFocus(container, item, field);
         }
 
+        /// <summary>
+        /// El ListBox no anima el desplazamiento: isAnimado no cambia cómo se llega al elemento.
+        /// </summary>
+        public void ScrollIntoView(object item, bool isAnimado)
+        {
+            ScrollIntoView(item);
+        }
+
         public void ScrollArriba()
         {
             ScrollViewer scroll = GetScrollViewer();

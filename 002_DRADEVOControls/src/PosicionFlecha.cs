@@ -11,6 +11,10 @@ namespace DRADEVO.Controls
         DchaArriba,
         DchaCentro,
         DchaAbajo,
-        ArribaCentro
+        ArribaCentro,
+        AbajoCentro,
+        // Names the other parts use for the same values.
+        Arriba = ArribaCentro,
+        Abajo = AbajoCentro
     }
 }

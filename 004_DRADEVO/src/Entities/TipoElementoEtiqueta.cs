@@ -13,6 +13,12 @@ namespace DRADEVO.Entities
         Elipse,
         Rectangulo,
         Imagen,
-        TextBoxElement
+        TextBoxElement,
+        // Names the other parts use: an image of the article or of its family is an Imagen element.
+        ImagenArticulo = Imagen,
+        ImagenArticuloCentrado = Imagen,
+        ImagenArticuloFijo = Imagen,
+        ImagenFamilia = Imagen,
+        LineaSeparacion = LineaHorizontal
     }
 }

@@ -4,7 +4,7 @@ namespace DRADEVO.Entities
     /// <summary>
     /// Valor de una tabla de valores de trazabilidad. IsVisible lo usa el filtro de la ficha.
     /// </summary>
-    public class ValorTablaValoresTrazabilidad : DRADEVO.Base.Entidad
+    public class ValorTablaValoresTrazabilidad : DRADEVO.Base.EntidadSeleccionable
     {
         public int IdValorTablaValores { get; set; }
 
