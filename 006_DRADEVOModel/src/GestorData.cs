@@ -91,6 +91,7 @@ namespace DRADEVO.Model
                 moneda.IsVisible = true;
                 moneda.IsEnabled = true;
                 moneda.IsNew = true;
+                moneda.Piezas = new System.Collections.ObjectModel.ObservableCollection<PiezaMoneda>();
                 foreach (DataRow rowPieza in Rows(ds, "PiezaMoneda").Where(r => Int(r, "IdMoneda") == moneda.IdMoneda))
                 {
                     PiezaMoneda pieza = new PiezaMoneda();

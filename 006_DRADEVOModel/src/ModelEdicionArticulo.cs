@@ -2464,7 +2464,7 @@ namespace DRADEVO.Model
                 this.DataServiceArticulo.SaveReferenciasSeccion(seccion.IdSeccion, referencias);
 
                 // Actualizamos las referencias en el cache
-                foreach (Articulo articuloTmp in this.SourceArticulo.GetArticulosCache())
+                foreach (Articulo articuloTmp in this.SourceArticulo.GetArticulosCache(null))
                 {
                     // referencia: dejamos el modifiec a false y actualizamos el cache
                     if (articuloTmp.Referencias != null && articuloTmp.Referencias.Count > 0)
