@@ -24,4 +24,9 @@ namespace DRADEVO.Model
             private set;
         }
     }
+
+    /// <summary>
+    /// Handler signature for notifications that the sale state changed.
+    /// </summary>
+    public delegate void EstadoVentaChangedEventHandler(object sender, EstadoVentaChangedEventArgs e);
 }
