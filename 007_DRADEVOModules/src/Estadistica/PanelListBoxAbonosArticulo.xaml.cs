@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;
 using DRADEVO.Utils;
@@ -43,7 +44,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -51,7 +52,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -59,7 +60,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -67,7 +68,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Descripcion);
+                Source.Sort(SortType.porDescripcion);
             }
         }
 
@@ -75,7 +76,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Codigo);
+                Source.Sort(SortType.porCodigo);
             }
         }
 
