@@ -368,7 +368,7 @@ namespace DRADEVO.Model
                     // being stopped.
                     if (ex is System.InvalidOperationException)
                     {
-                        this.ShowErrorTestConexion(TipoErrorSQL.ErrorServicioInstanciaSQLServerCerrado);
+                        this.ShowErrorTestConexion(TipoErrorSQL.ErrorNoDefinido);
                     }
                     else
                     {
@@ -390,12 +390,12 @@ namespace DRADEVO.Model
             string message = Strings.Get("sErrorDesconocido");
             switch (errorSQL)
             {
-                case TipoErrorSQL.ErrorServidorInaccesible:
+                case TipoErrorSQL.ErrorConexion:
                     message = Strings.Get("sErrorConexionServidorSQL");
                     break;
-                case TipoErrorSQL.ErrorBaseDatosIncorrecta:                
-                case TipoErrorSQL.ErrorIdentificacionUsuario:
-                case TipoErrorSQL.ErrorPermisosInsuficientesUsuario:
+                case TipoErrorSQL.BaseDatosNoExiste:                
+                case TipoErrorSQL.ErrorIdentificacionBaseDatos:
+                case TipoErrorSQL.NoHayPermisoCreacion:
                     message = Strings.Get("sExplicacionErrorIdentificacionBaseDatos");                
                     break;
             }
