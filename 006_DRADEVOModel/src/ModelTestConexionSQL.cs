@@ -40,7 +40,7 @@ namespace DRADEVO.Model
         /// </summary>
         private TipoErrorSQL DoTestServerConnection(String connectionString, int timeout)
         {
-            TipoErrorSQL tipoError = TipoErrorSQL.NoError;
+            TipoErrorSQL tipoError = TipoErrorSQL.SinError;
 
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
@@ -71,14 +71,14 @@ namespace DRADEVO.Model
                             {
                                 // Logon failures are retried after a one-second pause rather than
                                 // reported at once.
-                                case TipoErrorSQL.LogonFailed:
+                                case TipoErrorSQL.ErrorIdentificacionBaseDatos:
                                     Thread.Sleep(1000);
                                     break;
 
-                                case TipoErrorSQL.SQLisStartingUp:
-                                    // Of the errors mapped to SQLisStartingUp, only number 4060 is
-                                    // retried here; any other number leaves the loop and is mapped
-                                    // again by the outer catch.
+                                case TipoErrorSQL.ErrorConexion:
+                                    // Connection errors leave the loop and are mapped again by the
+                                    // outer catch; 4060 (database not open yet) arrives as
+                                    // ErrorIdentificacionBaseDatos and is retried above.
                                     if (ex.Number == 4060)
                                     {
                                         Thread.Sleep(1000);
@@ -95,7 +95,7 @@ namespace DRADEVO.Model
 
                     // Reaching this line without connecting means the time ran out on retryable
                     // errors, which is reported as LogonFailed whatever the last error was.
-                    tipoError = (conected == true ? TipoErrorSQL.NoError : TipoErrorSQL.LogonFailed);
+                    tipoError = (conected == true ? TipoErrorSQL.SinError : TipoErrorSQL.ErrorIdentificacionBaseDatos);
                 }
                 catch (SqlException ex)
                 {
@@ -105,7 +105,7 @@ namespace DRADEVO.Model
                 {
                     // InvalidOperationException is reported as ConnectionBusy; any other non-SQL
                     // exception becomes UnknownError.
-                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.ConnectionBusy : TipoErrorSQL.UnknownError);
+                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.PoolConexionesSobrepasado : TipoErrorSQL.ErrorNoDefinido);
                 }
             }
 
@@ -146,7 +146,7 @@ namespace DRADEVO.Model
         /// </summary>
         private TipoErrorSQL DoTestDatabaseConection(String connectionString, int timeout)
         {
-            TipoErrorSQL tipoError = TipoErrorSQL.NoError;
+            TipoErrorSQL tipoError = TipoErrorSQL.SinError;
 
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
@@ -168,8 +168,8 @@ namespace DRADEVO.Model
                         {
                             TipoErrorSQL error = ErrorSQL.GetTipoErrorByErrorNumber(ex.Number);
                             
-                            if (error == TipoErrorSQL.LogonFailed ||
-                                error == TipoErrorSQL.SQLisStartingUp)
+                            if (error == TipoErrorSQL.ErrorIdentificacionBaseDatos ||
+                                error == TipoErrorSQL.ErrorConexion)
                             {
                                 Thread.Sleep(800);
                             }
@@ -178,7 +178,7 @@ namespace DRADEVO.Model
                         }
                     }
 
-                    tipoError = (conected == true ? TipoErrorSQL.NoError : TipoErrorSQL.LogonFailed);
+                    tipoError = (conected == true ? TipoErrorSQL.SinError : TipoErrorSQL.ErrorIdentificacionBaseDatos);
                 }
                 catch (SqlException ex)
                 {
@@ -186,7 +186,7 @@ namespace DRADEVO.Model
                 }
                 catch (Exception ex)
                 {
-                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.ConnectionBusy : TipoErrorSQL.UnknownError);
+                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.PoolConexionesSobrepasado : TipoErrorSQL.ErrorNoDefinido);
                 }
             }
 
