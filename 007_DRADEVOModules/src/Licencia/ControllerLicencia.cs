@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using DRADEVO.Model;
+using DRADEVO.Utils;
 
 namespace DRADEVO.Modules.Licencia
 {    
@@ -161,9 +162,9 @@ namespace DRADEVO.Modules.Licencia
 
             // A false result is always reported with the invalid-licence message.
             if (Model.Terminal.CrearFicheroPeticion(numeroSerie, orden, TipoLicencia.Multiservicio))          
-                viewManager.ShowMessagePopup(Strings.Get("sPeticionGeneradaCorrectamente"), MessagePopupType.Info);
+                viewManager.ShowMessagePopup(Strings.Get("sPeticionGeneradaCorrectamente"), MessageType.Info);
             else            
-                viewManager.ShowMessagePopup(Strings.Get("sNumeroLicenciaNoValido"), MessagePopupType.Info);
+                viewManager.ShowMessagePopup(Strings.Get("sNumeroLicenciaNoValido"), MessageType.Info);
             
         }
 

@@ -392,7 +392,7 @@ namespace DRADEVO.Modules.Venta
         /// </summary>
         public void ShowMessagePopup(string message)
         {
-            this.MessagePopup.Show(message, MessagePopupType.Warning);
+            this.MessagePopup.Show(message, 3);
         }
 
         /// <summary>
