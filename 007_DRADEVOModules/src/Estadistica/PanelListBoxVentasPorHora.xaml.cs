@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;
 
@@ -48,7 +49,7 @@ namespace DRADEVO.Modules.Estadistica
             // Sorting is skipped until a source of the expected type has been set.
             if(Source != null)
             {
-                Source.Sort(SortType.Unidades);
+                Source.Sort(SortType.porUnidades);
             }
         }
 
@@ -61,7 +62,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Porcentaje);
+                Source.Sort(SortType.porPorcentaje);
             }
         }
 
@@ -74,7 +75,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Peso);
+                Source.Sort(SortType.porPeso);
             }
         }
 
@@ -87,7 +88,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SortType.Operaciones);
+                Source.Sort(SortType.porOperaciones);
             }
         }
 
@@ -100,7 +101,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Importe);
+                Source.Sort(SortType.porImporte);
             }
         }
 
@@ -113,7 +114,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if(Source != null)
             {
-                Source.Sort(SortType.Hora);
+                Source.Sort(SortType.porHora);
             }
         }
 

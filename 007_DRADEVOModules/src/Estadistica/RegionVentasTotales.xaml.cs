@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Entities;
 using DRADEVO.Recursos;
 using DRADEVO.Model.Estadistica;
@@ -133,7 +134,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Unidades);
+                Source.Sort(SourceVentasTotales.SortType.porUnidades);
             }
         }
 
@@ -141,7 +142,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Porcentaje);
+                Source.Sort(SourceVentasTotales.SortType.porPorcentaje);
             }
         }
 
@@ -149,7 +150,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Peso);
+                Source.Sort(SourceVentasTotales.SortType.porPeso);
             }
         }
 
@@ -157,7 +158,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Operaciones);
+                Source.Sort(SourceVentasTotales.SortType.porOperaciones);
             }
         }
 
@@ -165,7 +166,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (Source != null)
             {
-                Source.Sort(SourceVentasTotales.SortType.Importe);
+                Source.Sort(SourceVentasTotales.SortType.porImporte);
             }
         }
 
@@ -174,7 +175,7 @@ namespace DRADEVO.Modules.Estadistica
             if (Source != null)
             {
                 // The scale button restores the default order.
-                Source.Sort(SourceVentasTotales.SortType.Default);
+                Source.Sort(SourceVentasTotales.SortType.porNumeroBalanza);
             }
         }
 
