@@ -5,6 +5,7 @@ namespace ScalePos.Tests.Start
 {
     /// <summary>
     /// The shared connection factory: the central database on line, the scale's own off line.
+    /// The two connections come from the test project's App.config.
     /// </summary>
     public class StartConnectionFactoryTests
     {
@@ -14,7 +15,6 @@ namespace ScalePos.Tests.Start
         [Fact]
         public void EnLineaAbreLaCompartida_FueraDeLineaLaLocal()
         {
-            // The two connections are in the test assembly's App.config.
             var factory = new SharedConnectionFactory();
             Assert.Equal(SHARED, factory.GetConnection(true).ConnectionString);
             Assert.Equal(LOCAL, factory.GetConnection(false).ConnectionString);
