@@ -23,7 +23,7 @@ namespace DRADEVO.Controls
         /// <summary>
         /// Cultura de la distribución de los teclados de pantalla.
         /// </summary>
-        public static string CulturaTeclado { get; private set; }
+        public static string CulturaTeclado { get; internal set; }
 
         public void SetCurrentCulture(string codigoCultura, bool aplicarCulturaTeclado)
         {

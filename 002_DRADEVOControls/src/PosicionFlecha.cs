@@ -15,6 +15,12 @@ namespace DRADEVO.Controls
         AbajoCentro,
         // Names the other parts use for the same values.
         Arriba = ArribaCentro,
-        Abajo = AbajoCentro
+        Abajo = AbajoCentro,
+        Izquierda = IzdaCentro,
+        DerechaEnMedio = DchaCentro,
+        ArribaDcha = DchaArriba,
+        ArribaDerecha = DchaArriba,
+        AbajoDcha = DchaAbajo,
+        ArribaIzquierda = IzdaArriba
     }
 }

@@ -154,6 +154,14 @@ namespace DRADEVO.Controls
                 SetMayusculas(false);
         }
 
+        /// <summary>
+        /// Cambia la cultura de la distribución de los teclados de pantalla, sin tocar la del hilo.
+        /// </summary>
+        public static void SetCultura(string cultura)
+        {
+            ControlsCultureManager.CulturaTeclado = cultura;
+        }
+
         private void SetMayusculas(bool mayusculas)
         {
             isMayusculas = mayusculas;

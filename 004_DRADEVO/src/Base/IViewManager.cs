@@ -12,7 +12,7 @@ namespace DRADEVO.Base
 		void ShowRegion(IRegion region, IView hostView, string regionName);
 		void HideRegion(IRegion region, IView hostView, string regionName);
 
-		void ShowMessagePopup(string text, int segundos);
+		void ShowMessagePopup(string text, int segundos = 3);
 		void ShowMessagePopup(string text, MessageType messageType);
 		void ShowMessagePopup(string text, MessagePopupType tipo);
 		void HideMessagePopup();

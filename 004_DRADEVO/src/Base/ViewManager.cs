@@ -214,7 +214,7 @@ namespace DRADEVO.Base
             ShowMessagePopup(text, 3);
         }
 
-        public void ShowMessagePopup(string text, int segundos)
+        public void ShowMessagePopup(string text, int segundos = 3)
         {
             // The popup is resolved from the container on first use and added to the panel once.
             // Later calls reuse the same instance.

@@ -99,6 +99,15 @@ namespace DRADEVO.Entities
         }
 
         /// <summary>
+        /// Deja la sección sin presentación propia.
+        /// </summary>
+        public void QuitarPresentacionSeccion()
+        {
+            IdPresentacion = Guid.Empty;
+            DescripcionPresentacion = null;
+        }
+
+        /// <summary>
         /// La descripción de la sección es su nombre.
         /// </summary>
         public string Descripcion

@@ -52,6 +52,8 @@ namespace DRADEVO.Entities
 
         // Names the other parts use for the same values.
         NoError = SinError,
+        Ok = SinError,
+        ServerConnectionError = ErrorConexion,
         UnknownError = ErrorNoDefinido,
         ErrorServidorInaccesible = ErrorConexion,
         ErrorServicioInstanciaSQLServerCerrado = ErrorConexion,
