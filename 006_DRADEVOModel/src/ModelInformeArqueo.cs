@@ -41,9 +41,9 @@ namespace DRADEVO.Model
                 // Only these document types count towards the cash count; packaging sales join
                 // them only when the terminal enables it.
                 TiposDocumentoIncluidosArqueo = new List<TipoDocumento>();
-                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.Venta);
-                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.Combinado);
-                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.PreTicket);
+                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.Tiquet);
+                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.Factura);
+                TiposDocumentoIncluidosArqueo.Add(TipoDocumento.AutoServicio);
                 if (terminal != null && terminal.IncluirVentasEnvasadoEnArqueo)
                     TiposDocumentoIncluidosArqueo.Add(TipoDocumento.Envasado);
             }

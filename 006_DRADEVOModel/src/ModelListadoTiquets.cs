@@ -265,8 +265,8 @@ namespace DRADEVO.Model
 			filtroDocumento.FechaInicio = fechaInicio;
 			filtroDocumento.FechaFin = fechaFin;
 			filtroDocumento.ModoTraining = false;
-			filtroDocumento.TiposDocumento.Add(TipoDocumento.Salida);
-			filtroDocumento.TiposDocumento.Add(TipoDocumento.Entrada);
+			filtroDocumento.TiposDocumento.Add((int)TipoDocumento.Tiquet);
+			filtroDocumento.TiposDocumento.Add((int)TipoDocumento.Factura);
 			FiltroDocumento filtro = filtroDocumento;
 			// Reads from whichever store matches the current connection state.
 			filtro.Ubicacion = (ControlConexion.Instance.IsOnLine ? UbicacionDocumento.OnLine : UbicacionDocumento.OffLine);
