@@ -7,6 +7,10 @@ namespace DRADEVO.Model
     {
         Tarifa,
         Familia,
-        Seleccionados
+        Seleccionados,
+        // Names the other parts use for the same values.
+        TodosTarifa = Tarifa,
+        TodosFamilia = Familia,
+        SoloArriculosSeleccionados = Seleccionados
     }
 }

@@ -10,7 +10,11 @@ namespace DRADEVO.Model
         // El codigo de cliente no es un codigo válido
         CodigoClienteNoValido,
         // El codigo del cliente esta duplicado
-        CodigoClienteDuplicado
+        CodigoClienteDuplicado,
+        // Names the other parts use for the same values.
+        NombreVacio = ClienteSinNombre,
+        CodigoVacio = CodigoClienteNoValido,
+        CodigoRepetido = CodigoClienteDuplicado
     }
 
     /// <summary>
@@ -23,7 +27,11 @@ namespace DRADEVO.Model
         // El codigo de usuario no es un codigo válido
         CodigoUsuarioNoValido,
         // El codigo de usuario esta duplicado
-        CodigoUsuarioDuplicado
+        CodigoUsuarioDuplicado,
+        // Names the other parts use for the same values.
+        SinNombre = UsuarioSinNombre,
+        CodigoIncorrecto = CodigoUsuarioNoValido,
+        CodigosRepetidos = CodigoUsuarioDuplicado
     }
 
     /// <summary>

@@ -7,6 +7,10 @@ namespace DRADEVO.Model
     {
         ServidorRed,
         ClienteRed,
-        NoConectado
+        NoConectado,
+        // Names the other parts use for the same values.
+        Server = ServidorRed,
+        Client = ClienteRed,
+        NotConnected = NoConectado
     }
 }
