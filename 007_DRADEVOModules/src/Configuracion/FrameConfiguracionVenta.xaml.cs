@@ -538,7 +538,7 @@ namespace DRADEVO.Modules.Configuracion
                 PopupEntradaNumerica.Visibility = Visibility.Visible;
                 Canvas.SetLeft(PopupEntradaNumerica, 515);
                 Canvas.SetTop(PopupEntradaNumerica, 388);
-                PopupEntradaNumerica.PosicionFlecha = PosicionFlecha.UpCenter;
+                PopupEntradaNumerica.PosicionFlecha = PosicionFlecha.ArribaCentro;
                 PopupEntradaNumerica.Caption = Strings.Get("sMinutos");
                 // Marks the shared numeric popup as editing inactivity minutes; the -1 value is
                 // handled apart from the document types in
@@ -635,7 +635,7 @@ namespace DRADEVO.Modules.Configuracion
             else
             {
                 Canvas.SetTop(PopupEntradaNumerica, 115);
-                PopupEntradaNumerica.PosicionFlecha = PosicionFlecha.UpCenter;
+                PopupEntradaNumerica.PosicionFlecha = PosicionFlecha.ArribaCentro;
             }
 
             // The Left offsets 260, 350, 440 and 530 step by 90, matching the 90-wide counter

@@ -63,7 +63,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             InitializeComponent();
 
-            this.viewManager = Container.Instance.Get<IViewManager>();
+            this.viewManager = DRADEVO.Base.Container.Instance.Get<IViewManager>();
             this.btnAplicarCambios.Content = Strings.Get("sAplicarCambios");
 
             // creamos los tabs
@@ -72,7 +72,7 @@ namespace DRADEVO.Modules.Configuracion
             VirtualTabControl.AddTab(3, Strings.Get("sImpresoraExterna"));
             
             // comprobar si es visible la pestaña de cobro electrónico
-            isTabCobroElectronicoVisible = (Container.Instance.Get<IDataServiceSistema>().GetIdPaisTerminal() == 1);
+            isTabCobroElectronicoVisible = (DRADEVO.Base.Container.Instance.Get<IDataServiceSistema>().GetIdPaisTerminal() == 1);
             if (isTabCobroElectronicoVisible)
             {
                 VirtualTabControl.AddTab(4, Strings.Get("sCobroElectronico"));    
@@ -619,7 +619,7 @@ namespace DRADEVO.Modules.Configuracion
         #region copiar data de vistas a modelo
         private void SyncDataImpresoras()
         {
-            IViewManager viewManager = Container.Instance.Get<DRADEVO.Base.IViewManager>();
+            IViewManager viewManager = DRADEVO.Base.Container.Instance.Get<DRADEVO.Base.IViewManager>();
 
             //sincronizar datos impresora de tiquets
             if (tabImpresoraTiquets.IsModified)

@@ -38,9 +38,9 @@ namespace DRADEVO.Modules.Configuracion
 
             // The item keys are the TipoConexionRed values cast to short, and the click handler
             // casts e.Value back to that enum, so the keys and the enum must stay in step.
-            RadioTipoConexion.AddItem((short)TipoConexionRed.Server, Strings.Get("sServidorRed"));
-            RadioTipoConexion.AddItem((short)TipoConexionRed.Client, Strings.Get("sClienteRed"));
-            RadioTipoConexion.AddItem((short)TipoConexionRed.NotConnected, Strings.Get("sSinConexionRed"));
+            RadioTipoConexion.AddItem((short)TipoConexionRed.ServidorRed, Strings.Get("sServidorRed"));
+            RadioTipoConexion.AddItem((short)TipoConexionRed.ClienteRed, Strings.Get("sClienteRed"));
+            RadioTipoConexion.AddItem((short)TipoConexionRed.NoConectado, Strings.Get("sSinConexionRed"));
 
             RadioTipoConexion.OnRadioButtonClick += new System.EventHandler<RadioButtonListSelectionChangedEventArgs>(RadioTipoConexion_OnRadioButtonClick);
 
@@ -96,8 +96,8 @@ namespace DRADEVO.Modules.Configuracion
             DataContext = currentTerminal;
             // Only a server gets the central-database panel, and only a client gets the
             // server-address panel. A standalone terminal shows neither.
-            PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.Server) ? Visibility.Visible : Visibility.Collapsed;
-            PanelServidor.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.Client) ? Visibility.Visible : Visibility.Collapsed;
+            PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed) ? Visibility.Visible : Visibility.Collapsed;
+            PanelServidor.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ClienteRed) ? Visibility.Visible : Visibility.Collapsed;
             botConectarCentral.Visibility = (currentTerminal.IsConectadoCentral) ? Visibility.Collapsed : Visibility.Visible;
             PanelDesconectarCentral.Visibility = (currentTerminal.IsConectadoCentral) ? Visibility.Visible : Visibility.Collapsed; ;
 
@@ -107,9 +107,9 @@ namespace DRADEVO.Modules.Configuracion
             // A server cannot be switched straight to client here; it must go through another type
             // first. The same rule is applied again in Refresh, in the radio handler and after a
             // failed change.
-            if (currentTerminal.TipoConexion == (int)TipoConexionRed.Server)
+            if (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed)
             {
-                RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, false);
+                RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, false);
             }
         }
 
@@ -129,18 +129,18 @@ namespace DRADEVO.Modules.Configuracion
                 modelNetwork.Initialize();
                 currentTerminal = modelNetwork.CurrentTerminal;
                 DataContext = currentTerminal;
-                PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.Server) ? Visibility.Visible : Visibility.Collapsed;
-                PanelServidor.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.Client) ? Visibility.Visible : Visibility.Collapsed;
+                PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed) ? Visibility.Visible : Visibility.Collapsed;
+                PanelServidor.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ClienteRed) ? Visibility.Visible : Visibility.Collapsed;
 
-                if (currentTerminal.TipoConexion == (int)TipoConexionRed.Server)
+                if (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed)
                 {
                     // Client is re-enabled in the else branch because an earlier server state may
                     // have left it disabled.
-                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, false);
+                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, false);
                 }
                 else
                 {
-                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, true);
+                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, true);
                 }
             }
         }
@@ -152,24 +152,24 @@ namespace DRADEVO.Modules.Configuracion
 
             switch (tipoConexion)
             {
-                case TipoConexionRed.NotConnected:
-                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, true);
+                case TipoConexionRed.NoConectado:
+                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, true);
                     modelNetwork.ChangeTipoConexionToNotConnected();
                     break;
-                case TipoConexionRed.Server:
-                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, false);
+                case TipoConexionRed.ServidorRed:
+                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, false);
                     modelNetwork.ChangeTipoConexionToServer();
                     break;
-                case TipoConexionRed.Client:
-                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, true);
+                case TipoConexionRed.ClienteRed:
+                    RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, true);
                     modelNetwork.ChangeTipoConexionToClient();
                     break;
             }
             // The panels follow the requested type rather than the terminal, so they change even
             // if the model's change later fails. modelNetwork_OnEndProgress puts PanelCentral back
             // on failure.
-            PanelServidor.Visibility = (tipoConexion == TipoConexionRed.Client) ? Visibility.Visible : Visibility.Collapsed;
-            PanelCentral.Visibility = (tipoConexion == TipoConexionRed.Server) ? Visibility.Visible : Visibility.Collapsed;
+            PanelServidor.Visibility = (tipoConexion == TipoConexionRed.ClienteRed) ? Visibility.Visible : Visibility.Collapsed;
+            PanelCentral.Visibility = (tipoConexion == TipoConexionRed.ServidorRed) ? Visibility.Visible : Visibility.Collapsed;
 
             // Open entry balloons are hidden because their target field may now be in a collapsed
             // panel.
@@ -193,7 +193,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             Canvas.SetTop(EntradaIP, 217);
             Canvas.SetLeft(EntradaIP, 270);
-            EntradaIP.PosicionFlecha = PosicionFlecha.DerechaArriba;
+            EntradaIP.PosicionFlecha = PosicionFlecha.DchaArriba;
             EntradaIP.Caption = Strings.Get("sIPServidor");
             EntradaIP.Clear();
             EntradaIP.Visibility = Visibility.Visible;
@@ -255,7 +255,7 @@ namespace DRADEVO.Modules.Configuracion
                 case TipoEventoConexionCentral.SeleccionIPCentral:
                     Canvas.SetLeft(EntradaIP, 650);
                     Canvas.SetTop(EntradaIP, 60);
-                    EntradaIP.PosicionFlecha = PosicionFlecha.IzquierdaArriba;
+                    EntradaIP.PosicionFlecha = PosicionFlecha.IzdaArriba;
                     EntradaIP.Caption = Strings.Get("sIPCentral");
                     EntradaIP.Clear();
                     EntradaIP.Visibility = Visibility.Visible;
@@ -365,10 +365,10 @@ namespace DRADEVO.Modules.Configuracion
                 if (!e.IsOk)
                 {
                     PanelProgreso.Visibility = Visibility.Collapsed;
-                    PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.Server) ? Visibility.Visible : Visibility.Collapsed;
-                    if (currentTerminal.TipoConexion == (int)TipoConexionRed.Server)
+                    PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed) ? Visibility.Visible : Visibility.Collapsed;
+                    if (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed)
                     {
-                        RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.Client, false);
+                        RadioTipoConexion.SetEnabledItem((short)TipoConexionRed.ClienteRed, false);
                     }
                 }
                 ActivarPanelIzquierda(true);

@@ -98,7 +98,7 @@ namespace DRADEVO.Modules.Configuracion
 
             if (posicionBalloon < 520)
             {
-                balloon.PosicionFlecha = PosicionFlecha.Izquierda;
+                balloon.PosicionFlecha = PosicionFlecha.IzdaCentro;
                 Canvas.SetTop(balloon, posicionBalloon);
             }
             else
@@ -114,7 +114,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 case PosicionFlecha.ArribaDcha:
                 case PosicionFlecha.AbajoDcha:
-                case PosicionFlecha.DerechaEnMedio:
+                case PosicionFlecha.DchaCentro:
                     return true;
                 default:
                     return false;
