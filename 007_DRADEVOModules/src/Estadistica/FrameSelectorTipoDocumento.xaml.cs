@@ -285,7 +285,7 @@ namespace DRADEVO.Modules.Estadistica
 		{
 			foreach(TipoDocumento tipo in Enum.GetValues(typeof(TipoDocumento)))
 			{
-				if(tipo != TipoDocumento.Todos)
+				if(tipo != TipoDocumento.None)
 					SeleccionarTipoDocumento(tipo, seleccionar);
 			}
 		}

@@ -1,6 +1,4 @@
 using DRADEVO.Base;
-using DRADEVO.Controls.ListBoxListados;
-using DRADEVO.Controls.SplashScreen;
 using DRADEVO.Model;
 using DRADEVO.Model.Estadistica;
 using DRADEVO.Recursos;

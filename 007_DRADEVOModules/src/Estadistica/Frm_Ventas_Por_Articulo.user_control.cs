@@ -58,10 +58,10 @@ namespace DRADEVO.Modules.Estadistica
    // default section and no family.
    Filtro = new FiltroVentasPorEntidad(DateTime.Today, DateTime.Today);
    Filtro.ModoTraining = false;
-   Filtro.TiposDocumento.Add((int)Venta.TipoDocumento.Ticket);
-   Filtro.TiposDocumento.Add((int)Venta.TipoDocumento.Factura);
-   Filtro.TiposDocumento.Add((int)Venta.TipoDocumento.Comanda);
-   Filtro.TiposDocumento.Add((int)Venta.TipoDocumento.Albaran);
+   Filtro.TiposDocumento.Add((int)TipoDocumento.Ticket);
+   Filtro.TiposDocumento.Add((int)TipoDocumento.Factura);
+   Filtro.TiposDocumento.Add((int)TipoDocumento.Envasado);
+   Filtro.TiposDocumento.Add((int)TipoDocumento.AutoServicio);
    // Called after the four types are added so the selector matches the filter.
    this.SelectorTipoDocumento.SeleccionarTipoDocumento(true);
 
@@ -283,7 +283,7 @@ namespace DRADEVO.Modules.Estadistica
   {
    tituloInforme = DRADEVO.Recursos.Strings.Get("sVentasPorArticulo");
    // The report is built from the rows already loaded in SourceVentas, not from a new query.
-   InformeVentaArticulo report = new InformeVentaArticulo(this.SourceVentas, 1000, Dispositivos.ExternalPrinterConfiguration.IsDefaultReportPrinter);
+   InformeVentaArticulo report = new InformeVentaArticulo(this.SourceVentas, 1000, Base.Dispositivos.ExternalPrinterConfiguration.IsDefaultReportPrinter);
    return report;
   }
 

@@ -207,7 +207,7 @@ namespace DRADEVO.Modules.Estadistica
             tituloInforme = Recursos.Strings.Get("sAbonos");
             // The report reads rows from the same source the list shows, so it reflects the
             // current filter.
-            return (IInformeEstadistica)new DRADEVO.Model.Estadistica.InformeAbonosArticulo((IVirtualSource)this.Source, 1000, ExternalPrinterConfiguration.IsDefaultReportPrinter);
+            return (IInformeEstadistica)new DRADEVO.Model.Estadistica.InformeAbonosArticulo(this.Source, 1000, ExternalPrinterConfiguration.IsDefaultReportPrinter);
         }
     }
 }

@@ -68,10 +68,10 @@ namespace DRADEVO.Modules.Estadistica {
             this.PanelListBox.SetDataSource(source);
             // creamos el filtro
             filtro = new FiltroVentasPorEntidad(DateTime.Today, DateTime.Today);
-            filtro.TiposDocumento.Add((int)TipoResumen.DocumentoVenta);
-            filtro.TiposDocumento.Add((int)TipoResumen.TicketVenta);
-            filtro.TiposDocumento.Add((int)TipoResumen.TicketVentaMenor);
-            filtro.TiposDocumento.Add((int)TipoResumen.TicketDevolucion);
+            filtro.TiposDocumento.Add((int)TipoDocumento.Factura);
+            filtro.TiposDocumento.Add((int)TipoDocumento.Tiquet);
+            filtro.TiposDocumento.Add((int)TipoDocumento.Envasado);
+            filtro.TiposDocumento.Add((int)TipoDocumento.AutoServicio);
             SelectorTipoDocumento.SeleccionarTipoDocumento(true);
             // seteamos el periodo y el punto de venta
             SelectorFecha.Initialize();

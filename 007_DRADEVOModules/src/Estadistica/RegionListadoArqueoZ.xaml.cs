@@ -185,14 +185,14 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.source != null)
             {
-                this.source.Sort(DRADEVO.Model.Estadistica.SortType.ById);
+                this.source.Sort(DRADEVO.Model.Estadistica.SortType.porCodigo);
             }
         }
         private void btFecha_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             if (this.source != null)
             {
-                this.source.Sort(DRADEVO.Model.Estadistica.SortType.ByFechaHora);
+                this.source.Sort(DRADEVO.Model.Estadistica.SortType.porFecha);
             }
         }
         

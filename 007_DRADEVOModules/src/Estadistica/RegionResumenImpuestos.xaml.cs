@@ -135,7 +135,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.Porcentaje);
+                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.porPorcentaje);
             }
         }
 
@@ -143,7 +143,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.Importe);
+                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.porImporte);
             }
         }
 
@@ -151,7 +151,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.Descripcion);
+                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.porDescripcion);
             }
         }
 
@@ -159,7 +159,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.Source != null)
             {
-                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.ImporteSinIVA);
+                this.Source.Sort(DRADEVO.Model.Estadistica.SortType.porBaseImponible);
             }
         }
 
@@ -169,7 +169,7 @@ namespace DRADEVO.Modules.Estadistica
             // nothing. The summary frame is hidden, not removed, so its state survives.
             if (this.RegionSelectorPeriodo == null)
             {
-                this.RegionSelectorPeriodo = new DRADEVO.Modules.Estadistica.RegionSelectorPeriodo();
+                this.RegionSelectorPeriodo = new DRADEVO.Modules.RegionSelectorPeriodo();
                 this.RegionSelectorPeriodo.OnPeriodoSelected += RegionSelectorPeriodo_OnPeriodoSelected;
 
                 this.CanvasRoot.Children.Add(this.RegionSelectorPeriodo as System.Windows.UIElement);

@@ -134,7 +134,7 @@ namespace DRADEVO.Modules.Estadistica
             tituloInforme = Strings.Get("sVentasPorMostrador");
 
             // The report reads the current source, so it shows the data of the last loaded filter.
-            InformeVentaSeccion informe = new InformeVentaSeccion(this.sourceVentas, 1000, Dispositivos.ExternalPrinterConfiguration.IsDefaultReportPrinter);
+            InformeVentaSeccion informe = new InformeVentaSeccion(this.sourceVentas, 1000, Base.Dispositivos.ExternalPrinterConfiguration.IsDefaultReportPrinter);
             return informe;
         }
     }
