@@ -35,7 +35,7 @@ namespace DRADEVO.Model
 
         private string GetCarpetaCultura(string codigoCultura)
         {
-            string carpeta = Path.Combine(CARPETA_DATA, codigoCultura ?? CULTURA_DEFECTO);
+            string carpeta = Path.Combine(CARPETA_DATA, string.IsNullOrEmpty(codigoCultura) ? CULTURA_DEFECTO : codigoCultura);
             if (!Directory.Exists(carpeta))
                 carpeta = Path.Combine(CARPETA_DATA, CULTURA_DEFECTO);
             return carpeta;
