@@ -111,7 +111,7 @@ namespace DRADEVO.Modules.Configuracion
 
                     case TipoRegionConfiguracion.RegionEdicionMostradores:
                         {
-                            ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Mostradores, null);
+                            ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Completa, null);
                             ViewConfiguracion.RegionFamilia.Initialize(this.ModelEdicionArticulo);
                             break;
                         }

@@ -276,7 +276,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             switch (e.Comando.Id)
             {
-                case ComandosFichaCodBarras.comandoId.nuevo:
+                case ComandosFichaCodBarras.CMD_NUEVA:
 
                     // A new barcode with nothing entered is simply kept; no prompt and no second
                     // empty barcode.
@@ -316,10 +316,10 @@ namespace DRADEVO.Modules.Configuracion
                         HelperView.SetFocus(tBoxDescripcion);
                     }
                     break;
-                case ComandosFichaCodBarras.comandoId.guardar:
+                case ComandosFichaCodBarras.CMD_GUARDAR:
                     ficha.Guardar();
                     break;
-                case ComandosFichaCodBarras.comandoId.borrar:                   
+                case ComandosFichaCodBarras.CMD_BORRAR:                   
                     // currentMessageBox tells the shared close handler which question was
                     // answered; it must be set before the box is shown.
                     currentMessageBox = TipoMessageBox.mboxBorrar;

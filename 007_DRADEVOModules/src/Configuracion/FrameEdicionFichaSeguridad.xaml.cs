@@ -265,7 +265,7 @@ namespace DRADEVO.Modules.Configuracion
             switch (e.Comando.Id)
             {
                 // Unsaved changes are saved first; if validation fails no new profile is started.
-                case ComandosFichaSeguridad.ComandoNuevoId:
+                case ComandosFichaSeguridad.CMD_NUEVA:
                     {
                         if (ficha.Current.IsModified)
                         {
@@ -282,13 +282,13 @@ namespace DRADEVO.Modules.Configuracion
                         break;
                     }
 
-                case ComandosFichaSeguridad.ComandoGuardarId:
+                case ComandosFichaSeguridad.CMD_GUARDAR:
                     {
                         Guardar();
                         break;
                     }
 
-                case ComandosFichaSeguridad.ComandoBorrarId:
+                case ComandosFichaSeguridad.CMD_BORRAR:
                     {
                         currentMessageBox = TipoMessageBox.mboxBorrar;
                         // The handler removes itself when it runs, so it is added again before

@@ -123,8 +123,7 @@ namespace DRADEVO.Modules.Configuracion
                     // Registration and modification of a single item hide the item navigator and
                     // clear the grid. Every other edit type shows the navigator and binds the grid
                     // to the model's item source.
-                    case TipoEdicionArticulo.Modificación:
-                    case TipoEdicionArticulo.Alta:
+                    case TipoEdicionArticulo.Articulo:
                         this.RegionFichaArticulo.IsNavegadorArticulosVisible = false;
                         this.RegionFichaArticulo.RegionGridArticulo.ItemsSource = null;
                         break;

@@ -111,7 +111,7 @@ namespace DRADEVO.Modules.Configuracion
             switch (model.TipoEdicion)
             {
                     //Mostrar el tree de secciones por defecto. No tenemos todavía información sobre familias o artículos
-                case TipoEdicionArticulo.SeccionFamilia:
+                case TipoEdicionArticulo.Completa:
                     {
                         RegionTreeSecciones.Initialize(model);
                         ShowTreeSecciones();                        

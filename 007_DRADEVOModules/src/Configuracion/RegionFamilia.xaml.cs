@@ -163,7 +163,7 @@ namespace DRADEVO.Modules.Configuracion
 
             switch (e.Action)
             {
-                case ActionEdicionArticulo.EdicionArticulos:
+                case ActionEdicionArticulo.EdicionArticulosIniciada:
                     this.visibleRegions[TipoRegion.EdicionFamilia] = false;
                     this.visibleRegions[TipoRegion.EdicionArticulos] = true;
                     this.visibleRegions[TipoRegion.EdicionPantallaVenta] = false;
@@ -171,7 +171,7 @@ namespace DRADEVO.Modules.Configuracion
                     this.RegionEdicionArticulo.Initialize(this.Controller.ModelEdicionArticulo);                    
                     break;
 
-                case ActionEdicionArticulo.EdicionPantallaVenta:
+                case ActionEdicionArticulo.EdicionPantallaVentaIniciada:
                         this.visibleRegions[TipoRegion.EdicionFamilia] = false;
                         this.visibleRegions[TipoRegion.EdicionArticulos] = false;
                         this.visibleRegions[TipoRegion.EdicionPantallaVenta] = true;

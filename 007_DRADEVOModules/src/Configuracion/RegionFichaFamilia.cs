@@ -183,7 +183,7 @@ namespace DRADEVO.Modules.Configuracion
                 // user cannot step away from the chosen family.
                 switch (tipoEdicion)
                 {
-                    case TipoEdicionArticulo.EditarConSeleccion:
+                    case TipoEdicionArticulo.Familia:
                         btIrAnteriorFamilia.Visibility = Visibility.Collapsed;
                         btIrSiguienteFamilia.Visibility = Visibility.Collapsed;
                         break;

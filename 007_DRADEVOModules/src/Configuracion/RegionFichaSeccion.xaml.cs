@@ -41,7 +41,7 @@ namespace DRADEVO.Modules.Configuracion
             this.InitializeComponent();
 
             this.BarraTitulo.OnClose += BarraTitulo_OnClose;
-            this.regionTeclado.ShowTecladoAlfabetico(active: true);
+            this.regionTeclado.ShowTecladoAlfabetico(true);
 
             //inscribirse eventos fichaSeccion:
             this.ToolBarFichaSeccion.Comandos = new ComandosFichaSeccion();

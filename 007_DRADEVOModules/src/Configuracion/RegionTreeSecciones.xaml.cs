@@ -125,7 +125,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 model.OnAction += ModelEdicionArticulo_OnAction;
 
-                if (model.TipoEdicion == Model.TipoEdicionArticulo.Seccion)
+                if (model.TipoEdicion == Model.TipoEdicionArticulo.Completa)
                 {
                     // Subscribed before ItemsSource is assigned, so the first assignment already
                     // triggers a Refresh.
@@ -146,7 +146,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 Controller.ModelEdicionArticulo.OnAction -= ModelEdicionArticulo_OnAction;
 
-                if (Controller.ModelEdicionArticulo.TipoEdicion == Model.TipoEdicionArticulo.Seccion)
+                if (Controller.ModelEdicionArticulo.TipoEdicion == Model.TipoEdicionArticulo.Completa)
                 {
                     treeSecciones.InternalTreeControl.ItemsSourceChanged -= InternalTreeControl_ItemsSourceChanged;
                     // Clearing ItemsSource after unsubscribing avoids one more Refresh while the

@@ -384,7 +384,7 @@ namespace DRADEVO.Modules.Configuracion
                                 // goes to the settings overview, so the family panel reached
                                 // through the counter-editing entry does not land on a search the
                                 // user never opened.
-                                if (Controller.ModelEdicionArticulo.TipoEdicion == TipoEdicionArticulo.Inicio)
+                                if (Controller.ModelEdicionArticulo.TipoEdicion == TipoEdicionArticulo.Familia)
                                 {
                                     this.ShowRegion(TipoRegionConfiguracion.RegionBusquedaFamilias);
                                 }
