@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Model;
 
 namespace DRADEVO.Modules.BackOffice
