@@ -40,7 +40,7 @@ namespace DRADEVO.Modules.Etiquetas
 
             // POS labels never show trazabilidad fields, so the data service is not consulted and
             // the list is cleared to empty.
-            if (TipoEtiqueta != TipoEtiqueta.EtiquetaPOS)
+            if (TipoEtiqueta != TipoEtiqueta.EtiquetaArticulo)
             {
                 IDataServiceTrazabilidad dataService = Container.Instance.Get<IDataServiceTrazabilidad>();
                 // The result is used without a null check, so idTipoFicha must name an existing
@@ -69,10 +69,10 @@ namespace DRADEVO.Modules.Etiquetas
             // codes: 150 to 154 come before 102.
             switch (this.TipoEtiqueta)
             {
-                case TipoEtiqueta.EtiquetaPOS:
+                case TipoEtiqueta.EtiquetaArticulo:
                 // POS and centralised labels offer the same line fields, so the two cases share
                 // one block.
-                case TipoEtiqueta.EtiquetaCentralizada:
+                case TipoEtiqueta.EtiquetaTotalVenta:
 
                     camposDisponibles.Add(new CampoDisponible(1,
                                         100, Strings.Get("sCodigoArticulo")));
@@ -168,7 +168,7 @@ namespace DRADEVO.Modules.Etiquetas
                 // Trazabilidad labels get only a subset of the line fields (100, 105, 102, 103,
                 // 104, 106 and 110 to 120). Price, amount, PLU, batch and barcode fields are left
                 // out.
-                case TipoEtiqueta.EtiquetaTrazabilidad:
+                case TipoEtiqueta.EtiquetaTotalEnvasado:
                     camposDisponibles.Add(new CampoDisponible(1,
                                         100, Strings.Get("sCodigoArticulo")));
                     camposDisponibles.Add(new CampoDisponible(1,
@@ -218,8 +218,8 @@ namespace DRADEVO.Modules.Etiquetas
             // use group 4 here instead, with codes 560 to 562 for the packing totals.
             switch (this.TipoEtiqueta)
             {
-                case TipoEtiqueta.EtiquetaPOS:
-                case TipoEtiqueta.EtiquetaCentralizada:
+                case TipoEtiqueta.EtiquetaArticulo:
+                case TipoEtiqueta.EtiquetaTotalVenta:
 
                     camposDisponibles.Add(new CampoDisponible(2,
                                         500, Strings.Get("sNumeroBalanza")));
@@ -260,7 +260,7 @@ namespace DRADEVO.Modules.Etiquetas
                                         551, Strings.Get("sNombreVendedor")));
 
                     break;
-                case TipoEtiqueta.EtiquetaTrazabilidad:
+                case TipoEtiqueta.EtiquetaTotalEnvasado:
 
                     camposDisponibles.Add(new CampoDisponible(4,
                                         560, Strings.Get("sImporteTotalEnvasado")));
