@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Model;
 using DRADEVO.Base.Dispositivos;
 using DRADEVO.Recursos;
