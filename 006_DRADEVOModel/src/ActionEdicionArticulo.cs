@@ -29,6 +29,17 @@ namespace DRADEVO.Model
         CodigoFamiliaDuplicado,
         CodigoFamiliaVacio,
         TaraEnvasadoSobrepasada,
-        TaraVentaSobrepesada
+        TaraVentaSobrepesada,
+        // Names the editing screens read for the notices above.
+        DeleteSeccion = SeccionBorrada,
+        DeleteFamilia = FamiliaBorrada,
+        UpdateFamilia = EdicionFamiliaFinalizada,
+        CerrarPanel = EdicionFamiliaFinalizada,
+        MoveFamilia = FamiliaMovidaOtraSeccion,
+        CopyFamilia = FamiliaCopiadaOtraSeccion,
+        DoDatosNuevoArticulo = ArticuloCreado,
+        FocusCampoDescripcionArticulo = DescripcionArticuloVacia,
+        FocusCampoTaraEnvasado = TaraEnvasadoSobrepasada,
+        FocusCampoTaraVenta = TaraVentaSobrepesada
     }
 }

@@ -9,6 +9,9 @@ namespace DRADEVO.Model
         Referencia,
         Codigo,
         TaraVenta,
-        TaraEnvasado
+        TaraEnvasado,
+        // Names the item panels commit the fields above under.
+        Tara = TaraVenta,
+        ReferenciaExterna = Referencia
     }
 }

@@ -127,7 +127,31 @@ namespace DRADEVO.Model
         /// <summary>
         /// Reordering any notice above shifts the numeric value of every notice after it.
         /// </summary>
-        PesoDebajoMinimoPermitido
+        PesoDebajoMinimoPermitido,
+        // Names the sale screen reads for the notices above.
+        SeleccionarFichaTrazabilidad = MustSelectFichaTrazabilidad,
+        ErrorDataService_UsuarioBorrado = UsuarioBorrado,
+        ErrorAccesoDataService = DataServiceException,
+        ErrorCjon = ErrorAperturaCajon,
+        ErrorInesperadoExceptionsNoGestionadas = ErrorNoPrevisto,
+        ErrorImpresoraTiquetNoConfigurada = PrinterNotConfigured,
+        ErrorImpresoraTiquetNoEncontrada = TiquetNotConfigured,
+        ErrorImpresoraEtiquetaNoConfigurada = EtiquetaNotConfigured,
+        DevolucionEfectivoNoAdminitido = MedioPagoNoAdmiteCambio,
+        LecturaBalanzaIncorrecta = ScaleException,
+        ErrorCodigoBarrasNoEncontrado = CodigoBarrasNoEncontrado,
+        ErrorArticuloNoEncontradoCodigoBarras = ArticuloNoEncontrado,
+        ErrorCabeceraSinLineas = DocumentIsEmpty,
+        ErrorEstadoTeclado = ErrorAccesoDatos,
+        SinPermisoOffLine = AccionNoPermitidaSinConexion,
+        ImporteIncorrecto = PriceZero,
+        PesoIncorrecto = WeightZero,
+        NoHayEtiquetasPendientes = NoHayEtiquetasATotalizar,
+        PermisoRestringido = ActionNotAuthorized,
+        ErrorAddLineAbonoLineaAbonada = NoSePuedeAbonarLineas,
+        ErrorSerieComoNumeroDocumento = SerieNumeroNotDefined,
+        ErrorPesoDebajoMinimo = PesoDebajoMinimoPermitido,
+        RefreshFamilias = RefrescarFamilias
     }
 
     /// <summary>

@@ -12,6 +12,11 @@ namespace DRADEVO.Model
         SeleccionVendedor,
         SeleccionArticuloEnvasado,
         Envasado,
-        AutoServicio
+        AutoServicio,
+        // Names the sale screen reads for the packaging steps above.
+        InicioEnvasado = SeleccionVendedor,
+        SeleccionEnvasado = SeleccionVendedor,
+        SelectorArticulos = SeleccionArticuloEnvasado,
+        PedirEnvasado = SeleccionArticuloEnvasado
     }
 }

@@ -8,7 +8,7 @@ namespace DRADEVO.Model
     /// Result of editing a document: blocked by a sale on hold for the user, or by a series or
     /// number that is not defined.
     /// </summary>
-    public enum ResultEditarDocumento { OK, ExisteVentaEsperaUsuario, SerieNumeroNoDefinido }
+    public enum ResultEditarDocumento { OK, ExisteVentaEsperaUsuario, SerieNumeroNoDefinido, NOTITULARIDAD = ExisteVentaEsperaUsuario, NUMERADORNODEFINIDO = SerieNumeroNoDefinido }
 
     /// <summary>
     /// Front end of a sale: it reacts to keys and scans and hands the work to Proceso.

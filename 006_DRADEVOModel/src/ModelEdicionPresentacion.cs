@@ -28,7 +28,8 @@ namespace DRADEVO.Model
 
         public enum ErrorValidacion
         {
-            DescripcionEmpty
+            DescripcionEmpty,
+            EdicionDataIncompletos = DescripcionEmpty
         }
 
         public ModelEdicionPresentacion()
