@@ -356,7 +356,7 @@ namespace DRADEVO.Modules.Etiquetas
                     // Comprueba que tenga una descripción antes de guardar.
                     if (String.IsNullOrEmpty(regionEdicionEtiquetas.editorEtiqueta.Plantilla.Descripcion))
                     {
-                        viewManager.ShowMessagePopup(Strings.Get("sDebeEntrarUnaDescripcion"), DRADEVO.Base.PopupTipo.ALERTA);
+                        viewManager.ShowMessagePopup(Strings.Get("sDebeEntrarUnaDescripcion"), DRADEVO.Base.MessagePopupType.Warning);
                     }
                     else
                     {
@@ -483,7 +483,7 @@ namespace DRADEVO.Modules.Etiquetas
                             {
                                 // An edited or already stored template cannot be left without a
                                 // description.
-                                viewManager.ShowMessagePopup(Strings.Get("sDebeEntrarUnaDescripcion"), PopupTipo.ALERTA);
+                                viewManager.ShowMessagePopup(Strings.Get("sDebeEntrarUnaDescripcion"), MessagePopupType.Warning);
                             }
                         }
                         else
