@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DRADEVO.Modules.Etiquetas
@@ -10,6 +11,19 @@ namespace DRADEVO.Modules.Etiquetas
         public RegionEdicionEtiquetas()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Alterna la pantalla completa del editor: en ella se ocultan la descripción y la barra de
+        /// edición.
+        /// </summary>
+        public void SwitchPantallaCompleta()
+        {
+            IControllerEtiqueta controller = (IControllerEtiqueta)DataContext;
+            controller.IsPantallaCompleta = !controller.IsPantallaCompleta;
+            Visibility visibilidad = controller.IsPantallaCompleta ? Visibility.Collapsed : Visibility.Visible;
+            tBoxDescripcion.Visibility = visibilidad;
+            controller.ToolBarEdicionEtiquetas.Visibility = visibilidad;
         }
     }
 }

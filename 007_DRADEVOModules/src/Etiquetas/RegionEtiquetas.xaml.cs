@@ -370,7 +370,7 @@ namespace DRADEVO.Modules.Etiquetas
 
                 case ComandosEdicionEtiquetas.CMD_BORRAR:
                     // Confirma el borrado de la plantilla.
-                    messageBoxBorrar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Warning, Strings.Get("sNo"), MessageBoxColorButton.Cancel, Strings.Get("sDeseaBorrarEtiqueta"));
+                    messageBoxBorrar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Red, Strings.Get("sNo"), MessageBoxColorButton.Blue, Strings.Get("sDeseaBorrarEtiqueta"));
                     break;
             }
         }
@@ -493,7 +493,7 @@ namespace DRADEVO.Modules.Etiquetas
                             {
                                 // The id is kept so viewManager_OnMessageBoxClosed can recognise
                                 // this answer.
-                                messageBoxGuardar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Default, Strings.Get("sNo"), MessageBoxColorButton.Warning, Strings.Get("sDeseaGuardarCambios"));
+                                messageBoxGuardar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Green, Strings.Get("sNo"), MessageBoxColorButton.Red, Strings.Get("sDeseaGuardarCambios"));
                             }
                             // Si está guardada enviamos al usuario a la selección de plantilla.
                             else
