@@ -132,7 +132,7 @@ namespace DRADEVO.Controls
             if (!isLastItem)
                 return new FieldNavigationAction(FieldNavigationAction.TypeAction.EditNextRegister, primerCampo);
 
-            if (CanCreateNewRecord && SendOnNewRecord())
+            if (CanCreateNewRecord && SendOnCreateNewRecordRequiered())
                 return new FieldNavigationAction(FieldNavigationAction.TypeAction.EditLastRegister, primerCampo);
 
             return new FieldNavigationAction(FieldNavigationAction.TypeAction.ConfirmEdition, field);
@@ -175,7 +175,7 @@ namespace DRADEVO.Controls
         /// <summary>
         /// Pide el registro nuevo; devuelve false si algún manejador lo cancela.
         /// </summary>
-        private bool SendOnNewRecord()
+        protected bool SendOnCreateNewRecordRequiered()
         {
             CreateNewRecordRequieredEventArgs args = new CreateNewRecordRequieredEventArgs();
             if (OnNewRecord != null)

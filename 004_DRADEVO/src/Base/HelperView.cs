@@ -24,7 +24,7 @@ namespace DRADEVO.Base
         /// <param name="type">Tipo del elemento a recuperar.</param>
         /// <param name="verifyStartElement">Indica si debe verificar el elemento inicial antes de ejecutar la búsqueda.</param>
         /// <returns>Elemento encontrado o null si no existe.</returns>
-        public static FrameworkElement GetParent(FrameworkElement startElement, Type type, bool verifyStartElement)
+        public static FrameworkElement GetParent(FrameworkElement startElement, Type type, bool verifyStartElement = false)
         {
             // When the start element is skipped, a parent that is not a FrameworkElement becomes
             // null here and the search returns null at once.
