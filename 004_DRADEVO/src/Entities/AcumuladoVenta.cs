@@ -123,5 +123,14 @@ namespace DRADEVO.Entities
             Unidades += acumulado.Unidades;
             Peso += acumulado.Peso;
         }
+
+        // Textos de los totales, con los formatos de VentasPorEntidad.
+        public string LabelOperaciones { get { return Operaciones.ToString(); } }
+
+        public string LabelUnidades { get { return Unidades.ToString("0") + " U"; } }
+
+        public string LabelPeso { get { return Peso.ToString("0.000") + " kg"; } }
+
+        public string LabelImporte { get { return Importe.ToString(Moneda == null ? "0.#" : Moneda.GetMascara(false, true)); } }
     }
 }
