@@ -21,6 +21,12 @@ namespace DRADEVO.Controls
         ArribaDcha = DchaArriba,
         ArribaDerecha = DchaArriba,
         AbajoDcha = DchaAbajo,
-        ArribaIzquierda = IzdaArriba
+        ArribaIzquierda = IzdaArriba,
+        UpLeft = IzdaArriba,
+        Superior = ArribaCentro,
+        UpCenter = ArribaCentro,
+        Inferior = AbajoCentro,
+        DownCenter = AbajoCentro,
+        Derecha = DchaCentro
     }
 }
