@@ -7,6 +7,9 @@ namespace DRADEVO.Base
     {
         None = 0,
         MsrPinpad = 1,
-        MsrScalePos = 2
+        MsrScalePos = 2,
+        // Names the other parts use: the card is read on the pinpad's reader or keyed in on the scale.
+        Reader = MsrPinpad,
+        Keyboard = MsrScalePos
     }
 }

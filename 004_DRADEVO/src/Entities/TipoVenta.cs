@@ -19,6 +19,7 @@ namespace DRADEVO.Entities
         public const int MODO_TPV = 4;
         public const int MODO_ENVASADO = 5;
         public const int MODO_AUTOSERVICIO = 7;
+        public const int TIPOVENTA_AUTOSERVICIO = MODO_AUTOSERVICIO;
 
         public const int DISPLAY_ARRIBA = 0;
         public const int DISPLAY_ABAJO = 1;
