@@ -8,7 +8,7 @@ namespace DRADEVO.Base
         None = 0,
         MsrPinpad = 1,
         MsrScalePos = 2,
-        // Names the other parts use: the card is read on the pinpad's reader or keyed in on the scale.
+        // Names the other parts use: the card reader of the pinpad or the one of the scale.
         Reader = MsrPinpad,
         Keyboard = MsrScalePos
     }
