@@ -14,6 +14,8 @@ namespace DRADEVO.Modules.Inicializacion
     public class ModelTestSistema : ModelBackground, IModelTestSistema
     {
         #region Variables locales
+        // Segundos que se reintenta cada prueba de conexión con el servidor SQL
+        private const int TIMEOUT_CONEXION = 10;
         // Guardamos el id del mensaje box para
         private Guid idMsgBoxErrorInesperado;
         #endregion
@@ -165,18 +167,18 @@ namespace DRADEVO.Modules.Inicializacion
                 ModelTestConexionSQL testModel = new ModelTestConexionSQL();
                 SqlConnectionStringBuilder scsb = new SqlConnectionStringBuilder(connectionString);
                 TipoErrorSQL resultTest = (scsb.IntegratedSecurity) ?
-                    testModel.TestServerConnection(scsb.DataSource) :
-                    testModel.TestServerConnection(scsb.DataSource, scsb.UserID, scsb.Password);
+                    testModel.TestServerConnection(scsb.DataSource, TIMEOUT_CONEXION) :
+                    testModel.TestServerConnection(scsb.DataSource, scsb.UserID, scsb.Password, TIMEOUT_CONEXION);
 
                 switch (resultTest)
                 {
-                    case TipoErrorSQL.Ok:
+                    case TipoErrorSQL.SinError:
                         // The database is checked only after the server is reachable, so a failure
                         // here means the server answered but the catalog or login was rejected.
                         resultTest = (scsb.IntegratedSecurity) ?
-                            testModel.TestDatabaseConection(scsb.DataSource, scsb.InitialCatalog) :
-                            testModel.TestDatabaseConection(scsb.DataSource, scsb.InitialCatalog, scsb.UserID, scsb.Password);
-                        if (resultTest == TipoErrorSQL.Ok)
+                            testModel.TestDatabaseConection(scsb.DataSource, scsb.InitialCatalog, TIMEOUT_CONEXION) :
+                            testModel.TestDatabaseConection(scsb.DataSource, scsb.InitialCatalog, scsb.UserID, scsb.Password, TIMEOUT_CONEXION);
+                        if (resultTest == TipoErrorSQL.SinError)
                         {
                             try
                             {
@@ -195,7 +197,7 @@ namespace DRADEVO.Modules.Inicializacion
                         else
                             return ResultTestSistema.LocalConnectionInvalid;
                         break;
-                    case TipoErrorSQL.ServerConnectionError:
+                    case TipoErrorSQL.ErrorConexion:
                         return ResultTestSistema.ErrorServerConnection;
                     default:
                         return ResultTestSistema.LocalConnectionInvalid;
