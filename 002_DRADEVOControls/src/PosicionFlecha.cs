@@ -11,6 +11,16 @@ namespace DRADEVO.Controls
         DchaArriba,
         DchaCentro,
         DchaAbajo,
-        ArribaCentro
+        ArribaCentro,
+        AbajoCentro,
+        // Names the other parts use for the same values.
+        Arriba = ArribaCentro,
+        Abajo = AbajoCentro,
+        Izquierda = IzdaCentro,
+        DerechaEnMedio = DchaCentro,
+        ArribaDcha = DchaArriba,
+        ArribaDerecha = DchaArriba,
+        AbajoDcha = DchaAbajo,
+        ArribaIzquierda = IzdaArriba
     }
 }
