@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Threading;
 using DRADEVO.Base;
+using DRADEVO.Modules.Arqueo;
 using DRADEVO.Modules.Inicializacion;
 using DRADEVO.Model;
 using ScalePos.Tests.Model;
@@ -37,6 +38,35 @@ namespace ScalePos.Tests.Modules
             Assert.Empty(sistema.Llamadas);
             // The start routes this result to the licence screen.
             Assert.Equal(ResultTestSistema.LicenciaInvalida, result);
+        }
+
+        [Fact]
+        public void ArqueoEnClienteDeRedSinConexion_SeRechazaSinAbrirLaVista()
+        {
+            var viewManager = new Fake<IViewManager>();
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IViewManager>(viewManager.Object);
+            bool eraCliente = ControlConexion.Instance.IsClienteRed, eraOnLine = ControlConexion.Instance.IsOnLine;
+            ControlConexion.Instance.IsClienteRed = true;
+            ControlConexion.Instance.IsOnLine = false;
+            try
+            {
+                bool cerrado = false;
+                var controller = new ControllerArqueo();
+                ((IControllerArqueo)controller).OnClosed += (s, e) => cerrado = e.Result == null;
+
+                controller.Execute();
+
+                Assert.True(cerrado);
+                Assert.Contains("ShowMessageBox", viewManager.Llamadas);
+                Assert.DoesNotContain("ShowView", viewManager.Llamadas);
+                Assert.Null(controller.View);
+            }
+            finally
+            {
+                ControlConexion.Instance.IsClienteRed = eraCliente;
+                ControlConexion.Instance.IsOnLine = eraOnLine;
+            }
         }
     }
 }
