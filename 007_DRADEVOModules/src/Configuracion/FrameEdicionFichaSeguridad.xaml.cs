@@ -308,7 +308,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             if (string.IsNullOrEmpty(ficha.Current.Descripcion))
             {
-                ViewManager.ShowMessagePopup(Strings.Get("sEsObligarioDescripPerfil"), LabelErrorType.Error);
+                ViewManager.ShowMessagePopup(Strings.Get("sEsObligarioDescripPerfil"), MessagePopupType.Error);
                 TabControl.SetCurrentTab(TabPerfilId);
                 tabPerfil.FocusEntradaDescripcion();
                 return false;
@@ -316,7 +316,7 @@ namespace DRADEVO.Modules.Configuracion
 
             if(!ficha.ComprobarPasswordUnico())
             {
-                ViewManager.ShowMessagePopup(Strings.Get("sPasswordUsadoEnOtroPerfil"), LabelErrorType.Error);
+                ViewManager.ShowMessagePopup(Strings.Get("sPasswordUsadoEnOtroPerfil"), MessagePopupType.Error);
                 TabControl.SetCurrentTab(TabPerfilId);
                 tabPerfil.FocusEntradaPassword();
                 return false;

@@ -108,7 +108,7 @@ namespace DRADEVO.Modules.Configuracion
 			HelperView.SetFocus(this.tBoxAlias, true);
 			// The navigator is built after Nueva/Editar because those calls create SourceCampos;
 			// built earlier it would wrap the previous or no source.
-			FieldNavigator = new FieldNavigatorFichaTrazabilidad(this.Model.SourceCampos as VirtualSource);
+			FieldNavigator = new FieldNavigatorFichaTrazabilidad(this.Model.SourceCampos);
 			ListBoxCampos.FieldNavigator = FieldNavigator;
 			RefreshVisibilitySelectors();
 		}
@@ -138,7 +138,7 @@ namespace DRADEVO.Modules.Configuracion
 				this.Model.SourceCampos.CurrentChanged+= SourceCampos_CurrentChanged;
 			}
 
-			FieldNavigator = new FieldNavigatorFichaTrazabilidad(this.Model.SourceCampos as VirtualSource);
+			FieldNavigator = new FieldNavigatorFichaTrazabilidad(this.Model.SourceCampos);
 			ListBoxCampos.FieldNavigator = FieldNavigator;
 			RefreshVisibilitySelectors();
 		}

@@ -100,9 +100,9 @@ namespace DRADEVO.Modules.Configuracion
 
         private void ToolBarFichaCliente_ComandoSelected(object sender, ComandoSelectedEventArgs e)
 		{
-			switch ((DRADEVO.Model.ComandosFichaCliente)e.Comando.Id)
+			switch (e.Comando.Id)
 			{
-			case DRADEVO.Model.ComandosFichaCliente.Nuevo:
+			case ComandosFichaCliente.CMD_NUEVO:
 				if (ModelEdicionCliente != null)
 				{
 					ModelEdicionCliente.Nuevo();
@@ -110,7 +110,7 @@ namespace DRADEVO.Modules.Configuracion
                     HelperView.SetFocus(tBoxNombre);
 				}
 				break;		
-			case DRADEVO.Model.ComandosFichaCliente.Borrar:
+			case ComandosFichaCliente.CMD_BORRAR:
 				if (ModelEdicionCliente != null)
 				{
 					ModelEdicionCliente.Borrar();
