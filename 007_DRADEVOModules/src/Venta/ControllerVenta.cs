@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using Container = DRADEVO.Base.Container;
 using DRADEVO.Entities;
 using DRADEVO.Model;
 using System.Windows.Threading;
