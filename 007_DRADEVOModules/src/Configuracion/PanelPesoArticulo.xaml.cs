@@ -16,14 +16,14 @@ namespace DRADEVO.Modules.Configuracion
         {
             this.InitializeComponent();
 
-            RadioListTipoPreseleccion.AddItem((short)Articulo.ETipoPreseleccion.Unidad, Strings.Get("sAlEnvasar"));
-            RadioListTipoPreseleccion.AddItem((short)Articulo.ETipoPreseleccion.Kilogramo, Strings.Get("sAlEnvasar"));
-            RadioListTipoPreseleccion.AddItem((short)Articulo.ETipoPreseleccion.Importe, Strings.Get("sAlEnvasar"));
+            RadioListTipoPreseleccion.AddItem(Articulo.TIPOPRESELECCION_UNIDADES, Strings.Get("sAlEnvasar"));
+            RadioListTipoPreseleccion.AddItem(Articulo.TIPOPRESELECCION_PESO, Strings.Get("sAlEnvasar"));
+            RadioListTipoPreseleccion.AddItem(Articulo.TIPOPRESELECCION_IMPORTE, Strings.Get("sAlEnvasar"));
             RadioListTipoPreseleccion.OnRadioButtonClick += RadioListTipoPreseleccion_OnRadioButtonClick;
 
-            RadioListTipoPlantillaEtiqueta.AddItem((short)Articulo.ETipoPlantillaEtiqueta.Ninguna, Strings.Get("sSinEtiqueta"));
-            RadioListTipoPlantillaEtiqueta.AddItem((short)Articulo.ETipoPlantillaEtiqueta.PlantillaPorDefecto, Strings.Get("sEtiquetaPorDefecto"));
-            RadioListTipoPlantillaEtiqueta.AddItem((short)Articulo.ETipoPlantillaEtiqueta.PlantillaDefinida, Strings.Get("sSeleccionaEtiqueta"));
+            RadioListTipoPlantillaEtiqueta.AddItem(Articulo.TIPOETIQUETA_SIN_ETIQUETA, Strings.Get("sSinEtiqueta"));
+            RadioListTipoPlantillaEtiqueta.AddItem(Articulo.TIPOETIQUETA_DEFECTO, Strings.Get("sEtiquetaPorDefecto"));
+            RadioListTipoPlantillaEtiqueta.AddItem(Articulo.TIPOETIQUETA_SELECCIONADA_POR_USUARIO, Strings.Get("sSeleccionaEtiqueta"));
             RadioListTipoPlantillaEtiqueta.OnRadioButtonClick += RadioListTipoPlantillaEtiqueta_OnRadioButtonClick;
 
             this.tBoxTaraVenta.OnExitPorTeclado += this.tBoxTaraVenta_OnExitPorTeclado;
@@ -92,15 +92,15 @@ namespace DRADEVO.Modules.Configuracion
                 case "PanelOpcionUnidades":
                     // Each mode change resets the preselection quantity to 0.1, so a value typed
                     // for one mode never carries over as units, kilograms or amount in another.
-                    this.ArticuloEdicion.TipoPreseleccion = (short)Articulo.ETipoPreseleccion.Unidad;
+                    this.ArticuloEdicion.TipoPreseleccion = Articulo.TIPOPRESELECCION_UNIDADES;
                     this.ArticuloEdicion.UnidadesPreseleccion = 0.1M;
                     break;
                 case "PanelOpcionPeso":
-                    this.ArticuloEdicion.TipoPreseleccion = (short)Articulo.ETipoPreseleccion.Kilogramo;
+                    this.ArticuloEdicion.TipoPreseleccion = Articulo.TIPOPRESELECCION_PESO;
                     this.ArticuloEdicion.UnidadesPreseleccion = 0.1M;
                     break;
                 case "PanelOpcionImporte":
-                    this.ArticuloEdicion.TipoPreseleccion = (short)Articulo.ETipoPreseleccion.Importe;
+                    this.ArticuloEdicion.TipoPreseleccion = Articulo.TIPOPRESELECCION_IMPORTE;
                     this.ArticuloEdicion.UnidadesPreseleccion = 0.1M;
                     break;
                 default:
@@ -126,7 +126,7 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// The value is taken as an ETipoPreseleccion. Values outside its three cases leave focus
+        /// The value is taken as a TIPOPRESELECCION_ constant. Values outside its three cases leave focus
         /// where it is.
         /// </summary>
         private void SetKeyboardFocusEdicionUnidades(short value)
@@ -138,19 +138,19 @@ namespace DRADEVO.Modules.Configuracion
 
             IInputElement inputElemento = null;
 
-            switch ((Articulo.ETipoPreseleccion)value)
+            switch (value)
             {
-                case Articulo.ETipoPreseleccion.Kilogramo:
+                case Articulo.TIPOPRESELECCION_PESO:
 
                     // The box is looked up by name inside spTipoPreseleccion, so these strings
                     // must match the XAML names tBoxKg, tBoxImporte and tBoxUnidades.
                     inputElemento = HelperView.SetFocus(this.spTipoPreseleccion, this.Controller, "tBoxKg");
                     break;
-                case Articulo.ETipoPreseleccion.Importe:
+                case Articulo.TIPOPRESELECCION_IMPORTE:
 
                     inputElemento = HelperView.SetFocus(this.spTipoPreseleccion, this.Controller, "tBoxImporte");
                     break;
-                case Articulo.ETipoPreseleccion.Unidad:
+                case Articulo.TIPOPRESELECCION_UNIDADES:
 
                     inputElemento = HelperView.SetFocus(this.spTipoPreseleccion, this.Controller, "tBoxUnidades");
                     break;
@@ -172,7 +172,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             int valueSelect = e.Value;
 
-            if ((Articulo.ETipoPlantillaEtiqueta)valueSelect == Articulo.ETipoPlantillaEtiqueta.PlantillaDefinida)
+            if (valueSelect == Articulo.TIPOETIQUETA_SELECCIONADA_POR_USUARIO)
             {
                 this.SendOnSelectorRequiered(RegionFichaArticulo.TypeSelector.Etiqueta);
             }
@@ -215,13 +215,13 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// The sale tare box commits CampoEdicionArticulo.Tara, not a separate sale-tare field.
+        /// The sale tare box commits CampoEdicionArticulo.TaraVenta.
         /// </summary>
         private void tBoxTaraVenta_OnExitPorTeclado(object sender, TeclaPulsadaEventArgs e)
         {
             if ((this.Controller != null) && (this.Controller.ModelEdicionArticulo != null))
             {
-                this.Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.Tara);
+                this.Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.TaraVenta);
             }
         }
 

@@ -57,7 +57,7 @@ namespace DRADEVO.Modules.Configuracion
             if (modelNetwork.IsWorking)
             {
                 var vmc = Base.Container.Instance.Get<IViewManager>();
-                vmc.ShowMessagePopup(Strings.Get("sEspereAQueFinaliceProceso"), EnumColoresPopUp.Amarillo);
+                vmc.ShowMessagePopup(Strings.Get("sEspereAQueFinaliceProceso"), MessagePopupType.Warning);
             }
             else
             {

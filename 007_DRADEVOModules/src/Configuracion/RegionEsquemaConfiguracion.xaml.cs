@@ -314,7 +314,7 @@ namespace DRADEVO.Modules.Configuracion
             // The view manager is resolved from the shared container on each call, not stored.
             IViewManager viewManager = DRADEVO.Base.Container.Instance.Get<DRADEVO.Base.IViewManager>();
 
-            viewManager.ShowMessagePopup(Strings.Get("sAccionNoAutorizada"), EnumTipoPopUp.Aviso);
+            viewManager.ShowMessagePopup(Strings.Get("sAccionNoAutorizada"), MessagePopupType.Warning);
         }
 
         void btExterno_Click(object sender, RoutedEventArgs e)

@@ -345,11 +345,11 @@ namespace DRADEVO.Modules.Configuracion
 
             switch (e.Comando.Id)
             {
-                case ComandosFichaArticulo.COMANDO_NUEVO_ARTICULO:
+                case ComandosFichaArticulo.CMD_NUEVO:
                     this.Controller.ModelEdicionArticulo.NewArticulo();
                     break;
 
-                case ComandosFichaArticulo.COMANDO_BORRAR_ARTICULO:
+                case ComandosFichaArticulo.CMD_BORRAR:
                     this.Controller.ModelEdicionArticulo.DeleteArticulo();
                     break;
             }
@@ -423,7 +423,7 @@ namespace DRADEVO.Modules.Configuracion
 
             bool isSeleccionadoArticulo = this.ArticuloEdicion != null;
             // Delete is enabled only while an article is current.
-            this.ToolBarFichaArticulo.SetComandoEnabled(ComandosFichaArticulo.COMANDO_BORRAR_ARTICULO, isSeleccionadoArticulo);            
+            this.ToolBarFichaArticulo.SetComandoEnabled(ComandosFichaArticulo.CMD_BORRAR, isSeleccionadoArticulo);            
         }
 
         private void btNuevoArticulo_Click(object sender, RoutedEventArgs e)
