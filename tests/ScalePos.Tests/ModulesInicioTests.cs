@@ -1,0 +1,72 @@
+using System;
+using System.Windows.Threading;
+using DRADEVO.Base;
+using DRADEVO.Modules.Arqueo;
+using DRADEVO.Modules.Inicializacion;
+using DRADEVO.Model;
+using ScalePos.Tests.Model;
+using Xunit;
+
+namespace ScalePos.Tests.Modules
+{
+    /// <summary>
+    /// The start check and the cash count: the decisions their controller and model make before
+    /// any window.
+    /// </summary>
+    [Collection("Container")]
+    public class ModulesInicioTests
+    {
+        [Fact]
+        public void SinLicencia_ElTestDeSistemaTerminaEnLicenciaInvalida_AntesDeMirarLaBaseDeDatos()
+        {
+            var sistema = new Fake<IDataServiceSistema>();
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IDataServiceSistema>(sistema.Object);
+
+            ResultTestSistema? result = null;
+            var frame = new DispatcherFrame();
+            var model = new ModelTestSistema();
+            model.OnTestSistemaFinished += (s, e) => { result = e.Result; frame.Continue = false; };
+            var limite = new DispatcherTimer { Interval = TimeSpan.FromSeconds(10) };
+            limite.Tick += (s, e) => frame.Continue = false;
+            limite.Start();
+            model.Execute();
+            Dispatcher.PushFrame(frame);
+            limite.Stop();
+
+            Assert.Equal(ResultTestSistema.LicenseInvalid, result);
+            Assert.Empty(sistema.Llamadas);
+            // The start routes this result to the licence screen.
+            Assert.Equal(ResultTestSistema.LicenciaInvalida, result);
+        }
+
+        [Fact]
+        public void ArqueoEnClienteDeRedSinConexion_SeRechazaSinAbrirLaVista()
+        {
+            var viewManager = new Fake<IViewManager>();
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IViewManager>(viewManager.Object);
+            bool eraCliente = ControlConexion.Instance.IsClienteRed, eraOnLine = ControlConexion.Instance.IsOnLine;
+            ControlConexion.Instance.IsClienteRed = true;
+            ControlConexion.Instance.IsOnLine = false;
+            try
+            {
+                bool cerrado = false;
+                var controller = new ControllerArqueo();
+                ((IControllerArqueo)controller).OnClosed += (s, e) => cerrado = e.Result == null;
+
+                controller.Execute();
+
+                Assert.True(cerrado);
+                Assert.Contains("ShowMessageBox", viewManager.Llamadas);
+                Assert.DoesNotContain("ShowView", viewManager.Llamadas);
+                Assert.Null(controller.View);
+            }
+            finally
+            {
+                ControlConexion.Instance.IsClienteRed = eraCliente;
+                ControlConexion.Instance.IsOnLine = eraOnLine;
+            }
+        }
+    }
+}
