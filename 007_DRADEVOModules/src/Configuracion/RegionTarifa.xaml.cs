@@ -220,9 +220,9 @@ namespace DRADEVO.Modules.Configuracion
 
         private void ToolBarFichaTarifa_ComandoSelected(object sender, ComandoSelectedEventArgs e)
         {
-            switch ((TipoComandoToolBarEdicionTarifa)e.Comando.Id)
+            switch (e.Comando.Id)
             {
-                case TipoComandoToolBarEdicionTarifa.NuevaTarifa:
+                case ComandosToolBarEdicionTarifa.CMD_NUEVA_TARIFA:
                     {
                         if (modelEdicionTarifa != null)
                         {
@@ -231,7 +231,7 @@ namespace DRADEVO.Modules.Configuracion
                         }
                         break;
                     }
-                case TipoComandoToolBarEdicionTarifa.EliminarTarifa:
+                case ComandosToolBarEdicionTarifa.CMD_BORRAR_TARIFA:
                     {
                         if (modelEdicionTarifa != null && modelEdicionTarifa.Tarifa != null)
                         {
