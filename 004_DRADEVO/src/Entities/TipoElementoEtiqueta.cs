@@ -19,6 +19,8 @@ namespace DRADEVO.Entities
         ImagenArticuloCentrado = Imagen,
         ImagenArticuloFijo = Imagen,
         ImagenFamilia = Imagen,
-        LineaSeparacion = LineaHorizontal
+        LineaSeparacion = LineaHorizontal,
+        // The label editor's font editor redraws a text element: a fixed text is a Label.
+        Texto = Label
     }
 }
