@@ -25,7 +25,9 @@ namespace DRADEVO.Model.Estadistica
 				for (int i = 0; i < NumeroItemsAGenerar; i++)
 				{
 					banda.AddFilaEnBlanco();
-					AddInfoVentaTiquet(banda, Strings.Get("sBalanza") + " " + base.Source.GetElementAt(i).NumeroBalanza, base.Source.GetElementAt(i));
+					AcumuladoVenta venta = base.Source.GetElementAt(i);
+					if (venta != null)
+						AddInfoVentaTiquet(banda, Strings.Get("sBalanza") + " " + venta.NumeroBalanza, venta);
 				}
 				banda.AddFilaEnBlanco();
 				AddInfoVentaTiquet(banda, Strings.Get("sTotales"), base.Source.Total);
