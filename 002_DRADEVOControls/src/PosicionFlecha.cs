@@ -27,6 +27,8 @@ namespace DRADEVO.Controls
         UpCenter = ArribaCentro,
         Inferior = AbajoCentro,
         DownCenter = AbajoCentro,
-        Derecha = DchaCentro
+        Derecha = DchaCentro,
+        // RegionPopupLoteOrden's name for the side arrow that RegionPopupEntrarNumero calls Derecha.
+        Repos = DchaCentro
     }
 }

@@ -128,6 +128,13 @@ namespace DRADEVO.Model
         /// Reordering any notice above shifts the numeric value of every notice after it.
         /// </summary>
         PesoDebajoMinimoPermitido,
+        // Read by the sale screen; nothing in the model raises these yet.
+        SinPermisoPVP,
+        SinPermisoOffLineAbono,
+        SinPermisoDescuento,
+        SinPermisoImporte,
+        CajonNoEncontrado,
+        CajonEncontrado,
         // Names the sale screen reads for the notices above.
         SeleccionarFichaTrazabilidad = MustSelectFichaTrazabilidad,
         ErrorDataService_UsuarioBorrado = UsuarioBorrado,
@@ -149,6 +156,7 @@ namespace DRADEVO.Model
         NoHayEtiquetasPendientes = NoHayEtiquetasATotalizar,
         PermisoRestringido = ActionNotAuthorized,
         ErrorAddLineAbonoLineaAbonada = NoSePuedeAbonarLineas,
+        AbonarSinDocumentoAbonable = NoSePuedeAbonarLineas,
         ErrorSerieComoNumeroDocumento = SerieNumeroNotDefined,
         ErrorPesoDebajoMinimo = PesoDebajoMinimoPermitido,
         RefreshFamilias = RefrescarFamilias

@@ -13,10 +13,18 @@ namespace DRADEVO.Model
         SeleccionArticuloEnvasado,
         Envasado,
         AutoServicio,
+        // Steps the sale screen sets or reads that no process of the model raises.
+        Password,
+        InicioTicketRestaurante,
+        VistaTecladoUdsDireccion,
+        Cobro,
         // Names the sale screen reads for the packaging steps above.
         InicioEnvasado = SeleccionVendedor,
         SeleccionEnvasado = SeleccionVendedor,
         SelectorArticulos = SeleccionArticuloEnvasado,
-        PedirEnvasado = SeleccionArticuloEnvasado
+        PedirEnvasado = SeleccionArticuloEnvasado,
+        // Names the sale screen reads for the scale sale steps.
+        VentaArticulo = VentaBalanza,
+        Venta = VentaBalanzaConTotalVisible
     }
 }

@@ -13,6 +13,8 @@ namespace DRADEVO.Base
             this.Titulo = titulo;
         }
 
+        public ExceptionEventArgs(Exception exception) : this(exception, null) { }
+
 
         public Exception Exception { get; private set; }
         public string Titulo { get; private set; }
