@@ -96,7 +96,7 @@ namespace DRADEVO.Modules.Venta
             {
                 Random r = new Random();
                 var value = r.Next(100, 3999);
-                ((this.Controller.ModelVenta.ModelScale.Scale as IMockScale).SetPeso(value));
+                (this.Controller.ModelVenta.ModelScale.Scale as IMockScale).SetPeso(value);
             }
         }
 
