@@ -775,7 +775,7 @@ namespace DRADEVO.Modules.Venta
                     }
                 case TipoNotificacionVenta.ErrorAccesoDataService:
                     {
-                        ShowErrorMessage(DRADEVO.Recursos.Strings.Get("sErrorAccesoDatos"), e.DataServiceException.Message);
+                        ShowErrorMessage(DRADEVO.Recursos.Strings.Get("sErrorAccesoDatos"), e.DataServiceException?.Message ?? e.Message);
                         break;
                     } 
                 case TipoNotificacionVenta.ErrorImpresion:
