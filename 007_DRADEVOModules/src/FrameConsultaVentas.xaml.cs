@@ -45,8 +45,8 @@ namespace DRADEVO.Modules
             ToolBarDocumento.ComandoSelected += new ComandoSelectedEventHandler(ToolBarDocumento_ComandoSelected);
 
             // Label documents start out deselected, so the first lists show sales documents only.
-            FrameSelectorTipoDocumento.SeleccionarTipoDocumento(TipoDocumento.EtiquetasPesaje, false);
-            FrameSelectorTipoDocumento.SeleccionarTipoDocumento(TipoDocumento.EtiquetasPrecios, false);
+            FrameSelectorTipoDocumento.SeleccionarTipoDocumento(TipoDocumento.Envasado, false);
+            FrameSelectorTipoDocumento.SeleccionarTipoDocumento(TipoDocumento.AutoServicio, false);
             FrameSelectorTipoDocumento.OnTiposDocumentoSeleccionados += new EventHandler<TiposDocumentoSeleccionadosEventArgs>(FrameSelectorTipoDocumento_OnTiposDocumentoSeleccionados);
 
             modelEsquemaConfiguracion = new ModelEsquemaConfiguracion();
@@ -216,7 +216,7 @@ namespace DRADEVO.Modules
         {
             if (currentDocumento != null)
             {
-                if (Dispositivos.ExternalDevices.Tef != null)
+                if (DRADEVO.Base.Dispositivos.ExternalDevices.Tef != null)
                 {
                     foreach (MedioPagoDocumento medioPago in currentDocumento.MediosPago)
                     {
@@ -521,7 +521,7 @@ namespace DRADEVO.Modules
 
                 // Price and weighing labels are previewed as a label template. All other types are
                 // previewed as a ticket report.
-                bool esEtiqueta = currentDocumento.TipoDocumento == (int)TipoDocumento.EtiquetasPrecios || currentDocumento.TipoDocumento == (int)TipoDocumento.EtiquetasPesaje;
+                bool esEtiqueta = currentDocumento.TipoDocumento == (int)TipoDocumento.AutoServicio || currentDocumento.TipoDocumento == (int)TipoDocumento.Envasado;
                 if (esEtiqueta)
                 {
                     IPlantillaEtiqueta plantilla = Controller.Model.GetPlantillaEtiqueta(currentDocumento);
