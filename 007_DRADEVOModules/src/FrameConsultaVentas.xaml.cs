@@ -106,6 +106,8 @@ namespace DRADEVO.Modules
             // The connection subscription is removed there.
             Controller.Model.SourceDocumentosPorNumero.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceDocumentosPorNumero_SourceChanged);
             Controller.Model.SourceUltimosDocumentos.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceUltimosDocumentos_SourceChanged);
+            // The latest list is loaded on every show; its SourceChanged selects the first one.
+            Controller.Model.LoadUltimosDocumentos();
 
             if (Controller != null)
             {
