@@ -29,6 +29,11 @@ namespace DRADEVO.Controls
         DownCenter = AbajoCentro,
         Derecha = DchaCentro,
         // RegionPopupLoteOrden's name for the side arrow that RegionPopupEntrarNumero calls Derecha.
-        Repos = DchaCentro
+        Repos = DchaCentro,
+        // RegionFichaArticulo's names: the edge the arrow sits on, then where along it.
+        Arriba_Centro_Derecha = ArribaCentro,
+        Arriba_Centro_Izquierda = ArribaCentro,
+        Izquierda_Centrado_Arriba = IzdaArriba,
+        Izquierda_Centrado_Abajo = IzdaAbajo
     }
 }

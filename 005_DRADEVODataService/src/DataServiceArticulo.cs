@@ -59,6 +59,18 @@ namespace DRADEVO.DataService
                 SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
                 SqlHelperSeccion.SetParametrosCommand(command, seccion);
                 command.ExecuteNonQuery();
+                // Los vendedores se guardan solo si la ficha los cargó.
+                if (seccion.AreUsuariosLoaded)
+                {
+                    Ejecutar("DELETE FROM UsuariosSeccion WHERE IdSeccion = @IdSeccion", transaction, c => c.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion));
+                    foreach (Usuario usuario in seccion.Usuarios)
+                        Ejecutar("INSERT INTO UsuariosSeccion(IdUsuario, IdSeccion, Posicion) VALUES(@IdUsuario, @IdSeccion, @Posicion)", transaction, c =>
+                        {
+                            c.Parameters.AddWithValue("@IdUsuario", usuario.IdUsuario);
+                            c.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion);
+                            c.Parameters.AddWithValue("@Posicion", usuario.Posicion);
+                        });
+                }
             });
             seccion.ClearState();
         }

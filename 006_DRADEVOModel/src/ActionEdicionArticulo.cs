@@ -40,6 +40,19 @@ namespace DRADEVO.Model
         DoDatosNuevoArticulo = ArticuloCreado,
         FocusCampoDescripcionArticulo = DescripcionArticuloVacia,
         FocusCampoTaraEnvasado = TaraEnvasadoSobrepasada,
-        FocusCampoTaraVenta = TaraVentaSobrepesada
+        FocusCampoTaraVenta = TaraVentaSobrepesada,
+        Finalizar = EdicionArticulosFinalizada,
+        ActualizarEstiloFamilias = EstiloCurrentFamiliaChanged,
+        // Read by the configuration screens; this model raises none of them.
+        UpdateSeccion = 100,
+        InitializeRegion,
+        ClickOnGruposTreeView,
+        EditandoSeccion,
+        EditandoFamilia,
+        FocusCampoFechaIniOferta,
+        FocusCampoFechaFinOferta,
+        FocusToControlEnPaginaEscaneoDeProductos,
+        FocusDescripcionEnNuevoArticuloEnPaginaEscaneoDeProductos,
+        FocusCodigoBarrasEnNuevoArticuloEnPaginaEscaneoDeProductos
     }
 }

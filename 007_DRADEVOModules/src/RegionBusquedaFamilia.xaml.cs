@@ -32,11 +32,17 @@ namespace DRADEVO.Modules
             tbEntrada.TextChanged += tbEntrada_TextChanged;
             tbEntrada.OnExitPorTeclado += tbEntrada_OnExitPorTeclado;
 
-            this.Loaded += (sender, e) =>
-            {
-                HelperView.SetFocus(tbEntrada);
-                busqueda.Buscar("");
-            };
+            this.Loaded += (sender, e) => Inicializar();
+        }
+
+        /// <summary>
+        /// Empieza una búsqueda nueva: entrada vacía, todas las familias y el foco en la entrada.
+        /// </summary>
+        public void Inicializar()
+        {
+            tbEntrada.Text = "";
+            HelperView.SetFocus(tbEntrada);
+            busqueda.Buscar("");
         }
 
         public bool CanCreateFamilia { get; set; }

@@ -200,7 +200,8 @@ namespace DRADEVO.Base
         /// </summary>
         /// <param name="inputElement">Control al que se quiere establecer el foco.</param>
         /// <param name="selectAll">Indica si debe seleccionar la información de un textbox.</param>
-        public static void SetFocus(IInputElement inputElement, bool selectAll)
+        /// <param name="setCaretToEnd">Indica si el cursor de un textbox se sitúa al final del texto.</param>
+        public static void SetFocus(IInputElement inputElement, bool selectAll = false, bool setCaretToEnd = false)
         {
             // A null element queues nothing.
             if(inputElement == null)
@@ -217,6 +218,10 @@ namespace DRADEVO.Base
                 if (selectAll && inputElement is TextBox)
                 {
                     (inputElement as TextBox).SelectAll();
+                }
+                else if (setCaretToEnd && inputElement is TextBox)
+                {
+                    (inputElement as TextBox).CaretIndex = (inputElement as TextBox).Text.Length;
                 }
             }));
         }

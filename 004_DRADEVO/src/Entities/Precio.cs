@@ -239,6 +239,18 @@ namespace DRADEVO.Entities
                 PrecioDefecto = PrecioOferta;
         }
 
+        /// <summary>
+        /// Vuelve a notificar los importes y el periodo de la oferta, para que la fila editada muestre
+        /// los valores nuevos.
+        /// </summary>
+        public void RefreshPrecios()
+        {
+            SendPropertyChanged("LabelPrecioDefecto");
+            SendPropertyChanged("LabelPrecioOferta");
+            SendPropertyChanged("IsOfertaAplicable");
+            SendPropertyChanged("DescripcionRangoFechas");
+        }
+
         public void RemoveOferta()
         {
             PrecioOferta = 0;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace DRADEVO.Entities
 {
@@ -114,6 +115,48 @@ namespace DRADEVO.Entities
         {
             get { return Nombre; }
             set { Nombre = value; }
+        }
+
+        private readonly List<Usuario> usuarios = new List<Usuario>();
+        /// <summary>
+        /// Vendedores de la sección, con su Posicion; la ficha de la sección los carga al editarla.
+        /// </summary>
+        public List<Usuario> Usuarios
+        {
+            get { return usuarios; }
+        }
+
+        /// <summary>
+        /// Los vendedores ya se han cargado; solo entonces se guardan con la sección.
+        /// </summary>
+        public bool AreUsuariosLoaded { get; set; }
+
+        public bool IsUsuarioRelacionadoConSeccion(int idUsuario)
+        {
+            return usuarios.Exists(u => u.IdUsuario == idUsuario);
+        }
+
+        public void AddRelacionUsuarioConSeccion(Usuario usuario)
+        {
+            usuarios.Add(usuario);
+            IsModified = true;
+        }
+
+        /// <summary>
+        /// Quita el vendedor; los que le siguen suben un puesto, para que las posiciones sigan seguidas.
+        /// </summary>
+        public void RemoveRelacionUsuarioConSeccion(int idUsuario)
+        {
+            Usuario usuario = usuarios.Find(u => u.IdUsuario == idUsuario);
+            if (usuario == null)
+                return;
+            usuarios.Remove(usuario);
+            foreach (Usuario otro in usuarios)
+            {
+                if (otro.Posicion > usuario.Posicion)
+                    otro.Posicion--;
+            }
+            IsModified = true;
         }
     }
 }

@@ -12,6 +12,10 @@ namespace DRADEVO.Modules.Configuracion
         public const int CMD_NUEVA = 1;
         public const int CMD_BORRAR = 2;
         public const int CMD_GUARDAR = 3;
+        // Names RegionFichaFamilia uses for the same commands.
+        public const int NUEVA = CMD_NUEVA;
+        public const int ELIMINAR = CMD_BORRAR;
+        public const int GUARDAR = CMD_GUARDAR;
 
         public ComandosFichaFamilia()
         {

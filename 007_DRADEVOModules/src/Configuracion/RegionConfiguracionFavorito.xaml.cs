@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows;
 using DRADEVO.Controls;
 using DRADEVO.Base;
+using SourceChangedEventArgs = DRADEVO.Base.SourceChangedEventArgs;
 using DRADEVO.Model;
 
 namespace DRADEVO.Modules.Configuracion

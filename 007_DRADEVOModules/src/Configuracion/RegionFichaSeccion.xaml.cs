@@ -180,7 +180,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 this.usuarios = new Dictionary<int, Usuario>();
                 ModelUsuario _modelUsuario = new ModelUsuario();
-                IList<Usuario> usuarios = _modelUsuario.GetAllUsuarios(selected: true);
+                IList<Usuario> usuarios = _modelUsuario.GetAllUsuarios(cargarImagenUsuario: true);
 
                 foreach (Usuario usuario in usuarios)
                 {
