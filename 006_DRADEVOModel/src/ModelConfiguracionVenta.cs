@@ -430,6 +430,8 @@ namespace DRADEVO.Model
         /// </summary>
         void ViewManager_OnMessageBoxClosed(object sender, MessageBoxClosedEventArgs e)
         {   
+            // Each question subscribes again, so the handler runs once per box.
+            this.ViewManager.OnMessageBoxClosed -= ViewManager_OnMessageBoxClosed;
             //Caso de pulsar el botón aceptar para desactivar el control de presencia.
             if (e.IdMessageBox == idMsgBoxConfirmacionControlPresencia)
             {

@@ -37,13 +37,14 @@ namespace DRADEVO.Model
         }
 
         /// <summary>
-        /// Un cliente guardado se relee del servicio; null abre uno nuevo.
+        /// Un cliente guardado se relee del servicio; null, o el cliente en blanco que envia la
+        /// busqueda, abre uno nuevo con el siguiente codigo.
         /// </summary>
         public void Editar(Cliente cliente)
         {
             try
             {
-                if (cliente == null)
+                if (cliente == null || (cliente.IsNew && cliente.IsEmpty))
                     Current = NuevoCliente();
                 else if (!cliente.IsNew)
                     Current = Service.GetCliente(cliente.IdCliente);

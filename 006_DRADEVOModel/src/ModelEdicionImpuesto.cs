@@ -72,6 +72,9 @@ namespace DRADEVO.Model
                 Guardar(Current);
                 Impuesto impuesto = new Impuesto();
                 impuesto.IsNew = true;
+                // El porcentaje se edita en el primer tipo de impuesto (TipoImpuesto1.Porcentaje).
+                impuesto.TipoImpuesto1 = new TipoImpuesto();
+                impuesto.TipoImpuesto1.IsNew = true;
                 SourceImpuesto.Add(impuesto);
                 SourceImpuesto.Current = impuesto;
             }
@@ -95,18 +98,38 @@ namespace DRADEVO.Model
 
         public void Guardar(Impuesto impuesto)
         {
-            if (impuesto == null || (!impuesto.IsModified && !impuesto.IsNew))
+            if (impuesto == null || (impuesto.IsNew && impuesto.IsEmpty)
+                || (!impuesto.IsModified && !impuesto.IsNew && !IsTipoModificado(impuesto)))
                 return;
 
             try
             {
                 Service.Save(impuesto);
                 impuesto.ClearState();
+                foreach (TipoImpuesto tipo in Tipos(impuesto))
+                    if (tipo != null)
+                        tipo.ClearState();
             }
             catch (Exception ex)
             {
                 ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Cambiar solo el porcentaje modifica el tipo de impuesto, no el impuesto.
+        /// </summary>
+        private static bool IsTipoModificado(Impuesto impuesto)
+        {
+            foreach (TipoImpuesto tipo in Tipos(impuesto))
+                if (tipo != null && (tipo.IsNew || tipo.IsModified))
+                    return true;
+            return false;
+        }
+
+        private static TipoImpuesto[] Tipos(Impuesto impuesto)
+        {
+            return new TipoImpuesto[] { impuesto.TipoImpuesto1, impuesto.TipoImpuesto2, impuesto.TipoImpuesto3 };
         }
 
         /// <summary>
@@ -141,6 +164,12 @@ namespace DRADEVO.Model
                 try
                 {
                     Impuesto impuesto = Current;
+                    // Un impuesto en uso (por defecto, en articulos o en ventas) no se borra.
+                    if (!Service.CanDeleteImpuesto(impuesto.IdImpuesto))
+                    {
+                        ViewManager.ShowMessagePopup(Strings.Get("sNoSePuedeBorrarImpuesto"), 3);
+                        return;
+                    }
                     Service.Delete(impuesto);
                     editado = null;
                     SourceImpuesto.Remove(impuesto);
