@@ -43,7 +43,7 @@ namespace DRADEVO.Model
         FocusCampoTaraVenta = TaraVentaSobrepesada,
         Finalizar = EdicionArticulosFinalizada,
         ActualizarEstiloFamilias = EstiloCurrentFamiliaChanged,
-        // Read by the configuration screens; this model raises none of them.
+        // Read by the configuration screens; the model raises UpdateSeccion once a section is saved, none of the others.
         UpdateSeccion = 100,
         InitializeRegion,
         ClickOnGruposTreeView,

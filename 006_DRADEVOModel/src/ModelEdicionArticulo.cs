@@ -689,6 +689,7 @@ namespace DRADEVO.Model
                     if (ValidarSeccion(seccion))
                     {
                         Save(seccion);
+                        SendOnAction(ActionEdicionArticulo.UpdateSeccion);
                     }
                 }
                 catch (Exception ex)

@@ -113,6 +113,7 @@ namespace DRADEVO.Modules.Configuracion
                         {
                             ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Completa, null);
                             ViewConfiguracion.RegionFamilia.Initialize(this.ModelEdicionArticulo);
+                            ViewConfiguracion.RegionFamilia.OnClosed += RegionArticulo_OnClosed;
                             break;
                         }
 
@@ -120,6 +121,7 @@ namespace DRADEVO.Modules.Configuracion
                         {
                             ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Familia, (Familia)param);
                             ViewConfiguracion.RegionFamilia.Initialize(this.ModelEdicionArticulo);
+                            ViewConfiguracion.RegionFamilia.OnClosed += RegionArticulo_OnClosed;
                             break;
                         }
 

@@ -10,7 +10,7 @@ using DRADEVO.Model;
 
 namespace DRADEVO.Modules.Configuracion
 {
-    public partial class RegionConfiguracionFavorito :UserControl, IRegionConfiguracionFavorito
+    public partial class RegionConfiguracionFavorito :UserControl, IRegionConfiguracionFavorito, IControllerEdicionArticulo
     {
         private IRegionSelectorImagen regionSelectorImagen=null;
         private IRegionPantallaVentaCompleta regionPantallaVentaCompleta=null;

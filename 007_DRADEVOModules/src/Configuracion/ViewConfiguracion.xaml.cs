@@ -376,6 +376,8 @@ namespace DRADEVO.Modules.Configuracion
                 if (this.regionFamilia == null)
                 {
                     this.regionFamilia = new RegionFamilia();
+                    // The section form reads the controller while it initialises, before the panel is in host.
+                    this.regionFamilia.DataContext = this.DataContext;
                     this.regionFamilia.OnClosed += (sender, e) =>
                             {
                                 this.regionFamilia = null;
