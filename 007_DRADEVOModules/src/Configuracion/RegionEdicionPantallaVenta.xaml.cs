@@ -146,6 +146,7 @@ namespace DRADEVO.Modules.Configuracion
             }
             viewerOrdenacionFamilia.ItemsSource = model.SourceFamilia;
             viewerOrdenacionArticulo.ItemsSource = model.SourceArticulo;
+            listBoxSecciones.ItemsSource = model.Secciones;
             viewerOrdenacionFamilia.OnItemsPositionChanged += new ItemsPositionChangedEventHandler(viewerOrdenacionFamilia_OnItemsPositionChanged);
             viewerOrdenacionArticulo.OnItemsPositionChanged += new ItemsPositionChangedEventHandler(viewerOrdenacionArticulo_OnItemsPositionChanged);
             SetRegionVisible(TipoRegion.EdicionPantallaVenta);

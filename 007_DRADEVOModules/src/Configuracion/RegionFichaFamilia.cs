@@ -162,6 +162,7 @@ namespace DRADEVO.Modules.Configuracion
                 // Editing is started before the preview and colour are read, so both reflect the
                 // family that is current after start-up.
                 model.IniciarEdicionFamilia();
+                ListBoxSecciones.ItemsSource = model.Secciones;
 
                 if (model.TreeSourceSeccion != null)
                 {
