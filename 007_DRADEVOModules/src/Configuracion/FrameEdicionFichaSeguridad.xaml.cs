@@ -322,19 +322,20 @@ namespace DRADEVO.Modules.Configuracion
                 return false;
             }
 
-            // Only panels that were opened are asked for their permissions; unopened ones leave
-            // the stored permissions as they are.
-            if (tabAccesoConfiguracion != null)
+            // Only panels that were opened for this profile are asked for their permissions;
+            // unopened ones, or ones still holding a previous profile, leave the stored
+            // permissions as they are.
+            if (tabAccesoConfiguracion != null && isConfiguracionInitialized)
             {
                 ficha.Current.Permisos = tabAccesoConfiguracion.UpdatePermisos(ficha.Current.Permisos);
             }
 
-            if (tabAccesoConsultaVentas != null)
+            if (tabAccesoConsultaVentas != null && isConsultaVentasInitialized)
             {
                 ficha.Current.Permisos = tabAccesoConsultaVentas.UpdatePermisos(ficha.Current.Permisos);
             }
 
-            if (tabAccesoEstadistica != null)
+            if (tabAccesoEstadistica != null && isEstadisticaInitialized)
             {
                 ficha.Current.Permisos = tabAccesoEstadistica.UpdatePermisos(ficha.Current.Permisos);
             }
