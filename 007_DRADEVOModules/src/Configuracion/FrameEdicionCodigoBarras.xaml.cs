@@ -196,8 +196,8 @@ namespace DRADEVO.Modules.Configuracion
             if (valorIniciales != null)
             {
                 barcodeDesigner2.SetValor((int)e.Position, valorIniciales.Inicial);
-                // Both designers pass their own position to the same SetDigitoMascara, so the
-                // positions of the second part are not offset here.
+                // The second designer numbers its digits from 16 (MinPosition), so its positions
+                // already fall on the second half of the 30-character mask.
                 ficha.Current.SetDigitoMascara(e.Position, valorIniciales.Inicial);
             }
         }
