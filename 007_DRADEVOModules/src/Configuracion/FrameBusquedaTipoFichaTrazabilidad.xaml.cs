@@ -38,6 +38,7 @@ namespace DRADEVO.Modules.Configuracion
 
             BarraTitulo.OnClose += new EventHandler(BarraTitulo_OnClose);
             tbEntrada.TextChanged += new TextChangedEventHandler(tbEntrada_TextChanged);
+            tbEntrada.OnExitPorTeclado += new EventHandler<TeclaPulsadaEventArgs>(tbEntrada_OnExitPorTeclado);
             Loaded += new RoutedEventHandler(FrameBusquedaTipoFichaTrazabilidad_Loaded);
             //traducción:
             tbTitulo.Text = Strings.Get( "sEntreAquiSuBusqueda" );
