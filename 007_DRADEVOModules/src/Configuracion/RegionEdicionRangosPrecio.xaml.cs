@@ -63,16 +63,13 @@ namespace DRADEVO.Modules.Configuracion
             }
         }
 
-        /// <summary>
-        /// Unlike the other overloads, this one does not set DataContext, so Model, Hide and the
-        /// field handlers use whatever model was already bound.
-        /// </summary>
         public void Show(IModelEdicionRangosPrecio model, int idArticulo, int idTarifa, GenericVirtualSource<Precio> precios)
         {
             Visibility = Visibility.Visible;
             this.BallonEdicionRangos.Show();
             try
             {
+                DataContext = model;
                 model.Inicializar(idArticulo, idTarifa, precios);
                 listBoxRangos.ItemsSource = model.Precios.View;
                 SetFocusEntradaMaximoUnidades();
