@@ -48,6 +48,9 @@ namespace BelreBex
             Container.Instance.RegisterType<IDataServiceImpuesto>(typeof(DataServiceImpuesto));
             Container.Instance.RegisterType<IDataServicePresentacion>(typeof(DataServicePresentacion));
             Container.Instance.RegisterType<IDataServiceStock>(typeof(DataServiceStock));
+            // La serie activa y los registros de entrada de la configuración de venta, también en back office.
+            Container.Instance.RegisterType<IDataServiceSerieDocumento>(typeof(DataServiceSerieDocumento));
+            Container.Instance.RegisterType<IDataServiceRegistroEntrada>(typeof(DataServiceRegistroEntrada));
         }
 
         public void RegisterViews()
@@ -108,6 +111,12 @@ namespace BelreBex
             Container.Instance.RegisterType<IDataServicePlantillasTiquet>(typeof(DataServicePlantillasTiquet));
             Container.Instance.RegisterType<IDataServiceSeguridad>(typeof(DataServiceSeguridad));
             Container.Instance.RegisterType<IDataServiceUsuario>(typeof(DataServiceUsuario));
+            // Vista de etiquetas y tiquets, abonos: también se llega aquí desde el back office, sin el módulo de venta.
+            Container.Instance.RegisterType<IDataServiceEtiqueta>(typeof(DataServiceEtiqueta));
+            Container.Instance.RegisterType<IDataServiceCodigoBarras>(typeof(DataServiceCodigoBarras));
+            Container.Instance.RegisterType<IDataServiceMoneda>(typeof(DataServiceMoneda));
+            Container.Instance.RegisterType<IDataServiceSerieDocumento>(typeof(DataServiceSerieDocumento));
+            Container.Instance.RegisterType<IDataServiceStock>(typeof(DataServiceStock));
         }
 
         public void RegisterViews()

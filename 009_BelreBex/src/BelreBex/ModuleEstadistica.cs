@@ -49,6 +49,11 @@ namespace BelreBex
             Container.Instance.RegisterType<IDataServiceArqueo>(typeof(DRADEVO.DataService.DataServiceArqueo));
             Container.Instance.RegisterType<IDataServiceMedioPago>(typeof(DRADEVO.DataService.DataServiceMedioPago));
             Container.Instance.RegisterType<IDataServiceInformeArqueo>(typeof(DRADEVO.DataService.DataServiceInformeArqueo));
+            // Listado de tiquets (plantillas, código de barras) y de precios (tarifas).
+            Container.Instance.RegisterType<IDataServicePlantillasTiquet>(typeof(DRADEVO.DataService.DataServicePlantillasTiquet));
+            Container.Instance.RegisterType<IDataServiceCodigoBarras>(typeof(DRADEVO.DataService.DataServiceCodigoBarras));
+            Container.Instance.RegisterType<IDataServiceEtiqueta>(typeof(DRADEVO.DataService.DataServiceEtiqueta));
+            Container.Instance.RegisterType<IDataServiceTarifa>(typeof(DRADEVO.DataService.DataServiceTarifa));
         }
 
         //*************************************************************
