@@ -255,5 +255,36 @@ namespace ScalePos.Tests
             permisos.GuardarCambios();
             Assert.Equal("001001" + new string('0', 24), Assert.Single(guardados));
         }
+        [Fact]
+        public void PerfilDeSeguridad_NuevoSeInserta_ElEditadoSeActualiza_YCancelarVuelveAlGuardado()
+        {
+            PerfilSeguridad guardado = Guardado(new PerfilSeguridad { Descripcion = "Cajero", Password = "1" });
+            var comprobados = new List<Guid>();
+            var service = new Fake<IDataServiceSeguridad>()
+                .On("ComprobarPasswordUnico", a => { comprobados.Add((Guid)a[1]); return (string)a[0] != "1"; })
+                .On("GetPerfilSeguridad", a => Guardado(new PerfilSeguridad { IdPerfilSeguridad = (Guid)a[0], Descripcion = "Cajero" }));
+            Container.Instance.RegisterInstance<IDataServiceSeguridad>(service.Object);
+            var guardarActivo = new List<bool>();
+            var ficha = new FichaPerfilSeguridad();
+            ficha.OnModifiedChanged += (s, e) => guardarActivo.Add(e.IsEnabled);
+
+            PerfilSeguridad nuevo = ficha.Nuevo();
+            nuevo.Password = "1";
+            Assert.False(ficha.ComprobarPasswordUnico());
+            nuevo.Password = "2";
+            Assert.True(ficha.ComprobarPasswordUnico());
+            ficha.Guardar();
+
+            ficha.Current = guardado;
+            guardado.Descripcion = "Encargado";
+            ficha.CancelarCambios();
+            Assert.Equal("Cajero", guardado.Descripcion);
+            guardado.Descripcion = "Encargado";
+            ficha.Guardar();
+
+            Assert.Equal(new[] { "ComprobarPasswordUnico", "ComprobarPasswordUnico", "InsertPerfilSeguridad", "GetPerfilSeguridad", "UpdatePerfilSeguridad" }, service.Llamadas);
+            Assert.Equal(new[] { nuevo.IdPerfilSeguridad, nuevo.IdPerfilSeguridad }, comprobados);
+            Assert.Equal(new[] { true, false, true, false, true, false }, guardarActivo);
+        }
     }
 }
