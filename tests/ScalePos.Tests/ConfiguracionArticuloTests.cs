@@ -14,7 +14,6 @@ namespace ScalePos.Tests.Configuracion
     public class ConfiguracionArticuloTests
     {
         private static readonly Tarifa Mostrador = new Tarifa { IdTarifa = 1, Descripcion = "Mostrador" };
-        private static readonly Tarifa Mayorista = new Tarifa { IdTarifa = 2, Descripcion = "Mayorista" };
         private readonly Fake<IDataServiceArticulo> articulos = new Fake<IDataServiceArticulo>();
         private readonly List<object> guardados = new List<object>();
 
@@ -26,7 +25,7 @@ namespace ScalePos.Tests.Configuracion
                 .On("GetTarifaDefectoMostrador", a => Mostrador)
                 .On("GetTerminal", a => new Terminal { IdSeccion = 1 })
                 .On("GetSistema", a => new Sistema { IdImpuestoDefecto = 1 });
-            var tarifas = new Fake<IDataServiceTarifa>().On("GetTarifas", a => new List<Tarifa> { Mayorista, Mostrador });
+            var tarifas = new Fake<IDataServiceTarifa>().On("GetTarifas", a => new List<Tarifa> { Mostrador });
             var impuestos = new Fake<IDataServiceImpuesto>().On("GetImpuestos", a => new List<Impuesto> { new Impuesto { IdImpuesto = 1, Descripcion = "IVA 10" } });
             articulos.On("SaveSeccion", a => { guardados.Add(a[0]); return null; })
                 .On("SaveArticulo", a => { guardados.Add(a[0]); guardados.Add(a[1]); return null; });
@@ -203,6 +202,21 @@ namespace ScalePos.Tests.Configuracion
             Assert.Equal(2.20m, peras.PrecioDefecto);
             Assert.False(peras.IsOfertaAplicable);
             Assert.Equal(1.8m, manzanas.PrecioDefecto);
+        }
+
+        // Price list keys: Return moves to the next row's price; on the last row it switches
+        // between the price and the offer of that row.
+        [Fact]
+        public void PriceListReturnKeyWalksRowsAndTogglesOnTheLast()
+        {
+            var navigator = new DRADEVO.Modules.Configuracion.FieldEdicionTarifaNavigator();
+
+            DRADEVO.Controls.FieldNavigationAction siguiente = navigator.GetActionFromKey(null, "tBoxPrecioOferta", System.Windows.Input.Key.Return, false);
+            Assert.Equal(DRADEVO.Controls.FieldNavigationAction.TypeAction.EditNextRegister, siguiente.Action);
+            Assert.Equal("tBoxPrecioDefecto", siguiente.Field);
+            Assert.Equal("tBoxPrecioOferta", navigator.GetActionFromKey(null, "tBoxPrecioDefecto", System.Windows.Input.Key.Return, true).Field);
+            Assert.Equal("tBoxPrecioDefecto", navigator.GetActionFromKey(null, "tBoxPrecioOferta", System.Windows.Input.Key.Return, true).Field);
+            Assert.Equal(DRADEVO.Controls.FieldNavigationAction.TypeAction.None, navigator.GetActionFromKey(null, "tBoxPrecioDefecto", System.Windows.Input.Key.Right, false).Action);
         }
     }
 }
