@@ -29,6 +29,9 @@ namespace DRADEVO.Modules
             ListBoxFamilias.ItemsSource = virtualSourceFamilias;
             ListBoxFamilias.ItemSelelected += ListBoxFamilias_ItemSelelected;
 
+            btNueva.Content = DRADEVO.Recursos.Strings.Get("sNueva");
+            btNueva.Click += (sender, e) => SendFamiliaSeleccionada(new DRADEVO.Entities.Familia { IsNew = true });
+
             tbEntrada.TextChanged += tbEntrada_TextChanged;
             tbEntrada.OnExitPorTeclado += tbEntrada_OnExitPorTeclado;
 
@@ -45,7 +48,14 @@ namespace DRADEVO.Modules
             busqueda.Buscar("");
         }
 
-        public bool CanCreateFamilia { get; set; }
+        /// <summary>
+        /// Con creación permitida se ofrece una familia nueva, que la ficha de familias crea.
+        /// </summary>
+        public bool CanCreateFamilia
+        {
+            get { return btNueva.Visibility == System.Windows.Visibility.Visible; }
+            set { btNueva.Visibility = value ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed; }
+        }
 
         public event EventHandler OnClosed;
         public event EventHandler<FamiliaSeleccionadaEventArgs> OnFamiliaSeleccionada;
