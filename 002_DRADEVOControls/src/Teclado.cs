@@ -12,7 +12,8 @@ namespace DRADEVO.Controls
     /// <summary>
     /// Teclado de pantalla: un teclado numérico con las teclas de venta y, si
     /// IsTecladoAlfanumericoVisible, un teclado alfanumérico (Tecla) con mayúsculas y modo
-    /// extendido para los dígitos. Cada pulsación se avisa con OnTeclaPulsada.
+    /// extendido para los dígitos. Cada pulsación se avisa con OnTeclaPulsada y se escribe en la
+    /// caja (TextBoxExtended) que tiene el foco.
     /// </summary>
     public class Teclado : UserControl, IVirtualKeyboard
     {
@@ -197,10 +198,17 @@ namespace DRADEVO.Controls
             }
         }
 
+        /// <summary>
+        /// Avisa de la tecla y la escribe en la caja con el foco. Si quien atiende el aviso se lleva
+        /// el foco a otra caja, ya ha tratado la tecla y no se escribe dos veces.
+        /// </summary>
         private void SendTeclaPulsada(Key key, string texto)
         {
+            TextBoxExtended caja = Keyboard.FocusedElement as TextBoxExtended;
             if (OnTeclaPulsada != null)
                 OnTeclaPulsada(this, new TeclaPulsadaEventArgs(key, texto));
+            if (caja != null && Keyboard.FocusedElement == caja)
+                caja.TratarTecla(key, texto);
         }
     }
 }
