@@ -269,7 +269,10 @@ namespace DRADEVO.DataService
                 command.Connection = connection;
 
                 StringBuilder sql = new StringBuilder();
-                sql.AppendLine(string.Format("SELECT {0} FROM Articulo A", SqlHelperArticulo.GetDataMapArticulo().GetSelectFields("A")));
+                sql.AppendLine(string.Format("SELECT {0},", SqlHelperArticulo.GetDataMapArticulo().GetSelectFields("A")));
+                sql.AppendLine("       (SELECT TOP(1) F.Descripcion FROM ArticulosFamilia AF INNER JOIN Familia F ON F.IdFamilia = AF.IdFamilia WHERE AF.IdArticulo = A.IdArticulo),");
+                sql.AppendLine("       (SELECT TOP(1) CB.CodigoBarra FROM CodigoBarra CB WHERE CB.IdArticulo = A.IdArticulo)");
+                sql.AppendLine("FROM Articulo A");
                 sql.AppendLine("WHERE IsNull(A.IsDescatalogado,'False') = 'False'");
                 if (filtro.Familia != null)
                 {
@@ -288,10 +291,22 @@ namespace DRADEVO.DataService
                 using (IDataReader dr = command.ExecuteReader())
                 {
                     while (dr.Read())
-                        articulos.Add(SqlHelperArticulo.Build(dr, null));
+                        articulos.Add(BuildArticuloListado(dr, SqlHelperArticulo.Build(dr, null)));
                 }
             }
             return articulos;
+        }
+
+        /// <summary>
+        /// Completa el artículo leído con la descripción de su familia (columna 22) y su código de
+        /// barras (23).
+        /// </summary>
+        public static Articulo BuildArticuloListado(IDataReader dr, Articulo articulo)
+        {
+            articulo.DescripcionFamilia = DataReaderHelper.GetString(dr, 22);
+            if (!dr.IsDBNull(23))
+                articulo.CodigosBarra.Add(new CodigoBarra(DataReaderHelper.GetString(dr, 23)));
+            return articulo;
         }
 
         /// <summary>
@@ -399,7 +414,7 @@ namespace DRADEVO.DataService
         #endregion
 
         /// <summary>
-        /// Totales por día: los documentos que quedan más los acumulados de las ventas borradas.
+        /// Totales por balanza: los documentos que quedan más los acumulados de las ventas borradas.
         /// </summary>
         public IList<AcumuladoVenta> GetVentasTotales(FiltroVentasTotales filtro, bool isOnLine)
         {
@@ -407,44 +422,56 @@ namespace DRADEVO.DataService
             using (SqlConnection connection = GetConnection(isOnLine))
             {
                 connection.Open();
-                string documentos = "D.IsFinalizado = 'True' AND IsNull(D.ModoTraining,'False') = @ModoTraining AND IsNull(D.IsCancelado,'False') = 'False'"
-                    + CondicionTipos("D", filtro.TiposDocumento);
-
-                StringBuilder sql = new StringBuilder();
-                sql.AppendLine("SELECT T.Fecha, SUM(T.Importe), SUM(T.Operaciones), SUM(T.Unidades), SUM(T.Peso) FROM (");
-                sql.AppendLine("  SELECT D.Fecha, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones, 0 AS Unidades, 0 AS Peso");
-                sql.AppendLine("  FROM Documento D WHERE " + documentos + " GROUP BY D.Fecha");
-                sql.AppendLine("  UNION ALL");
-                sql.AppendLine("  SELECT D.Fecha, 0, 0, SUM(LD.Unidades), SUM(LD.Peso)");
-                sql.AppendLine("  FROM Documento D INNER JOIN LineaDocumento LD ON LD.IdDocumento = D.IdDocumento");
-                sql.AppendLine("  WHERE " + documentos + " GROUP BY D.Fecha");
-                if (!filtro.ModoTraining)
-                {
-                    sql.AppendLine("  UNION ALL");
-                    sql.AppendLine("  SELECT AV.Fecha, SUM(AV.Importe), SUM(AV.Operaciones), SUM(AV.Unidades), SUM(AV.Peso)");
-                    sql.AppendLine("  FROM AcumuladoVentas AV WHERE 1 = 1" + CondicionTipos("AV", filtro.TiposDocumento) + " GROUP BY AV.Fecha");
-                }
-                sql.AppendLine(") T GROUP BY T.Fecha ORDER BY T.Fecha DESC");
-
-                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                SqlCommand command = new SqlCommand(GetSqlVentasTotales(filtro), connection);
                 command.Parameters.AddWithValue("@ModoTraining", filtro.ModoTraining);
                 SetParametrosTipos(command, filtro.TiposDocumento);
                 using (IDataReader dr = command.ExecuteReader())
                 {
                     while (dr.Read())
-                    {
-                        resultado.Add(new AcumuladoVenta
-                        {
-                            Fecha = DataReaderHelper.GetDateTime(dr, 0),
-                            Importe = DataReaderHelper.GetDecimal(dr, 1),
-                            Operaciones = DataReaderHelper.GetInt(dr, 2),
-                            Unidades = DataReaderHelper.GetDecimal(dr, 3),
-                            Peso = DataReaderHelper.GetDecimal(dr, 4)
-                        });
-                    }
+                        resultado.Add(BuildVentaTotal(dr));
                 }
             }
             return resultado;
+        }
+
+        /// <summary>
+        /// Una fila por balanza (IdBalanza y su número en Balanza), ordenadas por número.
+        /// </summary>
+        public static string GetSqlVentasTotales(FiltroVentasTotales filtro)
+        {
+            string documentos = "D.IsFinalizado = 'True' AND IsNull(D.ModoTraining,'False') = @ModoTraining AND IsNull(D.IsCancelado,'False') = 'False'"
+                + CondicionTipos("D", filtro.TiposDocumento);
+
+            StringBuilder sql = new StringBuilder();
+            sql.AppendLine("SELECT T.IdBalanza, IsNull(B.Numero,0), SUM(T.Importe), SUM(T.Operaciones), SUM(T.Unidades), SUM(T.Peso) FROM (");
+            sql.AppendLine("  SELECT D.IdBalanza, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones, 0 AS Unidades, 0 AS Peso");
+            sql.AppendLine("  FROM Documento D WHERE " + documentos + " GROUP BY D.IdBalanza");
+            sql.AppendLine("  UNION ALL");
+            sql.AppendLine("  SELECT D.IdBalanza, 0, 0, SUM(LD.Unidades), SUM(LD.Peso)");
+            sql.AppendLine("  FROM Documento D INNER JOIN LineaDocumento LD ON LD.IdDocumento = D.IdDocumento");
+            sql.AppendLine("  WHERE " + documentos + " GROUP BY D.IdBalanza");
+            if (!filtro.ModoTraining)
+            {
+                sql.AppendLine("  UNION ALL");
+                sql.AppendLine("  SELECT AV.IdBalanza, SUM(AV.Importe), SUM(AV.Operaciones), SUM(AV.Unidades), SUM(AV.Peso)");
+                sql.AppendLine("  FROM AcumuladoVentas AV WHERE 1 = 1" + CondicionTipos("AV", filtro.TiposDocumento) + " GROUP BY AV.IdBalanza");
+            }
+            sql.AppendLine(") T LEFT JOIN Balanza B ON B.IdBalanza = T.IdBalanza");
+            sql.AppendLine("GROUP BY T.IdBalanza, B.Numero ORDER BY B.Numero");
+            return sql.ToString();
+        }
+
+        public static AcumuladoVenta BuildVentaTotal(IDataReader dr)
+        {
+            return new AcumuladoVenta
+            {
+                IdBalanza = DataReaderHelper.GetGuid(dr, 0),
+                NumeroBalanza = DataReaderHelper.GetInt(dr, 1),
+                Importe = DataReaderHelper.GetDecimal(dr, 2),
+                Operaciones = DataReaderHelper.GetInt(dr, 3),
+                Unidades = DataReaderHelper.GetDecimal(dr, 4),
+                Peso = DataReaderHelper.GetDecimal(dr, 5)
+            };
         }
 
         #region Métodos para las estadísticas de menú Estadísticas

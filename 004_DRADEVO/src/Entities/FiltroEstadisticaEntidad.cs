@@ -10,9 +10,16 @@ namespace DRADEVO.Entities
     /// </summary>
     public class FiltroEstadisticaEntidad : IFiltro
     {
+        /// <summary>
+        /// El periodo son los meses que el selector de meses ofrece al abrir (el actual y los 15
+        /// anteriores, del día 1 al último día del mes actual); el mes detallado por días es el actual.
+        /// </summary>
         public FiltroEstadisticaEntidad()
         {
             TiposDocumento = new List<int>();
+            Mes = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            FechaInicio = Mes.AddMonths(-15);
+            FechaFin = Mes.AddMonths(1).AddDays(-1);
         }
 
         public Guid IdFiltro { get; set; }
