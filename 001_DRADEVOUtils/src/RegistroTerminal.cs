@@ -111,7 +111,7 @@ namespace DRADEVO.Utils
             if (result == 0)
                 try
                 {
-                    File.Delete(AppDomain.CurrentDomain.BaseDirectory + fileName);
+                    File.Delete(fileName);
                 }
                 catch(Exception ex)
                 {

@@ -36,8 +36,6 @@ namespace ScalePos.Tests.Modules
 
             Assert.Equal(ResultTestSistema.LicenseInvalid, result);
             Assert.Empty(sistema.Llamadas);
-            // The start routes this result to the licence screen.
-            Assert.Equal(ResultTestSistema.LicenciaInvalida, result);
         }
 
         [Fact]

@@ -16,15 +16,7 @@ namespace DRADEVO.Modules.Inicializacion
         /// <summary>
         /// UnknownError covers failures that match none of the specific results above.
         /// </summary>
-        UnknownError,
-        Impresora,
-        PeticionUsuario,
-
-        // Nombres con los que el ModuleManager de la aplicación enruta el resultado.
-        TestCompleto = Ok,
-        LicenciaInvalida = LicenseInvalid,
-        BaseDatos = DatabaseNotConfigured,
-        Cliente = SharedConnectionInvalid
+        UnknownError
     }
 
     public delegate void TestSistemaFinishedEventHandler(object sender, TestSistemaFinishedEventArgs e);

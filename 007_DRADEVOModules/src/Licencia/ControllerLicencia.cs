@@ -126,14 +126,14 @@ namespace DRADEVO.Modules.Licencia
                             case (ResultRegistroServidorLicencias.LicenciaNoValida):
                                 viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sNumeroLicenciaNoValido"));
                                 break;
-                            case (ResultRegistroServidorLicencias.OrdenPreparacionNoValida):
-                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sOrdenPreparacionNoValida"));
+                            case (ResultRegistroServidorLicencias.NoSePuedeRecibirPeticion):
+                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sNoSePuedeRecibirPeticionRegistro"));
                                 break;
                             case (ResultRegistroServidorLicencias.ErrorConexionServicio):
                                 viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sErrorConexionServidorLicencias"));
                                 break;
-                            case (ResultRegistroServidorLicencias.MACNoValida):
-                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sTarjetaRedNoDetectada"));
+                            case (ResultRegistroServidorLicencias.ErrorAccesoFicheroPeticion):
+                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sErrorAccesoFicheroPeticion"));
                                 break;
                         }
 
