@@ -244,6 +244,28 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
+        /// Todas las terminales de la base de datos.
+        /// </summary>
+        public IList<Terminal> GetTerminales()
+        {
+            List<Terminal> terminales = new List<Terminal>();
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                using (SqlCommand command = new SqlCommand(SqlHelperTerminal.GetSelectTerminales(), connection))
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                        terminales.Add(SqlHelperTerminal.Build(reader));
+                }
+            }
+
+            return terminales;
+        }
+
+        /// <summary>
         /// Inserta una terminal y genera su IdBalanza
         /// </summary>
         /// <param name="terminal"></param>

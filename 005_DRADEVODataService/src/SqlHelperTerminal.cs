@@ -69,6 +69,18 @@ namespace DRADEVO.DataService
             builder.AppendLine(@"WHERE T.Numero=@Numero");
             return builder.ToString();
         }
+        /// <summary>
+        /// Every terminal of the database, by number, with the columns that Build reads.
+        /// </summary>
+        public static string GetSelectTerminales()
+        {
+            DataMap dataMap = GetDataMap();
+            StringBuilder builder = new StringBuilder();
+            builder.AppendLine(String.Format(@"SELECT {0},S.Nombre FROM Terminal T", dataMap.GetSelectFields("T")));
+            builder.AppendLine(@"LEFT JOIN Seccion S ON (T.IdSeccion = S.IdSeccion)");
+            builder.AppendLine(@"ORDER BY T.Numero");
+            return builder.ToString();
+        }
 
         #region Construye una entidad
         /// <summary>

@@ -33,6 +33,8 @@ namespace DRADEVO.Base
 
         Terminal GetTerminal(int numero);
 
+        IList<Terminal> GetTerminales();
+
 		void InsertTerminal(Terminal terminal);
 
         void UpdateTerminal(Terminal terminal);

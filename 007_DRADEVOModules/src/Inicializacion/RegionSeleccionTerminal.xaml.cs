@@ -37,6 +37,7 @@ namespace DRADEVO.Modules.Inicializacion
         public void Initialize()
         {
             this.FichaTerminal = new Model.ModelFichaTerminal();
+            this.listBoxTerminales.ItemsSource = Container.Instance.Get<IDataServiceSistema>().GetTerminales();
         }
 
         private void listBoxTerminales_ItemSelected(object sender, ItemSelectedEventArgs e)
