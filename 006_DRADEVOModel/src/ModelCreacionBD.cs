@@ -142,6 +142,7 @@ namespace DRADEVO.Model
 
                     //Registrar los datos basicos del sistema
                     this.InsertRegistroSistema();
+                    this.InsertTiposVenta();
 
                     // Insert datos fichero
                     ModelIdioma modelIdioma = new ModelIdioma();
@@ -236,6 +237,7 @@ namespace DRADEVO.Model
 
                     //Registrar los datos basicos del sistema
                     this.InsertRegistroSistema();
+                    this.InsertTiposVenta();
 
                     // Insert terminal
                     this.InsertTerminal();
@@ -825,6 +827,28 @@ namespace DRADEVO.Model
             terminal.IsModified = true;
 
             dataService.InsertTerminal(terminal);
+        }
+
+        /// <summary>
+        /// Un tipo de venta por modo, antes de las etiquetas, que dan formato al de envasado: los
+        /// de venta cobran e imprimen tiquet, el de supermercado imprime tiquet, y envasado y
+        /// autoservicio imprimen la etiqueta de cada articulo.
+        /// </summary>
+        public void InsertTiposVenta()
+        {
+            List<DRADEVO.Entities.TipoVenta> tiposVenta = new List<DRADEVO.Entities.TipoVenta>();
+            foreach (int id in new int[] { TipoVenta.MODO_VENTA, TipoVenta.MODO_MIXTO, TipoVenta.MODO_SUPER,
+                TipoVenta.MODO_TPV, TipoVenta.MODO_ENVASADO, TipoVenta.MODO_AUTOSERVICIO })
+            {
+                DRADEVO.Entities.TipoVenta tipoVenta = new DRADEVO.Entities.TipoVenta();
+                tipoVenta.IdTipoVenta = id;
+                tipoVenta.ZoomArticulos = 2;
+                tipoVenta.CobrarVenta = id == TipoVenta.MODO_VENTA || id == TipoVenta.MODO_MIXTO || id == TipoVenta.MODO_TPV;
+                tipoVenta.Total_ImprimirTiquet = id <= TipoVenta.MODO_TPV;
+                tipoVenta.Venta_ImprimirEtiqueta = id >= TipoVenta.MODO_ENVASADO;
+                tiposVenta.Add(tipoVenta);
+            }
+            Container.Instance.Get<IDataServiceInicializacion>().InsertTiposVenta(tiposVenta);
         }
 
         private void InsertPerfilAdministrador()
