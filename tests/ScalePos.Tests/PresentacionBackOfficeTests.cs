@@ -53,6 +53,7 @@ namespace ScalePos.Tests
                 model.CrearTiendaAsync(new Region());
 
                 Assert.True(creada);
+                Assert.False(model.Tienda.IsNew);
                 Assert.Empty(popups);
                 Assert.Equal(new[] { "LocalConnection=SERVIDOR/ScalePos1", "SharedConnection=SERVIDOR/ScalePos1" }, conexiones);
                 Assert.Equal("Centro", model.GestorData.Tiendas.Single().Nombre);
