@@ -49,7 +49,7 @@ namespace ScalePos.Tests.Estadistica
         }
 
         [Fact]
-        public void LosCamposDeTrazabilidadVienenDelTipoDeFicha_SalvoEnLaEtiquetaDeArticulo()
+        public void LosCamposDeTrazabilidadVienenDelTipoDeFicha_SalvoEnLaEtiquetaDeTotalVenta()
         {
             var tipoFicha = new TipoFichaTrazabilidad();
             tipoFicha.Campos.Add(new CampoTipoFichaTrazabilidad { IdCampoTipoFicha = 7, Descripcion = "Lote" });
@@ -57,14 +57,14 @@ namespace ScalePos.Tests.Estadistica
             Container.Instance.UnRegisterAll();
             Container.Instance.RegisterInstance<IDataServiceTrazabilidad>(ds.Object);
 
-            var campos = new SourceCamposDisponibles { TipoEtiqueta = TipoEtiqueta.EtiquetaTotalEnvasado };
+            var campos = new SourceCamposDisponibles { TipoEtiqueta = TipoEtiqueta.EtiquetaArticulo };
             campos.LoadCamposTrazabilidad(3);
             var campo = Assert.Single(Campos(campos));
             Assert.Equal(CampoDisponible.GRUPO_TRAZABILIDAD, campo.IdGrupo);
             Assert.Equal(7, campo.IdCampoTrazabilidad);
             Assert.Equal("Lote", campo.Descripcion);
 
-            campos.TipoEtiqueta = TipoEtiqueta.EtiquetaArticulo;
+            campos.TipoEtiqueta = TipoEtiqueta.EtiquetaTotalVenta;
             campos.LoadCamposTrazabilidad(3);
             Assert.Empty(Campos(campos));
             Assert.Single(ds.Llamadas);

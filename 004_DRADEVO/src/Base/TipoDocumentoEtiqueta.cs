@@ -7,7 +7,8 @@ namespace DRADEVO.Base
     {
         Documento,
         LineaDocumento,
-        // Names the other parts use for the same values.
-        Ticket = LineaDocumento
+        // The sale's label of a line (ImpresorEtiqueta) also reads the article's descriptions and
+        // the line's traceability, which the data service reads for Documento.
+        Ticket = Documento
     }
 }

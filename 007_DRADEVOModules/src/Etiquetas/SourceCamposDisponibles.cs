@@ -38,9 +38,10 @@ namespace DRADEVO.Modules.Etiquetas
         {
             List<CampoDisponible> camposDisponibles = new List<CampoDisponible>();
 
-            // POS labels never show trazabilidad fields, so the data service is not consulted and
-            // the list is cleared to empty.
-            if (TipoEtiqueta != TipoEtiqueta.EtiquetaArticulo)
+            // POS labels (a sale's total label, filled from the document alone) never show
+            // trazabilidad fields, so the data service is not consulted and the list is cleared to
+            // empty.
+            if (TipoEtiqueta != TipoEtiqueta.EtiquetaTotalVenta)
             {
                 IDataServiceTrazabilidad dataService = Container.Instance.Get<IDataServiceTrazabilidad>();
                 // The result is used without a null check, so idTipoFicha must name an existing

@@ -74,13 +74,13 @@ namespace DRADEVO.Base.Dispositivos
         }
 
         /// <summary>
-        /// Sin nombre no hay impresora (null).
+        /// Sin nombre, o sin cola de Windows con ese nombre, no hay impresora (null).
         /// </summary>
         private static Impresora CrearImpresora(string nombre)
         {
             if (string.IsNullOrEmpty(nombre))
                 return null;
-            return new Impresora(nombre, GetDispatcher());
+            return GetImpresoraLocal(nombre);
         }
 
         /// <summary>
