@@ -11,6 +11,9 @@ namespace DRADEVO.Modules.Etiquetas {
         public const int CMD_NUEVO = 0;
         public const int CMD_GUARDAR = 1;
         public const int CMD_BORRAR = 2;
+        public const int CMD_EXPORTAR = 3;
+        public const int CMD_VISTA_PREVIA = 4;
+        public const int CMD_PANTALLA_COMPLETA = 5;
 
         public ComandosEdicionEtiquetas () {
             Initialize ();
@@ -18,7 +21,7 @@ namespace DRADEVO.Modules.Etiquetas {
 
 
         /// <summary>
-        /// Ids outside the three constants are ignored, so no command is added for them.
+        /// Ids outside the constants are ignored, so no command is added for them.
         /// </summary>
         private void AddComando (int id) {
             switch (id) {
@@ -33,17 +36,29 @@ namespace DRADEVO.Modules.Etiquetas {
                 case CMD_BORRAR:
                     this.Add (new Comando (id, Strings.Get ("sBorrarEtiqueta"), "Img_BotBorrarRojo", false));
                     break;
+                case CMD_EXPORTAR:
+                    this.Add (new Comando (id, Strings.Get ("sExportar"), "Img_BotExportar", false));
+                    break;
+                case CMD_VISTA_PREVIA:
+                    this.Add (new Comando (id, Strings.Get ("sVistaPrevia"), "Img_BotVistaPrevia", false));
+                    break;
+                case CMD_PANTALLA_COMPLETA:
+                    this.Add (new Comando (id, Strings.Get ("sPantallaCompleta"), "Img_BotPantallaCompleta", false));
+                    break;
             }
         }
 
         /// <summary>
-        /// Clears first, so calling it again rebuilds the same three commands with no duplicates.
+        /// Clears first, so calling it again rebuilds the same commands with no duplicates.
         /// </summary>
         public void Initialize () {
             this.Clear ();
             AddComando (CMD_NUEVO);
             AddComando (CMD_GUARDAR);
             AddComando (CMD_BORRAR);
+            AddComando (CMD_EXPORTAR);
+            AddComando (CMD_VISTA_PREVIA);
+            AddComando (CMD_PANTALLA_COMPLETA);
         }
     }
 }

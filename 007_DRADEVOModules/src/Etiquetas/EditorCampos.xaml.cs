@@ -21,6 +21,7 @@ namespace DRADEVO.Modules.Etiquetas
         {
             InitializeComponent();
 
+            botTipoCamposDisponibles.Content = Strings.Get("sCamposDisponibles");
             this.Loaded += new RoutedEventHandler(EditorCampos_Loaded);
         }
 
@@ -72,9 +73,12 @@ namespace DRADEVO.Modules.Etiquetas
             Editor.ElementoSelected.Valor = "[" + item.Descripcion + "]";
         }
 
+        /// <summary>
+        /// Abre la búsqueda de campos, que asigna el elegido al elemento seleccionado.
+        /// </summary>
         private void botTipoCamposDisponibles_Click(object sender, RoutedEventArgs e)
         {
-            
+            ControllerEtiqueta.IsRegionBusquedaCamposDisponiblesVisible = true;
         }
 
         #endregion

@@ -66,6 +66,9 @@ namespace DRADEVO.Modules.Etiquetas
             Controller.ToolBarEdicionEtiquetas = toolbarEdicionEtiquetas;
             Controller.RegionEtiquetas = this;
             this.OnClosed += new EventHandler(RegionEtiquetas_OnClosed);
+
+            // La pantalla empieza en la búsqueda de plantillas.
+            RegionVisible = enumRegionEtiquetaVisible.Plantillas;
         }
 
         void RegionEtiquetas_OnClosed(object sender, EventArgs e)
@@ -372,6 +375,24 @@ namespace DRADEVO.Modules.Etiquetas
                     // Confirma el borrado de la plantilla.
                     messageBoxBorrar = this.viewManager.ShowMessageBox(MessageType.Confirmation, Strings.Get("sSi"), MessageBoxColorButton.Red, Strings.Get("sNo"), MessageBoxColorButton.Blue, Strings.Get("sDeseaBorrarEtiqueta"));
                     break;
+
+                case ComandosEdicionEtiquetas.CMD_EXPORTAR:
+                    // Se elige la carpeta; el globo de exportación confirma.
+                    Controller.IsRegionSeleccionDirectorioVisible = true;
+                    break;
+
+                case ComandosEdicionEtiquetas.CMD_VISTA_PREVIA:
+                    // La vista previa muestra la plantilla tal como está, con los datos de la primera
+                    // línea de documento.
+                    int primeraLinea = Container.Instance.Get<IDataServiceEtiqueta>().GetPrimeraLineaDocumento(ControlConexion.Instance.IsOnLine);
+                    regionVistaPrevia.mainPanel.Children.Clear();
+                    regionVistaPrevia.mainPanel.Children.Add(new ImpresorEtiqueta().GenerarVistaPrevia(regionEdicionEtiquetas.editorEtiqueta.Plantilla, primeraLinea));
+                    RegionVisible = enumRegionEtiquetaVisible.VistaPrevia;
+                    break;
+
+                case ComandosEdicionEtiquetas.CMD_PANTALLA_COMPLETA:
+                    regionEdicionEtiquetas.SwitchPantallaCompleta();
+                    break;
             }
         }
 
@@ -505,7 +526,10 @@ namespace DRADEVO.Modules.Etiquetas
                     break;
 
                 case enumRegionEtiquetaVisible.VistaPrevia:
+                    // Volver de la vista previa no guarda la plantilla: sigue modificada si lo estaba.
+                    bool isModificada = regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified;
                     RegionVisible = enumRegionEtiquetaVisible.Editor;
+                    regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified = isModificada;
 
                     break;
 
