@@ -497,7 +497,7 @@ namespace DRADEVO.DataService
         private int GetNumeroDocumento(Documento documento, SqlTransaction transaction)
         {
             SqlCommand command = new SqlCommand("SELECT TOP(1) TipoNumeracionTiquets FROM Sistema", transaction.Connection, transaction);
-            short tipoNumeracion = (short)ScalarHelper.GetInt(command.ExecuteScalar());
+            short tipoNumeracion = ScalarHelper.GetSmallInt(command.ExecuteScalar());
 
             command = new SqlCommand(SqlHelperNumeracion.GetSelectNumeroDocumento(), transaction.Connection, transaction);
             SqlHelperNumeracion.SetParametrosNumeroDocumento(command, documento, tipoNumeracion);

@@ -15,7 +15,6 @@ namespace DRADEVO.Model
         AutoServicio,
         // Steps the sale screen sets or reads that no process of the model raises.
         Password,
-        InicioTicketRestaurante,
         VistaTecladoUdsDireccion,
         Cobro,
         // Names the sale screen reads for the packaging steps above.
@@ -25,6 +24,8 @@ namespace DRADEVO.Model
         PedirEnvasado = SeleccionArticuloEnvasado,
         // Names the sale screen reads for the scale sale steps.
         VentaArticulo = VentaBalanza,
-        Venta = VentaBalanzaConTotalVisible
+        Venta = VentaBalanzaConTotalVisible,
+        // Name the sale screen reads for the TPV sale step.
+        InicioTicketRestaurante = VentaTPV
     }
 }

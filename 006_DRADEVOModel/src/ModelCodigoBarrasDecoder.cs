@@ -34,6 +34,12 @@ namespace DRADEVO.Model
                     if (mascara != null && mascara.TrimEnd().Length == codigoBarras.Length && Encaja(mascara, codigoBarras))
                     {
                         LeerCampos(mascara, codigoBarras, result);
+                        // La etiqueta lleva el código del artículo (sin ceros a la izquierda en la ficha)
+                        if (result.CodigoArticulo != null)
+                        {
+                            result.Articulo = Container.Instance.Get<IDataServiceArticulo>().GetCabeceraArticulo(result.IdArticulo.ToString(CultureInfo.InvariantCulture));
+                            result.IdArticulo = result.Articulo != null ? result.Articulo.IdArticulo : -1;
+                        }
                         result.IsFound = true;
                         result.TipoContenido = TipoContenidoCodBarras.MultiplesCampos;
                         return result;

@@ -15,7 +15,7 @@ namespace DRADEVO.Modules.Venta
     /// exactly one of them visible through currentView. It also subscribes to model, connection,
     /// keyboard and printer events.
     /// </summary>
-    public class ControllerVenta : Controller, IControllerVenta
+    public class ControllerVenta : Controller, IControllerVenta, IControllerArticulo
     {
         /// <summary>
         /// Anchor from the last family load. Zero means families have not been loaded yet, so the
