@@ -99,6 +99,14 @@ namespace DRADEVO.Modules
         }
 
         /// <summary>
+        /// Teclas de venta: envían la notificación que llevan en Tag.
+        /// </summary>
+        void TeclaVenta_Click(object sender, RoutedEventArgs e)
+        {
+            SendNotificacionTeclado((TipoNotificacionTeclado)((Button)sender).Tag);
+        }
+
+        /// <summary>
         /// Captura de pulsaciones de teclado y emisión eventos si es una tecla del módulo
         /// </summary>
         /// <param name="key">tecla a comprobar</param>

@@ -40,7 +40,7 @@ namespace EPELSA
                 panel.Children.Add(tb);
             }
             this.Content = panel;
-            tbPeso.MouseLeftButtonUp += (s, e) => SendDisplayClick(isProductoNoPesado ? DisplayPart.Unit : DisplayPart.Weight);
+            tbPeso.MouseLeftButtonUp += (s, e) => SendDisplayClick(DisplayPart.Weight);
             tbPrecio.MouseLeftButtonUp += (s, e) => SendDisplayClick(DisplayPart.Price);
         }
 

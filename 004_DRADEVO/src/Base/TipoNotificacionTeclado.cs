@@ -15,6 +15,11 @@ namespace DRADEVO.Base
         Precio,
         Alfabetico,
         Referencia,
-        Fix
+        Fix,
+        // Teclas de venta que lee el display (ControllerDisplay); RegionTeclado envía Unidades y CambioSigno
+        Unidades,
+        CambioSigno,
+        SubTotal,
+        Total
     }
 }

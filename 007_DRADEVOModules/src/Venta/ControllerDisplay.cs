@@ -262,15 +262,27 @@ namespace DRADEVO.Modules.Venta
                     }
                     #endregion
                     break;
+                case DRADEVOBase.TipoNotificacionTeclado.Unidades:
+                    #region Unidades unidades
+                    SelectWeightInDisplay();
+                    #endregion
+                    break;
+                case DRADEVOBase.TipoNotificacionTeclado.CambioSigno:
+                    #region Ingreso cambio signo
+                    SendSignChanged();
+                    #endregion
+                    break;
                 case DRADEVOBase.TipoNotificacionTeclado.Fix:
                     #region Ingreso fijar
                     SendFix();
                     #endregion
                     break;
-                // Arithmetic keys are accepted but do nothing here apart from
+                // Totals and arithmetic keys are accepted but do nothing here apart from
                 // refreshing the idle timestamp above.
                 case DRADEVOBase.TipoNotificacionTeclado.Mas:
                 case DRADEVOBase.TipoNotificacionTeclado.Menos:
+                case DRADEVOBase.TipoNotificacionTeclado.SubTotal:
+                case DRADEVOBase.TipoNotificacionTeclado.Total:
                     break;
             }
         }

@@ -39,6 +39,7 @@ namespace DRADEVO.Modules.Venta
             this.ControllerDisplay.OnDisplayValuesChanged += new EventHandler<DisplayEventArgs>(ControllerDisplay_OnDisplayValuesChanged);
 
             this.RegionTeclado.OnNotificacionTeclado += new NotificacionTecladoEventHandler(regionTeclado_OnNotificacionTeclado);
+            this.regionTeclado.panelTeclasVenta.Visibility = Visibility.Visible;
             this.RegionSeleccionUsuario.OnVendedorSeleccionado += new EventHandler<UsuarioSeleccionadoEventArgs>(regionSeleccionUsuario_OnVendedorSeleccionado);
             this.RegionSeleccionArticulo.OnArticuloSeleccionado += new ItemSelectedEventHandler(RegionSeleccionArticulo_OnArticuloSeleccionado);
             this.RegionSeleccionFavorito.OnArticuloSeleccionado += new EventHandler<ArticuloSeleccionadoEventArgs>(RegionSeleccionFavorito_OnArticuloSeleccionado);
@@ -296,6 +297,11 @@ namespace DRADEVO.Modules.Venta
                 this.ControllerDisplay.IsCambioPrecioEnabled = this.RegionToolBarVenta.IsCambioPrecioArticulosDisponible;
             else
                 this.ControllerDisplay.IsCambioPrecioEnabled = this.RegionToolBarVenta.IsCambioPrecioVariosDisponible;
+
+            // Con el botón en PLU o código, la tecla numérica (fuera de la edición de unidades) es la referencia a buscar
+            if (e.TipoNotificacion == TipoNotificacionTeclado.TextoCambiado && this.ControllerDisplay.TipoEdicion != DisplayEditType.Units
+                && (this.RegionToolBarVenta.IsPLUEnabled || this.RegionToolBarVenta.IsCodigoEnabled))
+                e = new NotificacionTecladoEventArgs(TipoNotificacionTeclado.Referencia, e.Text);
 
             // Si es un evento de entrada de numero o si estamos en modo edicion de precio gestionamos la entrada por los valores del display
             // Si es la edicin de unidades disponibles gestionaremos la entrada por el display
