@@ -15,8 +15,7 @@ namespace DRADEVO.Modules.Venta
     public partial class RegionTiquetVentaTPV : UserControl, IRegionTiquetVentaTPV
     {
         /// <summary>
-        /// Starts false while the control's Visibility starts Visible, so setting IsRegionVisible
-        /// to false first does nothing until it has been set to true once.
+        /// Starts false, as the control starts collapsed (RegionTiquetVentaTPV.xaml).
         /// </summary>
         private bool isRegionVisible = false;
 

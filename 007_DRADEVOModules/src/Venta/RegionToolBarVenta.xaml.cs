@@ -13,8 +13,7 @@ namespace DRADEVO.Modules.Venta
     public partial class RegionToolBarVenta : UserControl, IRegionToolBarVenta
     {
         /// <summary>
-        /// Both SubTotal and Total buttons start hidden in effect only if the XAML panel is
-        /// collapsed; this flag starts false, so setting it to false first time does nothing.
+        /// Starts false, as the SubTotal and Total panel starts collapsed in the XAML.
         /// </summary>
         private bool areBotonesVentaYTotalVisibles;
         private bool isRegionVisible = true;
