@@ -139,13 +139,14 @@ namespace EPELSA
     }
 
     /// <summary>
-    /// Parts of the display that can be clicked.
+    /// Parts of the display that can be clicked. The weight area shows the units of a unit-sold
+    /// item, so Unit (read by the inventory) is that same area, read by the sale as Weight.
     /// </summary>
     public enum DisplayPart
     {
         Weight,
         Price,
-        Unit,
+        Unit = Weight,
     }
 
     /// <summary>
