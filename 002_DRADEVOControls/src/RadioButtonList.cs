@@ -35,9 +35,27 @@ namespace DRADEVO.Controls
 
         public event EventHandler<RadioButtonListSelectionChangedEventArgs> OnRadioButtonClick;
 
+        /// <summary>
+        /// Valor de la opción marcada; -1 ninguna. La opción pulsada pasa a serlo.
+        /// </summary>
+        public static readonly DependencyProperty SelectedValueProperty = DependencyProperty.Register("SelectedValue", typeof(Int16), typeof(RadioButtonList),
+            new PropertyMetadata((Int16)(-1), (d, e) => ((RadioButtonList)d).Marcar((Int16)e.NewValue)));
+
+        public Int16 SelectedValue
+        {
+            get { return (Int16)GetValue(SelectedValueProperty); }
+            set { SetValue(SelectedValueProperty, value); }
+        }
+
+        private void Marcar(Int16 value)
+        {
+            foreach (RadioItem item in items)
+                item.IsSelected = item.Value == value;
+        }
+
         public void AddItem(Int16 value, string description)
         {
-            items.Add(new RadioItem { Value = value, Description = description });
+            items.Add(new RadioItem { Value = value, Description = description, IsSelected = value == SelectedValue });
         }
 
         public void SetEnabledItem(Int16 value, bool isEnabled)
@@ -51,6 +69,7 @@ namespace DRADEVO.Controls
             RadioButton radio = new RadioButton { GroupName = grupo };
             radio.SetBinding(ContentControl.ContentProperty, new Binding("Description"));
             radio.SetBinding(UIElement.IsEnabledProperty, new Binding("IsEnabled"));
+            radio.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsSelected"));
             return radio;
         }
 
@@ -62,6 +81,8 @@ namespace DRADEVO.Controls
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
             RadioItem item = (e.OriginalSource as FrameworkElement) != null ? (e.OriginalSource as FrameworkElement).DataContext as RadioItem : null;
+            if (item != null)
+                SetCurrentValue(SelectedValueProperty, item.Value);
             if (item != null && OnRadioButtonClick != null)
                 OnRadioButtonClick(this, new RadioButtonListSelectionChangedEventArgs(item.Value));
         }

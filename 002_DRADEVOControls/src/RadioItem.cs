@@ -30,6 +30,14 @@ namespace DRADEVO.Controls
             set { if (this.isEnabled != value) { this.isEnabled = value; SendPropertyChanged("IsEnabled"); } }
         }
 
+        private bool isSelected;
+
+        public bool IsSelected
+        {
+            get { return this.isSelected; }
+            set { if (this.isSelected != value) { this.isSelected = value; SendPropertyChanged("IsSelected"); } }
+        }
+
     }
 
 

@@ -183,11 +183,14 @@ namespace DRADEVO.DataService
             return LeerFamilias(sql, null, c => { });
         }
 
+        /// <summary>
+        /// -1 cuando no hay ninguna familia (en la sección).
+        /// </summary>
         public int GetIdPrimeraFamilia(int? idSeccion)
         {
-            if (idSeccion == null)
-                return ScalarInt("SELECT TOP(1) IdFamilia FROM Familia ORDER BY Descripcion");
-            return ScalarInt("SELECT TOP(1) IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion ORDER BY Posicion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion.Value));
+            object id = idSeccion == null ? Scalar("SELECT TOP(1) IdFamilia FROM Familia ORDER BY Descripcion", c => { })
+                : Scalar("SELECT TOP(1) IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion ORDER BY Posicion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion.Value));
+            return id == null || id == DBNull.Value ? -1 : Convert.ToInt32(id);
         }
 
         public Familia GetFamiliaContainsArticulo(int idArticulo)
@@ -877,21 +880,13 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
-        /// Precios de una tarifa para los artículos de una familia (o de todos).
+        /// Precios de una tarifa para los artículos de una familia (o de todos); un artículo sin
+        /// precio en la tarifa sale con un precio en blanco (IdPrecio 0).
         /// </summary>
         public List<Precio> GetPreciosFamilia(int? idFamilia, int idTarifa)
         {
-            StringBuilder sql = new StringBuilder();
-            sql.AppendLine("SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto, P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta,");
-            sql.AppendLine("       P.IdArticulo, A.Codigo, A.Descripcion, A.TipoVenta");
-            sql.AppendLine("FROM Precio P INNER JOIN Articulo A ON A.IdArticulo = P.IdArticulo");
-            sql.AppendLine("WHERE P.IdTarifa = @IdTarifa");
-            if (idFamilia != null)
-                sql.AppendLine("AND P.IdArticulo IN (SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia)");
-            sql.AppendLine("ORDER BY A.Descripcion, P.UnidadesMinimo");
-
             List<Precio> precios = new List<Precio>();
-            Leer(sql.ToString(), c =>
+            Leer(SqlHelperPrecio.GetSelectPreciosFamilia(idFamilia != null), c =>
             {
                 c.Parameters.AddWithValue("@IdTarifa", idTarifa);
                 if (idFamilia != null)

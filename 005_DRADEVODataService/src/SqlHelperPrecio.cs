@@ -39,6 +39,24 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
+        /// Every article (of the family with porFamilia) with its prices in @IdTarifa, or one row of
+        /// NULL price columns when it has none; columns 7-10 are IdArticulo, Codigo, Descripcion
+        /// and TipoVenta of the article.
+        /// </summary>
+        public static string GetSelectPreciosFamilia(bool porFamilia)
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto, P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta,");
+            sb.AppendLine("       A.IdArticulo, A.Codigo, A.Descripcion, A.TipoVenta");
+            sb.AppendLine("FROM Articulo A LEFT JOIN Precio P ON P.IdArticulo = A.IdArticulo AND P.IdTarifa = @IdTarifa");
+            if (porFamilia)
+                sb.AppendLine("WHERE A.IdArticulo IN (SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia)");
+            sb.AppendLine("ORDER BY A.Descripcion, P.UnidadesMinimo");
+
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// Reads by ordinal, so it depends on the column order of the two SELECTs above: 0 IdPrecio
         /// through 6 PrecioOferta. IdTarifa and IdArticulo are not selected and stay unset.
         /// </summary>

@@ -6,5 +6,6 @@ namespace DRADEVO.Model
     public interface IRemoteControlClient
     {
         IRemoteControlService Service { get; }
+        void CloseService();
     }
 }

@@ -9,119 +9,157 @@ using DRADEVO.Recursos;
 namespace DRADEVO.Model
 {
     /// <summary>
-    /// Stand-in: applies a change of network role to this terminal's own data (connection type,
-    /// server IP and the list of network scales) and asks the other scales through their remote
-    /// control service; it does not move data between machines. The work runs on a pool thread
-    /// and every step is reported back on the dispatcher of the thread that created it.
+    /// Applies a change of network role: this terminal's own data (connection type, server IP and
+    /// the list of network scales), its shared connection (the server's database while it is a
+    /// client, its own otherwise) and the first load of the server's data, and the other scales
+    /// through their remote control service. The work runs on a pool thread; each step is reported
+    /// with what it returned on the dispatcher of the thread that created it.
     /// </summary>
     public class ModelNetworkUpdater : IModelNetworkUpdater
     {
         private Dispatcher dispatcher;
+        private IModelCreacionBD modelCreacionBD;
+        private bool isOk;
 
         public ModelNetworkUpdater()
         {
             dispatcher = Dispatcher.CurrentDispatcher;
+            modelCreacionBD = new ModelCreacionBD();
             Progress = new ModelNetworkProgress();
             Progress.OnFinished += new IsOkEventHandler(Progress_OnFinished);
+            NuevoCliente = direccionIP => new RemoteControlClient(direccionIP);
         }
 
         public IModelNetworkProgress Progress { get; private set; }
+
+        /// <summary>
+        /// Cliente del servicio de control remoto de la balanza con esa IP.
+        /// </summary>
+        public Func<string, IRemoteControlClient> NuevoCliente { get; set; }
 
         private IDataServiceSistema Service
         {
             get { return Container.Instance.Get<IDataServiceSistema>(); }
         }
 
+        /// <summary>
+        /// Un cliente que pasa a servidor lleva a él las demás balanzas de la red (las de su tabla
+        /// de balanzas, replicada del servidor anterior).
+        /// </summary>
         public void ChangeTipoConexionToServer(TipoConexionRed tipoConexionAnterior, Terminal terminal)
         {
-            Ejecutar(Strings.Get("sServidorRed"), terminal, () =>
+            Ejecutar(Strings.Get("sServidorRed"), () =>
             {
-                if (tipoConexionAnterior == TipoConexionRed.ClienteRed)
-                    DeRegistrarEnServidor(terminal);
-                Service.UpdateTipoConexionTerminal((short)TipoConexionRed.ServidorRed, null);
-                if (Service.GetBalanza(terminal.IdBalanza) == null)
+                bool eraCliente = tipoConexionAnterior == TipoConexionRed.ClienteRed;
+                List<Balanza> otras = eraCliente ? GetOtrasBalanzas(terminal) : new List<Balanza>();
+                RemoteControlService local = new RemoteControlService();
+                Balanza servidor = null;
+                if (!Paso(Strings.Get("sServidorRed"), terminal.Numero, terminal.DireccionIPServidor, () =>
                 {
-                    Balanza balanza = new Balanza();
-                    balanza.AssignFromTerminal(terminal);
-                    balanza.TipoConexion = (short)TipoConexionRed.ServidorRed;
-                    balanza.IsNew = true;
-                    Service.InsertBalanza(balanza);
-                }
+                    if (eraCliente)
+                    {
+                        DeRegistrarEnServidor(terminal);
+                        if (!modelCreacionBD.SetSharedConnectionAsLocalConnection())
+                            return false;
+                    }
+                    Service.UpdateTipoConexionTerminal((short)TipoConexionRed.ServidorRed, null);
+                    servidor = Service.GetBalanza(terminal.IdBalanza);
+                    if (servidor == null)
+                    {
+                        servidor = new Balanza();
+                        servidor.AssignFromTerminal(terminal);
+                        servidor.TipoConexion = (short)TipoConexionRed.ServidorRed;
+                        servidor.DireccionIP = local.GetDireccionIP();
+                        servidor.IsNew = true;
+                        Service.InsertBalanza(servidor);
+                    }
+                    if (otras.Count > 0)
+                        Service.SetNuevoServidorEnBalanzas(terminal.IdBalanza, servidor.DireccionIP);
+                    return true;
+                }))
+                    return;
+
+                servidor.ConexionSQL = local.GetConexionSQL();
+                foreach (Balanza balanza in otras)
+                    Paso(Strings.Get("sBalanza"), balanza.Numero, balanza.DireccionIP,
+                        () => Remoto(balanza.DireccionIP, s => s.ChangeServidorBalanza(servidor, Guid.NewGuid())));
             });
         }
 
         public void ChangeTipoConexionToClient(TipoConexionRed tipoConexionAnterior, Terminal terminal, Terminal oldTerminal)
         {
-            Ejecutar(Strings.Get("sClienteRed"), terminal, () =>
+            Ejecutar(Strings.Get("sClienteRed"), () => Paso(Strings.Get("sClienteRed"), terminal.Numero, terminal.DireccionIPServidor, () =>
             {
                 if (tipoConexionAnterior == TipoConexionRed.ClienteRed && oldTerminal != null)
                     DeRegistrarEnServidor(oldTerminal);
                 if (tipoConexionAnterior == TipoConexionRed.ServidorRed)
                     Service.DeleteBalanzas();
 
-                RemoteControlClient client = new RemoteControlClient(terminal.DireccionIPServidor);
-                try
+                Balanza balanza = new Balanza();
+                balanza.AssignFromTerminal(terminal);
+                balanza.TipoConexion = (short)TipoConexionRed.ClienteRed;
+                ResultRegistroCliente result = Remoto(terminal.DireccionIPServidor, s => s.RegistrarCliente(balanza));
+                if (!result.IsOk)
+                    throw new Exception(result.ErrorMessage);
+                if (result.IsNumeroBalanzaChanged)
                 {
-                    Balanza balanza = new Balanza();
-                    balanza.AssignFromTerminal(terminal);
-                    balanza.TipoConexion = (short)TipoConexionRed.ClienteRed;
-                    ResultRegistroCliente result = client.Service.RegistrarCliente(balanza);
-                    if (!result.IsOk)
-                        throw new Exception(result.ErrorMessage);
-                    if (result.IsNumeroBalanzaChanged)
-                    {
-                        Service.UpdateNumeroBalanza(terminal.IdBalanza, result.NuevoNumeroBalanza, true);
-                        terminal.Numero = result.NuevoNumeroBalanza;
-                    }
+                    Service.UpdateNumeroBalanza(terminal.IdBalanza, result.NuevoNumeroBalanza, true);
+                    terminal.Numero = result.NuevoNumeroBalanza;
                 }
-                finally
-                {
-                    client.CloseService();
-                }
+                // La conexión compartida (la venta en línea y la replicación) pasa a la base de
+                // datos del servidor.
+                if (!modelCreacionBD.ChangeSharedConnection(result.ConexionSQL))
+                    return false;
                 Service.UpdateTipoConexionTerminal((short)TipoConexionRed.ClienteRed, terminal.DireccionIPServidor);
-            });
+
+                // Primera carga de los datos del servidor, por el servicio de control remoto de
+                // esta balanza.
+                return Remoto("localhost", s => s.InicializarDatosCliente(Guid.NewGuid()));
+            }));
         }
 
         public void ChangeTipoConexionToNotConnected(TipoConexionRed tipoConexionAnterior, Terminal terminal, bool hayCambioDeServidor)
         {
-            Ejecutar(Strings.Get("sDesconectada"), terminal, () =>
+            Ejecutar(Strings.Get("sDesconectada"), () =>
             {
-                if (tipoConexionAnterior == TipoConexionRed.ClienteRed)
-                    DeRegistrarEnServidor(terminal);
-                if (tipoConexionAnterior == TipoConexionRed.ServidorRed)
+                // Con un nuevo servidor en la red los clientes ya no dependen de este.
+                if (tipoConexionAnterior == TipoConexionRed.ServidorRed && !hayCambioDeServidor)
+                    foreach (Balanza balanza in GetOtrasBalanzas(terminal))
+                        Paso(Strings.Get("sBalanza"), balanza.Numero, balanza.DireccionIP,
+                            () => Remoto(balanza.DireccionIP, s => s.DesconectarBalanzaRed()));
+
+                Paso(Strings.Get("sDesconectada"), terminal.Numero, terminal.DireccionIPServidor, () =>
                 {
-                    // Con un nuevo servidor en la red los clientes ya no dependen de este.
-                    if (!hayCambioDeServidor)
-                        foreach (Balanza balanza in GetOtrasBalanzas(terminal))
-                            DesconectarCliente(balanza);
-                    Service.DeleteBalanzas();
-                }
-                Service.UpdateTipoConexionTerminal((short)TipoConexionRed.NoConectado, null);
+                    if (tipoConexionAnterior == TipoConexionRed.ClienteRed)
+                    {
+                        DeRegistrarEnServidor(terminal);
+                        if (!modelCreacionBD.SetSharedConnectionAsLocalConnection())
+                            return false;
+                    }
+                    if (tipoConexionAnterior == TipoConexionRed.ServidorRed)
+                        Service.DeleteBalanzas();
+                    Service.UpdateTipoConexionTerminal((short)TipoConexionRed.NoConectado, null);
+                    return true;
+                });
             });
         }
 
         /// <summary>
-        /// True si alguna de las otras balanzas registradas ya tiene otro servidor.
+        /// True si alguna de las otras balanzas registradas ya tiene otro servidor: cada una se
+        /// compara con la IP del servidor con la que se registró.
         /// </summary>
         public bool HayNuevoServidor(Terminal terminal)
         {
-            Balanza propia = Service.GetBalanza(terminal.IdBalanza);
-            string ipServidor = propia != null ? propia.DireccionIP : null;
             foreach (Balanza balanza in GetOtrasBalanzas(terminal))
             {
-                RemoteControlClient client = new RemoteControlClient(balanza.DireccionIP);
                 try
                 {
-                    if (client.Service != null && client.Service.ComprobarSiHayNuevoServidorRed(ipServidor))
+                    if (Remoto(balanza.DireccionIP, s => s.ComprobarSiHayNuevoServidorRed(balanza.DireccionIPServidor)))
                         return true;
                 }
                 catch
                 {
                     // Una balanza que no responde no informa de nuevo servidor.
-                }
-                finally
-                {
-                    client.CloseService();
                 }
             }
             return false;
@@ -140,65 +178,74 @@ namespace DRADEVO.Model
 
         private void DeRegistrarEnServidor(Terminal terminal)
         {
-            RemoteControlClient client = new RemoteControlClient(terminal.DireccionIPServidor);
             try
             {
-                if (client.Service != null)
-                    client.Service.DeRegistrarCliente(terminal.IdBalanza);
+                Remoto(terminal.DireccionIPServidor, s => s.DeRegistrarCliente(terminal.IdBalanza));
             }
             catch
             {
                 // Sin conexion con el servidor antiguo el cambio sigue en esta balanza.
             }
+        }
+
+        private T Remoto<T>(string direccionIP, Func<IRemoteControlService, T> llamada)
+        {
+            IRemoteControlClient client = NuevoCliente(direccionIP);
+            try
+            {
+                return llamada(client.Service);
+            }
             finally
             {
                 client.CloseService();
             }
         }
 
-        private void DesconectarCliente(Balanza balanza)
+        /// <summary>
+        /// Un paso en la lista de progreso, que acaba con lo que devolvió o con el error que lanzó.
+        /// </summary>
+        private bool Paso(string titulo, int numeroBalanza, string direccionIP, Func<bool> paso)
         {
-            Paso(() => Progress.StartStep(Strings.Get("sBalanza"), balanza.Numero.ToString(), balanza.DireccionIP));
-            RemoteControlClient client = new RemoteControlClient(balanza.DireccionIP);
+            EnDispatcher(() => Progress.StartStep(titulo, numeroBalanza.ToString(), direccionIP));
             bool ok = false;
             string error = null;
             try
             {
-                ok = client.Service != null && client.Service.DesconectarBalanzaRed();
+                ok = paso();
             }
             catch (Exception ex)
             {
                 error = ex.Message;
             }
-            finally
-            {
-                client.CloseService();
-            }
-            Paso(() => Progress.EndStep(ok, error, false));
+            EnDispatcher(() => Progress.EndStep(ok, error, false));
+            isOk = isOk && ok;
+            return ok;
         }
 
-        private void Ejecutar(string titulo, Terminal terminal, Action accion)
+        private void Ejecutar(string titulo, Action accion)
         {
             Progress.Steps.Clear();
-            Progress.StartStep(titulo, terminal.Numero.ToString(), terminal.DireccionIPServidor);
+            isOk = true;
+            SendOnProgress(NetworkMessageType.inicioProceso, titulo, true);
             ThreadPool.QueueUserWorkItem(state =>
             {
+                string mensaje = titulo;
                 try
                 {
                     accion();
-                    Paso(() => SendOnProgress(NetworkMessageType.finProceso, titulo, true));
-                    Paso(() => Progress.EndStep(true, null, true));
                 }
                 catch (Exception ex)
                 {
-                    Paso(() => SendOnProgress(NetworkMessageType.Error, ex.Message, false));
-                    Paso(() => Progress.EndStep(false, ex.Message, true));
+                    isOk = false;
+                    mensaje = ex.Message;
                 }
+                bool ok = isOk;
+                EnDispatcher(() => SendOnProgress(ok ? NetworkMessageType.finProceso : NetworkMessageType.Error, mensaje, ok));
+                EnDispatcher(() => Progress.EndStep(ok, null, true));
             });
-            SendOnProgress(NetworkMessageType.inicioProceso, titulo, true);
         }
 
-        private void Paso(Action paso)
+        private void EnDispatcher(Action paso)
         {
             dispatcher.BeginInvoke(DispatcherPriority.Normal, paso);
         }

@@ -4,7 +4,7 @@ using System.ServiceModel.Channels;
 
 namespace DRADEVO.Model
 {
-    public class RemoteControlClient
+    public class RemoteControlClient : IRemoteControlClient
     {
         IRemoteControlService service;
         public RemoteControlClient(string direccionIP)

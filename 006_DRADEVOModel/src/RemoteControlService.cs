@@ -582,7 +582,7 @@ namespace DRADEVO.Model
 
 
 
-        private string GetConexionSQL()
+        internal string GetConexionSQL()
         {
 
             ConnectionStringSettings connSetting = ConfigurationManager.ConnectionStrings["LocalConnection"];
@@ -595,7 +595,7 @@ namespace DRADEVO.Model
             return "";
         }
 
-        private string GetDireccionIP()
+        internal string GetDireccionIP()
         {
 
             try

@@ -7,10 +7,6 @@ namespace DRADEVO.Model
     {
         ServidorRed,
         ClienteRed,
-        NoConectado,
-        // Names the other parts use for the same values.
-        Server = ServidorRed,
-        Client = ClienteRed,
-        NotConnected = NoConectado
+        NoConectado
     }
 }

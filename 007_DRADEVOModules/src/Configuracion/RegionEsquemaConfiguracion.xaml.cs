@@ -74,6 +74,9 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         void RegionEsquemaConfiguracion_Loaded(object sender, RoutedEventArgs e)
         {
+            bool isReplicacionOn = DRADEVO.Replicacion.Replication.Instance.IsEnabled;
+            this.tbReplicacionON.Visibility = isReplicacionOn ? Visibility.Visible : Visibility.Collapsed;
+            this.tbReplicacionOFF.Visibility = isReplicacionOn ? Visibility.Collapsed : Visibility.Visible;
             if (this.ultimaOpcionSeleccionada.HasValue)
             {
                 // System and item enum values share one switch through int casts. Their numeric
