@@ -657,11 +657,13 @@ namespace DRADEVO.DataService
             CargarReferencias(articulo, null);
 
             articulo.Precios.Clear();
-            Leer("SELECT IdPrecio, UnidadesMinimo, UnidadesMaximo, PrecioDefecto, FechaInicioOferta, FechaFinOferta, PrecioOferta, IdTarifa FROM Precio WHERE IdArticulo = @IdArticulo ORDER BY IdTarifa, UnidadesMinimo",
+            Leer("SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto, P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta, P.IdTarifa, T.Descripcion"
+                + " FROM Precio P LEFT JOIN Tarifa T ON T.IdTarifa = P.IdTarifa WHERE P.IdArticulo = @IdArticulo ORDER BY P.IdTarifa, P.UnidadesMinimo",
                 parametro, dr =>
                 {
                     Precio precio = SqlHelperPrecio.BuildPrecio(dr);
                     precio.IdTarifa = DataReaderHelper.GetInt(dr, 7);
+                    precio.DescripcionTarifa = DataReaderHelper.GetString(dr, 8);
                     precio.IdArticulo = idArticulo;
                     precio.ClearState();
                     articulo.Precios.Add(precio);

@@ -25,6 +25,8 @@ namespace DRADEVO.Base
 
         public string NumeroTerminal { get; set; }
 
+        public string ClaveFirma { get; set; }
+
         public TransactionResult SendSale(TransactionRequest request)
         {
             return SinTerminal();

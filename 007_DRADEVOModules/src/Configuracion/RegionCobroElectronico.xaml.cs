@@ -24,6 +24,7 @@ namespace DRADEVO.Modules.Configuracion
             this.TbDispositivoPagoElectronico.Text = Strings.Get("sDispositivoCobroElectronico");
 
             this.TBTituloPopupDispositivos.Text = Strings.Get("sDispositivoCobroElectronico");
+            this.OpcionDispositivoNone.Content = Strings.Get("sNinguna");
             this.TBTituloPopupTipoCobro.Text = Strings.Get("sTipoTransaccion");
         }
 
