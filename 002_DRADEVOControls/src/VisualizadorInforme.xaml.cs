@@ -122,7 +122,7 @@ namespace DRADEVO.Controls
 
             IPlantillaEtiqueta plantilla = etiqueta.Plantilla;
             plantilla.LoaderDataSource = new LoaderDataSourceEtiqueta { Plantilla = plantilla };
-            plantilla.LoaderDataSource.Cargar(TipoDocumentoEtiqueta.LineaDocumento, etiqueta.IdLineaDocumento, etiqueta.IsOnline);
+            plantilla.LoaderDataSource.Cargar(TipoDocumentoEtiqueta.Ticket, etiqueta.IdLineaDocumento, etiqueta.IsOnline);
 
             Canvas panel = new Canvas { Width = (int)plantilla.Width, Height = (int)plantilla.Height, Background = System.Windows.Media.Brushes.White };
             GraphicElementsBuilder builder = new GraphicElementsBuilder(panel, plantilla);
