@@ -62,13 +62,14 @@ namespace DRADEVO.Modules.Etiquetas
         }
 
         /// <summary>
-        /// Añade un elemento del tipo que lleva el botón; un campo o un código de barras nuevos se
-        /// asignan a continuación en su búsqueda.
+        /// Añade un elemento del tipo que lleva el botón; un campo nuevo se asigna a continuación en
+        /// su búsqueda, y un código de barras se añade sólo al elegirlo en la suya.
         /// </summary>
         private void btElemento_Click(object sender, RoutedEventArgs e)
         {
             TipoElementoEtiqueta tipo = (TipoElementoEtiqueta)((Button)sender).Tag;
-            editorEtiqueta.AddElemento(tipo);
+            if (tipo != TipoElementoEtiqueta.CodigoBarras)
+                editorEtiqueta.AddElemento(tipo);
             IControllerEtiqueta controller = (IControllerEtiqueta)DataContext;
             if (tipo == TipoElementoEtiqueta.Campo)
                 controller.IsRegionBusquedaCamposDisponiblesVisible = true;

@@ -191,6 +191,8 @@ namespace DRADEVO.Modules.Etiquetas
 
         private void regionBusquedaCodigoBarra_OnCodigoBarrasSeleccionado(object sender, CodigoBarrasSeleccionadoEventArgs e)
         {
+            // El elemento de código de barras se añade, seleccionado, sólo cuando se elige el código.
+            regionEdicionEtiquetas.editorEtiqueta.AddElemento(DRADEVO.Entities.TipoElementoEtiqueta.CodigoBarras);
             // Same requirement as for fields: an element must be selected before a barcode is
             // chosen.
             regionEdicionEtiquetas.editorEtiqueta.ElementoSelected.ConfigCodigoBarras = e.CodigoBarras;
