@@ -378,6 +378,9 @@ namespace DRADEVO.Controls
 
             if (fantasma == null)
             {
+                // Como en VirtualViewer, el elemento pulsado pasa a ser el actual del origen
+                if (origen.DataContext != null)
+                    itemsSource.Current = origen.DataContext;
                 if (origen.DataContext != null && ItemSeleccionado != null)
                     ItemSeleccionado(this, new ItemSelectedEventArgs(origen.DataContext, e.GetPosition(this), GetNombrePanel(e.OriginalSource as FrameworkElement)));
                 return;
@@ -412,28 +415,42 @@ namespace DRADEVO.Controls
         /// <summary>
         /// Lleva el registro a la casilla del punto y avisa de las posiciones que cambian: la del
         /// elemento movido y la de cada elemento que se desplaza una posición para dejarle sitio.
+        /// Las posiciones son las líneas de la rejilla. Cada elemento IPosicionable toma la Posicion
+        /// del que ocupaba su nueva casilla, así el origen ordena como la rejilla y guardarlo guarda
+        /// el orden.
         /// </summary>
         private void MoverElemento(object dato, Point punto)
         {
             int columna = Math.Min(itemsHorizontales - 1, (int)(punto.X / itemSize.Width));
-            int fila = (int)(punto.Y / itemSize.Height);
-            int nuevaPosicion = Math.Min((currentLinea + fila) * itemsHorizontales + columna, itemsSource.NumeroTotalRegistros - 1);
-            int antiguaPosicion = itemsSource.GetNumeroRegistro(dato);
-            if (antiguaPosicion < 0 || nuevaPosicion == antiguaPosicion)
+            int fila = Math.Min(itemsVerticales - 1, (int)(punto.Y / itemSize.Height));
+            int primero = currentLinea * itemsHorizontales;
+            int nuevaPosicion = Math.Min(primero + fila * itemsHorizontales + columna, itemsSource.NumeroTotalRegistros - 1);
+            int indice = casillas.FindIndex(c => c.DataContext == dato);
+            int antiguaPosicion = primero + indice;
+            if (indice < 0 || nuevaPosicion == antiguaPosicion)
                 return;
 
             List<ItemPositionChanged> cambios = new List<ItemPositionChanged>();
             cambios.Add(new ItemPositionChanged { Item = dato, OldPosition = antiguaPosicion, NewPosition = nuevaPosicion });
             int paso = nuevaPosicion > antiguaPosicion ? -1 : 1;
-            foreach (ContentControl casilla in casillas)
+            for (int i = 0; i < casillas.Count; i++)
             {
-                int posicion = casilla.DataContext != null ? itemsSource.GetNumeroRegistro(casilla.DataContext) : -1;
-                if (posicion >= 0 && casilla.DataContext != dato && posicion >= Math.Min(antiguaPosicion, nuevaPosicion) && posicion <= Math.Max(antiguaPosicion, nuevaPosicion))
-                    cambios.Add(new ItemPositionChanged { Item = casilla.DataContext, OldPosition = posicion, NewPosition = posicion + paso });
+                int posicion = primero + i;
+                if (casillas[i].DataContext != null && i != indice && posicion >= Math.Min(antiguaPosicion, nuevaPosicion) && posicion <= Math.Max(antiguaPosicion, nuevaPosicion))
+                    cambios.Add(new ItemPositionChanged { Item = casillas[i].DataContext, OldPosition = posicion, NewPosition = posicion + paso });
             }
+
+            Dictionary<int, int> posiciones = new Dictionary<int, int>();
+            foreach (ItemPositionChanged cambio in cambios)
+                if (cambio.Item is IPosicionable)
+                    posiciones[cambio.OldPosition] = ((IPosicionable)cambio.Item).Posicion;
+            foreach (ItemPositionChanged cambio in cambios)
+                if (cambio.Item is IPosicionable && posiciones.ContainsKey(cambio.NewPosition))
+                    ((IPosicionable)cambio.Item).Posicion = posiciones[cambio.NewPosition];
 
             if (OnItemsPositionChanged != null)
                 OnItemsPositionChanged(this, new ItemsPositionChangedEventArgs(cambios));
+            PedirBloque();
         }
 
         private void SoltarEnOtroPanel(object dato, MouseButtonEventArgs e)
