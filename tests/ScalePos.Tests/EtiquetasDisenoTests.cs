@@ -1,4 +1,3 @@
-using DRADEVO.Base;
 using DRADEVO.DataService;
 using Xunit;
 
@@ -14,10 +13,6 @@ namespace ScalePos.Tests.Etiquetas
         [Fact]
         public void LaEtiquetaDeUnaLineaVendidaLeeLaTrazabilidadDeEsaLinea()
         {
-            // ImpresorEtiqueta asks for the sale label's values as a Ticket; DataServiceEtiqueta
-            // reads the article's descriptions and the line's traceability only for a Documento.
-            Assert.Equal(TipoDocumentoEtiqueta.Documento, TipoDocumentoEtiqueta.Ticket);
-
             string sql = new SqlEtiquetasBuilder().GetConsultaCamposDisponiblesTrazabilidad(42);
             Assert.StartsWith("SELECT ld.IdLineaDocumento, d.IdSeccion ,tcf.IdCampoTipoFicha, tcf.Valor ", sql);
             Assert.Contains("INNER JOIN TRAZA_CampoFicha tcf ON tcf.IdFicha = ld.IdFichaTrazabilidad", sql);

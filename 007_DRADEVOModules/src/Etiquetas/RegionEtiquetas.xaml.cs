@@ -528,10 +528,7 @@ namespace DRADEVO.Modules.Etiquetas
                     break;
 
                 case enumRegionEtiquetaVisible.VistaPrevia:
-                    // Volver de la vista previa no guarda la plantilla: sigue modificada si lo estaba.
-                    bool isModificada = regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified;
                     RegionVisible = enumRegionEtiquetaVisible.Editor;
-                    regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified = isModificada;
 
                     break;
 
