@@ -85,6 +85,8 @@ namespace DRADEVO.Modules.Configuracion
 
         private void PanelDragDrop_OnItemsPositionChanged(object sender, ItemsPositionChangedEventArgs e)
         {
+            // Los elementos ya llevan su nueva Posicion: la plantilla queda modificada para guardarla.
+            this.ficha.Current.IsModified = true;
             this.RefreshTiquet();
         }
 
