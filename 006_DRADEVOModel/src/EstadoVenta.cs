@@ -16,7 +16,6 @@ namespace DRADEVO.Model
         // Steps the sale screen sets or reads that no process of the model raises.
         Password,
         VistaTecladoUdsDireccion,
-        Cobro,
         // Names the sale screen reads for the packaging steps above.
         InicioEnvasado = SeleccionVendedor,
         SeleccionEnvasado = SeleccionVendedor,
@@ -26,6 +25,8 @@ namespace DRADEVO.Model
         VentaArticulo = VentaBalanza,
         Venta = VentaBalanzaConTotalVisible,
         // Name the sale screen reads for the TPV sale step.
-        InicioTicketRestaurante = VentaTPV
+        InicioTicketRestaurante = VentaTPV,
+        // Name the TPV ticket's seller button sets: back to the seller step.
+        Cobro = SeleccionVendedor
     }
 }
