@@ -270,7 +270,11 @@ namespace DRADEVO.DataService
                     if (linea.IsNew || linea.IdLineaDocumento == 0)
                         InsertLinea(linea, transaction.Connection, transaction);
                     else if (linea.IsModified)
-                        ExecuteUpdate(SqlHelperDocumento.GetUpdateLineaDocumento(), c => SqlHelperDocumento.SetParametrosLineaDocumento(c, linea, true), transaction);
+                    {
+                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateLineaDocumento(), transaction.Connection, transaction);
+                        SqlHelperDocumento.SetParametrosLineaDocumento(command, linea, true);
+                        command.ExecuteNonQuery();
+                    }
                 }
                 foreach (MedioPagoDocumento medioPago in documento.MediosPago)
                 {
@@ -278,7 +282,11 @@ namespace DRADEVO.DataService
                     if (medioPago.IsNew || medioPago.IdMedioPagoDocumento == 0)
                         InsertMedioPago(medioPago, transaction);
                     else if (medioPago.IsModified)
-                        ExecuteUpdate(SqlHelperDocumento.GetUpdateMedioPagoDocumento(), c => SqlHelperDocumento.SetParametrosMedioPagoDocumento(c, medioPago, true), transaction);
+                    {
+                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateMedioPagoDocumento(), transaction.Connection, transaction);
+                        SqlHelperDocumento.SetParametrosMedioPagoDocumento(command, medioPago, true);
+                        command.ExecuteNonQuery();
+                    }
                 }
                 foreach (ImpuestoDocumento impuesto in documento.Impuestos)
                 {
@@ -286,7 +294,11 @@ namespace DRADEVO.DataService
                     if (impuesto.IsNew || impuesto.IdImpuestoDocumento == 0)
                         InsertImpuesto(impuesto, transaction);
                     else if (impuesto.IsModified)
-                        ExecuteUpdate(SqlHelperDocumento.GetUpdateImpuestoDocumento(), c => SqlHelperDocumento.SetParametrosImpuestoDocumento(c, impuesto, true), transaction);
+                    {
+                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateImpuestoDocumento(), transaction.Connection, transaction);
+                        SqlHelperDocumento.SetParametrosImpuestoDocumento(command, impuesto, true);
+                        command.ExecuteNonQuery();
+                    }
                 }
 
                 ExecuteDeletes(SqlHelperDocumento.GetDeleteLineaDocumento(), "@IdLineaDocumento", documento.LineasBorradas, transaction);
@@ -674,13 +686,6 @@ namespace DRADEVO.DataService
             SqlHelperDocumento.SetParametrosImpuestoDocumento(command, impuesto, false);
             impuesto.IdImpuestoDocumento = ScalarHelper.GetInt(command.ExecuteScalar());
             impuesto.ClearState();
-        }
-
-        private void ExecuteUpdate(string sql, Action<SqlCommand> setParametros, SqlTransaction transaction)
-        {
-            SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
-            setParametros(command);
-            command.ExecuteNonQuery();
         }
 
         private void ExecuteDeletes(string sql, string parametro, List<int> ids, SqlTransaction transaction)

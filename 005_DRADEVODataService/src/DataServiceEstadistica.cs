@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text;
 using DRADEVO.Base;
 using DRADEVO.Entities;
@@ -15,86 +16,239 @@ namespace DRADEVO.DataService
     /// </summary>
     public class DataServiceEstadistica : DataServiceShared, IDataServiceEstadistica
     {
-        private delegate VentasPorEntidad BuildVenta(IDataReader dr);
-
         #region Métodos para estadísticas basadas en VentasPorEntidad
 
         public IList<VentasPorEntidad> GetVentasPorArticulo(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return Leer(SqlHelperVentasPorArticulo.GetSqlVentasPorArticulo(filtro),
-                c => SqlHelperVentasPorArticulo.SetParametrosVentasPorArticulo(c, filtro),
-                SqlHelperVentasPorArticulo.BuildRegistro, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorArticulo.GetSqlVentasPorArticulo(filtro), connection);
+                SqlHelperVentasPorArticulo.SetParametrosVentasPorArticulo(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorArticulo.BuildRegistro(dr));
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorFamilia(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return Leer(SqlHelperVentasPorFamilia.GetSqlVentasPorFamilia(filtro),
-                c => SqlHelperVentasPorFamilia.SetParametrosVentasPorFamilia(c, filtro),
-                SqlHelperVentasPorFamilia.BuildRegistro, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorFamilia.GetSqlVentasPorFamilia(filtro), connection);
+                SqlHelperVentasPorFamilia.SetParametrosVentasPorFamilia(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorFamilia.BuildRegistro(dr));
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorVendedor(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return Leer(SqlHelperVentasPorVendedor.GetSqlVentasPorVendedor(filtro),
-                c => SqlHelperVentasPorVendedor.SetParametrosVentasPorVendedor(c, filtro),
-                SqlHelperVentasPorVendedor.BuildRegistro, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorVendedor.GetSqlVentasPorVendedor(filtro), connection);
+                SqlHelperVentasPorVendedor.SetParametrosVentasPorVendedor(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorVendedor.BuildRegistro(dr));
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorFecha(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return LeerConUnidades(SqlHelperVentasPorFecha.GetSqlTotalVentasPorFecha(filtro),
-                SqlHelperVentasPorFecha.GetSqlUnidadesAndPesoPorFecha(filtro),
-                c => SqlHelperVentasPorFecha.SetParametros(c, filtro),
-                SqlHelperVentasPorFecha.BuildRegistroTotalVentasPorFecha,
-                SqlHelperVentasPorFecha.BuildRegistroUnidadesAndPesoPorFecha,
-                v => v.Fecha, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorFecha.GetSqlTotalVentasPorFecha(filtro), connection);
+                SqlHelperVentasPorFecha.SetParametros(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorFecha.BuildRegistroTotalVentasPorFecha(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorFecha.GetSqlUnidadesAndPesoPorFecha(filtro), connection);
+                SqlHelperVentasPorFecha.SetParametros(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        VentasPorEntidad unidades = SqlHelperVentasPorFecha.BuildRegistroUnidadesAndPesoPorFecha(dr);
+                        VentasPorEntidad venta = ventas.FirstOrDefault(v => v.Fecha == unidades.Fecha);
+                        if (venta != null)
+                        {
+                            venta.Unidades = unidades.Unidades;
+                            venta.Peso = unidades.Peso;
+                        }
+                    }
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorHora(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return LeerConUnidades(SqlHelperVentasPorHora.GetSqlTotalVentasPorHora(filtro),
-                SqlHelperVentasPorHora.GetSqlUnidadesAndPesoPorHora(filtro),
-                c => SqlHelperVentasPorHora.SetParametros(c, filtro),
-                SqlHelperVentasPorHora.BuildRegistroTotalVentasPorHora,
-                SqlHelperVentasPorHora.BuildRegistroUnidadesAndPesoPorHora,
-                v => v.Hora, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorHora.GetSqlTotalVentasPorHora(filtro), connection);
+                SqlHelperVentasPorHora.SetParametros(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorHora.BuildRegistroTotalVentasPorHora(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorHora.GetSqlUnidadesAndPesoPorHora(filtro), connection);
+                SqlHelperVentasPorHora.SetParametros(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        VentasPorEntidad unidades = SqlHelperVentasPorHora.BuildRegistroUnidadesAndPesoPorHora(dr);
+                        VentasPorEntidad venta = ventas.FirstOrDefault(v => v.Hora == unidades.Hora);
+                        if (venta != null)
+                        {
+                            venta.Unidades = unidades.Unidades;
+                            venta.Peso = unidades.Peso;
+                        }
+                    }
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorCliente(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return LeerConUnidades(SqlHelperVentasPorCliente.GetSqlTotalVentasPorCliente(filtro),
-                SqlHelperVentasPorCliente.GetSqlUnidadesAndPesoPorCliente(filtro),
-                c => SqlHelperVentasPorCliente.SetParametrosVentasPorCliente(c, filtro),
-                SqlHelperVentasPorCliente.BuildRegistroVentasPorCliente,
-                SqlHelperVentasPorCliente.BuildRegistroUnidadesAndPesoPorCliente,
-                v => v.Id, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorCliente.GetSqlTotalVentasPorCliente(filtro), connection);
+                SqlHelperVentasPorCliente.SetParametrosVentasPorCliente(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorCliente.BuildRegistroVentasPorCliente(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorCliente.GetSqlUnidadesAndPesoPorCliente(filtro), connection);
+                SqlHelperVentasPorCliente.SetParametrosVentasPorCliente(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        VentasPorEntidad unidades = SqlHelperVentasPorCliente.BuildRegistroUnidadesAndPesoPorCliente(dr);
+                        VentasPorEntidad venta = ventas.FirstOrDefault(v => v.Id == unidades.Id);
+                        if (venta != null)
+                        {
+                            venta.Unidades = unidades.Unidades;
+                            venta.Peso = unidades.Peso;
+                        }
+                    }
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorSeccion(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return LeerConUnidades(SqlHelperVentasPorSeccion.GetSqlTotalesVentaPorSeccion(filtro),
-                SqlHelperVentasPorSeccion.GetSqlUnidadesAndPesoPorSeccion(filtro),
-                c => SqlHelperVentasPorSeccion.SetParametrosVentasPorSeccion(c, filtro),
-                SqlHelperVentasPorSeccion.BuildRegistroTotalesVentaPorSeccion,
-                SqlHelperVentasPorSeccion.BuildRegistroUnidadesAndPesoPorSeccion,
-                v => v.Id, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorSeccion.GetSqlTotalesVentaPorSeccion(filtro), connection);
+                SqlHelperVentasPorSeccion.SetParametrosVentasPorSeccion(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorSeccion.BuildRegistroTotalesVentaPorSeccion(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorSeccion.GetSqlUnidadesAndPesoPorSeccion(filtro), connection);
+                SqlHelperVentasPorSeccion.SetParametrosVentasPorSeccion(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        VentasPorEntidad unidades = SqlHelperVentasPorSeccion.BuildRegistroUnidadesAndPesoPorSeccion(dr);
+                        VentasPorEntidad venta = ventas.FirstOrDefault(v => v.Id == unidades.Id);
+                        if (venta != null)
+                        {
+                            venta.Unidades = unidades.Unidades;
+                            venta.Peso = unidades.Peso;
+                        }
+                    }
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorBalanza(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return LeerConUnidades(SqlHelperVentasPorBalanza.GetSqlTotalesVentasPorBalanza(filtro),
-                SqlHelperVentasPorBalanza.GetSqlUnidadesAndPesoPorBalanza(filtro),
-                c => SqlHelperVentasPorBalanza.SetParametrosVentasPorBalanza(c, filtro),
-                SqlHelperVentasPorBalanza.BuildRegistroTotalesVentasPorBalanza,
-                SqlHelperVentasPorBalanza.BuildRegistroUnidadesAndPesoPorBalanza,
-                v => v.Id, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorBalanza.GetSqlTotalesVentasPorBalanza(filtro), connection);
+                SqlHelperVentasPorBalanza.SetParametrosVentasPorBalanza(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorBalanza.BuildRegistroTotalesVentasPorBalanza(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorBalanza.GetSqlUnidadesAndPesoPorBalanza(filtro), connection);
+                SqlHelperVentasPorBalanza.SetParametrosVentasPorBalanza(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        VentasPorEntidad unidades = SqlHelperVentasPorBalanza.BuildRegistroUnidadesAndPesoPorBalanza(dr);
+                        VentasPorEntidad venta = ventas.FirstOrDefault(v => v.Id == unidades.Id);
+                        if (venta != null)
+                        {
+                            venta.Unidades = unidades.Unidades;
+                            venta.Peso = unidades.Peso;
+                        }
+                    }
+                }
+            }
+            return ventas;
         }
 
         public IList<VentasPorEntidad> GetResumenImpuestos(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return Leer(SqlHelperResumenImpuestos.GetSelect(filtro),
-                c => SqlHelperResumenImpuestos.SetParametrosResumenImpuestos(c, filtro),
-                SqlHelperResumenImpuestos.Build, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperResumenImpuestos.GetSelect(filtro), connection);
+                SqlHelperResumenImpuestos.SetParametrosResumenImpuestos(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperResumenImpuestos.Build(dr));
+                }
+            }
+            return ventas;
         }
 
         /// <summary>
@@ -103,22 +257,44 @@ namespace DRADEVO.DataService
         /// </summary>
         public IList<VentasPorEntidad> GetVentasPorMedioPago(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            IList<VentasPorEntidad> ventas = Leer(SqlHelperVentasPorMedioPago.GetSqlVentasPorMedioPago(filtro),
-                c => SqlHelperVentasPorMedioPago.SetCommandParameters(c, filtro),
-                SqlHelperVentasPorMedioPago.BuildRegistroVentaMedioPago, isOnLine);
-            IList<VentasPorEntidad> sobrePago = Leer(SqlHelperVentasPorMedioPago.GetSqlSobrePago(filtro),
-                c => SqlHelperVentasPorMedioPago.SetCommandParameters(c, filtro),
-                SqlHelperVentasPorMedioPago.BuildRegistroSobrePago, isOnLine);
-            foreach (VentasPorEntidad venta in sobrePago)
-                ventas.Add(venta);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasPorMedioPago.GetSqlVentasPorMedioPago(filtro), connection);
+                SqlHelperVentasPorMedioPago.SetCommandParameters(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorMedioPago.BuildRegistroVentaMedioPago(dr));
+                }
+
+                command = new SqlCommand(SqlHelperVentasPorMedioPago.GetSqlSobrePago(filtro), connection);
+                SqlHelperVentasPorMedioPago.SetCommandParameters(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasPorMedioPago.BuildRegistroSobrePago(dr));
+                }
+            }
             return ventas;
         }
 
         public IList<VentasPorEntidad> GetVentasPorFichaTrazabilidad(FiltroVentasPorEntidad filtro, bool isOnLine)
         {
-            return Leer(SqlHelperVentasFichaTrazabilidad.GetSelect(filtro),
-                c => SqlHelperVentasFichaTrazabilidad.SetParametrosCommando(c, filtro),
-                SqlHelperVentasFichaTrazabilidad.Build, isOnLine);
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(SqlHelperVentasFichaTrazabilidad.GetSelect(filtro), connection);
+                SqlHelperVentasFichaTrazabilidad.SetParametrosCommando(command, filtro);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr.Read())
+                        ventas.Add(SqlHelperVentasFichaTrazabilidad.Build(dr));
+                }
+            }
+            return ventas;
         }
 
         /// <summary>
@@ -138,16 +314,27 @@ namespace DRADEVO.DataService
             sql.AppendLine("LEFT JOIN Usuario U ON U.IdUsuario = T.IdUsuario");
             sql.AppendLine("ORDER BY U.Nombre");
 
-            return Leer(sql.ToString(), c => SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento),
-                dr => new VentasPorEntidad
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                SetParametrosDocumentos(command, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                using (IDataReader dr = command.ExecuteReader())
                 {
-                    Id = DataReaderHelper.GetInt(dr, 0),
-                    Codigo = dr.IsDBNull(1) ? "" : DataReaderHelper.GetInt(dr, 1).ToString(),
-                    Descripcion = DataReaderHelper.GetString(dr, 2),
-                    Importe = DataReaderHelper.GetDecimal(dr, 3),
-                    Operaciones = DataReaderHelper.GetInt(dr, 4),
-                    TiempoVenta = DataReaderHelper.GetLong(dr, 5)
-                }, isOnLine);
+                    while (dr.Read())
+                        ventas.Add(new VentasPorEntidad
+                        {
+                            Id = DataReaderHelper.GetInt(dr, 0),
+                            Codigo = dr.IsDBNull(1) ? "" : DataReaderHelper.GetInt(dr, 1).ToString(),
+                            Descripcion = DataReaderHelper.GetString(dr, 2),
+                            Importe = DataReaderHelper.GetDecimal(dr, 3),
+                            Operaciones = DataReaderHelper.GetInt(dr, 4),
+                            TiempoVenta = DataReaderHelper.GetLong(dr, 5)
+                        });
+                }
+            }
+            return ventas;
         }
 
         /// <summary>
@@ -181,18 +368,29 @@ namespace DRADEVO.DataService
             sql.AppendLine("GROUP BY LD.IdArticulo, A.Codigo, LD.Descripcion");
             sql.AppendLine("ORDER BY LD.Descripcion");
 
-            return Leer(sql.ToString(), c => SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento),
-                dr => new VentasPorEntidad
+            List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                SetParametrosDocumentos(command, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                using (IDataReader dr = command.ExecuteReader())
                 {
-                    Id = DataReaderHelper.GetInt(dr, 0),
-                    Codigo = DataReaderHelper.GetString(dr, 1),
-                    Descripcion = DataReaderHelper.GetString(dr, 2),
-                    Operaciones = DataReaderHelper.GetInt(dr, 3),
-                    Unidades = DataReaderHelper.GetDecimal(dr, 4),
-                    Peso = DataReaderHelper.GetDecimal(dr, 5),
-                    Importe = DataReaderHelper.GetDecimal(dr, 6),
-                    Descuento = DataReaderHelper.GetDecimal(dr, 7)
-                }, isOnLine);
+                    while (dr.Read())
+                        ventas.Add(new VentasPorEntidad
+                        {
+                            Id = DataReaderHelper.GetInt(dr, 0),
+                            Codigo = DataReaderHelper.GetString(dr, 1),
+                            Descripcion = DataReaderHelper.GetString(dr, 2),
+                            Operaciones = DataReaderHelper.GetInt(dr, 3),
+                            Unidades = DataReaderHelper.GetDecimal(dr, 4),
+                            Peso = DataReaderHelper.GetDecimal(dr, 5),
+                            Importe = DataReaderHelper.GetDecimal(dr, 6),
+                            Descuento = DataReaderHelper.GetDecimal(dr, 7)
+                        });
+                }
+            }
+            return ventas;
         }
 
         #endregion
@@ -507,65 +705,33 @@ namespace DRADEVO.DataService
             sql.AppendLine("GROUP BY D.Fecha");
             sql.AppendLine("ORDER BY D.Fecha");
 
-            return Leer(sql.ToString(), c =>
-                {
-                    SetParametrosDocumentos(c, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
-                    c.Parameters.AddWithValue("@IdEntidad", idEntidad);
-                },
-                dr => new VentasPorEntidad
-                {
-                    Id = idEntidad,
-                    Fecha = DataReaderHelper.GetDateTime(dr, 0),
-                    Operaciones = DataReaderHelper.GetInt(dr, 1),
-                    Unidades = DataReaderHelper.GetDecimal(dr, 2),
-                    Peso = DataReaderHelper.GetDecimal(dr, 3),
-                    Importe = DataReaderHelper.GetDecimal(dr, 4)
-                }, isOnLine);
-        }
-
-        #endregion
-
-        #region Auxiliares
-
-        private IList<VentasPorEntidad> Leer(string sql, Action<SqlCommand> setParametros, BuildVenta build, bool isOnLine)
-        {
             List<VentasPorEntidad> ventas = new List<VentasPorEntidad>();
             using (SqlConnection connection = GetConnection(isOnLine))
             {
                 connection.Open();
-                SqlCommand command = new SqlCommand(sql, connection);
-                setParametros(command);
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                SetParametrosDocumentos(command, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                command.Parameters.AddWithValue("@IdEntidad", idEntidad);
                 using (IDataReader dr = command.ExecuteReader())
                 {
                     while (dr.Read())
-                        ventas.Add(build(dr));
+                        ventas.Add(new VentasPorEntidad
+                        {
+                            Id = idEntidad,
+                            Fecha = DataReaderHelper.GetDateTime(dr, 0),
+                            Operaciones = DataReaderHelper.GetInt(dr, 1),
+                            Unidades = DataReaderHelper.GetDecimal(dr, 2),
+                            Peso = DataReaderHelper.GetDecimal(dr, 3),
+                            Importe = DataReaderHelper.GetDecimal(dr, 4)
+                        });
                 }
             }
             return ventas;
         }
 
-        /// <summary>
-        /// Lee los totales y completa cada uno con las unidades y el peso de la fila de la misma clave.
-        /// </summary>
-        private IList<VentasPorEntidad> LeerConUnidades(string sqlTotales, string sqlUnidades, Action<SqlCommand> setParametros,
-            BuildVenta buildTotales, BuildVenta buildUnidades, Func<VentasPorEntidad, object> clave, bool isOnLine)
-        {
-            IList<VentasPorEntidad> totales = Leer(sqlTotales, setParametros, buildTotales, isOnLine);
-            IList<VentasPorEntidad> unidades = Leer(sqlUnidades, setParametros, buildUnidades, isOnLine);
-            foreach (VentasPorEntidad total in totales)
-            {
-                foreach (VentasPorEntidad unidad in unidades)
-                {
-                    if (Equals(clave(total), clave(unidad)))
-                    {
-                        total.Unidades = unidad.Unidades;
-                        total.Peso = unidad.Peso;
-                        break;
-                    }
-                }
-            }
-            return totales;
-        }
+        #endregion
+
+        #region Auxiliares
 
         /// <summary>
         /// Documentos finalizados, no cancelados, del modo indicado, entre @FechaInicio y @FechaFin.
