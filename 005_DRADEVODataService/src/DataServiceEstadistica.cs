@@ -633,7 +633,8 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
-        /// Una fila por balanza (IdBalanza y su número en Balanza), ordenadas por número.
+        /// Una fila por balanza (IdBalanza y su número: el de Balanza o, si no está allí, como la
+        /// balanza autónoma, el de Terminal), ordenadas por número.
         /// </summary>
         public static string GetSqlVentasTotales(FiltroVentasTotales filtro)
         {
@@ -641,7 +642,7 @@ namespace DRADEVO.DataService
                 + CondicionTipos("D", filtro.TiposDocumento);
 
             StringBuilder sql = new StringBuilder();
-            sql.AppendLine("SELECT T.IdBalanza, IsNull(B.Numero,0), SUM(T.Importe), SUM(T.Operaciones), SUM(T.Unidades), SUM(T.Peso) FROM (");
+            sql.AppendLine("SELECT T.IdBalanza, IsNull(B.Numero,IsNull(TE.Numero,0)), SUM(T.Importe), SUM(T.Operaciones), SUM(T.Unidades), SUM(T.Peso) FROM (");
             sql.AppendLine("  SELECT D.IdBalanza, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones, 0 AS Unidades, 0 AS Peso");
             sql.AppendLine("  FROM Documento D WHERE " + documentos + " GROUP BY D.IdBalanza");
             sql.AppendLine("  UNION ALL");
@@ -655,7 +656,8 @@ namespace DRADEVO.DataService
                 sql.AppendLine("  FROM AcumuladoVentas AV WHERE 1 = 1" + CondicionTipos("AV", filtro.TiposDocumento) + " GROUP BY AV.IdBalanza");
             }
             sql.AppendLine(") T LEFT JOIN Balanza B ON B.IdBalanza = T.IdBalanza");
-            sql.AppendLine("GROUP BY T.IdBalanza, B.Numero ORDER BY B.Numero");
+            sql.AppendLine("LEFT JOIN Terminal TE ON TE.IdBalanza = T.IdBalanza");
+            sql.AppendLine("GROUP BY T.IdBalanza, B.Numero, TE.Numero ORDER BY IsNull(B.Numero,TE.Numero)");
             return sql.ToString();
         }
 

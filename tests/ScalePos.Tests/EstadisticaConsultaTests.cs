@@ -63,6 +63,18 @@ namespace ScalePos.Tests.Estadistica
         }
 
         [Fact]
+        public void LasVentasTotalesDeUnaBalanzaAutonomaLlevanSuNumeroDeTerminal()
+        {
+            string sql = DataServiceEstadistica.GetSqlVentasTotales(new FiltroVentasTotales());
+            Assert.Contains("SELECT T.IdBalanza, IsNull(B.Numero,IsNull(TE.Numero,0)),", sql);
+            Assert.Contains("LEFT JOIN Terminal TE ON TE.IdBalanza = T.IdBalanza", sql);
+
+            AcumuladoVenta fila = DataServiceEstadistica.BuildVentaTotal(Fila.Leer(typeof(Guid), Guid.NewGuid(), typeof(int), 3,
+                typeof(decimal), 10m, typeof(int), 1, typeof(decimal), 1m, typeof(decimal), 0m));
+            Assert.Equal(3, fila.NumeroBalanza);
+        }
+
+        [Fact]
         public void LaEstadisticaDeUnArticuloCubreLosMesesDelSelectorYDetallaElMesActual()
         {
             DateTime mes = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
@@ -89,6 +101,28 @@ namespace ScalePos.Tests.Estadistica
             var dias = model.SerieVentasDias.ItemSource;
             Assert.Equal(DateTime.DaysInMonth(mes.Year, mes.Month), dias.Count);
             Assert.Equal(40m, dias[2].Value);
+        }
+
+        [Fact]
+        public void LaEstadisticaDeUnArticuloSigueAlMesElegido()
+        {
+            DateTime mes = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-20);
+            FiltroEstadisticaEntidad pedido = null;
+            Registrar(new Fake<IDataServiceEstadistica>().On("GetEstadisticaArticulo", a =>
+            {
+                pedido = (FiltroEstadisticaEntidad)a[0];
+                return new List<VentasPorEntidad> { new VentasPorEntidad { Fecha = mes.AddDays(4), Importe = 25m } };
+            }));
+
+            var model = new ModelEstadisticaArticulo();
+            model.Initialize(7);
+            model.Filtro.Mes = mes;                                     // MonthViewer_MonthSelected
+            Esperar(fin => { model.OnDatosLoaded += (s, e) => fin(); model.LoadAsync(); });
+
+            Assert.Equal(mes.AddMonths(-15), pedido.FechaInicio);
+            Assert.Equal(mes.AddMonths(1).AddDays(-1), pedido.FechaFin);
+            Assert.Equal(25m, model.SerieVentasMeses.ItemSource.Last().Value);
+            Assert.Equal(25m, model.SerieVentasDias.ItemSource[4].Value);
         }
 
         [Fact]

@@ -11,15 +11,12 @@ namespace DRADEVO.Entities
     public class FiltroEstadisticaEntidad : IFiltro
     {
         /// <summary>
-        /// El periodo son los meses que el selector de meses ofrece al abrir (el actual y los 15
-        /// anteriores, del día 1 al último día del mes actual); el mes detallado por días es el actual.
+        /// El mes detallado por días es el actual; el periodo sigue al mes (ver FechaInicio).
         /// </summary>
         public FiltroEstadisticaEntidad()
         {
             TiposDocumento = new List<int>();
             Mes = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-            FechaInicio = Mes.AddMonths(-15);
-            FechaFin = Mes.AddMonths(1).AddDays(-1);
         }
 
         public Guid IdFiltro { get; set; }
@@ -30,9 +27,12 @@ namespace DRADEVO.Entities
 
         public int IdVendedor { get; set; }
 
-        public DateTime FechaInicio { get; set; }
+        /// <summary>
+        /// El periodo son el mes elegido y los 15 anteriores, del día 1 al último día del mes.
+        /// </summary>
+        public DateTime FechaInicio { get { return Mes.AddMonths(-15); } }
 
-        public DateTime FechaFin { get; set; }
+        public DateTime FechaFin { get { return Mes.AddMonths(1).AddDays(-1); } }
 
         /// <summary>
         /// Primer día del mes que se detalla por días.
