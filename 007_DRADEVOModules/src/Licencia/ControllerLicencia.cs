@@ -126,14 +126,14 @@ namespace DRADEVO.Modules.Licencia
                             case (ResultRegistroServidorLicencias.LicenciaNoValida):
                                 viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sNumeroLicenciaNoValido"));
                                 break;
-                            case (ResultRegistroServidorLicencias.NoSePuedeRecibirPeticion):
-                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sNoSePuedeRecibirPeticionRegistro"));
+                            case (ResultRegistroServidorLicencias.OrdenPreparacionNoValida):
+                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sOrdenPreparacionNoValida"));
                                 break;
                             case (ResultRegistroServidorLicencias.ErrorConexionServicio):
                                 viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sErrorConexionServidorLicencias"));
                                 break;
-                            case (ResultRegistroServidorLicencias.ErrorAccesoFicheroPeticion):
-                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sErrorAccesoFicheroPeticion"));
+                            case (ResultRegistroServidorLicencias.MACNoValida):
+                                viewManager.ShowMessageBox(MessageType.Error, Strings.Get("sTarjetaRedNoDetectada"));
                                 break;
                         }
 
@@ -162,9 +162,9 @@ namespace DRADEVO.Modules.Licencia
 
             // A false result is always reported with the invalid-licence message.
             if (Model.Terminal.CrearFicheroPeticion(numeroSerie, orden, TipoLicencia.Multiservicio))          
-                viewManager.ShowMessagePopup(Strings.Get("sPeticionGeneradaCorrectamente"), MessageType.Info);
+                viewManager.ShowMessagePopup(Strings.Get("sPeticionGeneradaCorrectamente"), MessagePopupType.Info);
             else            
-                viewManager.ShowMessagePopup(Strings.Get("sNumeroLicenciaNoValido"), MessageType.Info);
+                viewManager.ShowMessagePopup(Strings.Get("sNumeroLicenciaNoValido"), MessagePopupType.Info);
             
         }
 
