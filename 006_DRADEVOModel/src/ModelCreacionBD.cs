@@ -952,7 +952,7 @@ namespace DRADEVO.Model
                     DRADEVO.Entities.Sistema sistema = dataService.GetSistema();
                     if (sistema != null)
                     {
-                        sistema.IdEtiquetaDefecto = this.GestorData.GetIdDefaultEtiqueta(DRADEVO.Entities.TipoEtiqueta.EtiquetaArticulo, codCultura);
+                        sistema.IdEtiquetaDefecto = this.GestorData.GetIdDefaultEtiqueta(DRADEVO.Entities.TipoEtiqueta.Producto, codCultura);
                         dataService.UpdateSistema(sistema);
                     }
 
@@ -960,7 +960,7 @@ namespace DRADEVO.Model
                     DRADEVO.Entities.TipoVenta tipoVentaPesable = dataServiceTiposVenta.GetTipoVenta(5);
                     if (tipoVentaPesable != null)
                     {
-                        int idDefaultEtiquetaVenta = this.GestorData.GetIdDefaultEtiqueta(DRADEVO.Entities.TipoEtiqueta.EtiquetaTotalVenta, codCultura);
+                        int idDefaultEtiquetaVenta = this.GestorData.GetIdDefaultEtiqueta(DRADEVO.Entities.TipoEtiqueta.VentaPesables, codCultura);
                         tipoVentaPesable.Total_FormatoEtiqueta = idDefaultEtiquetaVenta;
                         dataServiceTiposVenta.SaveTipoVenta(tipoVentaPesable);
                     }

@@ -708,7 +708,7 @@ namespace DRADEVO.Model
                 {
                     if (DataServiceArticulo.ExisteCodigoSeccion(seccion.IdSeccion, seccion.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoSeccionEstaAsignado"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoSeccionEstaAsignado"), MessageType.WARNING);
                         SendOnAction(ActionEdicionArticulo.CodigoSeccionDuplicado);
                         result = false;
                     }
@@ -992,7 +992,7 @@ namespace DRADEVO.Model
                 else
                 {
                     seccion.IsSelected = true;
-                    ViewManager.ShowMessagePopup(Strings.Get("sFamiliaDebePertenecerUnaSeccion"), 3);
+                    ViewManager.ShowMessagePopup(Strings.Get("sFamiliaDebePertenecerUnaSeccion"), MessageType.WARNING);
                 }
             }
             catch (Exception ex)
@@ -1100,13 +1100,13 @@ namespace DRADEVO.Model
                 {
                     if (string.IsNullOrEmpty(familia.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirCodigoFamilia"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sDebeExistirCodigoFamilia"), MessageType.WARNING);
                         SendOnAction(ActionEdicionArticulo.CodigoFamiliaVacio);
                         result = false;
                     }
                     else if (DataServiceArticulo.ExisteCodigoFamilia(familia.IdFamilia, familia.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoFamiliaEstaAsignado"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoFamiliaEstaAsignado"), MessageType.WARNING);
                         SendOnAction(ActionEdicionArticulo.CodigoFamiliaDuplicado);
                         result = false;
                     }
@@ -2928,7 +2928,7 @@ namespace DRADEVO.Model
                         ViewManager.ShowMessageBox(MessageType.WARNING, edicionArticuloException.Message);
                         break;
                     default:
-                        ViewManager.ShowMessagePopup(edicionArticuloException.Message, 3);
+                        ViewManager.ShowMessagePopup(edicionArticuloException.Message, MessageType.WARNING);
                         break;
                 }
             }

@@ -109,7 +109,7 @@ namespace DRADEVO.Model
                 IList<Moneda> monedas = dsm.GetMonedas();
                 if (monedas.Count <= 1)
                 {
-                    this.ViewManager.ShowMessagePopup(Recursos.Strings.Get("sSoloExisteUnaMoneda"), 3);
+                    this.ViewManager.ShowMessagePopup(Recursos.Strings.Get("sSoloExisteUnaMoneda"), MessageType.Information);
                     this.Finalizar();
                     return false;
                 }

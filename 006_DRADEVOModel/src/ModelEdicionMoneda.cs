@@ -145,7 +145,7 @@ namespace DRADEVO.Model
                     // The system's default currency can never be deleted or discontinued from
                     // here.
                     if (monedaSistema != null && monedaSistema.IdMoneda == Current.IdMoneda)
-                        ViewManager.ShowMessagePopup(Strings.Get("sNoSePuedeBorrarMonedaDefecto"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sNoSePuedeBorrarMonedaDefecto"), MessageType.Warning);
 
                     else
                     {
@@ -307,7 +307,7 @@ namespace DRADEVO.Model
             {
                 if (importe == 0.0M)
                 {
-                    ViewManager.ShowMessagePopup(Strings.Get("sImporteDebeSerSuperiorCero"), 3);
+                    ViewManager.ShowMessagePopup(Strings.Get("sImporteDebeSerSuperiorCero"), MessageType.Warning);
                     return false;
                 }
 
@@ -316,7 +316,7 @@ namespace DRADEVO.Model
                 {
                     if (pza != current && pza.Importe == importe)
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sYaExistePiezaMismoImporte"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sYaExistePiezaMismoImporte"), MessageType.Warning);
                         return false;
                     }
                 }

@@ -240,7 +240,7 @@ namespace DRADEVO.Model
             // An empty description is rejected. A string of only spaces passes this check.
             if (string.IsNullOrEmpty(currentPresentacion.Descripcion))
             {
-                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sDebeEntrarUnaDescripcion"), 3);
+                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sDebeEntrarUnaDescripcion"), MessagePopupType.Warning);
                 SendOnErrorValidacion(ErrorValidacion.DescripcionEmpty);
                 return false;
             }
@@ -431,7 +431,7 @@ namespace DRADEVO.Model
                 }
             }
             else
-                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sFicheroNoEncontrado"), 3);   
+                ViewManager.ShowMessagePopup(Recursos.Strings.Get("sFicheroNoEncontrado"), MessagePopupType.Warning);   
 
             return bRestaurada;
         }

@@ -232,7 +232,7 @@ namespace DRADEVO.Model
                 }
                 else if (Service.HasUsuarioDocumentosNoFinalizados(Current.IdUsuario))
                 {
-                    ViewManager.ShowMessagePopup(Strings.Get("sNoSePuedeBorrarVendorVentasAbiertas"), 3);
+                    ViewManager.ShowMessagePopup(Strings.Get("sNoSePuedeBorrarVendorVentasAbiertas"), MessageType.Error);
                 }
                 else
                 {
@@ -398,7 +398,7 @@ namespace DRADEVO.Model
                 // Validacion de nombre del usuario vacio
                 if (string.IsNullOrEmpty(Current.Nombre))
                 {
-                    ViewManager.ShowMessagePopup(Strings.Get("sDebeEntrarNombreUsuario"), 3);
+                    ViewManager.ShowMessagePopup(Strings.Get("sDebeEntrarNombreUsuario"), MessageType.Error);
                     SendOnErrorValidacion(TipoErrorValidacionUsuario.UsuarioSinNombre);
                     return false;
                 }
@@ -418,7 +418,7 @@ namespace DRADEVO.Model
                 {
                     if (Service.IsCodigoUsuarioAsignado(Current.IdUsuario, Current.Codigo))
                     {
-                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoUsuarioEstaAsignado"), 3);
+                        ViewManager.ShowMessagePopup(Strings.Get("sCodigoUsuarioEstaAsignado"), MessageType.Error);
                         SendOnErrorValidacion(TipoErrorValidacionUsuario.CodigoUsuarioDuplicado);
                         return false;
                     }

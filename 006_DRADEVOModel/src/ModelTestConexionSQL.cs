@@ -75,10 +75,10 @@ namespace DRADEVO.Model
                                     Thread.Sleep(1000);
                                     break;
 
-                                case TipoErrorSQL.ErrorConexion:
-                                    // Connection errors leave the loop and are mapped again by the
-                                    // outer catch; 4060 (database not open yet) arrives as
-                                    // ErrorIdentificacionBaseDatos and is retried above.
+                                case TipoErrorSQL.SQLisStartingUp:
+                                    // Of the errors mapped to SQLisStartingUp, only number 4060 is
+                                    // retried here; any other number leaves the loop and is mapped
+                                    // again by the outer catch.
                                     if (ex.Number == 4060)
                                     {
                                         Thread.Sleep(1000);
@@ -105,7 +105,7 @@ namespace DRADEVO.Model
                 {
                     // InvalidOperationException is reported as ConnectionBusy; any other non-SQL
                     // exception becomes UnknownError.
-                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.PoolConexionesSobrepasado : TipoErrorSQL.ErrorNoDefinido);
+                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.ConnectionBusy : TipoErrorSQL.UnknownError);
                 }
             }
 
@@ -186,7 +186,7 @@ namespace DRADEVO.Model
                 }
                 catch (Exception ex)
                 {
-                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.PoolConexionesSobrepasado : TipoErrorSQL.ErrorNoDefinido);
+                    tipoError = (ex is InvalidOperationException ? TipoErrorSQL.ConnectionBusy : TipoErrorSQL.UnknownError);
                 }
             }
 

@@ -368,7 +368,7 @@ namespace DRADEVO.Model
                     // being stopped.
                     if (ex is System.InvalidOperationException)
                     {
-                        this.ShowErrorTestConexion(TipoErrorSQL.ErrorNoDefinido);
+                        this.ShowErrorTestConexion(TipoErrorSQL.ErrorServicioInstanciaSQLServerCerrado);
                     }
                     else
                     {
@@ -390,12 +390,12 @@ namespace DRADEVO.Model
             string message = Strings.Get("sErrorDesconocido");
             switch (errorSQL)
             {
-                case TipoErrorSQL.ErrorConexion:
+                case TipoErrorSQL.ErrorServidorInaccesible:
                     message = Strings.Get("sErrorConexionServidorSQL");
                     break;
-                case TipoErrorSQL.BaseDatosNoExiste:                
-                case TipoErrorSQL.ErrorIdentificacionBaseDatos:
-                case TipoErrorSQL.NoHayPermisoCreacion:
+                case TipoErrorSQL.ErrorBaseDatosIncorrecta:                
+                case TipoErrorSQL.ErrorIdentificacionUsuario:
+                case TipoErrorSQL.ErrorPermisosInsuficientesUsuario:
                     message = Strings.Get("sExplicacionErrorIdentificacionBaseDatos");                
                     break;
             }

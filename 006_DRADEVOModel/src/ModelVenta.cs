@@ -693,7 +693,7 @@ namespace DRADEVO.Model
 							var dataService = Container.Instance.Get<IDataServiceArticulo>();
 							if (!dataService.ExisteIdArticulo(idArticulo))
 							{
-								ViewManager.ShowMessagePopup(Strings.Get("sArticuloNoEncontrado"), 3);
+								ViewManager.ShowMessagePopup(Strings.Get("sArticuloNoEncontrado"), MessagePopupType.Warning);
 							}
 						}
 						catch

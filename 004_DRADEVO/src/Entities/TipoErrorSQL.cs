@@ -58,8 +58,10 @@ namespace DRADEVO.Entities
         ErrorServidorInaccesible = ErrorConexion,
         ErrorServicioInstanciaSQLServerCerrado = ErrorConexion,
         ConnectionBusy = ErrorConexion,
-        ErrorBaseDatosIncorrecta = ErrorIdentificacionBaseDatos,
+        ErrorBaseDatosIncorrecta = BaseDatosNoExiste,
         LogonFailed = ErrorIdentificacionBaseDatos,
+        ErrorIdentificacionUsuario = ErrorIdentificacionBaseDatos,
+        SQLisStartingUp = ErrorConexion,
         ErrorPermisosInsuficientesUsuario = NoHayPermisoCreacion
     }
 }

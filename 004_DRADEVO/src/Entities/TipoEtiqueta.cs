@@ -16,6 +16,6 @@ namespace DRADEVO.Entities
         EnvasadoTotal = EtiquetaTotalEnvasado,
         TotalEnvasado = EtiquetaTotalEnvasado,
         Ticket = EtiquetaArticulo,
-        VentaPesables = EtiquetaArticulo
+        VentaPesables = EtiquetaTotalVenta
     }
 }

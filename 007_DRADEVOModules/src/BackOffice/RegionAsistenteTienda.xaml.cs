@@ -74,7 +74,7 @@ namespace DRADEVO.Modules.BackOffice
             // Si estamos creando la tienda nos avisamos
             if (model.IsCreandoTienda)
             {
-                viewManager.ShowMessagePopup(Strings.Get("sEspereAQueFinaliceProceso"), 3);
+                viewManager.ShowMessagePopup(Strings.Get("sEspereAQueFinaliceProceso"));
                 return;
             }
 

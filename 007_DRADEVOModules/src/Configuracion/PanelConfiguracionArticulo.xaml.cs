@@ -203,7 +203,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 // When the model does not move on from the reference, focus goes back to the same
                 // field and item so the value can be corrected.
-                var hasNavigated = Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.Referencia);
+                var hasNavigated = Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.ReferenciaExterna);
 
                 if (!hasNavigated)
                     listBoxReferencias.SetFocusToField(e.FieldName, e.Item);

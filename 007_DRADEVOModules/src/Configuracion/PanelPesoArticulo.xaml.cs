@@ -215,13 +215,13 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// The sale tare box commits CampoEdicionArticulo.TaraVenta.
+        /// The sale tare box commits CampoEdicionArticulo.Tara, not a separate sale-tare field.
         /// </summary>
         private void tBoxTaraVenta_OnExitPorTeclado(object sender, TeclaPulsadaEventArgs e)
         {
             if ((this.Controller != null) && (this.Controller.ModelEdicionArticulo != null))
             {
-                this.Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.TaraVenta);
+                this.Controller.ModelEdicionArticulo.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.Tara);
             }
         }
 

@@ -238,7 +238,7 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         public override FieldNavigationAction GetActionFromKey(object currentItem, string field, System.Windows.Input.Key key, bool isLastItem)
         {
-            var action = new FieldNavigationAction(FieldNavigationAction.TypeAction.ConfirmEdition, field);
+            var action = new FieldNavigationAction(FieldNavigationAction.TypeAction.Exit, field);
 
             switch (key)
             {
@@ -246,11 +246,11 @@ namespace DRADEVO.Modules.Configuracion
                     action = GetActionFromKeyEnter(field, isLastItem);
                     break;
                 case System.Windows.Input.Key.Up:
-                    action.Action = FieldNavigationAction.TypeAction.EditField;
+                    action.Action = FieldNavigationAction.TypeAction.Move;
                     action.Field = TEXTBOX_UNIDADES_MAXIMO;
                     break;
                 case System.Windows.Input.Key.Down:
-                    action.Action = FieldNavigationAction.TypeAction.EditField;
+                    action.Action = FieldNavigationAction.TypeAction.Move;
                     action.Field = TEXTBOX_UNIDADES_MAXIMO;
                     break;
                 case System.Windows.Input.Key.Right:
