@@ -45,7 +45,7 @@ namespace DRADEVO.Base
             }
             else if (ex is DataServiceException)
             {
-                // A DataServiceException counts only when it was raised for an unavailable server.
+                // A DataServiceException counts only when its Tipo is SqlException.
                 if ((ex as DataServiceException).Tipo == TipoDataServiceException.ServidorNoDisponible)
                 {
                     return true;

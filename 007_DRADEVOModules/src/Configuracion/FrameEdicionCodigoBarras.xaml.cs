@@ -196,8 +196,8 @@ namespace DRADEVO.Modules.Configuracion
             if (valorIniciales != null)
             {
                 barcodeDesigner2.SetValor((int)e.Position, valorIniciales.Inicial);
-                // The second designer numbers its digits from 16 (MinPosition), so its positions
-                // already fall on the second half of the 30-character mask.
+                // Both designers pass their own position to the same SetDigitoMascara, so the
+                // positions of the second part are not offset here.
                 ficha.Current.SetDigitoMascara(e.Position, valorIniciales.Inicial);
             }
         }

@@ -365,7 +365,6 @@ namespace DRADEVO.Modules.Configuracion
                 if (!e.IsOk)
                 {
                     PanelProgreso.Visibility = Visibility.Collapsed;
-                    RadioTipoConexion.GetBindingExpression(RadioButtonList.SelectedValueProperty).UpdateTarget();
                     PanelCentral.Visibility = (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed) ? Visibility.Visible : Visibility.Collapsed;
                     if (currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed)
                     {

@@ -21,8 +21,8 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// Writes the shared ExternalDevices.Tef settings, which this panel's text boxes edit
-        /// through their bindings (its DataContext).
+        /// Writes the shared ExternalDevices.Tef settings as they stand; the values in this panel's
+        /// text boxes are not read here.
         /// </summary>
         public void SaveChanges()
         {

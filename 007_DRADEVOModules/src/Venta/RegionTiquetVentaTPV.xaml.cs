@@ -15,7 +15,8 @@ namespace DRADEVO.Modules.Venta
     public partial class RegionTiquetVentaTPV : UserControl, IRegionTiquetVentaTPV
     {
         /// <summary>
-        /// Starts false, as the control starts collapsed (RegionTiquetVentaTPV.xaml).
+        /// Starts false while the control's Visibility starts Visible, so setting IsRegionVisible
+        /// to false first does nothing until it has been set to true once.
         /// </summary>
         private bool isRegionVisible = false;
 

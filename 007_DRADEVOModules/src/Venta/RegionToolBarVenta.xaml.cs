@@ -13,7 +13,8 @@ namespace DRADEVO.Modules.Venta
     public partial class RegionToolBarVenta : UserControl, IRegionToolBarVenta
     {
         /// <summary>
-        /// Starts false, as the SubTotal and Total panel starts collapsed in the XAML.
+        /// Both SubTotal and Total buttons start hidden in effect only if the XAML panel is
+        /// collapsed; this flag starts false, so setting it to false first time does nothing.
         /// </summary>
         private bool areBotonesVentaYTotalVisibles;
         private bool isRegionVisible = true;
