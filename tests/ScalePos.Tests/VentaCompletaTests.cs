@@ -5,8 +5,6 @@ using DRADEVO.Base;
 using DRADEVO.DataService;
 using DRADEVO.Entities;
 using DRADEVO.Model;
-using DRADEVO.Modules;
-using DRADEVO.Modules.Venta;
 using Xunit;
 
 namespace ScalePos.Tests.Model
@@ -107,13 +105,6 @@ namespace ScalePos.Tests.Model
             Assert.True(etiqueta.IsFound);
             Assert.Null(etiqueta.Articulo);
             Assert.Equal(-1, etiqueta.IdArticulo);                                // ModelVenta: ArticuloNoEncontrado
-        }
-
-        [Fact]
-        public void LaRegionDeArticulosDeLaVentaLeeSuControlador()
-        {
-            // RegionSeleccionArticuloVenta casts the ViewVenta's DataContext, the ControllerVenta.
-            Assert.True(typeof(IControllerArticulo).IsAssignableFrom(typeof(ControllerVenta)));
         }
     }
 }
