@@ -251,10 +251,14 @@ namespace DRADEVO.Model
                     this.InsertTiquets(serverName, databaseName, codigoCultura);
 
                     // Inicializamos el sistema con la tarifa generica y mostrador generico
+                    // Se crean en el hilo del pool: avisan en el Dispatcher de la interfaz, el de
+                    // este modelo.
                     ModelInicializacionRegional modelRegional = new ModelInicializacionRegional();
+                    modelRegional.Dispatcher = this.dispatcher;
                     modelRegional.Inicializar(region);
 
                     ModelInicializacionSistema modelSistema = new ModelInicializacionSistema();
+                    modelSistema.Dispatcher = this.dispatcher;
                     // The default counter needs the id of the default rate it is created with, so
                     // the rate is inserted first. The terminal is then linked to that counter.
                     int idTarifaDefecto = modelSistema.InsertTarifaDefecto();

@@ -7,7 +7,7 @@ namespace DRADEVO.Model
 {
     /// <summary>
     /// Base de los pasos de inicializacion: servicios, progreso y fin, devueltos al hilo que crea
-    /// el modelo a traves de su Dispatcher.
+    /// el modelo a traves de su Dispatcher, o al que se le asigne si se crea fuera de la interfaz.
     /// </summary>
     public abstract class ModelInicializacionBase : IModelInicializacionBase
     {
@@ -22,7 +22,7 @@ namespace DRADEVO.Model
             get { return Container.Instance.Get<IViewManager>(); }
         }
 
-        public Dispatcher Dispatcher { get; private set; }
+        public Dispatcher Dispatcher { get; set; }
 
         public IGestorData GestorData { get; protected set; }
 
