@@ -27,15 +27,9 @@ namespace DRADEVO.Model
             modelCreacionBD = new ModelCreacionBD();
             Progress = new ModelNetworkProgress();
             Progress.OnFinished += new IsOkEventHandler(Progress_OnFinished);
-            NuevoCliente = direccionIP => new RemoteControlClient(direccionIP);
         }
 
         public IModelNetworkProgress Progress { get; private set; }
-
-        /// <summary>
-        /// Cliente del servicio de control remoto de la balanza con esa IP.
-        /// </summary>
-        public Func<string, IRemoteControlClient> NuevoCliente { get; set; }
 
         private IDataServiceSistema Service
         {
@@ -190,7 +184,7 @@ namespace DRADEVO.Model
 
         private T Remoto<T>(string direccionIP, Func<IRemoteControlService, T> llamada)
         {
-            IRemoteControlClient client = NuevoCliente(direccionIP);
+            IRemoteControlClient client = new RemoteControlClient(direccionIP);
             try
             {
                 return llamada(client.Service);
