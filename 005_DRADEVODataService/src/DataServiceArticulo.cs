@@ -19,11 +19,16 @@ namespace DRADEVO.DataService
 
         public IList<Seccion> GetSecciones(FiltroSeccion filtro)
         {
-            return LeerSecciones(SqlHelperSeccion.GetSelect(filtro), filtro, c =>
+            using (SqlConnection connection = this.GetConnection())
             {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperSeccion.GetSelect(filtro), connection);
                 if (!string.IsNullOrEmpty(filtro.Nombre))
-                    c.Parameters.AddWithValue("@Nombre", filtro.Nombre);
-            });
+                    command.Parameters.AddWithValue("@Nombre", filtro.Nombre);
+
+                return LeerSecciones(command, filtro);
+            }
         }
 
         /// <summary>
@@ -32,56 +37,125 @@ namespace DRADEVO.DataService
         public Seccion GetSeccionDefecto()
         {
             FiltroSeccion filtro = new FiltroSeccion();
-            IList<Seccion> secciones = LeerSecciones(SqlHelperSeccion.GetSelect(filtro) + "WHERE S.IdSeccion = (SELECT TOP(1) IdSeccion FROM Terminal)", filtro, c => { });
+            List<Seccion> secciones;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperSeccion.GetSelect(filtro) + "WHERE S.IdSeccion = (SELECT TOP(1) IdSeccion FROM Terminal)", connection);
+                secciones = LeerSecciones(command, filtro);
+            }
+
             return secciones.Count > 0 ? secciones[0] : null;
         }
 
         public int GetIdPrimeraSeccion()
         {
-            return ScalarInt("SELECT TOP(1) IdSeccion FROM Seccion ORDER BY IdSeccion");
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TOP(1) IdSeccion FROM Seccion ORDER BY IdSeccion", connection);
+                return GetInt(command.ExecuteScalar());
+            }
         }
 
         public List<int> GetIdSeccionesUsuario(int idUsuario)
         {
-            return LeerIds("SELECT IdSeccion FROM UsuariosSeccion WHERE IdUsuario = @IdUsuario ORDER BY Posicion", c => c.Parameters.AddWithValue("@IdUsuario", idUsuario));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdSeccion FROM UsuariosSeccion WHERE IdUsuario = @IdUsuario ORDER BY Posicion", connection);
+                command.Parameters.AddWithValue("@IdUsuario", idUsuario);
+                return LeerIds(command);
+            }
         }
 
         public void SaveSeccion(Seccion seccion)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                string sql = SqlHelperSeccion.GetUpdate();
-                if (seccion.IsNew)
+                connection.Open();
+
+                try
                 {
-                    seccion.IdSeccion = GetMaxId("Seccion", "IdSeccion", transaction) + 1;
-                    sql = SqlHelperSeccion.GetInsert();
-                }
-                SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
-                SqlHelperSeccion.SetParametrosCommand(command, seccion);
-                command.ExecuteNonQuery();
-                // Los vendedores se guardan solo si la ficha los cargó.
-                if (seccion.AreUsuariosLoaded)
-                {
-                    Ejecutar("DELETE FROM UsuariosSeccion WHERE IdSeccion = @IdSeccion", transaction, c => c.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion));
-                    foreach (Usuario usuario in seccion.Usuarios)
-                        Ejecutar("INSERT INTO UsuariosSeccion(IdUsuario, IdSeccion, Posicion) VALUES(@IdUsuario, @IdSeccion, @Posicion)", transaction, c =>
+                    transaction = connection.BeginTransaction();
+
+                    string sql = SqlHelperSeccion.GetUpdate();
+                    if (seccion.IsNew)
+                    {
+                        seccion.IdSeccion = GetMaxId("Seccion", "IdSeccion", transaction) + 1;
+                        sql = SqlHelperSeccion.GetInsert();
+                    }
+                    SqlCommand command = new SqlCommand(sql, connection, transaction);
+                    SqlHelperSeccion.SetParametrosCommand(command, seccion);
+                    command.ExecuteNonQuery();
+
+                    // Los vendedores se guardan solo si la ficha los cargó.
+                    if (seccion.AreUsuariosLoaded)
+                    {
+                        SqlCommand cmDelete = new SqlCommand("DELETE FROM UsuariosSeccion WHERE IdSeccion = @IdSeccion", connection, transaction);
+                        cmDelete.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion);
+                        cmDelete.ExecuteNonQuery();
+
+                        foreach (Usuario usuario in seccion.Usuarios)
                         {
-                            c.Parameters.AddWithValue("@IdUsuario", usuario.IdUsuario);
-                            c.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion);
-                            c.Parameters.AddWithValue("@Posicion", usuario.Posicion);
-                        });
+                            SqlCommand cmInsert = new SqlCommand("INSERT INTO UsuariosSeccion(IdUsuario, IdSeccion, Posicion) VALUES(@IdUsuario, @IdSeccion, @Posicion)", connection, transaction);
+                            cmInsert.Parameters.AddWithValue("@IdUsuario", usuario.IdUsuario);
+                            cmInsert.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion);
+                            cmInsert.Parameters.AddWithValue("@Posicion", usuario.Posicion);
+                            cmInsert.ExecuteNonQuery();
+                        }
+                    }
+
+                    transaction.Commit();
                 }
-            });
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
+
             seccion.ClearState();
         }
 
         public void DeleteSeccion(Seccion seccion)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (string tabla in new[] { "FamiliasSeccion", "UsuariosSeccion", "EstiloFamilia", "Favorito", "ArticuloReferencia", "Seccion" })
-                    Ejecutar("DELETE FROM " + tabla + " WHERE IdSeccion = @IdSeccion", transaction, c => c.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion));
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    SqlCommand command = new SqlCommand();
+                    command.Connection = connection;
+                    command.Transaction = transaction;
+                    command.Parameters.AddWithValue("@IdSeccion", seccion.IdSeccion);
+                    foreach (string tabla in new[] { "FamiliasSeccion", "UsuariosSeccion", "EstiloFamilia", "Favorito", "ArticuloReferencia", "Seccion" })
+                    {
+                        command.CommandText = "DELETE FROM " + tabla + " WHERE IdSeccion = @IdSeccion";
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         /// <summary>
@@ -89,42 +163,99 @@ namespace DRADEVO.DataService
         /// </summary>
         public void AddFamiliaToSeccion(int idSeccion, int idFamilia)
         {
-            Ejecutar("INSERT INTO FamiliasSeccion (IdSeccion, IdFamilia, Posicion) SELECT @IdSeccion, @IdFamilia, ISNULL(MAX(Posicion), 0) + 1 FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion",
-                null, c => { c.Parameters.AddWithValue("@IdSeccion", idSeccion); c.Parameters.AddWithValue("@IdFamilia", idFamilia); });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("INSERT INTO FamiliasSeccion (IdSeccion, IdFamilia, Posicion) SELECT @IdSeccion, @IdFamilia, ISNULL(MAX(Posicion), 0) + 1 FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void RemoveFamiliaFromSeccion(int idSeccion, int idFamilia)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (string tabla in new[] { "FamiliasSeccion", "EstiloFamilia" })
-                    Ejecutar("DELETE FROM " + tabla + " WHERE IdSeccion = @IdSeccion AND IdFamilia = @IdFamilia", transaction,
-                        c => { c.Parameters.AddWithValue("@IdSeccion", idSeccion); c.Parameters.AddWithValue("@IdFamilia", idFamilia); });
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    SqlCommand command = new SqlCommand();
+                    command.Connection = connection;
+                    command.Transaction = transaction;
+                    command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                    command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                    foreach (string tabla in new[] { "FamiliasSeccion", "EstiloFamilia" })
+                    {
+                        command.CommandText = "DELETE FROM " + tabla + " WHERE IdSeccion = @IdSeccion AND IdFamilia = @IdFamilia";
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public bool IsSeccionConFamilias(int idSeccion)
         {
-            return ScalarInt("SELECT COUNT(IdFamilia) FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion)) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdFamilia) FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public List<Seccion> GetSeccionesContainsFamilia(int idFamilia)
         {
             FiltroSeccion filtro = new FiltroSeccion();
-            return LeerSecciones(SqlHelperSeccion.GetSelect(filtro) + "WHERE S.IdSeccion IN (SELECT IdSeccion FROM FamiliasSeccion WHERE IdFamilia = @IdFamilia)",
-                filtro, c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperSeccion.GetSelect(filtro) + "WHERE S.IdSeccion IN (SELECT IdSeccion FROM FamiliasSeccion WHERE IdFamilia = @IdFamilia)", connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return LeerSecciones(command, filtro);
+            }
         }
 
         public Dictionary<int, List<string>> GetReferenciasSeccion(int idSeccion)
         {
             Dictionary<int, List<string>> referencias = new Dictionary<int, List<string>>();
-            Leer("SELECT IdArticulo, Referencia FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion), dr =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                int idArticulo = DataReaderHelper.GetInt(dr, 0);
-                if (!referencias.ContainsKey(idArticulo))
-                    referencias.Add(idArticulo, new List<string>());
-                referencias[idArticulo].Add(DataReaderHelper.GetString(dr, 1));
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdArticulo, Referencia FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        int idArticulo = DataReaderHelper.GetInt(dr, 0);
+                        if (!referencias.ContainsKey(idArticulo))
+                            referencias.Add(idArticulo, new List<string>());
+                        referencias[idArticulo].Add(DataReaderHelper.GetString(dr, 1));
+                    }
+                }
+            }
+
             return referencias;
         }
 
@@ -133,22 +264,52 @@ namespace DRADEVO.DataService
         /// </summary>
         public void SaveReferenciasSeccion(int idSeccion, Dictionary<int, string> articuloReferencia)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (KeyValuePair<int, string> par in articuloReferencia)
-                    GuardarReferencia(idSeccion, par.Key, par.Value, transaction);
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    foreach (KeyValuePair<int, string> par in articuloReferencia)
+                        GuardarReferencia(idSeccion, par.Key, par.Value, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public bool ExisteCodigoSeccion(int idSeccion, int codigo)
         {
-            return ScalarInt("SELECT COUNT(IdSeccion) FROM Seccion WHERE Codigo = @Codigo AND IdSeccion <> @IdSeccion",
-                c => { c.Parameters.AddWithValue("@Codigo", codigo); c.Parameters.AddWithValue("@IdSeccion", idSeccion); }) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdSeccion) FROM Seccion WHERE Codigo = @Codigo AND IdSeccion <> @IdSeccion", connection);
+                command.Parameters.AddWithValue("@Codigo", codigo);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public int GetNextCodigoSeccion()
         {
-            return ScalarInt("SELECT ISNULL(MAX(Codigo), 0) + 1 FROM Seccion");
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT ISNULL(MAX(Codigo), 0) + 1 FROM Seccion", connection);
+                return GetInt(command.ExecuteScalar());
+            }
         }
 
         #endregion
@@ -157,30 +318,58 @@ namespace DRADEVO.DataService
 
         public IList<Familia> GetFamilias(FiltroFamilia filtro)
         {
-            return LeerFamilias(SqlHelperFamilia.GetSelect(filtro), filtro, c => { });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperFamilia.GetSelect(filtro), connection);
+                return LeerFamilias(command, filtro);
+            }
         }
 
         public Familia GetFamiliaById(int idFamilia)
         {
-            IList<Familia> familias = LeerFamilias(SqlHelperFamilia.GetSelectPorId(), null, c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            List<Familia> familias;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperFamilia.GetSelectPorId(), connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                familias = LeerFamilias(command, null);
+            }
+
             return familias.Count > 0 ? familias[0] : null;
         }
 
         public IList<Familia> GetFamiliasPorDescripcion(string textoABuscar)
         {
             bool isFiltroVacio = string.IsNullOrEmpty(textoABuscar);
-            return LeerFamilias(SqlHelperFamilia.GetSelectPorDescripcion(isFiltroVacio), null, c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperFamilia.GetSelectPorDescripcion(isFiltroVacio), connection);
                 if (!isFiltroVacio)
-                    c.Parameters.AddWithValue("@descripcion", "%" + textoABuscar + "%");
-            });
+                    command.Parameters.AddWithValue("@descripcion", "%" + textoABuscar + "%");
+                return LeerFamilias(command, null);
+            }
         }
 
         public IList<Familia> GetFamiliasSinSeccion()
         {
             string sql = string.Format("SELECT {0} FROM Familia F WHERE F.IdFamilia NOT IN (SELECT IdFamilia FROM FamiliasSeccion) ORDER BY F.Descripcion",
                 SqlHelperFamilia.GetDataMap().GetSelectFields("F"));
-            return LeerFamilias(sql, null, c => { });
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql, connection);
+                return LeerFamilias(command, null);
+            }
         }
 
         /// <summary>
@@ -188,8 +377,21 @@ namespace DRADEVO.DataService
         /// </summary>
         public int GetIdPrimeraFamilia(int? idSeccion)
         {
-            object id = idSeccion == null ? Scalar("SELECT TOP(1) IdFamilia FROM Familia ORDER BY Descripcion", c => { })
-                : Scalar("SELECT TOP(1) IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion ORDER BY Posicion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion.Value));
+            object id;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TOP(1) IdFamilia FROM Familia ORDER BY Descripcion", connection);
+                if (idSeccion != null)
+                {
+                    command.CommandText = "SELECT TOP(1) IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion ORDER BY Posicion";
+                    command.Parameters.AddWithValue("@IdSeccion", idSeccion.Value);
+                }
+                id = command.ExecuteScalar();
+            }
+
             return id == null || id == DBNull.Value ? -1 : Convert.ToInt32(id);
         }
 
@@ -197,34 +399,86 @@ namespace DRADEVO.DataService
         {
             string sql = string.Format("SELECT TOP(1) {0} FROM Familia F INNER JOIN ArticulosFamilia AF ON AF.IdFamilia = F.IdFamilia WHERE AF.IdArticulo = @IdArticulo",
                 SqlHelperFamilia.GetDataMap().GetSelectFields("F"));
-            IList<Familia> familias = LeerFamilias(sql, null, c => c.Parameters.AddWithValue("@IdArticulo", idArticulo));
+            List<Familia> familias;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql, connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                familias = LeerFamilias(command, null);
+            }
+
             return familias.Count > 0 ? familias[0] : null;
         }
 
         public void SaveFamilia(Familia familia)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                string sql = SqlHelperFamilia.GetUpdate();
-                if (familia.IsNew)
+                connection.Open();
+
+                try
                 {
-                    familia.IdFamilia = GetMaxId("Familia", "IdFamilia", transaction) + 1;
-                    sql = SqlHelperFamilia.GetInsert();
+                    transaction = connection.BeginTransaction();
+
+                    string sql = SqlHelperFamilia.GetUpdate();
+                    if (familia.IsNew)
+                    {
+                        familia.IdFamilia = GetMaxId("Familia", "IdFamilia", transaction) + 1;
+                        sql = SqlHelperFamilia.GetInsert();
+                    }
+                    SqlCommand command = new SqlCommand(sql, connection, transaction);
+                    SqlHelperFamilia.SetParametrosCommand(command, familia);
+                    command.ExecuteNonQuery();
+
+                    transaction.Commit();
                 }
-                SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
-                SqlHelperFamilia.SetParametrosCommand(command, familia);
-                command.ExecuteNonQuery();
-            });
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
+
             familia.ClearState();
         }
 
         public void DeleteFamilia(int idFamilia)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (string tabla in new[] { "ArticulosFamilia", "FamiliasSeccion", "EstiloFamilia", "Familia" })
-                    Ejecutar("DELETE FROM " + tabla + " WHERE IdFamilia = @IdFamilia", transaction, c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    SqlCommand command = new SqlCommand();
+                    command.Connection = connection;
+                    command.Transaction = transaction;
+                    command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                    foreach (string tabla in new[] { "ArticulosFamilia", "FamiliasSeccion", "EstiloFamilia", "Familia" })
+                    {
+                        command.CommandText = "DELETE FROM " + tabla + " WHERE IdFamilia = @IdFamilia";
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         /// <summary>
@@ -232,23 +486,60 @@ namespace DRADEVO.DataService
         /// </summary>
         public void ChangePosicionFamilia(int idSeccion, int idFamilia, int posicionInicial, int posicionFinal)
         {
-            EnTransaccion(transaction => CambiarPosicion("FamiliasSeccion", "IdSeccion", idSeccion, "IdFamilia", idFamilia, posicionInicial, posicionFinal, transaction));
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    CambiarPosicion("FamiliasSeccion", "IdSeccion", idSeccion, "IdFamilia", idFamilia, posicionInicial, posicionFinal, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public void MoveFamiliaToSeccion(int idFamilia, int idOldSeccion, int idNewSeccion)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                Action<SqlCommand> parametros = c =>
+                connection.Open();
+
+                try
                 {
-                    c.Parameters.AddWithValue("@IdFamilia", idFamilia);
-                    c.Parameters.AddWithValue("@IdOldSeccion", idOldSeccion);
-                    c.Parameters.AddWithValue("@IdNewSeccion", idNewSeccion);
-                };
-                Ejecutar("UPDATE FamiliasSeccion SET IdSeccion = @IdNewSeccion, Posicion = (SELECT ISNULL(MAX(Posicion), 0) + 1 FROM FamiliasSeccion WHERE IdSeccion = @IdNewSeccion)"
-                    + " WHERE IdSeccion = @IdOldSeccion AND IdFamilia = @IdFamilia", transaction, parametros);
-                Ejecutar("DELETE FROM EstiloFamilia WHERE IdSeccion = @IdOldSeccion AND IdFamilia = @IdFamilia", transaction, parametros);
-            });
+                    transaction = connection.BeginTransaction();
+
+                    SqlCommand command = new SqlCommand("UPDATE FamiliasSeccion SET IdSeccion = @IdNewSeccion, Posicion = (SELECT ISNULL(MAX(Posicion), 0) + 1 FROM FamiliasSeccion WHERE IdSeccion = @IdNewSeccion)"
+                        + " WHERE IdSeccion = @IdOldSeccion AND IdFamilia = @IdFamilia", connection, transaction);
+                    command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                    command.Parameters.AddWithValue("@IdOldSeccion", idOldSeccion);
+                    command.Parameters.AddWithValue("@IdNewSeccion", idNewSeccion);
+                    command.ExecuteNonQuery();
+
+                    command.CommandText = "DELETE FROM EstiloFamilia WHERE IdSeccion = @IdOldSeccion AND IdFamilia = @IdFamilia";
+                    command.ExecuteNonQuery();
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public bool IsFamiliaConArticulos(int idFamilia)
@@ -263,17 +554,29 @@ namespace DRADEVO.DataService
             sql.AppendLine("  UPDATE EstiloFamilia SET IdEstiloFamilia = @IdEstiloFamilia WHERE IdSeccion = @IdSeccion AND IdFamilia = @IdFamilia");
             sql.AppendLine("ELSE");
             sql.AppendLine("  INSERT INTO EstiloFamilia (IdSeccion, IdFamilia, IdEstiloFamilia) VALUES (@IdSeccion, @IdFamilia, @IdEstiloFamilia)");
-            Ejecutar(sql.ToString(), null, c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                c.Parameters.AddWithValue("@IdFamilia", idFamilia);
-                c.Parameters.AddWithValue("@IdEstiloFamilia", idEstiloFamilia);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                command.Parameters.AddWithValue("@IdEstiloFamilia", idEstiloFamilia);
+                command.ExecuteNonQuery();
+            }
         }
 
         public List<int> GetIdSeccionesFamilia(int idFamilia)
         {
-            return LeerIds("SELECT IdSeccion FROM FamiliasSeccion WHERE IdFamilia = @IdFamilia", c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdSeccion FROM FamiliasSeccion WHERE IdFamilia = @IdFamilia", connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return LeerIds(command);
+            }
         }
 
         /// <summary>
@@ -281,36 +584,75 @@ namespace DRADEVO.DataService
         /// </summary>
         public string GetNextCodigoFamilia()
         {
-            return ScalarLong("SELECT ISNULL(MAX(CAST(Codigo AS bigint)), 0) + 1 FROM Familia WHERE Codigo <> '' AND Codigo NOT LIKE '%[^0-9]%'").ToString();
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT ISNULL(MAX(CAST(Codigo AS bigint)), 0) + 1 FROM Familia WHERE Codigo <> '' AND Codigo NOT LIKE '%[^0-9]%'", connection);
+                return GetLong(command.ExecuteScalar()).ToString();
+            }
         }
 
         public bool ExisteCodigoFamilia(int? idFamilia, string codigo)
         {
-            return ScalarInt("SELECT COUNT(IdFamilia) FROM Familia WHERE Codigo = @Codigo AND IdFamilia <> @IdFamilia",
-                c => { c.Parameters.AddWithValue("@Codigo", codigo ?? ""); c.Parameters.AddWithValue("@IdFamilia", idFamilia ?? -1); }) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdFamilia) FROM Familia WHERE Codigo = @Codigo AND IdFamilia <> @IdFamilia", connection);
+                command.Parameters.AddWithValue("@Codigo", codigo ?? "");
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia ?? -1);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public int GetIdPlantillaEtiquetaFamilia(int idArticulo)
         {
-            return ScalarInt("SELECT TOP(1) F.IdPlantillaEtiqueta FROM Familia F INNER JOIN ArticulosFamilia AF ON AF.IdFamilia = F.IdFamilia WHERE AF.IdArticulo = @IdArticulo",
-                c => c.Parameters.AddWithValue("@IdArticulo", idArticulo));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TOP(1) F.IdPlantillaEtiqueta FROM Familia F INNER JOIN ArticulosFamilia AF ON AF.IdFamilia = F.IdFamilia WHERE AF.IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                return GetInt(command.ExecuteScalar());
+            }
         }
 
         public int GetNumeroArticulosFamilia(int idFamilia)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia", c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia", connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return GetInt(command.ExecuteScalar());
+            }
         }
 
         public List<int> GetIdsArticulosFamilia(int idFamilia, bool ordenarPorPosicion)
         {
-            return LeerIds("SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia" + (ordenarPorPosicion ? " ORDER BY Posicion" : ""),
-                c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia" + (ordenarPorPosicion ? " ORDER BY Posicion" : ""), connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return LeerIds(command);
+            }
         }
 
         public short GetEstiloFamilia(int idSeccion, int idFamilia)
         {
-            return (short)ScalarInt("SELECT IdEstiloFamilia FROM EstiloFamilia WHERE IdSeccion = @IdSeccion AND IdFamilia = @IdFamilia",
-                c => { c.Parameters.AddWithValue("@IdSeccion", idSeccion); c.Parameters.AddWithValue("@IdFamilia", idFamilia); });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdEstiloFamilia FROM EstiloFamilia WHERE IdSeccion = @IdSeccion AND IdFamilia = @IdFamilia", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return (short)GetInt(command.ExecuteScalar());
+            }
         }
 
         #endregion
@@ -323,7 +665,19 @@ namespace DRADEVO.DataService
         public IList<Articulo> GetArticulos(FiltroArticulo filtro)
         {
             List<Articulo> articulos = new List<Articulo>();
-            Leer(SqlHelperArticulo.GetSelect(filtro), c => { }, dr => articulos.Add(SqlHelperArticulo.Build(dr, filtro)));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperArticulo.GetSelect(filtro), connection);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                        articulos.Add(SqlHelperArticulo.Build(dr, filtro));
+                }
+            }
+
             if (filtro.IncluirReferencias)
             {
                 foreach (Articulo articulo in articulos)
@@ -349,31 +703,65 @@ namespace DRADEVO.DataService
             sql.AppendLine("ORDER BY AF.Posicion");
 
             List<Articulo> articulos = new List<Articulo>();
-            Leer(sql.ToString(), c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdSeccion", filtro.IdSeccionFamilia);
-                c.Parameters.AddWithValue("@IdFamilia", filtro.IdFamilia);
-            }, dr =>
-            {
-                Articulo articulo = SqlHelperArticulo.BuildArticuloAutoservicio(dr);
-                if (filtro.IdEstilo.HasValue)
-                    articulo.IdEstilo = filtro.IdEstilo.Value;
-                articulos.Add(articulo);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@IdSeccion", filtro.IdSeccionFamilia);
+                command.Parameters.AddWithValue("@IdFamilia", filtro.IdFamilia);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        Articulo articulo = SqlHelperArticulo.BuildArticuloAutoservicio(dr);
+                        if (filtro.IdEstilo.HasValue)
+                            articulo.IdEstilo = filtro.IdEstilo.Value;
+                        articulos.Add(articulo);
+                    }
+                }
+            }
+
             return articulos;
         }
 
         public IList<ArticuloImagen> GetImagenesArticulos(FiltroArticulo filtro)
         {
             List<ArticuloImagen> imagenes = new List<ArticuloImagen>();
-            Leer(SqlHelperArticuloImagen.GetSelect(filtro), c => { }, dr => imagenes.Add(SqlHelperArticuloImagen.Build(dr)));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperArticuloImagen.GetSelect(filtro), connection);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                        imagenes.Add(SqlHelperArticuloImagen.Build(dr));
+                }
+            }
+
             return imagenes;
         }
 
         public ArticuloImagen GetImagenArticulo(int idArticulo)
         {
             ArticuloImagen imagen = null;
-            Leer(SqlHelperArticuloImagen.GetSelect(idArticulo), c => c.Parameters.AddWithValue("@IdArticulo", idArticulo), dr => imagen = SqlHelperArticuloImagen.Build(dr));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperArticuloImagen.GetSelect(idArticulo), connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                        imagen = SqlHelperArticuloImagen.Build(dr);
+                }
+            }
+
             return imagen;
         }
 
@@ -430,41 +818,67 @@ namespace DRADEVO.DataService
             sql.AppendLine(tipoBusqueda == TipoBusquedaArticulo.Codigo || tipoBusqueda == TipoBusquedaArticulo.Descripcion ? "AND " : "WHERE ");
             sql.AppendLine("IsNull(A.IsDescatalogado,'False') = 'False'");
 
-            Leer(sql.ToString(), c =>
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                c.Parameters.AddWithValue("@Texto", textoABuscar ?? "");
-            }, dr =>
-            {
-                result.IsArticuloEncontrado = true;
-                result.IdArticulo = DataReaderHelper.GetInt(dr, 0);
-                result.Descripcion = DataReaderHelper.GetString(dr, 1);
-                result.Referencia = DataReaderHelper.GetString(dr, 2);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@Texto", textoABuscar ?? "");
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        result.IsArticuloEncontrado = true;
+                        result.IdArticulo = DataReaderHelper.GetInt(dr, 0);
+                        result.Descripcion = DataReaderHelper.GetString(dr, 1);
+                        result.Referencia = DataReaderHelper.GetString(dr, 2);
+                    }
+                }
+            }
+
             return result;
         }
 
         public ResultBusquedaDescripcionArticulo BuscarArticuloPorDescripcion(string textoABuscar, int maxNumeroResultados)
         {
             ResultBusquedaDescripcionArticulo result = new ResultBusquedaDescripcionArticulo();
-            Leer("SELECT TOP(@Max) IdArticulo, Descripcion FROM Articulo WHERE IsNull(IsDescatalogado,'False') = 'False' AND Descripcion LIKE '%' + @Texto + '%' ORDER BY Descripcion",
-                c => { c.Parameters.AddWithValue("@Max", maxNumeroResultados); c.Parameters.AddWithValue("@Texto", textoABuscar ?? ""); },
-                dr =>
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TOP(@Max) IdArticulo, Descripcion FROM Articulo WHERE IsNull(IsDescatalogado,'False') = 'False' AND Descripcion LIKE '%' + @Texto + '%' ORDER BY Descripcion", connection);
+                command.Parameters.AddWithValue("@Max", maxNumeroResultados);
+                command.Parameters.AddWithValue("@Texto", textoABuscar ?? "");
+                using (IDataReader dr = command.ExecuteReader())
                 {
-                    ArticuloDescripcion descripcion = new ArticuloDescripcion();
-                    descripcion.IdArticulo = DataReaderHelper.GetInt(dr, 0);
-                    descripcion.Descripcion = DataReaderHelper.GetString(dr, 1);
-                    descripcion.ClearState();
-                    result.Descripciones.Add(descripcion);
-                });
+                    while (dr != null && dr.Read())
+                    {
+                        ArticuloDescripcion descripcion = new ArticuloDescripcion();
+                        descripcion.IdArticulo = DataReaderHelper.GetInt(dr, 0);
+                        descripcion.Descripcion = DataReaderHelper.GetString(dr, 1);
+                        descripcion.ClearState();
+                        result.Descripciones.Add(descripcion);
+                    }
+                }
+            }
+
             return result;
         }
 
         public List<int> GetIdArticulos(int? idFamilia)
         {
-            if (idFamilia == null)
-                return LeerIds("SELECT IdArticulo FROM Articulo ORDER BY IdArticulo", c => { });
-            return GetIdsArticulosFamilia(idFamilia.Value, true);
+            if (idFamilia != null)
+                return GetIdsArticulosFamilia(idFamilia.Value, true);
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT IdArticulo FROM Articulo ORDER BY IdArticulo", connection);
+                return LeerIds(command);
+            }
         }
 
         /// <summary>
@@ -473,85 +887,154 @@ namespace DRADEVO.DataService
         /// </summary>
         public void SaveArticulo(Articulo articulo, Familia familia)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                string sql = SqlHelperArticulo.GetUpdate();
-                bool isNew = articulo.IsNew;
-                if (isNew)
-                {
-                    articulo.IdArticulo = GetMaxId("Articulo", "IdArticulo", transaction) + 1;
-                    sql = SqlHelperArticulo.GetInsert();
-                }
-                SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
-                SqlHelperArticulo.SetParametrosCommand(command, articulo);
-                command.ExecuteNonQuery();
+                connection.Open();
 
-                if (isNew && familia != null)
+                try
                 {
-                    Ejecutar("INSERT INTO ArticulosFamilia (IdFamilia, IdArticulo, Posicion) VALUES (@IdFamilia, @IdArticulo, @Posicion)", transaction, c =>
+                    transaction = connection.BeginTransaction();
+
+                    string sql = SqlHelperArticulo.GetUpdate();
+                    bool isNew = articulo.IsNew;
+                    if (isNew)
                     {
-                        c.Parameters.AddWithValue("@IdFamilia", familia.IdFamilia);
-                        c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
-                        c.Parameters.AddWithValue("@Posicion", articulo.Posicion);
-                    });
-                }
+                        articulo.IdArticulo = GetMaxId("Articulo", "IdArticulo", transaction) + 1;
+                        sql = SqlHelperArticulo.GetInsert();
+                    }
+                    SqlCommand command = new SqlCommand(sql, connection, transaction);
+                    SqlHelperArticulo.SetParametrosCommand(command, articulo);
+                    command.ExecuteNonQuery();
 
-                if (articulo.ArticuloImagen != null && (isNew || articulo.ArticuloImagen.IsModified || articulo.ArticuloImagen.IsNew))
-                {
-                    articulo.ArticuloImagen.IdArticulo = articulo.IdArticulo;
-                    GuardarImagen(articulo.ArticuloImagen, transaction);
-                }
-
-                if (articulo.IsInfoEdicionLoaded || isNew)
-                {
-                    Action<SqlCommand> idArticulo = c => c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
-                    Ejecutar("DELETE FROM CodigoBarra WHERE IdArticulo = @IdArticulo", transaction, idArticulo);
-                    foreach (CodigoBarra codigo in articulo.CodigosBarra)
+                    if (isNew && familia != null)
                     {
-                        if (!string.IsNullOrEmpty(codigo.Codigo))
-                            Ejecutar("INSERT INTO CodigoBarra (IdArticulo, CodigoBarra) VALUES (@IdArticulo, @CodigoBarra)", transaction,
-                                c => { idArticulo(c); c.Parameters.AddWithValue("@CodigoBarra", codigo.Codigo); });
+                        SqlCommand cmFamilia = new SqlCommand("INSERT INTO ArticulosFamilia (IdFamilia, IdArticulo, Posicion) VALUES (@IdFamilia, @IdArticulo, @Posicion)", connection, transaction);
+                        cmFamilia.Parameters.AddWithValue("@IdFamilia", familia.IdFamilia);
+                        cmFamilia.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                        cmFamilia.Parameters.AddWithValue("@Posicion", articulo.Posicion);
+                        cmFamilia.ExecuteNonQuery();
                     }
 
-                    Ejecutar("DELETE FROM ArticuloDescripcion WHERE IdArticulo = @IdArticulo", transaction, idArticulo);
-                    foreach (ArticuloDescripcion descripcion in articulo.DescripcionExtendida)
+                    if (articulo.ArticuloImagen != null && (isNew || articulo.ArticuloImagen.IsModified || articulo.ArticuloImagen.IsNew))
                     {
-                        if (!string.IsNullOrEmpty(descripcion.Descripcion))
-                            Ejecutar("INSERT INTO ArticuloDescripcion (IdArticulo, NumLinea, Descripcion) VALUES (@IdArticulo, @NumLinea, @Descripcion)", transaction,
-                                c => { idArticulo(c); c.Parameters.AddWithValue("@NumLinea", descripcion.NumLinea); c.Parameters.AddWithValue("@Descripcion", descripcion.Descripcion); });
+                        articulo.ArticuloImagen.IdArticulo = articulo.IdArticulo;
+                        GuardarImagen(articulo.ArticuloImagen, transaction);
                     }
 
-                    foreach (ArticuloReferencia referencia in articulo.Referencias)
+                    if (articulo.IsInfoEdicionLoaded || isNew)
                     {
-                        referencia.IdArticulo = articulo.IdArticulo;
-                        GuardarReferencia(referencia.IdSeccion, articulo.IdArticulo, referencia.Referencia, transaction);
+                        SqlCommand cmCodigos = new SqlCommand("DELETE FROM CodigoBarra WHERE IdArticulo = @IdArticulo", connection, transaction);
+                        cmCodigos.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                        cmCodigos.ExecuteNonQuery();
+                        foreach (CodigoBarra codigo in articulo.CodigosBarra)
+                        {
+                            if (!string.IsNullOrEmpty(codigo.Codigo))
+                            {
+                                SqlCommand cmInsert = new SqlCommand("INSERT INTO CodigoBarra (IdArticulo, CodigoBarra) VALUES (@IdArticulo, @CodigoBarra)", connection, transaction);
+                                cmInsert.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                                cmInsert.Parameters.AddWithValue("@CodigoBarra", codigo.Codigo);
+                                cmInsert.ExecuteNonQuery();
+                            }
+                        }
+
+                        SqlCommand cmDescripciones = new SqlCommand("DELETE FROM ArticuloDescripcion WHERE IdArticulo = @IdArticulo", connection, transaction);
+                        cmDescripciones.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                        cmDescripciones.ExecuteNonQuery();
+                        foreach (ArticuloDescripcion descripcion in articulo.DescripcionExtendida)
+                        {
+                            if (!string.IsNullOrEmpty(descripcion.Descripcion))
+                            {
+                                SqlCommand cmInsert = new SqlCommand("INSERT INTO ArticuloDescripcion (IdArticulo, NumLinea, Descripcion) VALUES (@IdArticulo, @NumLinea, @Descripcion)", connection, transaction);
+                                cmInsert.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                                cmInsert.Parameters.AddWithValue("@NumLinea", descripcion.NumLinea);
+                                cmInsert.Parameters.AddWithValue("@Descripcion", descripcion.Descripcion);
+                                cmInsert.ExecuteNonQuery();
+                            }
+                        }
+
+                        foreach (ArticuloReferencia referencia in articulo.Referencias)
+                        {
+                            referencia.IdArticulo = articulo.IdArticulo;
+                            GuardarReferencia(referencia.IdSeccion, articulo.IdArticulo, referencia.Referencia, transaction);
+                        }
+
+                        GuardarPrecios(articulo, transaction);
                     }
 
-                    GuardarPrecios(articulo, transaction);
+                    transaction.Commit();
                 }
-            });
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public void DeleteArticulo(int idArticulo)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (string tabla in new[] { "ArticulosFamilia", "ArticuloImagen", "ArticuloReferencia", "ArticuloDescripcion", "CodigoBarra", "Precio", "Favorito", "ArticuloAutoservicio", "Stock", "Articulo" })
-                    Ejecutar("DELETE FROM " + tabla + " WHERE IdArticulo = @IdArticulo", transaction, c => c.Parameters.AddWithValue("@IdArticulo", idArticulo));
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    SqlCommand command = new SqlCommand();
+                    command.Connection = connection;
+                    command.Transaction = transaction;
+                    command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                    foreach (string tabla in new[] { "ArticulosFamilia", "ArticuloImagen", "ArticuloReferencia", "ArticuloDescripcion", "CodigoBarra", "Precio", "Favorito", "ArticuloAutoservicio", "Stock", "Articulo" })
+                    {
+                        command.CommandText = "DELETE FROM " + tabla + " WHERE IdArticulo = @IdArticulo";
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public void ChangePosicionArticulo(Familia familia, int posicionInicial, int posicionFinal)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                int idArticulo = 0;
-                SqlCommand command = new SqlCommand("SELECT TOP(1) IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia AND Posicion = @Posicion", transaction.Connection, transaction);
-                command.Parameters.AddWithValue("@IdFamilia", familia.IdFamilia);
-                command.Parameters.AddWithValue("@Posicion", posicionInicial);
-                idArticulo = ScalarHelper.GetInt(command.ExecuteScalar());
-                CambiarPosicion("ArticulosFamilia", "IdFamilia", familia.IdFamilia, "IdArticulo", idArticulo, posicionInicial, posicionFinal, transaction);
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    int idArticulo = 0;
+                    SqlCommand command = new SqlCommand("SELECT TOP(1) IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia AND Posicion = @Posicion", connection, transaction);
+                    command.Parameters.AddWithValue("@IdFamilia", familia.IdFamilia);
+                    command.Parameters.AddWithValue("@Posicion", posicionInicial);
+                    idArticulo = ScalarHelper.GetInt(command.ExecuteScalar());
+                    CambiarPosicion("ArticulosFamilia", "IdFamilia", familia.IdFamilia, "IdArticulo", idArticulo, posicionInicial, posicionFinal, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         /// <summary>
@@ -559,27 +1042,49 @@ namespace DRADEVO.DataService
         /// </summary>
         public void ChangePosicionArticulo(int idFamilia, List<Articulo> articulos)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (Articulo articulo in articulos)
-                    Ejecutar("UPDATE ArticulosFamilia SET Posicion = @Posicion WHERE IdFamilia = @IdFamilia AND IdArticulo = @IdArticulo", transaction, c =>
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    foreach (Articulo articulo in articulos)
                     {
-                        c.Parameters.AddWithValue("@Posicion", articulo.Posicion);
-                        c.Parameters.AddWithValue("@IdFamilia", idFamilia);
-                        c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
-                    });
-            });
+                        SqlCommand command = new SqlCommand("UPDATE ArticulosFamilia SET Posicion = @Posicion WHERE IdFamilia = @IdFamilia AND IdArticulo = @IdArticulo", connection, transaction);
+                        command.Parameters.AddWithValue("@Posicion", articulo.Posicion);
+                        command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                        command.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public void MoveArticuloToFamilia(int idNewFamilia, int idOldFamilia, int idArticulo)
         {
-            Ejecutar("UPDATE ArticulosFamilia SET IdFamilia = @IdNewFamilia, Posicion = (SELECT ISNULL(MAX(Posicion), 0) + 1 FROM ArticulosFamilia WHERE IdFamilia = @IdNewFamilia)"
-                + " WHERE IdFamilia = @IdOldFamilia AND IdArticulo = @IdArticulo", null, c =>
-                {
-                    c.Parameters.AddWithValue("@IdNewFamilia", idNewFamilia);
-                    c.Parameters.AddWithValue("@IdOldFamilia", idOldFamilia);
-                    c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-                });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("UPDATE ArticulosFamilia SET IdFamilia = @IdNewFamilia, Posicion = (SELECT ISNULL(MAX(Posicion), 0) + 1 FROM ArticulosFamilia WHERE IdFamilia = @IdNewFamilia)"
+                    + " WHERE IdFamilia = @IdOldFamilia AND IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdNewFamilia", idNewFamilia);
+                command.Parameters.AddWithValue("@IdOldFamilia", idOldFamilia);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                command.ExecuteNonQuery();
+            }
         }
 
         /// <summary>
@@ -587,46 +1092,93 @@ namespace DRADEVO.DataService
         /// </summary>
         public string GetNextCodigoArticulo()
         {
-            return ScalarLong("SELECT ISNULL(MAX(CAST(Codigo AS bigint)), 0) + 1 FROM Articulo WHERE Codigo <> '' AND Codigo NOT LIKE '%[^0-9]%'").ToString();
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT ISNULL(MAX(CAST(Codigo AS bigint)), 0) + 1 FROM Articulo WHERE Codigo <> '' AND Codigo NOT LIKE '%[^0-9]%'", connection);
+                return GetLong(command.ExecuteScalar()).ToString();
+            }
         }
 
         public int GetNextPosicionArticulo(int idFamilia)
         {
-            return ScalarInt("SELECT ISNULL(MAX(Posicion), 0) + 1 FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia", c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT ISNULL(MAX(Posicion), 0) + 1 FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia", connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                return GetInt(command.ExecuteScalar());
+            }
         }
 
         public Articulo GetLastArticuloFamilia(int idFamilia)
         {
-            int idArticulo = ScalarInt("SELECT TOP(1) IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia ORDER BY Posicion DESC", c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            int idArticulo;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TOP(1) IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia ORDER BY Posicion DESC", connection);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                idArticulo = GetInt(command.ExecuteScalar());
+            }
+
             return idArticulo == 0 ? null : GetArticulo(idArticulo);
         }
 
         public bool ExisteCodigoArticulo(int? idArticulo, string codigo)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM Articulo WHERE Codigo = @Codigo AND IdArticulo <> @IdArticulo",
-                c => { c.Parameters.AddWithValue("@Codigo", codigo ?? ""); c.Parameters.AddWithValue("@IdArticulo", idArticulo ?? -1); }) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM Articulo WHERE Codigo = @Codigo AND IdArticulo <> @IdArticulo", connection);
+                command.Parameters.AddWithValue("@Codigo", codigo ?? "");
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo ?? -1);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool ExisteCodigoBarra(int? idArticulo, string codigoBarra)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM CodigoBarra WHERE CodigoBarra = @CodigoBarra AND IdArticulo <> @IdArticulo",
-                c => { c.Parameters.AddWithValue("@CodigoBarra", codigoBarra ?? ""); c.Parameters.AddWithValue("@IdArticulo", idArticulo ?? -1); }) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM CodigoBarra WHERE CodigoBarra = @CodigoBarra AND IdArticulo <> @IdArticulo", connection);
+                command.Parameters.AddWithValue("@CodigoBarra", codigoBarra ?? "");
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo ?? -1);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool ExisteIdArticulo(int idArticulo)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM Articulo WHERE IdArticulo = @IdArticulo", c => c.Parameters.AddWithValue("@IdArticulo", idArticulo)) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM Articulo WHERE IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool ExisteReferenciaArticulo(int idSeccion, string referencia, int idArticulo)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion AND Referencia = @Referencia AND IdArticulo <> @IdArticulo",
-                c =>
-                {
-                    c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                    c.Parameters.AddWithValue("@Referencia", referencia ?? "");
-                    c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-                }) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion AND Referencia = @Referencia AND IdArticulo <> @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@Referencia", referencia ?? "");
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         /// <summary>
@@ -636,19 +1188,10 @@ namespace DRADEVO.DataService
         public void LoadInfoEdicion(Articulo articulo)
         {
             int idArticulo = articulo.IdArticulo;
-            Action<SqlCommand> parametro = c => c.Parameters.AddWithValue("@IdArticulo", idArticulo);
 
             ArticuloImagen imagen = GetImagenArticulo(idArticulo);
             if (imagen != null)
                 articulo.ArticuloImagen = imagen;
-
-            articulo.CodigosBarra.Clear();
-            Leer("SELECT CodigoBarra FROM CodigoBarra WHERE IdArticulo = @IdArticulo", parametro, dr =>
-            {
-                CodigoBarra codigo = new CodigoBarra(DataReaderHelper.GetString(dr, 0));
-                codigo.ClearState();
-                articulo.CodigosBarra.Add(codigo);
-            });
 
             articulo.DescripcionExtendida.Clear();
             foreach (ArticuloDescripcion descripcion in GetArticuloDescripcion(idArticulo))
@@ -656,46 +1199,103 @@ namespace DRADEVO.DataService
 
             CargarReferencias(articulo, null);
 
-            articulo.Precios.Clear();
-            Leer("SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto, P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta, P.IdTarifa, T.Descripcion"
-                + " FROM Precio P LEFT JOIN Tarifa T ON T.IdTarifa = P.IdTarifa WHERE P.IdArticulo = @IdArticulo ORDER BY P.IdTarifa, P.UnidadesMinimo",
-                parametro, dr =>
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                articulo.CodigosBarra.Clear();
+                SqlCommand command = new SqlCommand("SELECT CodigoBarra FROM CodigoBarra WHERE IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                using (IDataReader dr = command.ExecuteReader())
                 {
-                    Precio precio = SqlHelperPrecio.BuildPrecio(dr);
-                    precio.IdTarifa = DataReaderHelper.GetInt(dr, 7);
-                    precio.DescripcionTarifa = DataReaderHelper.GetString(dr, 8);
-                    precio.IdArticulo = idArticulo;
-                    precio.ClearState();
-                    articulo.Precios.Add(precio);
-                });
+                    while (dr != null && dr.Read())
+                    {
+                        CodigoBarra codigo = new CodigoBarra(DataReaderHelper.GetString(dr, 0));
+                        codigo.ClearState();
+                        articulo.CodigosBarra.Add(codigo);
+                    }
+                }
+
+                articulo.Precios.Clear();
+                command.CommandText = "SELECT P.IdPrecio, P.UnidadesMinimo, P.UnidadesMaximo, P.PrecioDefecto, P.FechaInicioOferta, P.FechaFinOferta, P.PrecioOferta, P.IdTarifa, T.Descripcion"
+                    + " FROM Precio P LEFT JOIN Tarifa T ON T.IdTarifa = P.IdTarifa WHERE P.IdArticulo = @IdArticulo ORDER BY P.IdTarifa, P.UnidadesMinimo";
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        Precio precio = SqlHelperPrecio.BuildPrecio(dr);
+                        precio.IdTarifa = DataReaderHelper.GetInt(dr, 7);
+                        precio.DescripcionTarifa = DataReaderHelper.GetString(dr, 8);
+                        precio.IdArticulo = idArticulo;
+                        precio.ClearState();
+                        articulo.Precios.Add(precio);
+                    }
+                }
+            }
         }
 
         public void AsignarColorArticulo(int idArticulo, string color)
         {
-            Ejecutar("UPDATE Articulo SET Color = @Color WHERE IdArticulo = @IdArticulo", null, c =>
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@Color", (object)color ?? DBNull.Value);
-                c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("UPDATE Articulo SET Color = @Color WHERE IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@Color", (object)color ?? DBNull.Value);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void SaveArticuloImagen(ArticuloImagen articuloImagen)
         {
-            EnTransaccion(transaction => GuardarImagen(articuloImagen, transaction));
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    GuardarImagen(articuloImagen, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public List<ArticuloDescripcion> GetArticuloDescripcion(int idArticulo)
         {
             List<ArticuloDescripcion> descripciones = new List<ArticuloDescripcion>();
-            Leer("SELECT NumLinea, Descripcion FROM ArticuloDescripcion WHERE IdArticulo = @IdArticulo ORDER BY NumLinea", c => c.Parameters.AddWithValue("@IdArticulo", idArticulo), dr =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                ArticuloDescripcion descripcion = new ArticuloDescripcion();
-                descripcion.IdArticulo = idArticulo;
-                descripcion.NumLinea = (short)DataReaderHelper.GetInt(dr, 0);
-                descripcion.Descripcion = DataReaderHelper.GetString(dr, 1);
-                descripcion.ClearState();
-                descripciones.Add(descripcion);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT NumLinea, Descripcion FROM ArticuloDescripcion WHERE IdArticulo = @IdArticulo ORDER BY NumLinea", connection);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        ArticuloDescripcion descripcion = new ArticuloDescripcion();
+                        descripcion.IdArticulo = idArticulo;
+                        descripcion.NumLinea = (short)DataReaderHelper.GetInt(dr, 0);
+                        descripcion.Descripcion = DataReaderHelper.GetString(dr, 1);
+                        descripcion.ClearState();
+                        descripciones.Add(descripcion);
+                    }
+                }
+            }
+
             return descripciones;
         }
 
@@ -706,7 +1306,16 @@ namespace DRADEVO.DataService
         public void ImportarArticulosAutoservicio(List<int> idArticulos, short idEstilo)
         {
             Dictionary<int, int> articulos = new Dictionary<int, int>();
-            int posicion = ScalarInt("SELECT ISNULL(MAX(Posicion), 0) FROM ArticuloAutoservicio");
+            int posicion;
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT ISNULL(MAX(Posicion), 0) FROM ArticuloAutoservicio", connection);
+                posicion = GetInt(command.ExecuteScalar());
+            }
+
             foreach (int idArticulo in idArticulos)
             {
                 if (!articulos.ContainsKey(idArticulo))
@@ -717,12 +1326,12 @@ namespace DRADEVO.DataService
 
         public List<Articulo> GetArticulosAutoservicio(int idSeccion)
         {
-            return LeerBotones("ArticuloAutoservicio X", "1 = 1", idSeccion, c => { });
+            return LeerBotones("ArticuloAutoservicio X", "1 = 1", idSeccion, null);
         }
 
         public Articulo GetArticuloAutoservicio(int idArticulo, int idSeccion)
         {
-            List<Articulo> articulos = LeerBotones("ArticuloAutoservicio X", "X.IdArticulo = @IdArticulo", idSeccion, c => c.Parameters.AddWithValue("@IdArticulo", idArticulo));
+            List<Articulo> articulos = LeerBotones("ArticuloAutoservicio X", "X.IdArticulo = @IdArticulo", idSeccion, idArticulo);
             return articulos.Count > 0 ? articulos[0] : null;
         }
 
@@ -743,44 +1352,101 @@ namespace DRADEVO.DataService
             sql.AppendLine("  UPDATE ArticuloAutoservicio SET Posicion = @Posicion, IdEstilo = @IdEstilo WHERE IdArticulo = @IdArticulo");
             sql.AppendLine("ELSE");
             sql.AppendLine("  INSERT INTO ArticuloAutoservicio (IdArticulo, Posicion, IdEstilo) VALUES (@IdArticulo, @Posicion, @IdEstilo)");
-            EnTransaccion(transaction =>
+
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (KeyValuePair<int, int> articulo in articulos)
-                    Ejecutar(sql.ToString(), transaction, c =>
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    foreach (KeyValuePair<int, int> articulo in articulos)
                     {
-                        c.Parameters.AddWithValue("@IdArticulo", articulo.Key);
-                        c.Parameters.AddWithValue("@Posicion", (short)articulo.Value);
-                        c.Parameters.AddWithValue("@IdEstilo", idEstilo);
-                    });
-            });
+                        SqlCommand command = new SqlCommand(sql.ToString(), connection, transaction);
+                        command.Parameters.AddWithValue("@IdArticulo", articulo.Key);
+                        command.Parameters.AddWithValue("@Posicion", (short)articulo.Value);
+                        command.Parameters.AddWithValue("@IdEstilo", idEstilo);
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public void RemoveArticuloAutoservicio(Articulo articulo)
         {
-            Ejecutar("DELETE FROM ArticuloAutoservicio WHERE IdArticulo = @IdArticulo", null, c => c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("DELETE FROM ArticuloAutoservicio WHERE IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void RemoveAllArticulosAutoservicio()
         {
-            Ejecutar("DELETE FROM ArticuloAutoservicio", null, c => { });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("DELETE FROM ArticuloAutoservicio", connection);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void UpdateEstiloArticulosAutoservicio(short idEstilo)
         {
-            Ejecutar("UPDATE ArticuloAutoservicio SET IdEstilo = @IdEstilo", null, c => c.Parameters.AddWithValue("@IdEstilo", idEstilo));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("UPDATE ArticuloAutoservicio SET IdEstilo = @IdEstilo", connection);
+                command.Parameters.AddWithValue("@IdEstilo", idEstilo);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void UpdatePosicionArticuloAutoservicio(Dictionary<int, int> posiciones)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (KeyValuePair<int, int> posicion in posiciones)
-                    Ejecutar("UPDATE ArticuloAutoservicio SET Posicion = @Posicion WHERE IdArticulo = @IdArticulo", transaction, c =>
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    foreach (KeyValuePair<int, int> posicion in posiciones)
                     {
-                        c.Parameters.AddWithValue("@Posicion", (short)posicion.Value);
-                        c.Parameters.AddWithValue("@IdArticulo", posicion.Key);
-                    });
-            });
+                        SqlCommand command = new SqlCommand("UPDATE ArticuloAutoservicio SET Posicion = @Posicion WHERE IdArticulo = @IdArticulo", connection, transaction);
+                        command.Parameters.AddWithValue("@Posicion", (short)posicion.Value);
+                        command.Parameters.AddWithValue("@IdArticulo", posicion.Key);
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         #endregion
@@ -789,22 +1455,26 @@ namespace DRADEVO.DataService
 
         public List<Articulo> GetFavoritos(int idSeccion)
         {
-            return LeerBotones("Favorito X", "X.IdSeccion = @IdSeccion", idSeccion, c => { });
+            return LeerBotones("Favorito X", "X.IdSeccion = @IdSeccion", idSeccion, null);
         }
 
         public Articulo GetFavorito(int idArticulo, int idSeccion)
         {
-            List<Articulo> articulos = LeerBotones("Favorito X", "X.IdSeccion = @IdSeccion AND X.IdArticulo = @IdArticulo", idSeccion, c => c.Parameters.AddWithValue("@IdArticulo", idArticulo));
+            List<Articulo> articulos = LeerBotones("Favorito X", "X.IdSeccion = @IdSeccion AND X.IdArticulo = @IdArticulo", idSeccion, idArticulo);
             return articulos.Count > 0 ? articulos[0] : null;
         }
 
         public void RemoveFavorito(int idSeccion, Articulo articulo)
         {
-            Ejecutar("DELETE FROM Favorito WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", null, c =>
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("DELETE FROM Favorito WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void AddFavorito(int idSeccion, int idArticulo, int posicion, short idEstilo)
@@ -814,47 +1484,88 @@ namespace DRADEVO.DataService
             sql.AppendLine("  UPDATE Favorito SET Posicion = @Posicion, IdEstilo = @IdEstilo WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo");
             sql.AppendLine("ELSE");
             sql.AppendLine("  INSERT INTO Favorito (IdSeccion, IdArticulo, Posicion, IdEstilo) VALUES (@IdSeccion, @IdArticulo, @Posicion, @IdEstilo)");
-            Ejecutar(sql.ToString(), null, c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-                c.Parameters.AddWithValue("@Posicion", (short)posicion);
-                c.Parameters.AddWithValue("@IdEstilo", idEstilo);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                command.Parameters.AddWithValue("@Posicion", (short)posicion);
+                command.Parameters.AddWithValue("@IdEstilo", idEstilo);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void UpdateEstiloFavoritos(short idEstilo, int idSeccion)
         {
-            Ejecutar("UPDATE Favorito SET IdEstilo = @IdEstilo WHERE IdSeccion = @IdSeccion", null, c =>
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdEstilo", idEstilo);
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("UPDATE Favorito SET IdEstilo = @IdEstilo WHERE IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@IdEstilo", idEstilo);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                command.ExecuteNonQuery();
+            }
         }
 
         public void UpdatePosicionFavoritos(int idSeccion, Dictionary<int, int> posiciones)
         {
-            EnTransaccion(transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                foreach (KeyValuePair<int, int> posicion in posiciones)
-                    Ejecutar("UPDATE Favorito SET Posicion = @Posicion WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", transaction, c =>
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    foreach (KeyValuePair<int, int> posicion in posiciones)
                     {
-                        c.Parameters.AddWithValue("@Posicion", (short)posicion.Value);
-                        c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                        c.Parameters.AddWithValue("@IdArticulo", posicion.Key);
-                    });
-            });
+                        SqlCommand command = new SqlCommand("UPDATE Favorito SET Posicion = @Posicion WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", connection, transaction);
+                        command.Parameters.AddWithValue("@Posicion", (short)posicion.Value);
+                        command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                        command.Parameters.AddWithValue("@IdArticulo", posicion.Key);
+                        command.ExecuteNonQuery();
+                    }
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
         }
 
         public bool IsFavoritosDirty(long oldAnchor, long idSeccion)
         {
-            return Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Favorito, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion",
-                oldAnchor, c => c.Parameters.AddWithValue("@IdSeccion", (int)idSeccion));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Favorito, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@OldAnchor", oldAnchor);
+                command.Parameters.AddWithValue("@IdSeccion", (int)idSeccion);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool ExistenFavoritos(int idSeccion)
         {
-            return ScalarInt("SELECT COUNT(IdArticulo) FROM Favorito WHERE IdSeccion = @IdSeccion", c => c.Parameters.AddWithValue("@IdSeccion", idSeccion)) > 0;
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(IdArticulo) FROM Favorito WHERE IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         #endregion
@@ -865,19 +1576,27 @@ namespace DRADEVO.DataService
         {
             PrecioArticulo precioArticulo = new PrecioArticulo();
             precioArticulo.IdTarifa = idTarifa;
-            List<Precio> precios = precioArticulo.Precios;
-            Leer(SqlHelperPrecio.GetSelectPreciosArticulo(), c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdTarifa", idTarifa);
-                c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-            }, dr =>
-            {
-                Precio precio = SqlHelperPrecio.BuildPrecio(dr);
-                precio.IdTarifa = idTarifa;
-                precio.IdArticulo = idArticulo;
-                precio.ClearState();
-                precios.Add(precio);
-            });
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperPrecio.GetSelectPreciosArticulo(), connection);
+                command.Parameters.AddWithValue("@IdTarifa", idTarifa);
+                command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        Precio precio = SqlHelperPrecio.BuildPrecio(dr);
+                        precio.IdTarifa = idTarifa;
+                        precio.IdArticulo = idArticulo;
+                        precio.ClearState();
+                        precioArticulo.Precios.Add(precio);
+                    }
+                }
+            }
+
             return precioArticulo;
         }
 
@@ -888,49 +1607,90 @@ namespace DRADEVO.DataService
         public List<Precio> GetPreciosFamilia(int? idFamilia, int idTarifa)
         {
             List<Precio> precios = new List<Precio>();
-            Leer(SqlHelperPrecio.GetSelectPreciosFamilia(idFamilia != null), c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdTarifa", idTarifa);
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(SqlHelperPrecio.GetSelectPreciosFamilia(idFamilia != null), connection);
+                command.Parameters.AddWithValue("@IdTarifa", idTarifa);
                 if (idFamilia != null)
-                    c.Parameters.AddWithValue("@IdFamilia", idFamilia.Value);
-            }, dr =>
-            {
-                Precio precio = SqlHelperPrecio.BuildPrecio(dr);
-                precio.IdTarifa = idTarifa;
-                precio.IdArticulo = DataReaderHelper.GetInt(dr, 7);
-                precio.CodigoArticulo = DataReaderHelper.GetString(dr, 8);
-                precio.DescripcionArticulo = DataReaderHelper.GetString(dr, 9);
-                precio.TipoVenta = DataReaderHelper.GetSmallInt(dr, 10);
-                precio.ClearState();
-                precios.Add(precio);
-            });
+                    command.Parameters.AddWithValue("@IdFamilia", idFamilia.Value);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        Precio precio = SqlHelperPrecio.BuildPrecio(dr);
+                        precio.IdTarifa = idTarifa;
+                        precio.IdArticulo = DataReaderHelper.GetInt(dr, 7);
+                        precio.CodigoArticulo = DataReaderHelper.GetString(dr, 8);
+                        precio.DescripcionArticulo = DataReaderHelper.GetString(dr, 9);
+                        precio.TipoVenta = DataReaderHelper.GetSmallInt(dr, 10);
+                        precio.ClearState();
+                        precios.Add(precio);
+                    }
+                }
+            }
+
             return precios;
         }
 
         public short GetTipoEtiquetaArticulo(long idArticulo)
         {
-            return (short)ScalarInt("SELECT TipoEtiqueta FROM Articulo WHERE IdArticulo = @IdArticulo", c => c.Parameters.AddWithValue("@IdArticulo", (int)idArticulo));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT TipoEtiqueta FROM Articulo WHERE IdArticulo = @IdArticulo", connection);
+                command.Parameters.AddWithValue("@IdArticulo", (int)idArticulo);
+                return (short)GetInt(command.ExecuteScalar());
+            }
         }
 
         public bool IsCacheFamiliaDirty(int idFamilia, long oldAnchor)
         {
-            return Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticulosFamilia, @OldAnchor) CT WHERE CT.IdFamilia = @IdFamilia", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdFamilia", idFamilia))
-                || Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Articulo, @OldAnchor) CT WHERE CT.IdArticulo IN (SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia)", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdFamilia", idFamilia));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticulosFamilia, @OldAnchor) CT WHERE CT.IdFamilia = @IdFamilia", connection);
+                command.Parameters.AddWithValue("@OldAnchor", oldAnchor);
+                command.Parameters.AddWithValue("@IdFamilia", idFamilia);
+                if (GetInt(command.ExecuteScalar()) > 0)
+                    return true;
+
+                command.CommandText = "SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Articulo, @OldAnchor) CT WHERE CT.IdArticulo IN (SELECT IdArticulo FROM ArticulosFamilia WHERE IdFamilia = @IdFamilia)";
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool IsListaFamiliasDirty(int idSeccion, long oldAnchor)
         {
-            return Cambios("SELECT COUNT(CT.IdFamilia) FROM CHANGETABLE(CHANGES dbo.FamiliasSeccion, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdSeccion", idSeccion))
-                || Cambios("SELECT COUNT(CT.IdFamilia) FROM CHANGETABLE(CHANGES dbo.Familia, @OldAnchor) CT WHERE CT.IdFamilia IN (SELECT IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion)", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdSeccion", idSeccion));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(CT.IdFamilia) FROM CHANGETABLE(CHANGES dbo.FamiliasSeccion, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion", connection);
+                command.Parameters.AddWithValue("@OldAnchor", oldAnchor);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                if (GetInt(command.ExecuteScalar()) > 0)
+                    return true;
+
+                command.CommandText = "SELECT COUNT(CT.IdFamilia) FROM CHANGETABLE(CHANGES dbo.Familia, @OldAnchor) CT WHERE CT.IdFamilia IN (SELECT IdFamilia FROM FamiliasSeccion WHERE IdSeccion = @IdSeccion)";
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         public bool IsArticulosAutoservicioDirty(long oldAnchor)
         {
-            return Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticuloAutoservicio, @OldAnchor) CT", oldAnchor, c => { });
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticuloAutoservicio, @OldAnchor) CT", connection);
+                command.Parameters.AddWithValue("@OldAnchor", oldAnchor);
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         /// <summary>
@@ -938,133 +1698,99 @@ namespace DRADEVO.DataService
         /// </summary>
         public bool IsArticulosSeccionDirty(int idSeccion, long oldAnchor)
         {
-            return Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Articulo, @OldAnchor) CT WHERE CT.IdArticulo IN"
-                           + " (SELECT AF.IdArticulo FROM ArticulosFamilia AF INNER JOIN FamiliasSeccion FS ON FS.IdFamilia = AF.IdFamilia WHERE FS.IdSeccion = @IdSeccion)", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdSeccion", idSeccion))
-                || Cambios("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticuloReferencia, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion", oldAnchor,
-                       c => c.Parameters.AddWithValue("@IdSeccion", idSeccion));
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand("SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.Articulo, @OldAnchor) CT WHERE CT.IdArticulo IN"
+                    + " (SELECT AF.IdArticulo FROM ArticulosFamilia AF INNER JOIN FamiliasSeccion FS ON FS.IdFamilia = AF.IdFamilia WHERE FS.IdSeccion = @IdSeccion)", connection);
+                command.Parameters.AddWithValue("@OldAnchor", oldAnchor);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                if (GetInt(command.ExecuteScalar()) > 0)
+                    return true;
+
+                command.CommandText = "SELECT COUNT(CT.IdArticulo) FROM CHANGETABLE(CHANGES dbo.ArticuloReferencia, @OldAnchor) CT WHERE CT.IdSeccion = @IdSeccion";
+                return GetInt(command.ExecuteScalar()) > 0;
+            }
         }
 
         #endregion
 
         #region Auxiliares
 
-        private void EnTransaccion(Action<SqlTransaction> action)
+        /// <summary>
+        /// Entero de un ExecuteScalar: 0 si no hay fila o el valor es nulo.
+        /// </summary>
+        private static int GetInt(object valor)
         {
-            using (SqlConnection connection = GetConnection())
-            {
-                connection.Open();
-                SqlTransaction transaction = connection.BeginTransaction();
-                try
-                {
-                    action(transaction);
-                    transaction.Commit();
-                }
-                catch
-                {
-                    transaction.Rollback();
-                    throw;
-                }
-            }
+            return valor == null || valor == DBNull.Value ? 0 : Convert.ToInt32(valor);
+        }
+
+        private static long GetLong(object valor)
+        {
+            return valor == null || valor == DBNull.Value ? 0 : Convert.ToInt64(valor);
         }
 
         /// <summary>
-        /// Ejecuta la sentencia en la transacción dada o, sin ella, en una conexión propia.
+        /// Ids de la primera columna de la consulta.
         /// </summary>
-        private void Ejecutar(string sql, SqlTransaction transaction, Action<SqlCommand> parametros)
-        {
-            if (transaction != null)
-            {
-                SqlCommand command = new SqlCommand(sql, transaction.Connection, transaction);
-                parametros(command);
-                command.ExecuteNonQuery();
-                return;
-            }
-            using (SqlConnection connection = GetConnection())
-            {
-                connection.Open();
-                SqlCommand command = new SqlCommand(sql, connection);
-                parametros(command);
-                command.ExecuteNonQuery();
-            }
-        }
-
-        private object Scalar(string sql, Action<SqlCommand> parametros)
-        {
-            using (SqlConnection connection = GetConnection())
-            {
-                connection.Open();
-                SqlCommand command = new SqlCommand(sql, connection);
-                parametros(command);
-                return command.ExecuteScalar();
-            }
-        }
-
-        private int ScalarInt(string sql, Action<SqlCommand> parametros = null)
-        {
-            object result = Scalar(sql, parametros ?? (c => { }));
-            return result == null || result == DBNull.Value ? 0 : Convert.ToInt32(result);
-        }
-
-        private long ScalarLong(string sql)
-        {
-            object result = Scalar(sql, c => { });
-            return result == null || result == DBNull.Value ? 0 : Convert.ToInt64(result);
-        }
-
-        private bool Cambios(string sql, long oldAnchor, Action<SqlCommand> parametros)
-        {
-            return ScalarInt(sql, c => { c.Parameters.AddWithValue("@OldAnchor", oldAnchor); parametros(c); }) > 0;
-        }
-
-        private void Leer(string sql, Action<SqlCommand> parametros, Action<IDataReader> fila)
-        {
-            using (SqlConnection connection = GetConnection())
-            {
-                connection.Open();
-                SqlCommand command = new SqlCommand(sql, connection);
-                parametros(command);
-                using (IDataReader dr = command.ExecuteReader())
-                {
-                    while (dr.Read())
-                        fila(dr);
-                }
-            }
-        }
-
-        private List<int> LeerIds(string sql, Action<SqlCommand> parametros)
+        private List<int> LeerIds(SqlCommand command)
         {
             List<int> ids = new List<int>();
-            Leer(sql, parametros, dr => ids.Add(DataReaderHelper.GetInt(dr, 0)));
+            using (IDataReader dr = command.ExecuteReader())
+            {
+                while (dr != null && dr.Read())
+                    ids.Add(DataReaderHelper.GetInt(dr, 0));
+            }
             return ids;
         }
 
-        private List<Seccion> LeerSecciones(string sql, FiltroSeccion filtro, Action<SqlCommand> parametros)
+        private List<Seccion> LeerSecciones(SqlCommand command, FiltroSeccion filtro)
         {
             List<Seccion> secciones = new List<Seccion>();
-            Leer(sql, parametros, dr => secciones.Add(SqlHelperSeccion.Build(dr, filtro)));
+            using (IDataReader dr = command.ExecuteReader())
+            {
+                while (dr != null && dr.Read())
+                    secciones.Add(SqlHelperSeccion.Build(dr, filtro));
+            }
             return secciones;
         }
 
-        private List<Familia> LeerFamilias(string sql, FiltroFamilia filtro, Action<SqlCommand> parametros)
+        private List<Familia> LeerFamilias(SqlCommand command, FiltroFamilia filtro)
         {
             List<Familia> familias = new List<Familia>();
-            Leer(sql, parametros, dr => familias.Add(SqlHelperFamilia.Build(dr, filtro)));
+            using (IDataReader dr = command.ExecuteReader())
+            {
+                while (dr != null && dr.Read())
+                    familias.Add(SqlHelperFamilia.Build(dr, filtro));
+            }
             return familias;
         }
 
         private Articulo LeerCabecera(string sql)
         {
             Articulo articulo = null;
-            Leer(sql, c => { }, dr => articulo = SqlHelperArticulo.Build(dr, null));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql, connection);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                        articulo = SqlHelperArticulo.Build(dr, null);
+                }
+            }
+
             return articulo;
         }
 
         /// <summary>
         /// Botones (favoritos o autoservicio) en el formato de BuildArticuloAutoservicio, con la
-        /// referencia del artículo en el mostrador.
+        /// referencia del artículo en el mostrador; con idArticulo, la condición lo filtra.
         /// </summary>
-        private List<Articulo> LeerBotones(string tabla, string condicion, int idSeccion, Action<SqlCommand> parametros)
+        private List<Articulo> LeerBotones(string tabla, string condicion, int idSeccion, int? idArticulo)
         {
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("SELECT A.IdArticulo, X.IdEstilo, X.Posicion, A.Descripcion, A.Color, AI.Imagen,");
@@ -1076,8 +1802,22 @@ namespace DRADEVO.DataService
             sql.AppendLine("ORDER BY X.Posicion");
 
             List<Articulo> articulos = new List<Articulo>();
-            Leer(sql.ToString(), c => { c.Parameters.AddWithValue("@IdSeccion", idSeccion); parametros(c); },
-                dr => articulos.Add(SqlHelperArticulo.BuildArticuloAutoservicio(dr)));
+
+            using (SqlConnection connection = this.GetConnection())
+            {
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql.ToString(), connection);
+                command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+                if (idArticulo != null)
+                    command.Parameters.AddWithValue("@IdArticulo", idArticulo.Value);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                        articulos.Add(SqlHelperArticulo.BuildArticuloAutoservicio(dr));
+                }
+            }
+
             return articulos;
         }
 
@@ -1085,37 +1825,50 @@ namespace DRADEVO.DataService
         {
             articulo.Referencias.Clear();
             string sql = "SELECT IdSeccion, Referencia FROM ArticuloReferencia WHERE IdArticulo = @IdArticulo" + (idSeccion != null ? " AND IdSeccion = @IdSeccion" : "");
-            Leer(sql, c =>
+
+            using (SqlConnection connection = this.GetConnection())
             {
-                c.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
+                connection.Open();
+
+                SqlCommand command = new SqlCommand(sql, connection);
+                command.Parameters.AddWithValue("@IdArticulo", articulo.IdArticulo);
                 if (idSeccion != null)
-                    c.Parameters.AddWithValue("@IdSeccion", idSeccion.Value);
-            }, dr =>
-            {
-                ArticuloReferencia referencia = new ArticuloReferencia(DataReaderHelper.GetString(dr, 1));
-                referencia.IdSeccion = DataReaderHelper.GetInt(dr, 0);
-                referencia.IdArticulo = articulo.IdArticulo;
-                referencia.ClearState();
-                articulo.Referencias.Add(referencia);
-            });
+                    command.Parameters.AddWithValue("@IdSeccion", idSeccion.Value);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    while (dr != null && dr.Read())
+                    {
+                        ArticuloReferencia referencia = new ArticuloReferencia(DataReaderHelper.GetString(dr, 1));
+                        referencia.IdSeccion = DataReaderHelper.GetInt(dr, 0);
+                        referencia.IdArticulo = articulo.IdArticulo;
+                        referencia.ClearState();
+                        articulo.Referencias.Add(referencia);
+                    }
+                }
+            }
         }
 
         private void GuardarReferencia(int idSeccion, int idArticulo, string referencia, SqlTransaction transaction)
         {
-            Action<SqlCommand> parametros = c =>
-            {
-                c.Parameters.AddWithValue("@IdSeccion", idSeccion);
-                c.Parameters.AddWithValue("@IdArticulo", idArticulo);
-                c.Parameters.AddWithValue("@Referencia", referencia ?? "");
-            };
-            Ejecutar("DELETE FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", transaction, parametros);
+            SqlCommand command = new SqlCommand("DELETE FROM ArticuloReferencia WHERE IdSeccion = @IdSeccion AND IdArticulo = @IdArticulo", transaction.Connection, transaction);
+            command.Parameters.AddWithValue("@IdSeccion", idSeccion);
+            command.Parameters.AddWithValue("@IdArticulo", idArticulo);
+            command.Parameters.AddWithValue("@Referencia", referencia ?? "");
+            command.ExecuteNonQuery();
+
             if (!string.IsNullOrEmpty(referencia))
-                Ejecutar("INSERT INTO ArticuloReferencia (IdSeccion, IdArticulo, Referencia) VALUES (@IdSeccion, @IdArticulo, @Referencia)", transaction, parametros);
+            {
+                command.CommandText = "INSERT INTO ArticuloReferencia (IdSeccion, IdArticulo, Referencia) VALUES (@IdSeccion, @IdArticulo, @Referencia)";
+                command.ExecuteNonQuery();
+            }
         }
 
         private void GuardarImagen(ArticuloImagen imagen, SqlTransaction transaction)
         {
-            Ejecutar("DELETE FROM ArticuloImagen WHERE IdArticulo = @IdArticulo", transaction, c => c.Parameters.AddWithValue("@IdArticulo", imagen.IdArticulo));
+            SqlCommand cmDelete = new SqlCommand("DELETE FROM ArticuloImagen WHERE IdArticulo = @IdArticulo", transaction.Connection, transaction);
+            cmDelete.Parameters.AddWithValue("@IdArticulo", imagen.IdArticulo);
+            cmDelete.ExecuteNonQuery();
+
             if (imagen.Imagen != null)
             {
                 SqlCommand command = new SqlCommand(SqlHelperArticuloImagen.GetInsert(), transaction.Connection, transaction);
@@ -1135,7 +1888,9 @@ namespace DRADEVO.DataService
                 precio.IdArticulo = articulo.IdArticulo;
                 if (precio.IsDeleted)
                 {
-                    Ejecutar("DELETE FROM Precio WHERE IdPrecio = @IdPrecio", transaction, c => c.Parameters.AddWithValue("@IdPrecio", precio.IdPrecio));
+                    SqlCommand command = new SqlCommand("DELETE FROM Precio WHERE IdPrecio = @IdPrecio", transaction.Connection, transaction);
+                    command.Parameters.AddWithValue("@IdPrecio", precio.IdPrecio);
+                    command.ExecuteNonQuery();
                 }
                 else if (precio.IsNew || precio.IdPrecio == 0)
                 {
@@ -1160,18 +1915,19 @@ namespace DRADEVO.DataService
         private void CambiarPosicion(string tabla, string columnaGrupo, int idGrupo, string columnaElemento, int idElemento,
             int posicionInicial, int posicionFinal, SqlTransaction transaction)
         {
-            Action<SqlCommand> parametros = c =>
-            {
-                c.Parameters.AddWithValue("@IdGrupo", idGrupo);
-                c.Parameters.AddWithValue("@IdElemento", idElemento);
-                c.Parameters.AddWithValue("@Inicial", posicionInicial);
-                c.Parameters.AddWithValue("@Final", posicionFinal);
-            };
             string desplazar = posicionInicial < posicionFinal
                 ? "Posicion = Posicion - 1 WHERE Posicion > @Inicial AND Posicion <= @Final"
                 : "Posicion = Posicion + 1 WHERE Posicion >= @Final AND Posicion < @Inicial";
-            Ejecutar(string.Format("UPDATE {0} SET {1} AND {2} = @IdGrupo AND {3} <> @IdElemento", tabla, desplazar, columnaGrupo, columnaElemento), transaction, parametros);
-            Ejecutar(string.Format("UPDATE {0} SET Posicion = @Final WHERE {1} = @IdGrupo AND {2} = @IdElemento", tabla, columnaGrupo, columnaElemento), transaction, parametros);
+
+            SqlCommand command = new SqlCommand(string.Format("UPDATE {0} SET {1} AND {2} = @IdGrupo AND {3} <> @IdElemento", tabla, desplazar, columnaGrupo, columnaElemento), transaction.Connection, transaction);
+            command.Parameters.AddWithValue("@IdGrupo", idGrupo);
+            command.Parameters.AddWithValue("@IdElemento", idElemento);
+            command.Parameters.AddWithValue("@Inicial", posicionInicial);
+            command.Parameters.AddWithValue("@Final", posicionFinal);
+            command.ExecuteNonQuery();
+
+            command.CommandText = string.Format("UPDATE {0} SET Posicion = @Final WHERE {1} = @IdGrupo AND {2} = @IdElemento", tabla, columnaGrupo, columnaElemento);
+            command.ExecuteNonQuery();
         }
 
         #endregion
