@@ -10,8 +10,8 @@ namespace DRADEVO.DataService
 {
     /// <summary>
     /// Mostradores (secciones), familias y artículos de la base de datos local, con sus imágenes,
-    /// referencias por mostrador, códigos de barras, descripciones, precios, favoritos y artículos
-    /// de autoservicio.
+    /// referencias por mostrador, códigos de barras, descripciones, precios, stock, favoritos y
+    /// artículos de autoservicio.
     /// </summary>
     public class DataServiceArticulo : DataServiceLocal, IDataServiceArticulo
     {
@@ -882,8 +882,8 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
-        /// Guarda el artículo y lo que se edita con él: imagen, códigos de barras, descripciones,
-        /// referencias y precios. Un artículo nuevo entra en la familia dada.
+        /// Guarda el artículo y lo que se edita con él: imagen, stock, códigos de barras,
+        /// descripciones, referencias y precios. Un artículo nuevo entra en la familia dada.
         /// </summary>
         public void SaveArticulo(Articulo articulo, Familia familia)
         {
@@ -921,6 +921,15 @@ namespace DRADEVO.DataService
                     {
                         articulo.ArticuloImagen.IdArticulo = articulo.IdArticulo;
                         GuardarImagen(articulo.ArticuloImagen, transaction);
+                    }
+
+                    // El stock tecleado en la ficha va a la fila del artículo en la tabla Stock del
+                    // inventario; sin tocarlo, esa fila queda como la dejan las ventas.
+                    if (articulo.Stock.IsModified)
+                    {
+                        SqlCommand cmStock = new SqlCommand(SqlHelperStock.GetInsertOrUpdate(), connection, transaction);
+                        SqlHelperStock.SetParametrosCommand(cmStock, articulo);
+                        cmStock.ExecuteNonQuery();
                     }
 
                     if (articulo.IsInfoEdicionLoaded || isNew)
@@ -1183,7 +1192,7 @@ namespace DRADEVO.DataService
 
         /// <summary>
         /// Carga lo que se edita con el artículo: imagen, códigos de barras, descripciones,
-        /// referencias y precios.
+        /// referencias, precios y stock.
         /// </summary>
         public void LoadInfoEdicion(Articulo articulo)
         {
@@ -1230,6 +1239,14 @@ namespace DRADEVO.DataService
                         precio.ClearState();
                         articulo.Precios.Add(precio);
                     }
+                }
+
+                // El stock, de la tabla Stock del inventario (0 si el artículo no tiene fila).
+                command.CommandText = SqlHelperStock.GetSelectStock(idArticulo);
+                using (IDataReader dr = command.ExecuteReader())
+                {
+                    if (dr != null && dr.Read())
+                        SqlHelperStock.BuildStock(dr, articulo);
                 }
             }
         }

@@ -35,6 +35,20 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
+        /// The article editor's stock: the article's own Stock takes the row read with
+        /// GetSelectStock and is left unmodified, so only a typed change saves it again.
+        /// </summary>
+        public static void BuildStock(IDataReader dr, Articulo articulo)
+        {
+            Stock stock = BuildStock(dr);
+            articulo.Stock.IdArticulo = stock.IdArticulo;
+            articulo.Stock.DescripcionArticulo = stock.DescripcionArticulo;
+            articulo.Stock.IsPorPeso = stock.IsPorPeso;
+            articulo.Stock.Unidades = stock.Unidades;
+            articulo.Stock.ClearState();
+        }
+
+        /// <summary>
         /// Inserts the row the first time an article gets stock and updates it after that, so one
         /// command serves both cases.
         /// </summary>
@@ -69,6 +83,16 @@ namespace DRADEVO.DataService
             command.Parameters[1].Scale = 4;
             
             SetValuesCommand(command, stock);
+        }
+
+        /// <summary>
+        /// The article editor's stock goes to the article's row, also for a new article that only
+        /// now has its id.
+        /// </summary>
+        public static void SetParametrosCommand(SqlCommand command, Articulo articulo)
+        {
+            articulo.Stock.IdArticulo = articulo.IdArticulo;
+            SetParametrosCommand(command, articulo.Stock);
         }
 
         public static void SetValuesCommand(SqlCommand command, Stock stock)

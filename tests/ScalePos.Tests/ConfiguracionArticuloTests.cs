@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Windows.Threading;
 using DRADEVO.Base;
+using DRADEVO.DataService;
 using DRADEVO.Entities;
 using DRADEVO.Model;
+using ScalePos.Tests.DataService;
 using ScalePos.Tests.Model;
 using Xunit;
 
@@ -125,6 +128,29 @@ namespace ScalePos.Tests.Configuracion
             Assert.Equal(new object[] { peras, frutas }, guardados);
             Assert.Contains(ActionEdicionArticulo.FocusCampoTaraVenta, acciones);
             Assert.Contains(ActionEdicionArticulo.Finalizar, acciones);
+        }
+
+        // Article editor, weight panel: the stock typed in an article is written to the article's
+        // row of the inventory's Stock table, and read back from it into the article, unmodified.
+        [Fact]
+        public void ArticleStockIsSavedToTheInventorysStockRowAndReadBack()
+        {
+            var peras = new Articulo { IdArticulo = 5 };
+            peras.Stock.Unidades = 12.5m;
+            Assert.True(peras.Stock.IsModified);
+
+            var command = new SqlCommand(SqlHelperStock.GetInsertOrUpdate());
+            SqlHelperStock.SetParametrosCommand(command, peras);
+            Assert.Contains("INSERT INTO Stock(IdArticulo,Unidades)", command.CommandText);
+            Assert.Contains("UPDATE Stock", command.CommandText);
+            Assert.Equal(new object[] { 5, 12.5m }, command.Parameters.Cast<SqlParameter>().Select(p => p.Value));
+
+            Assert.Contains("LEFT JOIN Stock s ON a.IdArticulo = s.IdArticulo", SqlHelperStock.GetSelectStock(5));
+            var leido = new Articulo { IdArticulo = 5 };
+            SqlHelperStock.BuildStock(Fila.Leer(typeof(int), 5, typeof(string), "Peras", typeof(short), Articulo.TIPOVENTA_PORPESO, typeof(decimal), 12.5m), leido);
+            Assert.Equal(12.5m, leido.Stock.Unidades);
+            Assert.True(leido.Stock.IsPorPeso);
+            Assert.False(leido.Stock.IsModified);
         }
 
         private static Precio PrecioFamilia(int idPrecio, int idArticulo, decimal precio)
