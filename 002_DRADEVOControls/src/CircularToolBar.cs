@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DRADEVO.Base;
@@ -7,7 +8,7 @@ namespace DRADEVO.Controls
 {
     /// <summary>
     /// Reparte los botones visibles en círculo, empezando arriba y en el sentido de las agujas del
-    /// reloj, como VerticalToolBar los apila.
+    /// reloj, en el orden de su Position.
     /// </summary>
     public class CircularToolBar : ToolBar
     {
@@ -48,7 +49,7 @@ namespace DRADEVO.Controls
             double radio = GetRadio(maxButton, visibles);
             Point centro = new Point(finalSize.Width / 2, finalSize.Height / 2);
             int indice = 0;
-            foreach (Button button in items)
+            foreach (Button button in items.OrderBy(b => (b.DataContext as IComando).Position))
             {
                 if (button.Visibility != Visibility.Visible)
                     continue;
