@@ -27,6 +27,11 @@ namespace DRADEVO.Controls
         public Grafica()
         {
             InitializeComponent();
+            // El gráfico interior toma las series y las plantillas de las leyendas de este control.
+            graficoSeries.SetBinding(GraficoSeries.SeriesProperty, new Binding("Series") { Source = this });
+            graficoSeries.SetBinding(GraficoSeries.TemplateLeyendasEjeXProperty, new Binding("TemplateLeyendasEjeX") { Source = this });
+            graficoSeries.SetBinding(GraficoSeries.TemplateLeyendasEjeYProperty, new Binding("TemplateLeyendasEjeY") { Source = this });
+            graficoSeries.SetBinding(GraficoSeries.TemplateLeyendasValoresProperty, new Binding("TemplateLeyendasValores") { Source = this });
             // Assigning Series goes through Series_CallBack, which subscribes to
             // CollectionChanged. That is why series added later get their binding and legend.
             this.Series = new ObservableCollection<Serie>();
