@@ -51,8 +51,8 @@ namespace DRADEVO.Replicacion
         {
             if (service != null)
             {
-                // Channels from CreateChannel implement IChannel; a faulted channel can only be
-                // aborted.
+                // Channels from CreateChannel implement IChannel; Close throws if the channel is
+                // faulted.
                 if (service is IChannel)
                 {
                     if ((service as IChannel).State == CommunicationState.Faulted)

@@ -36,7 +36,7 @@ namespace DRADEVO.Modules.Configuracion
                                                                Key key,
                                                                bool isLastItem)
         {
-            // The default is ConfirmEdition, kept on the last row for Return/Down, on the first row for
+            // The default is Finish, kept on the last row for Return/Down, on the first row for
             // Up, and for any other key.
             FieldNavigationAction action = new FieldNavigationAction(FieldNavigationAction.TypeAction.ConfirmEdition, field);
 

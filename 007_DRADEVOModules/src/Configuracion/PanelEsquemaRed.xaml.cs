@@ -38,7 +38,7 @@ namespace DRADEVO.Modules.Configuracion
             this.Visibility = (this.currentTerminal.TipoConexion == (int)TipoConexionRed.NoConectado) ?
                 Visibility.Collapsed : Visibility.Visible;
 
-            // The central-server section needs both a network-server connection and a live central link;
+            // The central-server section needs both a Tpv connection type and a live central link;
             // either one false collapses it, even while the outer panel stays visible.
             this.panelCentral.Visibility = (this.currentTerminal.TipoConexion == (int)TipoConexionRed.ServidorRed
                 && this.currentTerminal.IsConectadoCentral) ? Visibility.Visible : Visibility.Collapsed;

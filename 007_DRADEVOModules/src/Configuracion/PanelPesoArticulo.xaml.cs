@@ -126,7 +126,7 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// The value is taken as a TIPOPRESELECCION_ constant. Values outside its three cases leave focus
+        /// The value is taken as an ETipoPreseleccion. Values outside its three cases leave focus
         /// where it is.
         /// </summary>
         private void SetKeyboardFocusEdicionUnidades(short value)

@@ -18,7 +18,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             // Styles are looked up from the enclosing RegionImpuesto, so this selector only works
             // inside that control.
-            FrameworkElement region = HelperView.GetParent(container as FrameworkElement, typeof(RegionImpuesto), false);
+            FrameworkElement region = HelperView.GetParent(container as FrameworkElement, typeof(RegionImpuesto));
             Impuesto impuesto = item as Impuesto;
 
             if (region != null && impuesto != null)

@@ -38,9 +38,8 @@ namespace DRADEVO.Modules.Etiquetas
         {
             List<CampoDisponible> camposDisponibles = new List<CampoDisponible>();
 
-            // POS labels (a sale's total label, filled from the document alone) never show
-            // trazabilidad fields, so the data service is not consulted and the list is cleared to
-            // empty.
+            // POS labels never show trazabilidad fields, so the data service is not consulted and
+            // the list is cleared to empty.
             if (TipoEtiqueta != TipoEtiqueta.EtiquetaTotalVenta)
             {
                 IDataServiceTrazabilidad dataService = Container.Instance.Get<IDataServiceTrazabilidad>();

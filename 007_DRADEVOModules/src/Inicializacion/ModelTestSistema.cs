@@ -265,7 +265,7 @@ namespace DRADEVO.Modules.Inicializacion
         /// <summary>
         /// Comprobamos si el terminal existe en la base de datos
         /// </summary>
-        /// <returns>Ok - si existe, TerminalNotFound - En caso contrario</returns>
+        /// <returns>Ok - si existe, NotExistTerminalBD - En caso contrario</returns>
         private ResultTestSistema ComprobarTerminal()
         {
             IDataServiceSistema dss = Container.Instance.Get<IDataServiceSistema>();
