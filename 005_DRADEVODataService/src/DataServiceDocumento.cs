@@ -186,14 +186,31 @@ namespace DRADEVO.DataService
         /// </summary>
         public void InsertDocumento(Documento documento, bool isOnLine)
         {
-            ExecuteInTransaction(isOnLine, transaction =>
-            {
-                InsertDocumentoCompleto(documento, transaction);
+            SqlTransaction transaction = null;
 
-                SqlCommand command = new SqlCommand(SqlHelperDocumento.GetInsertDocumentoActivo(), transaction.Connection, transaction);
-                SqlHelperDocumento.SetParametrosDocumentoActivo(command, documento.IdDocumento, documento.IdUsuario);
-                command.ExecuteNonQuery();
-            });
+            using (SqlConnection connection = GetConnection(isOnLine))
+            {
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    InsertDocumentoCompleto(documento, transaction);
+
+                    SqlCommand command = new SqlCommand(SqlHelperDocumento.GetInsertDocumentoActivo(), connection, transaction);
+                    SqlHelperDocumento.SetParametrosDocumentoActivo(command, documento.IdDocumento, documento.IdUsuario);
+                    command.ExecuteNonQuery();
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
             documento.IsLoadedOnLine = isOnLine;
         }
 
@@ -202,13 +219,30 @@ namespace DRADEVO.DataService
         /// </summary>
         public void InsertDocumentoFinalizado(Documento documento, bool isOnLine)
         {
-            ExecuteInTransaction(isOnLine, transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = GetConnection(isOnLine))
             {
-                documento.Numero = GetNumeroDocumento(documento, transaction);
-                AsignarSerie(documento, transaction);
-                documento.IsFinalizado = true;
-                InsertDocumentoCompleto(documento, transaction);
-            });
+                connection.Open();
+
+                try
+                {
+                    transaction = connection.BeginTransaction();
+
+                    documento.Numero = GetNumeroDocumento(documento, transaction);
+                    AsignarSerie(documento, transaction);
+                    documento.IsFinalizado = true;
+                    InsertDocumentoCompleto(documento, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
             documento.IsLoadedOnLine = isOnLine;
         }
 
@@ -217,23 +251,40 @@ namespace DRADEVO.DataService
         /// </summary>
         public void FinalizarDocumento(Documento documento, bool isOnLine)
         {
-            ExecuteInTransaction(isOnLine, transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = GetConnection(isOnLine))
             {
-                documento.Numero = GetNumeroDocumento(documento, transaction);
-                AsignarSerie(documento, transaction);
-                documento.IsFinalizado = true;
+                connection.Open();
 
-                SqlCommand command = new SqlCommand("UPDATE Documento SET Numero = @Numero, Serie = @Serie, NumeroSerie = @NumeroSerie, IsFinalizado = 1 WHERE IdDocumento = @IdDocumento", transaction.Connection, transaction);
-                command.Parameters.AddWithValue("@Numero", documento.Numero);
-                command.Parameters.AddWithValue("@Serie", ParamsHelper.GetStringOrDBNull(documento.Serie));
-                command.Parameters.AddWithValue("@NumeroSerie", documento.NumeroSerie);
-                command.Parameters.AddWithValue("@IdDocumento", documento.IdDocumento);
-                command.ExecuteNonQuery();
+                try
+                {
+                    transaction = connection.BeginTransaction();
 
-                command = new SqlCommand("DELETE FROM DocumentoActivo WHERE IdDocumento = @IdDocumento", transaction.Connection, transaction);
-                command.Parameters.AddWithValue("@IdDocumento", documento.IdDocumento);
-                command.ExecuteNonQuery();
-            });
+                    documento.Numero = GetNumeroDocumento(documento, transaction);
+                    AsignarSerie(documento, transaction);
+                    documento.IsFinalizado = true;
+
+                    SqlCommand command = new SqlCommand("UPDATE Documento SET Numero = @Numero, Serie = @Serie, NumeroSerie = @NumeroSerie, IsFinalizado = 1 WHERE IdDocumento = @IdDocumento", connection, transaction);
+                    command.Parameters.AddWithValue("@Numero", documento.Numero);
+                    command.Parameters.AddWithValue("@Serie", ParamsHelper.GetStringOrDBNull(documento.Serie));
+                    command.Parameters.AddWithValue("@NumeroSerie", documento.NumeroSerie);
+                    command.Parameters.AddWithValue("@IdDocumento", documento.IdDocumento);
+                    command.ExecuteNonQuery();
+
+                    command = new SqlCommand("DELETE FROM DocumentoActivo WHERE IdDocumento = @IdDocumento", connection, transaction);
+                    command.Parameters.AddWithValue("@IdDocumento", documento.IdDocumento);
+                    command.ExecuteNonQuery();
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
             documento.ClearState();
         }
 
@@ -255,56 +306,73 @@ namespace DRADEVO.DataService
         /// </summary>
         public void UpdateDocumento(Documento documento, bool isOnLine)
         {
-            ExecuteInTransaction(isOnLine, transaction =>
+            SqlTransaction transaction = null;
+
+            using (SqlConnection connection = GetConnection(isOnLine))
             {
-                if (documento.IsModified)
-                {
-                    SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateDocumento(), transaction.Connection, transaction);
-                    SqlHelperDocumento.SetParametrosDocumento(command, documento, true);
-                    command.ExecuteNonQuery();
-                }
+                connection.Open();
 
-                foreach (LineaDocumento linea in documento.Lineas)
+                try
                 {
-                    linea.IdDocumento = documento.IdDocumento;
-                    if (linea.IsNew || linea.IdLineaDocumento == 0)
-                        InsertLinea(linea, transaction.Connection, transaction);
-                    else if (linea.IsModified)
-                    {
-                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateLineaDocumento(), transaction.Connection, transaction);
-                        SqlHelperDocumento.SetParametrosLineaDocumento(command, linea, true);
-                        command.ExecuteNonQuery();
-                    }
-                }
-                foreach (MedioPagoDocumento medioPago in documento.MediosPago)
-                {
-                    medioPago.IdDocumento = documento.IdDocumento;
-                    if (medioPago.IsNew || medioPago.IdMedioPagoDocumento == 0)
-                        InsertMedioPago(medioPago, transaction);
-                    else if (medioPago.IsModified)
-                    {
-                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateMedioPagoDocumento(), transaction.Connection, transaction);
-                        SqlHelperDocumento.SetParametrosMedioPagoDocumento(command, medioPago, true);
-                        command.ExecuteNonQuery();
-                    }
-                }
-                foreach (ImpuestoDocumento impuesto in documento.Impuestos)
-                {
-                    impuesto.IdDocumento = documento.IdDocumento;
-                    if (impuesto.IsNew || impuesto.IdImpuestoDocumento == 0)
-                        InsertImpuesto(impuesto, transaction);
-                    else if (impuesto.IsModified)
-                    {
-                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateImpuestoDocumento(), transaction.Connection, transaction);
-                        SqlHelperDocumento.SetParametrosImpuestoDocumento(command, impuesto, true);
-                        command.ExecuteNonQuery();
-                    }
-                }
+                    transaction = connection.BeginTransaction();
 
-                ExecuteDeletes(SqlHelperDocumento.GetDeleteLineaDocumento(), "@IdLineaDocumento", documento.LineasBorradas, transaction);
-                ExecuteDeletes(SqlHelperDocumento.GetDeleteMedioPagoDocumento(), "@IdMedioPagoDocumento", documento.MediosPagoBorrados, transaction);
-                ExecuteDeletes(SqlHelperDocumento.GetDeleteImpuestoDocumento(), "@IdImpuestoDocumento", documento.ImpuestosBorrados, transaction);
-            });
+                    if (documento.IsModified)
+                    {
+                        SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateDocumento(), connection, transaction);
+                        SqlHelperDocumento.SetParametrosDocumento(command, documento, true);
+                        command.ExecuteNonQuery();
+                    }
+
+                    foreach (LineaDocumento linea in documento.Lineas)
+                    {
+                        linea.IdDocumento = documento.IdDocumento;
+                        if (linea.IsNew || linea.IdLineaDocumento == 0)
+                            InsertLinea(linea, connection, transaction);
+                        else if (linea.IsModified)
+                        {
+                            SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateLineaDocumento(), connection, transaction);
+                            SqlHelperDocumento.SetParametrosLineaDocumento(command, linea, true);
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                    foreach (MedioPagoDocumento medioPago in documento.MediosPago)
+                    {
+                        medioPago.IdDocumento = documento.IdDocumento;
+                        if (medioPago.IsNew || medioPago.IdMedioPagoDocumento == 0)
+                            InsertMedioPago(medioPago, transaction);
+                        else if (medioPago.IsModified)
+                        {
+                            SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateMedioPagoDocumento(), connection, transaction);
+                            SqlHelperDocumento.SetParametrosMedioPagoDocumento(command, medioPago, true);
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                    foreach (ImpuestoDocumento impuesto in documento.Impuestos)
+                    {
+                        impuesto.IdDocumento = documento.IdDocumento;
+                        if (impuesto.IsNew || impuesto.IdImpuestoDocumento == 0)
+                            InsertImpuesto(impuesto, transaction);
+                        else if (impuesto.IsModified)
+                        {
+                            SqlCommand command = new SqlCommand(SqlHelperDocumento.GetUpdateImpuestoDocumento(), connection, transaction);
+                            SqlHelperDocumento.SetParametrosImpuestoDocumento(command, impuesto, true);
+                            command.ExecuteNonQuery();
+                        }
+                    }
+
+                    ExecuteDeletes(SqlHelperDocumento.GetDeleteLineaDocumento(), "@IdLineaDocumento", documento.LineasBorradas, transaction);
+                    ExecuteDeletes(SqlHelperDocumento.GetDeleteMedioPagoDocumento(), "@IdMedioPagoDocumento", documento.MediosPagoBorrados, transaction);
+                    ExecuteDeletes(SqlHelperDocumento.GetDeleteImpuestoDocumento(), "@IdImpuestoDocumento", documento.ImpuestosBorrados, transaction);
+
+                    transaction.Commit();
+                }
+                catch
+                {
+                    if (transaction != null)
+                        transaction.Rollback();
+                    throw;
+                }
+            }
 
             documento.LineasBorradas.Clear();
             documento.MediosPagoBorrados.Clear();
@@ -620,25 +688,6 @@ namespace DRADEVO.DataService
         #endregion
 
         #region Auxiliares
-
-        private void ExecuteInTransaction(bool isOnLine, Action<SqlTransaction> action)
-        {
-            using (SqlConnection connection = GetConnection(isOnLine))
-            {
-                connection.Open();
-                SqlTransaction transaction = connection.BeginTransaction();
-                try
-                {
-                    action(transaction);
-                    transaction.Commit();
-                }
-                catch
-                {
-                    transaction.Rollback();
-                    throw;
-                }
-            }
-        }
 
         private void InsertDocumentoCompleto(Documento documento, SqlTransaction transaction)
         {
