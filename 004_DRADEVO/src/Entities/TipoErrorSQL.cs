@@ -51,15 +51,11 @@ namespace DRADEVO.Entities
         ErrorNoDefinido = 17,
 
         // Names the other parts use for the same values.
-        NoError = SinError,
-        Ok = SinError,
-        ServerConnectionError = ErrorConexion,
         UnknownError = ErrorNoDefinido,
         ErrorServidorInaccesible = ErrorConexion,
         ErrorServicioInstanciaSQLServerCerrado = ErrorConexion,
         ConnectionBusy = ErrorConexion,
         ErrorBaseDatosIncorrecta = BaseDatosNoExiste,
-        LogonFailed = ErrorIdentificacionBaseDatos,
         ErrorIdentificacionUsuario = ErrorIdentificacionBaseDatos,
         SQLisStartingUp = ErrorConexion,
         ErrorPermisosInsuficientesUsuario = NoHayPermisoCreacion
