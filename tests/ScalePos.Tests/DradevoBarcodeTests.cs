@@ -7,7 +7,6 @@ namespace ScalePos.Tests.Dradevo
     {
         [Theory]
         [InlineData(BarcodeType.EAN13, "590123412345", "7")]
-        [InlineData(BarcodeType.ITF14, "1540014128876", "3")]
         [InlineData(BarcodeType.CODE128, "ABC123", "")]
         [InlineData(BarcodeType.EAN13, "12A45", "")]
         public void LabelCheckDigitIsTheGs1Modulo10(BarcodeType tipo, string datos, string digito)

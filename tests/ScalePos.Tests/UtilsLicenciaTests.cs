@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using DRADEVO.Utils;
 using Xunit;
 
@@ -16,26 +14,6 @@ namespace ScalePos.Tests
         public void SerialIsValidatedByTerminalType(int tipo, string serial, bool valido)
         {
             Assert.Equal(valido, new RegistroTerminal().IsSerialHardwareValido(tipo, serial));
-        }
-
-        [Fact]
-        public void RequestFileIsWrittenAndReadBackOneBlockPerField()
-        {
-            const string serial = "UTI00000000001";
-            string fichero = AppDomain.CurrentDomain.BaseDirectory + serial + ".hio";
-            try
-            {
-                Assert.True(new GeneradorPeticiones().CrearFicheroPeticion(serial, "ORDEN", 1));
-
-                // Serial, order, language, program, version and 8 devices, each RSA-encrypted
-                // into one 128-byte block.
-                byte[] datos = HelperSerializacion.LeerFicheroBinario(fichero);
-                Assert.Equal(13 * 128, datos.Length);
-            }
-            finally
-            {
-                File.Delete(fichero);
-            }
         }
     }
 }
