@@ -494,7 +494,7 @@ namespace DRADEVO.Controls
                     this.ScrollerPaginas.Width = newWidth;
                     this.ScrollerPaginas.Height = double.NaN;
                     this.StackPanelPpal.Height = double.NaN;
-                    this.StackPanelPpal.Width = newWidth;
+                    this.StackPanelPpal.Width = double.NaN;
                     this.StackPanelPaginas.Height = double.NaN;
                     break;
                 case Orientation.Vertical:
