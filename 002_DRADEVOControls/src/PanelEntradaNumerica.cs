@@ -273,6 +273,7 @@ namespace DRADEVO.Controls
         public void Clear()
         {
             Entrada.Clear();
+            Entrada.Password = "";
         }
 
         private string GetNumeroFormateado(double value)
