@@ -30,6 +30,7 @@ namespace DRADEVO.Modules.Estadistica
             Loaded += RegionVentasBase_Loaded;
 
             BarraTitulo = new RegionBarraTitulo();
+            BarraTitulo.Width = 1024;
             BarraTitulo.OnClose += (sender, e) => {
                 if (OnClosed != null)
                     OnClosed(this, new EventArgs());
@@ -45,6 +46,11 @@ namespace DRADEVO.Modules.Estadistica
 
             SelectorFecha = new ToolBarSelectorFecha();
             SelectorTipoDocumento = new FrameSelectorTipoDocumento();
+            // The date bar and the type summary sit below the list.
+            Canvas.SetLeft((UIElement)SelectorFecha, 10);
+            Canvas.SetTop((UIElement)SelectorFecha, 690);
+            Canvas.SetLeft((UIElement)SelectorTipoDocumento, 600);
+            Canvas.SetTop((UIElement)SelectorTipoDocumento, 650);
 
             ButtonVerInforme = new Button();
             ButtonVerInforme.Content = Recursos.Strings.Get("sPrevisualizarInforme");
