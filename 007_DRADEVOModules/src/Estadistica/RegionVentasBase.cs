@@ -46,11 +46,12 @@ namespace DRADEVO.Modules.Estadistica
 
             SelectorFecha = new ToolBarSelectorFecha();
             SelectorTipoDocumento = new FrameSelectorTipoDocumento();
-            // The date bar and the type summary sit below the list.
+            // The date bar and the type summary sit below the list; the type balloon opens above.
             Canvas.SetLeft((UIElement)SelectorFecha, 10);
             Canvas.SetTop((UIElement)SelectorFecha, 690);
             Canvas.SetLeft((UIElement)SelectorTipoDocumento, 600);
             Canvas.SetTop((UIElement)SelectorTipoDocumento, 650);
+            ((FrameSelectorTipoDocumento)SelectorTipoDocumento).ShowBalloonEncimaSelector = true;
 
             ButtonVerInforme = new Button();
             ButtonVerInforme.Content = Recursos.Strings.Get("sPrevisualizarInforme");
