@@ -18,6 +18,7 @@ namespace DRADEVO.Controls
     public class Teclado : UserControl, IVirtualKeyboard
     {
         private const double SIZE_TECLA = 60;
+        private const double ALTO_TECLA = 50;
         private const string LETRAS = "qwertyuiopasdfghjklñzxcvbnm,.";
         private const string EXTENDIDOS = "1234567890@#€%&()-_/*+!?=:;\"'";
 
@@ -29,7 +30,7 @@ namespace DRADEVO.Controls
 
         private readonly List<Tecla> teclas = new List<Tecla>();
         private readonly List<Button> botonesLetras = new List<Button>();
-        private readonly WrapPanel panelAlfanumerico = new WrapPanel { Width = SIZE_TECLA * 13, Margin = new Thickness(0, 0, 10, 0) };
+        private readonly WrapPanel panelAlfanumerico = new WrapPanel { Width = SIZE_TECLA * 13, Margin = new Thickness(0, 0, 4, 0) };
         private bool isMayusculas;
         private bool isBloqMayus;
         private bool isModoExtendido;
@@ -55,7 +56,7 @@ namespace DRADEVO.Controls
             AddTeclaAlfanumerica(new Tecla((int)Tecla.PosicionTecla.Right, Key.Right, default(char)) { TextoTecla = "→" }, 1);
             AddTeclaAlfanumerica(new Tecla((int)Tecla.PosicionTecla.Return, Key.Return, default(char)) { TextoTecla = "Intro" }, 2);
 
-            UniformGrid panelNumerico = new UniformGrid { Columns = 4, Width = SIZE_TECLA * 4, VerticalAlignment = VerticalAlignment.Top };
+            UniformGrid panelNumerico = new UniformGrid { Columns = 4, Width = SIZE_TECLA * 4, Height = ALTO_TECLA * 4, VerticalAlignment = VerticalAlignment.Top };
             string separador = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             AddTeclaNumerica(panelNumerico, "7", Key.D7); AddTeclaNumerica(panelNumerico, "8", Key.D8); AddTeclaNumerica(panelNumerico, "9", Key.D9); AddTeclaNumerica(panelNumerico, "Esc", Key.Escape, "");
             AddTeclaNumerica(panelNumerico, "4", Key.D4); AddTeclaNumerica(panelNumerico, "5", Key.D5); AddTeclaNumerica(panelNumerico, "6", Key.D6); AddTeclaNumerica(panelNumerico, "C", Key.Clear, "");
@@ -101,7 +102,7 @@ namespace DRADEVO.Controls
 
         private Button AddTeclaAlfanumerica(Tecla tecla, int ancho)
         {
-            Button boton = new Button { Tag = tecla, Width = SIZE_TECLA * ancho, Height = SIZE_TECLA, Focusable = false };
+            Button boton = new Button { Tag = tecla, Width = SIZE_TECLA * ancho, Height = ALTO_TECLA, Focusable = false };
             boton.Content = GetCaption(tecla);
             tecla.PropertyChanged += (sender, e) => boton.Content = GetCaption(tecla);
             boton.Click += TeclaAlfanumerica_Click;
@@ -117,7 +118,7 @@ namespace DRADEVO.Controls
 
         private void AddTeclaNumerica(Panel panel, string caption, Key key, string texto)
         {
-            Button boton = new Button { Content = caption, Height = SIZE_TECLA, Focusable = false };
+            Button boton = new Button { Content = caption, Focusable = false };
             boton.Click += (sender, e) => SendTeclaPulsada(key, texto);
             panel.Children.Add(boton);
         }
