@@ -29,20 +29,20 @@ namespace DRADEVO.Modules.Configuracion
             InitializeComponent();
             
             sourceSistema = new TreeSourceConfigSistema();
-            arbolSistema.ItemsSource = sourceSistema;
             // Each tree is fully expanded whenever its source changes, so every permission node
             // stays visible for toggling.
             arbolSistema.InternalTreeControl.ItemsSourceChanged += Sistema_ItemsSourceChanged;
+            arbolSistema.ItemsSource = sourceSistema;
             arbolSistema.NodeSelected += new ItemSelectedEventHandler(arbolSistema_NodeSelected);
             
             sourceArticulo = new TreeSourceConfigArticulo();
-            arbolArticulo.ItemsSource = sourceArticulo;
             arbolArticulo.InternalTreeControl.ItemsSourceChanged += Articulo_ItemsSourceChanged;
+            arbolArticulo.ItemsSource = sourceArticulo;
             arbolArticulo.NodeSelected += new ItemSelectedEventHandler(arbolArticulo_NodeSelected);
 
             sourceConfigRegional = new TreeSourceConfigRegional();
-            arbolConfigRegional.ItemsSource = sourceConfigRegional;
             arbolConfigRegional.InternalTreeControl.ItemsSourceChanged += ConfigRegional_ItemsSourceChanged;
+            arbolConfigRegional.ItemsSource = sourceConfigRegional;
             arbolConfigRegional.NodeSelected += arbolConfigRegional_NodeSelected;
         }
         #endregion

@@ -19,10 +19,10 @@ namespace DRADEVO.Modules.Configuracion
             this.InitializeComponent();
 
             sourceConsultaVentas = new TreeSourceConsultaVentas();
-            arbol.ItemsSource = sourceConsultaVentas;
             // The sales tree is fully expanded each time its source is replaced; the generic tree
             // is not.
             arbol.InternalTreeControl.ItemsSourceChanged += ConsultaVentas_ItemsSourceChanged;
+            arbol.ItemsSource = sourceConsultaVentas;
             arbol.NodeSelected += arbol_NodeSelected;
 
             sourceGenerico = new TreeSourceGenerico();

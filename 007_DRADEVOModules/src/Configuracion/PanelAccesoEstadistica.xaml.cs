@@ -35,8 +35,8 @@ namespace DRADEVO.Modules.Configuracion
 			this.sourceSistema = new TreeSourceEstadSistema();
 			this.sourceSistema.InitializePermisos();
 			//
-			this.arbolSistema.ItemsSource = sourceSistema;
 			this.arbolSistema.InternalTreeControl.ItemsSourceChanged += new EventHandler(Sistema_ItemsSourceChanged);
+			this.arbolSistema.ItemsSource = sourceSistema;
 			this.arbolSistema.NodeSelected += new ItemSelectedEventHandler(arbolSistema_NodeSelected);
 
 			//
@@ -44,8 +44,8 @@ namespace DRADEVO.Modules.Configuracion
 			this.sourceFechaHora = new TreeSourceEstadFechaHora();
 			this.sourceFechaHora.InitializePermisos();
 			//
-			this.arbolFechaHora.ItemsSource = sourceFechaHora;
 			this.arbolFechaHora.InternalTreeControl.ItemsSourceChanged += new EventHandler(FechaHora_ItemsSourceChanged);
+			this.arbolFechaHora.ItemsSource = sourceFechaHora;
 			this.arbolFechaHora.NodeSelected += new ItemSelectedEventHandler(arbolFechaHora_NodeSelected);
 
 			//
@@ -53,8 +53,8 @@ namespace DRADEVO.Modules.Configuracion
 			this.sourceArticulo = new TreeSourceEstadArticulo();
 			this.sourceArticulo.InitializePermisos();
 			//
-			this.arbolArticulo.ItemsSource = sourceArticulo;
 			this.arbolArticulo.InternalTreeControl.ItemsSourceChanged += new EventHandler(Articulo_ItemsSourceChanged);
+			this.arbolArticulo.ItemsSource = sourceArticulo;
 			this.arbolArticulo.NodeSelected += new ItemSelectedEventHandler(arbolArticulo_NodeSelected);
 
 			//
@@ -62,8 +62,8 @@ namespace DRADEVO.Modules.Configuracion
 			this.sourceVendedor = new TreeSourceEstadVendedor();
 			this.sourceVendedor.InitializePermisos();
 			//
-			this.arbolVendedor.ItemsSource = sourceVendedor;
 			this.arbolVendedor.InternalTreeControl.ItemsSourceChanged += new EventHandler(Vendedor_ItemsSourceChanged);
+			this.arbolVendedor.ItemsSource = sourceVendedor;
 			this.arbolVendedor.NodeSelected += new ItemSelectedEventHandler(arbolVendedor_NodeSelected);
 
 			//
@@ -71,8 +71,8 @@ namespace DRADEVO.Modules.Configuracion
 			this.sourceCliente = new TreeSourceEstadCliente();
 			this.sourceCliente.InitializePermisos();
 			//
-			this.arbolCliente.ItemsSource = sourceCliente;
 			this.arbolCliente.InternalTreeControl.ItemsSourceChanged += new EventHandler(Cliente_ItemsSourceChanged);
+			this.arbolCliente.ItemsSource = sourceCliente;
 			this.arbolCliente.NodeSelected += new ItemSelectedEventHandler(arbolCliente_NodeSelected);
 		}
 		#endregion

@@ -33,22 +33,22 @@ namespace DRADEVO.Modules.Configuracion
 
             sourceSistema = new TreeSourceConfigSistema();
             this.sourceSistema.InitializePermisos();
-            this.arbolSistema.ItemsSource = this.sourceSistema;
             // Each tree is expanded again whenever its items source is replaced, so every option
             // stays visible without user expansion.
             this.arbolSistema.InternalTreeControl.ItemsSourceChanged += this.Sistema_ItemsSourceChanged;
+            this.arbolSistema.ItemsSource = this.sourceSistema;
             this.arbolSistema.NodeSelected += this.arbolSistema_NodeSelected;
 
             sourceArticulo = new TreeSourceConfigArticulo();
             this.sourceArticulo.InitializePermisos();
-            this.arbolArticulo.ItemsSource = this.sourceArticulo;
             this.arbolArticulo.InternalTreeControl.ItemsSourceChanged += this.Articulo_ItemsSourceChanged;
+            this.arbolArticulo.ItemsSource = this.sourceArticulo;
             this.arbolArticulo.NodeSelected += this.arbolArticulo_NodeSelected;
 
             sourceConfigRegional = new TreeSourceConfigRegional();
             this.sourceConfigRegional.InitializePermisos();
-            this.arbolConfigRegional.ItemsSource = this.sourceConfigRegional;
             this.arbolConfigRegional.InternalTreeControl.ItemsSourceChanged += this.ConfigRegional_ItemsSourceChanged;
+            this.arbolConfigRegional.ItemsSource = this.sourceConfigRegional;
             this.arbolConfigRegional.NodeSelected += this.arbolConfigRegional_NodeSelected;
 
             this.modelEsquemaConfiguracion = new ModelEsquemaConfiguracion();

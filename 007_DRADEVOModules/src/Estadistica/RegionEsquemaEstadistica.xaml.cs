@@ -22,7 +22,7 @@ namespace DRADEVO.Modules.Estadistica
 
         /// <summary>
         /// Each of the five trees gets its permissions initialised before it is bound as an
-        /// ItemsSource, and then listens for source changes so it can expand fully.
+        /// ItemsSource, and listens for source changes before that so it expands fully.
         /// </summary>
         public RegionEsquemaEstadistica()
         {
@@ -37,42 +37,42 @@ namespace DRADEVO.Modules.Estadistica
             // been worked out.
             sourceSistema.InitializePermisos();
 
-            arbolSistema.ItemsSource = sourceSistema; 
-            // The handler is attached after ItemsSource is set, so this first assignment does not
-            // trigger ExpandAll; only later source changes do.
+            // The handler is attached before ItemsSource is set, so this first assignment already
+            // expands the tree.
             arbolSistema.InternalTreeControl.ItemsSourceChanged += Sistema_ItemsSourceChanged;
+            arbolSistema.ItemsSource = sourceSistema; 
             arbolSistema.NodeSelected += arbolSistema_NodeSelected;
 
             // Fecha/Hora
             sourceFechaHora = new TreeSourceEstadFechaHora();
             sourceFechaHora.InitializePermisos();
 
-            arbolFechaHora.ItemsSource = sourceFechaHora;
             arbolFechaHora.InternalTreeControl.ItemsSourceChanged += FechaHora_ItemsSourceChanged;
+            arbolFechaHora.ItemsSource = sourceFechaHora;
             arbolFechaHora.NodeSelected += arbolFechaHora_NodeSelected;
 
             // Artículo
             sourceArticulo = new TreeSourceEstadArticulo();
             sourceArticulo.InitializePermisos();
 
-            arbolArticulo.ItemsSource = sourceArticulo;
             arbolArticulo.InternalTreeControl.ItemsSourceChanged += Articulo_ItemsSourceChanged;
+            arbolArticulo.ItemsSource = sourceArticulo;
             arbolArticulo.NodeSelected += arbolArticulo_NodeSelected;
 
             // Vendedor
             sourceVendedor = new TreeSourceEstadVendedor();
             sourceVendedor.InitializePermisos();
 
-            arbolVendedor.ItemsSource = sourceVendedor;
             arbolVendedor.InternalTreeControl.ItemsSourceChanged += Vendedor_ItemsSourceChanged;
+            arbolVendedor.ItemsSource = sourceVendedor;
             arbolVendedor.NodeSelected += arbolVendedor_NodeSelected;
 
             // Cliente
             sourceCliente = new TreeSourceEstadCliente();
             sourceCliente.InitializePermisos();
 
-            arbolCliente.ItemsSource = sourceCliente;
             arbolCliente.InternalTreeControl.ItemsSourceChanged += Cliente_ItemsSourceChanged;
+            arbolCliente.ItemsSource = sourceCliente;
             arbolCliente.NodeSelected += arbolCliente_NodeSelected;
             
             // Configuración
