@@ -50,6 +50,9 @@ namespace DRADEVO.Modules.Configuracion
             treeSecciones.OnDragDropStarting += treeSecciones_OnDragDropStarting;
 
             BarraTitulo.OnClose += BarraTitulo_OnClose;
+            // The viewer's ScrollViewer sits in a Canvas, which sizes it to the whole tree: it
+            // scrolls only when given the tree's height.
+            treeSecciones.ScrollViewer.Height = treeSecciones.Height;
             treeSecciones.ScrollViewer.ScrollChanged += ScrollViewer_ScrollChanged;
 
             // Runs once now because ScrollChanged has not fired yet, so the buttons start in the
