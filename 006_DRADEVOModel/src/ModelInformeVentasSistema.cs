@@ -87,7 +87,6 @@ namespace DRADEVO.Model
                 List<TipoDocumento> tiposDocumento = new List<TipoDocumento>();
                 tiposDocumento.Add(TipoDocumento.Ticket);
                 tiposDocumento.Add(TipoDocumento.Factura);
-                tiposDocumento.Add(TipoDocumento.AutoServicio);
 
                 Terminal terminal = new ModelTerminal().GetTerminal();
                 // Packaging sales count only when the terminal is set to include them. Without a
