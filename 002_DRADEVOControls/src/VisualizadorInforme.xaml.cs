@@ -129,6 +129,7 @@ namespace DRADEVO.Controls
             builder.IsVistaPreliminar = true;
             builder.Build();
 
+            this.Width = panel.Width;
             this.RootStackPanel.Width = panel.Width;
             this.RootStackPanel.Children.Add(panel);
             this.ScrollTop();

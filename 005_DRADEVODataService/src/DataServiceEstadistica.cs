@@ -306,10 +306,10 @@ namespace DRADEVO.DataService
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("SELECT T.IdUsuario, U.Codigo, U.Nombre, T.Importe, T.Operaciones,");
             sql.AppendLine("       (SELECT IsNull(SUM(R.TiempoTotal),0) FROM RegistroEntrada R");
-            sql.AppendLine("        WHERE R.IdUsuario = T.IdUsuario AND R.FechaEntrada >= @FechaInicio AND R.FechaEntrada < DATEADD(day, 1, @FechaFin))");
+            sql.AppendLine("        WHERE R.IdUsuario = T.IdUsuario AND R.FechaEntrada >= @FechaInicio AND R.FechaEntrada < DATEADD(day, 1, @FechaFin)" + (filtro.Seccion != null ? " AND R.IdSeccion = @IdSeccion" : "") + ")");
             sql.AppendLine("FROM (SELECT D.IdUsuario, SUM(D.TotalNeto) AS Importe, COUNT(D.IdDocumento) AS Operaciones");
             sql.AppendLine("      FROM Documento D");
-            sql.AppendLine("      WHERE " + CondicionDocumentos(filtro.TiposDocumento));
+            sql.AppendLine("      WHERE " + CondicionDocumentos(filtro.TiposDocumento) + (filtro.Seccion != null ? " AND D.IdSeccion = @IdSeccion" : ""));
             sql.AppendLine("      GROUP BY D.IdUsuario) T");
             sql.AppendLine("LEFT JOIN Usuario U ON U.IdUsuario = T.IdUsuario");
             sql.AppendLine("ORDER BY U.Nombre");
@@ -320,6 +320,8 @@ namespace DRADEVO.DataService
                 connection.Open();
                 SqlCommand command = new SqlCommand(sql.ToString(), connection);
                 SetParametrosDocumentos(command, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                if (filtro.Seccion != null)
+                    command.Parameters.AddWithValue("@IdSeccion", filtro.Seccion.IdSeccion);
                 using (IDataReader dr = command.ExecuteReader())
                 {
                     while (dr.Read())
@@ -365,6 +367,8 @@ namespace DRADEVO.DataService
             sql.AppendLine("LEFT JOIN Articulo A ON A.IdArticulo = LD.IdArticulo");
             sql.AppendLine("WHERE " + CondicionDocumentos(filtro.TiposDocumento));
             sql.AppendLine("      AND " + condicionLinea);
+            if (filtro.Vendedor != null)
+                sql.AppendLine("      AND LD.IdUsuario = @IdUsuario");
             sql.AppendLine("GROUP BY LD.IdArticulo, A.Codigo, LD.Descripcion");
             sql.AppendLine("ORDER BY LD.Descripcion");
 
@@ -374,6 +378,8 @@ namespace DRADEVO.DataService
                 connection.Open();
                 SqlCommand command = new SqlCommand(sql.ToString(), connection);
                 SetParametrosDocumentos(command, filtro.FechaInicio, filtro.FechaFin, filtro.ModoTraining, filtro.TiposDocumento);
+                if (filtro.Vendedor != null)
+                    command.Parameters.AddWithValue("@IdUsuario", filtro.Vendedor.IdUsuario);
                 using (IDataReader dr = command.ExecuteReader())
                 {
                     while (dr.Read())
