@@ -230,6 +230,9 @@ namespace DRADEVO.Controls
         public BalloonEntradaNumerica()
         {
             InitializeComponent();
+            // Las teclas no toman el foco, como las de Teclado: el foco sigue en el campo que pide el número.
+            foreach (UIElement tecla in Teclado.Children)
+                tecla.Focusable = false;
             btCerrarEntradaNumerica.Click += (sender, e) =>
             {
                 // With AutoHide the close button hides the balloon and raises OnClosed; without it

@@ -70,6 +70,9 @@ namespace DRADEVO.DataService
         public static string GetUpdate()
         {
             DataMap dataMap = GetDataMap();
+            // Los permisos solo los escriben SetPermisosVenta y SetPermisosSubTotal; GetSelect los lee y GetInsert los inserta.
+            foreach (FieldMap fieldMap in dataMap.Fields)
+                if (fieldMap.FieldName.StartsWith("Permisos")) fieldMap.IsReadOnly = true;
             StringBuilder sql = new StringBuilder();
             sql.AppendLine(string.Format(" UPDATE {0} SET", dataMap.TableName));
             sql.AppendLine(dataMap.UpdateFields);

@@ -641,7 +641,7 @@ namespace DRADEVO.Model
                 bConnectionString.Append(string.Format("Data Source={0};", serverName));
                 bConnectionString.Append(string.Format("Initial Catalog={0};", "ScalePos"));
                 if (connectionName == "SharedConnection")
-                    bConnectionString.Append(string.Format("user={0}; Password={1} ; TimeOut=5; MultipleActiveResultSets=True", "BelreBexUser", "YOUR_DB_PASSWORD"));
+                    bConnectionString.Append(string.Format("user={0}; Password={1} ; TimeOut=5; MultipleActiveResultSets=True", ModelCreacionBD.DEFAULT_USER, ModelCreacionBD.DEFAULT_PASSWORD));
                 else
                     bConnectionString.Append("Integrated Security=True; TimeOut = 5; MultipleActiveResultSets=True");
 

@@ -123,7 +123,7 @@ namespace DRADEVO.Modules.Etiquetas
                         comandoGuardar.IsEnabled = false;
                         // Clearing IsModified here is what lets the close button leave without
                         // asking; anything set on the template before this point is treated as
-                        // already saved.
+                        // already saved; closing the preview puts both back (BarraTitulo_OnClose).
                         regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified = false;
 
                         // Ocultamos la región toolbar y región vista previa.
@@ -528,7 +528,12 @@ namespace DRADEVO.Modules.Etiquetas
                     break;
 
                 case enumRegionEtiquetaVisible.VistaPrevia:
+                    // La vista previa no guarda: el editor recupera el estado modificado y el de Guardar.
+                    bool isModified = regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified;
+                    bool isGuardarEnabled = comandoGuardar.IsEnabled;
                     RegionVisible = enumRegionEtiquetaVisible.Editor;
+                    regionEdicionEtiquetas.editorEtiqueta.Plantilla.IsModified = isModified;
+                    comandoGuardar.IsEnabled = isGuardarEnabled;
 
                     break;
 
