@@ -34,6 +34,9 @@ namespace DRADEVO.Modules.Configuracion
             this.viewerValores.FieldNavigator.AddField("PanelFieldValor", "tBoxValor", TypeControl.TextBox);
             this.viewerValores.FieldNavigator.AddField("PanelFieldComentario", "tBoxComentario", TypeControl.TextBox);
             this.viewerValores.FieldNavigator.AddField("PanelFieldBorrarValor", "btBorrarValor", TypeControl.Button);
+            // The row's X reaches viewerTablas_ItemSelelected only as a navigator button: its click
+            // is handled by the Button, so the row's MouseUp never sees it.
+            this.viewerTablas.FieldNavigator.AddField("PanelBorrarTabla", "btBorrarTabla", TypeControl.Button);
 
             this.viewerTablas.ItemSelelected += new ItemSelectedEventHandler(viewerTablas_ItemSelelected);
             this.viewerValores.FieldNavigator.OnButtonClick += new EventHandler<FieldClickedEventArgs>(FieldNavigator_OnButtonClick);
