@@ -118,6 +118,7 @@ namespace DRADEVO.DataService
 
         /// <summary>
         /// Carga los impuestos y medios de pago del documento desde donde se cargó (IsLoadedOnLine).
+        /// Cada medio de pago lleva su MedioPago y su Moneda, leídos de la base de datos local.
         /// </summary>
         public void AsociarImpuestosYMediosPago(Documento documento)
         {
@@ -150,6 +151,8 @@ namespace DRADEVO.DataService
                     {
                         MedioPagoDocumento medioPago = SqlHelperDocumento.BuildMedioPagoDocumento(dr);
                         medioPago.Documento = documento;
+                        medioPago.MedioPago = new DataServiceMedioPago().GetMedioPago(medioPago.IdMedioPago);
+                        medioPago.Moneda = new DataServiceMoneda().GetMoneda(medioPago.IdMoneda);
                         documento.MediosPago.Add(medioPago);
                     }
                 }
@@ -230,7 +233,7 @@ namespace DRADEVO.DataService
                     transaction = connection.BeginTransaction();
 
                     documento.Numero = GetNumeroDocumento(documento, transaction);
-                    AsignarSerie(documento, transaction);
+                    AsignarSerie(documento, transaction, isOnLine);
                     documento.IsFinalizado = true;
                     InsertDocumentoCompleto(documento, transaction);
 
@@ -262,7 +265,7 @@ namespace DRADEVO.DataService
                     transaction = connection.BeginTransaction();
 
                     documento.Numero = GetNumeroDocumento(documento, transaction);
-                    AsignarSerie(documento, transaction);
+                    AsignarSerie(documento, transaction, isOnLine);
                     documento.IsFinalizado = true;
 
                     SqlCommand command = new SqlCommand("UPDATE Documento SET Numero = @Numero, Serie = @Serie, NumeroSerie = @NumeroSerie, IsFinalizado = 1 WHERE IdDocumento = @IdDocumento", connection, transaction);
@@ -589,11 +592,25 @@ namespace DRADEVO.DataService
 
         /// <summary>
         /// Los tiquets reales toman la serie activa y su siguiente número.
+        /// La serie se fija y se comprueba en la base de datos local (DataServiceSerieDocumento): en
+        /// línea, con el documento en el servidor, se lee y se avanza en la local, en su transacción.
         /// </summary>
-        private void AsignarSerie(Documento documento, SqlTransaction transaction)
+        private void AsignarSerie(Documento documento, SqlTransaction transaction, bool isOnLine)
         {
             if (documento.ModoTraining || documento.TipoDocumento != (int)TipoDocumento.Tiquet)
                 return;
+
+            if (isOnLine)
+            {
+                using (SqlConnection connection = GetConnection(false))
+                {
+                    connection.Open();
+                    SqlTransaction transactionLocal = connection.BeginTransaction();
+                    AsignarSerie(documento, transactionLocal, false);
+                    transactionLocal.Commit();
+                }
+                return;
+            }
 
             SerieDocumento serie = DataServiceSerieDocumento.GetSerieActiva(transaction.Connection, transaction);
             if (serie == null)

@@ -467,6 +467,8 @@ namespace DRADEVO.Model
             {
                 this.modelDocumento.Documento.IdPlantilla = TipoVenta.Total_FormatoTiquet;
                 modelDocumento.Documento.IdArqueo = this.ModelArqueo.CurrentArqueo.IdArqueo;
+                // As in the scale process: a charged sale is a ticket, one not charged a Factura.
+                modelDocumento.Documento.TipoDocumento = (int)(this.TipoVenta.CobrarVenta ? Entities.TipoDocumento.Tiquet : Entities.TipoDocumento.Factura);
                 
                 if (modelDocumento.Documento.TipoDocumento == (int)Entities.TipoDocumento.Tiquet &&
                     !modelDocumento.Documento.ModoTraining)
