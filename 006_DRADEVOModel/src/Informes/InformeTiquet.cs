@@ -163,9 +163,9 @@ namespace DRADEVO.Model.Informes
             BandaInforme banda = AddBanda();
             banda.AddFilaSeparacion();           
 
-            // The simplified invoice heading and series number print only for document type 0
-            // outside training mode; a null Serie gives "-15" for series number 15.
-            if (documento.TipoDocumento == 0 && !documento.ModoTraining)
+            // The simplified invoice heading and series number print only for a ticket (the type
+            // AsignarSerie numbers) outside training mode; a null Serie gives "-15" for series number 15.
+            if (documento.TipoDocumento == (int)TipoDocumento.Tiquet && !documento.ModoTraining)
             {
                 banda.AddFila(Strings.Get("sFacturaSimplificada"),TextAlignment.Center, enumEstiloCampo.Negrita);
                 string serieNumero = ((documento.Serie != null) ? documento.Serie : "") + "-" + documento.NumeroSerie.ToString();
