@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using DRADEVO.Base;
 
 namespace DRADEVO.Controls
 {
@@ -21,6 +23,10 @@ namespace DRADEVO.Controls
             Children = new List<TreeControlNode>();
             DataContext = data;
             Content = data;
+            // A selectable item follows its node both ways, so SeleccionarRama selects the item
+            // that the tree's source reads.
+            if (data is ISeleccionable)
+                SetBinding(IsSelectedProperty, new Binding("IsSelected") { Source = data, Mode = BindingMode.TwoWay });
         }
 
         public TreeControlNode ParentNode { get; private set; }

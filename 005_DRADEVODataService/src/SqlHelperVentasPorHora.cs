@@ -61,6 +61,10 @@ namespace DRADEVO.DataService
             sql.AppendLine("      AND d.IsFinalizado = 'True'");
             sql.AppendLine(    "      AND IsNull(d.ModoTraining,'False')=@ModoTraining");
             sql.AppendLine(    "      AND IsNull(d.IsCancelado,'False')='False'");
+            if (filtro.Balanza != null)
+            {
+                sql.AppendLine("AND d.NumeroTerminal = @NumeroBalanza");
+            }
             
             // tipos de documento del filtro
             switch (filtro.TiposDocumento.Count)

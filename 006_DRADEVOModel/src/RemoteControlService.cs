@@ -608,9 +608,14 @@ namespace DRADEVO.Model
                 {
                     if (adapter.GetIPProperties().UnicastAddresses.Count > 0)
                     {
-                        byte[] bytes = adapter.GetIPProperties().UnicastAddresses[0].Address.GetAddressBytes();
+                        foreach (UnicastIPAddressInformation ip in adapter.GetIPProperties().UnicastAddresses)
+                        {
+                            if (ip.Address.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork || System.Net.IPAddress.IsLoopback(ip.Address))
+                                continue;
+                            byte[] bytes = ip.Address.GetAddressBytes();
 
-                        return bytes[0] + "." + bytes[1] + "." + bytes[2] + "." + bytes[3];
+                            return bytes[0] + "." + bytes[1] + "." + bytes[2] + "." + bytes[3];
+                        }
 
 
                     }

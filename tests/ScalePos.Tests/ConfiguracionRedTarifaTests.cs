@@ -118,5 +118,21 @@ namespace ScalePos.Tests.Configuracion
             Assert.Equal(new object[] { Terminal.SIN_CONEXION, null }, tiposConexion.Single());
             Assert.True(resultado);
         }
+
+        // Network screen: a stand-alone scale that becomes the server stores its own address, an
+        // IPv4 one the other scales can reach, not the loopback.
+        [Fact]
+        public void AStandaloneScaleBecomingServerStoresItsReachableAddress()
+        {
+            terminal.TipoConexion = Terminal.SIN_CONEXION;
+            Balanza servidor = null;
+            sistema.On("GetBalanza", a => null).On("InsertBalanza", a => { servidor = (Balanza)a[0]; return null; });
+            var model = new ModelNetwork();
+            model.Initialize();
+
+            Cambiar(model, () => model.ChangeTipoConexionToServer());
+
+            Assert.True(servidor.DireccionIP == "" || !System.Net.IPAddress.IsLoopback(System.Net.IPAddress.Parse(servidor.DireccionIP)), servidor.DireccionIP);
+        }
     }
 }

@@ -51,6 +51,7 @@ namespace ScalePos.Tests.DataService
 
             filtro.Balanza = new Balanza { Numero = 7 };
             Assert.Contains("AND d.NumeroTerminal = @NumeroBalanza", SqlHelperVentasPorFecha.GetSqlUnidadesAndPesoPorFecha(filtro));
+            Assert.Contains("AND d.NumeroTerminal = @NumeroBalanza", SqlHelperVentasPorHora.GetSqlUnidadesAndPesoPorHora(filtro));
             var command = new SqlCommand();
             SqlHelperVentasPorFecha.SetParametros(command, filtro);
             Assert.Equal(7, command.Parameters["@NumeroBalanza"].Value);
