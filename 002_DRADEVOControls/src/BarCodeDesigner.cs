@@ -22,7 +22,8 @@ namespace DRADEVO.Controls
         /// </summary>
         public static readonly DependencyProperty MinPositionProperty =
             DependencyProperty.Register("MinPosition",
-                                        typeof(short),typeof(BarCodeDesigner));
+                                        typeof(short),typeof(BarCodeDesigner),
+                                        new PropertyMetadata(MinPosition_changed));
       
         /// <summary>
         /// Dependence Propierty
@@ -63,6 +64,19 @@ namespace DRADEVO.Controls
         {
             get{return (short)GetValue(MinPositionProperty);}
             set{SetValue(MinPositionProperty, value);}
+        }
+
+        /// <summary>
+        /// Cuando se cambia la propiedad <see cref="MinPosition"/> se vuelven a crear los items
+        /// </summary>
+        /// <param name="d"></param>
+        /// <param name="e"></param>
+        private static void MinPosition_changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            BarCodeDesigner designer = (BarCodeDesigner)d;
+            designer.ClearItems();
+            if (designer.Mask != null)
+                designer.CreateItems(designer.Mask);
         }
 
         /// <summary>
