@@ -26,6 +26,7 @@ namespace DRADEVO.Controls
         private const int PIXELS_POR_LINEA = 20;        
 
         private int index;        
+        private int indexLineas;
         private Queue<ContentSerie> animacionesPendientes;
         private enumEstadoAnimacionGrafica estadoAnimacion;
         private List<Control> leyendasEjeY;
@@ -146,7 +147,7 @@ namespace DRADEVO.Controls
         {            
             if(e.OldValue != null)
             {                
-                (o as GraficoSeries).DesuscribirToSeriesCollectionChanged();
+                ((ObservableCollection<Serie>)e.OldValue).CollectionChanged -= (o as GraficoSeries).Series_CollectionChanged;
             }
             if(e.NewValue != null)
             {                
@@ -195,18 +196,25 @@ namespace DRADEVO.Controls
         
         private void CreateContentSeries()
         {
+            foreach (ContentSerie anterior in contentSeries.Values)
+            {
+                anterior.PropertyChanged -= contentSerie_PropertyChanged;
+            }
+            contentSeries.Clear();
             foreach(Serie serie in this.Series)
             {
-                contentSeries.Add(serie, CreateContentSerie(serie));
+                if (serie.Source != null && !contentSeries.ContainsKey(serie))
+                {
+                    contentSeries.Add(serie, CreateContentSerie(serie));
+                }
             }
         }
         private ContentSerie CreateContentSerie(Serie serie)
         {
-            // Id is the count before insertion, so removing a serie and then adding another can
-            // give two series the same Id.
+            // Id is one more than the highest Id in use, so every serie keeps a distinct Id.
             ContentSerie contentSerie = new ContentSerie
             {
-                Id = contentSeries.Count,
+                Id = contentSeries.Count == 0 ? 0 : contentSeries.Values.Max(c => c.Id) + 1,
                 ItemsSource = serie.Source.ItemSource,
                 Titulo = serie.TituloLeyenda,
                 TemplateElemento = serie.Template,
@@ -309,6 +317,14 @@ namespace DRADEVO.Controls
                             if (contentSerie.IsVisible)
                             {
                                 this.Refrescar();
+                                foreach (Control barra in contentSerie.Barras)
+                                {
+                                    if (barra.Template == null)
+                                    {
+                                        barra.Template = (ControlTemplate)this.Resources["TemplateDefecto"];
+                                    }
+                                    canvasFondo.Children.Add(barra);
+                                }
                                 this.ShowAnimacionEnParalelo(enumTipoAnimacion.Ascendiente, contentSerie);
                             }
                             else
@@ -860,9 +876,8 @@ namespace DRADEVO.Controls
         }
 
         /// <summary>
-        /// The X axis uses the series with the most distinct captions. A series with no items ends
-        /// the search early and returns what has been found so far. An empty result makes Width /
-        /// count divide by zero.
+        /// The X axis uses the series with the most distinct captions. A series with no items is
+        /// skipped. An empty result makes Width / count divide by zero.
         /// </summary>
         private List<string> GetDistinctValuesX()
         {
@@ -875,7 +890,7 @@ namespace DRADEVO.Controls
 
                 if (info == null)
                 {
-                    return mejorDistintos;
+                    continue;
                 }
 
                 foreach (object item in serie.ItemsSource)
@@ -1074,7 +1089,7 @@ namespace DRADEVO.Controls
                         canvasFondo.Children.Add(linea);
                     }
 
-                    index = 0;
+                    indexLineas = 0;
                     CrearAnimacionLineas(serie);
                 }
             }
@@ -1092,12 +1107,12 @@ namespace DRADEVO.Controls
             Storyboard storyBoard = new Storyboard();
 
             index = 0;
-            estadoAnimacion = enumEstadoAnimacionGrafica.Animando;            
 
             foreach (ContentSerie serie in this.contentSeries.Values)
             {
                 if (serie.IsAnimada && serie.TipoGrafico == DRADEVO.Base.enumTipoGrafico.Barras && serie.Barras != null)
                 {
+                    estadoAnimacion = enumEstadoAnimacionGrafica.Animando;
                     this.RemoveElementosFromCanvas(serie);
                     foreach (Control barra in serie.Barras)
                     {
@@ -1193,6 +1208,7 @@ namespace DRADEVO.Controls
             bool animados = false;
             while (!animados)
             {
+                bool avanzado = false;
                 for (int i = 0; i < contentSeries.Count; i++)
                 {
                     ContentSerie serie = contentSeries.Values[i];
@@ -1200,12 +1216,13 @@ namespace DRADEVO.Controls
                     {
                         if (index < serie.Barras.Count - 1)
                         {
-                            // The index is shared by every series, so it advances only while
-                            // visiting the first series; the remaining series then animate the bar
-                            // at the same position in the same storyboard.
-                            if (i == 0)
+                            // The index is shared by every series, so it advances only once per
+                            // pass, at the first animated bar series; the remaining series then
+                            // animate the bar at the same position in the same storyboard.
+                            if (!avanzado)
                             {
                                 index++;
+                                avanzado = true;
                             }
                             // Bars with zero height get no animation in that step; if none
                             // qualifies the storyboard stays empty and the else branch ends the
@@ -1269,9 +1286,9 @@ namespace DRADEVO.Controls
                 estadoAnimacion = enumEstadoAnimacionGrafica.Esperando;
                 return;
             }
-            // This compares against the last index of the current series, so the shared index must
+            // This compares against the last index of the current series, so the line index must
             // not be changed by another animation while a line series is running.
-            if (index == serie.Lineas.Count - 1)
+            if (indexLineas == serie.Lineas.Count - 1)
             {
                 if (serie.IsVisible == false)
                 {
@@ -1299,7 +1316,7 @@ namespace DRADEVO.Controls
             }
             else
             {
-                index++;
+                indexLineas++;
                 CrearAnimacionLineas(serie);
             }
         }
@@ -1354,17 +1371,17 @@ namespace DRADEVO.Controls
         {
             // Each segment is drawn by animating its end point from (X1,Y1) to (X2,Y2), which
             // makes the line grow out from its start.
-            DoubleAnimation x2 = MakeAnimation(serie.Lineas[index].X1, serie.Lineas[index].X2);
-            DoubleAnimation y2 = MakeAnimation(serie.Lineas[index].Y1, serie.Lineas[index].Y2);
+            DoubleAnimation x2 = MakeAnimation(serie.Lineas[indexLineas].X1, serie.Lineas[indexLineas].X2);
+            DoubleAnimation y2 = MakeAnimation(serie.Lineas[indexLineas].Y1, serie.Lineas[indexLineas].Y2);
 
             // The completion hook sits only on the X2 animation; both animations share the 200 ms
             // duration from MakeAnimation, so it also marks the end of Y2.
             x2.Completed += animacionLineas_Completed;
 
-            serie.Lineas[index].Visibility = Visibility.Visible;
+            serie.Lineas[indexLineas].Visibility = Visibility.Visible;
 
-            serie.Lineas[index].BeginAnimation(Line.X2Property, x2);
-            serie.Lineas[index].BeginAnimation(Line.Y2Property, y2);
+            serie.Lineas[indexLineas].BeginAnimation(Line.X2Property, x2);
+            serie.Lineas[indexLineas].BeginAnimation(Line.Y2Property, y2);
         }
 
         private static DoubleAnimation MakeAnimation(Double start, Double end)
