@@ -222,6 +222,10 @@ namespace DRADEVO.Controls
             // TotalPaginas counts the whole source, not the visual items created. It is set before
             // CurrentPagina and the width, which both depend on it.
             paginador.TotalPaginas = i;
+            if (i > 0)
+            {
+                paginador.currentPagina = 0;
+            }
             paginador.CurrentPagina = i > 0 ? 1 : 0;
             paginador.scroller.ResetScroll();
             paginador.ScrollerPaginas.Width = Math.Min(paginador.TotalPaginas * paginador.widhtItemPagina, paginador.widhtItemPagina * paginador.PaginasVisibles);
@@ -361,6 +365,7 @@ namespace DRADEVO.Controls
         /// </summary>
         private void IrPagina(int pagina)
         {
+            CrearPaginasHasta(pagina);
             double paginaStart = (pagina - 1) * widhtItemPagina;
             double paginaEnd = paginaStart + widhtItemPagina;
 
@@ -428,6 +433,31 @@ namespace DRADEVO.Controls
                 btAvanzar.IsEnabled = true;
             }
             CrearPaginasDinamicamente();
+        }
+        private void CrearPaginasHasta(int pagina)
+        {
+            int inicio = StackPanelPaginas.Children.Count;
+            if (ItemsSource == null || inicio >= pagina)
+            {
+                return;
+            }
+            int i = 0;
+            foreach (Object item in ItemsSource)
+            {
+                if (i >= pagina)
+                {
+                    break;
+                }
+                if (i >= inicio)
+                {
+                    ListBoxItem litem = new ListBoxItem();
+                    litem.DataContext = item;
+                    litem.Template = ItemTemplate;
+                    StackPanelPaginas.Children.Add(litem);
+                }
+                i++;
+            }
+            ScrollerPaginas.UpdateLayout();
         }
         private void CrearPaginasDinamicamente()
         {
