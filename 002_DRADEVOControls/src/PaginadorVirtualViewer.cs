@@ -357,7 +357,7 @@ namespace DRADEVO.Controls
                 else if (numPaginaInicial == numPagina + 1 && numPaginaQueAparece != numPagina)
                 {
                     var offset = ScrollerPaginas.VerticalOffset - (sizeItemPagina.Height * (numPagina - 2));
-                    scroller.ScrollAbajo(offset);
+                    scroller.ScrollArriba(offset);
                 }
                 else
                 {
