@@ -280,7 +280,7 @@ namespace DRADEVO.Controls
         {
             string result = "0";
 
-            if (TipoContenido.Equals(enumTipoContenidoLabeledTextBox.Entero))
+            if (TipoContenido.Equals(enumTipoContenidoLabeledTextBox.Entero) || TipoContenido.Equals(enumTipoContenidoLabeledTextBox.EnteroConSigno))
             {
                 result = value.ToString("0");
             }
@@ -338,9 +338,9 @@ namespace DRADEVO.Controls
             }
             else
             {
-                // A key press replaces the selected text, as in a normal text box; Intro and X
-                // keep the selection so the selected value is what gets confirmed.
-                if (Entrada.SelectionLength > 0 && content != "Intro" && content != "X")
+                // A key press replaces the selected text, as in a normal text box; Intro, X and *
+                // keep the selection so the selected value is what gets confirmed or multiplied.
+                if (Entrada.SelectionLength > 0 && content != "Intro" && content != "X" && content != "*")
                 {
                     Entrada.Text = Entrada.Text.Remove(Entrada.SelectionStart, Entrada.SelectionLength);
                 }
