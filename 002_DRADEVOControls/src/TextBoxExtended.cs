@@ -1782,7 +1782,7 @@ namespace DRADEVO.Controls
             {
                 // Backspace removes the stored character before the cursor's slot index, but only
                 // when that index is inside UnMaskedText.
-                if (!string.IsNullOrEmpty(UnMaskedText) && GetPosMaskedTextFromPosTexto(posCursorActualDevolver) - 1 < UnMaskedText.Length)
+                if (!string.IsNullOrEmpty(UnMaskedText) && GetPosMaskedTextFromPosTexto(posCursorActualDevolver) > 0 && GetPosMaskedTextFromPosTexto(posCursorActualDevolver) - 1 < UnMaskedText.Length)
                     UnMaskedText = UnMaskedText.Remove(GetPosMaskedTextFromPosTexto(posCursorActualDevolver) - 1, 1);
 
                 if (UnMaskedText.Length > 0)
