@@ -129,7 +129,7 @@ namespace DRADEVO.Controls
 
                 case NotifyCollectionChangedAction.Reset:
                     // Reset removes the buttons but does not create new ones from the collection,
-                    // and it leaves count and the PropertyChanged handlers in place.
+                    // and it leaves count in place.
                     ClearItems();
                     Invalidate();
                     break;
@@ -151,12 +151,20 @@ namespace DRADEVO.Controls
         // remueve los items sin recorrer la ItemSource
         public void ClearItems()
         {
-            // Detaches the buttons from the visual tree without reading ItemsSource; the handlers
-            // on the buttons and commands stay attached.
+            // Detaches the buttons from the visual tree without reading ItemsSource, together with
+            // the handlers on the buttons and commands.
             if (items != null)
             {
                 foreach (Button button in items)
                 {
+                    button.Click -= new RoutedEventHandler(item_Click);
+                    button.MouseEnter -= new System.Windows.Input.MouseEventHandler(Comando_MouseEnter);
+                    button.MouseLeave -= new System.Windows.Input.MouseEventHandler(Comando_MouseLeave);
+                    IComando comando = button.DataContext as IComando;
+                    if (comando != null)
+                    {
+                        comando.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(command_PropertyChanged);
+                    }
                     RemoveVisualChild(button);
                 }
                 items.Clear();
@@ -408,8 +416,8 @@ namespace DRADEVO.Controls
                     newButton.Template = this.ItemTemplate;
                     // bindings
                     newButton.Click += new RoutedEventHandler(item_Click);
-                    // The command holds a reference back to this toolbar until RemoveItem detaches
-                    // the handler.
+                    // The command holds a reference back to this toolbar until RemoveItem or
+                    // ClearItems detaches the handler.
                     comando.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(command_PropertyChanged);
                     newButton.MouseEnter += new System.Windows.Input.MouseEventHandler(Comando_MouseEnter);
                     newButton.MouseLeave += new System.Windows.Input.MouseEventHandler(Comando_MouseLeave);
