@@ -712,6 +712,7 @@ namespace DRADEVO.Controls
         /// </summary>
         void AddChildrenNodes(TreeControlNode node)
         {
+            if (node.IsNodeNuevoItem) return;
             List<object> resNodes = ItemsSource.GetNextLevel(node.DataContext);
             node.ChildrenLoaded = true;
             if (resNodes != null && resNodes.Count > 0)
@@ -735,6 +736,7 @@ namespace DRADEVO.Controls
             AddNodes(null, ItemsSource.GetRootLevel());
             foreach (TreeControlNode node in rootNodes)
             {
+                if (node.IsNodeNuevoItem) continue;
                 node.ChildrenLoaded = true;
                 List<object> resNodes = ItemsSource.GetNextLevel(node.DataContext);
                 if (resNodes != null && resNodes.Count > 0)
