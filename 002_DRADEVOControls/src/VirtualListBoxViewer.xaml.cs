@@ -781,7 +781,7 @@ namespace DRADEVO.Controls
 
             if (this.IsScrollEnabled)
             {
-                e.Handled = true;
+                e.Handled = HelperArbolVisualizacion.GetParent(e.OriginalSource as FrameworkElement, typeof(Button), true) == null;
                 
                 //si estamos en medio de un scroll realizamos la animacion elastica hasta los limites, ocultandola
                 if (this.scrollVertical > 0)
@@ -1735,7 +1735,7 @@ namespace DRADEVO.Controls
 
                 // Scrolls back by the gap between the current offset and the page that now holds
                 // the kept record.
-                double nuevoOffSet = Math.Abs(this.scrollVertical) - (registroActual / registrosPagina) * this.Root.Height;
+                double nuevoOffSet = registrosPagina > 0 ? Math.Abs(this.scrollVertical) - (registroActual / registrosPagina) * this.Root.Height : double.NaN;
 
                 if (!double.IsNaN(nuevoOffSet))
                 {
