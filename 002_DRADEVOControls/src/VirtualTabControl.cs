@@ -142,6 +142,8 @@ namespace DRADEVO.Controls
         protected override Size MeasureOverride(Size availableSize)
         {
             // Unconstrained, so the strip reports the full width of all tabs.
+            tabList.Width = Double.NaN;
+            tabList.Height = Double.NaN;
             tabList.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
 
             // Pinning the strip to its measured size lets its own Width drive right-aligned tab
@@ -157,12 +159,13 @@ namespace DRADEVO.Controls
 
             // The line spans the width not used by tabs: a 400-wide control with 240 of tabs gets
             // a 160 line.
-            linea.Measure(new Size(this.Width - tabList.DesiredSize.Width, 1));
+            double lineaWidth = Math.Max(0, this.Width - tabList.DesiredSize.Width);
+            linea.Measure(new Size(lineaWidth, 1));
             linea.X1 = 0;
             linea.Y1 = 0;
-            linea.X2 = this.Width - tabList.DesiredSize.Width;
+            linea.X2 = lineaWidth;
             linea.Y2 = 0;
-            linea.Width = this.Width - tabList.DesiredSize.Width;
+            linea.Width = lineaWidth;
             linea.Height = 1;
 
             return newSize;
