@@ -78,9 +78,8 @@ namespace DRADEVO.Controls
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            // Right alignment lays tabs out leftward from the explicit Width; with Width unset it
-            // is NaN and so are all positions.
-            double offset = HorizontalAlignment == HorizontalAlignment.Left ? 0 : this.Width;
+            // Right alignment lays tabs out leftward from the arranged width.
+            double offset = HorizontalAlignment == HorizontalAlignment.Left ? 0 : finalSize.Width;
 
             foreach (VirtualTab room in tabs)
             {
