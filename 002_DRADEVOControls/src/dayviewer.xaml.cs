@@ -196,6 +196,13 @@ namespace DRADEVO.Controls
             // The width is taken from the template's root element, including its horizontal
             // margin. Example: the default template gives 60+2+2 = 64.
             dayViewer.itemWidth = element != null ? element.Width + element.Margin.Left + element.Margin.Right : 0;
+
+            // Recoloca los items ya existentes con el nuevo ancho
+            foreach (ListBoxItem item in dayViewer.PanelDias.Children)
+            {
+                Canvas.SetLeft(item, dayViewer.GetDaysDifference((DateTime)item.DataContext, DateTime.Today) * dayViewer.itemWidth);
+            }
+
             dayViewer.ViewerPanelDias.Width = dayViewer.itemWidth * dayViewer.DiasVisibles;
             dayViewer.ViewerPanelDias.Height = element != null ? element.Height + element.Margin.Top + element.Margin.Bottom : 0;
             // The height is NaN when the template root has no explicit Height. It is forced to 0
