@@ -1119,9 +1119,9 @@ namespace DRADEVO.Controls
                     break;
 
                 case FieldNavigationAction.TypeAction.EditLastRegister:
-                    // Rounds the record count down to a multiple of the lines per page. If that
+                    // Rounds the last record index down to a multiple of the lines per page. If that
                     // lands at or beyond totalLineas, ShowPaginaAtLine ignores it.
-                    int posicionLinea = (ItemsSource.NumeroTotalRegistros / numeroLineasPagina) * numeroLineasPagina;
+                    int posicionLinea = ((ItemsSource.NumeroTotalRegistros - 1) / numeroLineasPagina) * numeroLineasPagina;
 
                     // Nos vamos al final de los datos
                     ShowPaginaAtLine(posicionLinea);
