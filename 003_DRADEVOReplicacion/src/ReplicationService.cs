@@ -997,6 +997,7 @@ namespace DRADEVO.Replicacion
             }
             catch
             {
+                throw;
             }
             return changes;
         }
@@ -1623,9 +1624,8 @@ namespace DRADEVO.Replicacion
                 connection.Open();
                 StringBuilder sql = new StringBuilder();
                 sql.AppendLine(" IF EXISTS (SELECT IdBalanza FROM Replicacion WHERE IdBalanza = @IdBalanza )");
-                // This UPDATE has no WHERE, so every Replicacion row gets the new LocalAnchor, not
-                // only this terminal's row.
-                sql.AppendLine("    UPDATE Replicacion SET LocalAnchor = @NewAnchor");
+                // This UPDATE sets the new LocalAnchor on this terminal's row only.
+                sql.AppendLine("    UPDATE Replicacion SET LocalAnchor = @NewAnchor WHERE IdBalanza = @IdBalanza");
                 sql.AppendLine(" ELSE");
                 sql.AppendLine("    INSERT INTO Replicacion ");
                 sql.AppendLine("      (IdBalanza, LocalAnchor, ServerAnchor )");
@@ -1650,8 +1650,8 @@ namespace DRADEVO.Replicacion
                 connection.Open();
                 StringBuilder sql = new StringBuilder();
                 sql.AppendLine(" IF EXISTS (SELECT IdBalanza FROM Replicacion WHERE IdBalanza = @IdBalanza )");
-                // This UPDATE also touches every Replicacion row.
-                sql.AppendLine("    UPDATE Replicacion SET ServerAnchor = @NewAnchor");
+                // This UPDATE also touches only this terminal's row.
+                sql.AppendLine("    UPDATE Replicacion SET ServerAnchor = @NewAnchor WHERE IdBalanza = @IdBalanza");
                 sql.AppendLine(" ELSE");
                 sql.AppendLine("    INSERT INTO Replicacion ");
                 sql.AppendLine("      (IdBalanza, LocalAnchor, ServerAnchor )");
