@@ -3,12 +3,14 @@ using System.Runtime.Serialization;
 namespace DRADEVO.Replicacion
 {
     /// <summary>
-    /// No member carries DataMember, so no properties are serialized over WCF.
+    /// Each member carries DataMember, so the properties are serialized over WCF.
     /// </summary>
     [DataContract]
     public class TargetDatabase
     {
+        [DataMember]
         public string ConnectionName { get; set; }
+        [DataMember]
         public string Description { get; set; }
     }
 }
