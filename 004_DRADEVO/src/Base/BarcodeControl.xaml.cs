@@ -23,7 +23,7 @@ namespace DRADEVO.Base
                 "ValueToEncode",
                 typeof(string),
                 typeof(BarcodeControl),
-                new PropertyMetadata()
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender)
             );
 
         public static readonly DependencyProperty BarcodeTypeProperty =
@@ -32,7 +32,7 @@ namespace DRADEVO.Base
                 "BarcodeType",
                 typeof(BarcodeType),
                 typeof(BarcodeControl),
-                new PropertyMetadata()
+                new FrameworkPropertyMetadata(default(BarcodeType), FrameworkPropertyMetadataOptions.AffectsRender)
             );
 
         public static readonly DependencyProperty IsElementoRotadoProperty =
@@ -53,8 +53,10 @@ namespace DRADEVO.Base
                 "IsLabelCodigoBarrasVisible",
                 typeof(bool),
                 typeof(BarcodeControl),
-                new PropertyMetadata
+                new FrameworkPropertyMetadata
                 (
+                    false,
+                    FrameworkPropertyMetadataOptions.AffectsRender
                 )
             );
 
