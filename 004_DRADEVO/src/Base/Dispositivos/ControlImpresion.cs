@@ -208,7 +208,7 @@ namespace DRADEVO.Base.Dispositivos
                 }
             }
             // Si responde controla la posibles situaciones de error
-            if (!this.Status.IsOnline && !this.Status.IsEndOfPaper)
+            if (!this.Status.IsOnline || this.Status.IsEndOfPaper)
             {
                 return false;
             }
