@@ -190,11 +190,10 @@ namespace DRADEVO.Base.Dispositivos
 
             int height = FSource.PixelHeight;
             int width = FSource.PixelWidth;
-            int bytesPerPixel = (FSource.Format.BitsPerPixel + 7) / 8;
-            // The stride is computed from the width and whole bytes per pixel, rounded up to a
+            // The stride is computed from the width and bits per pixel, rounded up to a
             // multiple of 8 and divided by 8. Example: 200 px at 1 bpp gives (200 + 7) / 8 = 25
             // bytes per row.
-            FStride = ((FSource.PixelWidth * bytesPerPixel) + 7) / 8;
+            FStride = ((FSource.PixelWidth * FSource.Format.BitsPerPixel) + 7) / 8;
 
             pixels = new byte[FStride * FSource.PixelHeight];
 
