@@ -672,9 +672,9 @@ namespace DRADEVO.Base.Dispositivos
                 if (IsModoGrafico)
                 {
                     DRADEVO.Base.Informes.InformeTest informeTest = new DRADEVO.Base.Informes.InformeTest();
-                    // Graphic test pages need the queue to report both page width and height, or
-                    // Value throws.
-                    DRADEVO.Base.Informes.DocumentoXps docXps = informeTest.GenerarXPS(Caracteristicas.OrientedPageMediaWidth.Value,Caracteristicas.OrientedPageMediaHeight.Value);
+                    // Graphic test pages use the queue's page width and height, falling back to
+                    // 302 wide and 10000 high.
+                    DRADEVO.Base.Informes.DocumentoXps docXps = informeTest.GenerarXPS(Caracteristicas.OrientedPageMediaWidth ?? 302,Caracteristicas.OrientedPageMediaHeight ?? 10000);
                     Imprimir(docXps.FixedDocument, PageOrientation.Portrait, 1);
                 }
                 else
