@@ -310,7 +310,10 @@ namespace DRADEVO.Base.Dispositivos
             // when the queue drains.
             this.FAutoCerrarPuerto = autoCerrarPuerto;
 
-            this.FColaDatosEscribir.Enqueue(datos);
+            lock (this.FColaDatosEscribir)
+            {
+                this.FColaDatosEscribir.Enqueue(datos);
+            }
             if (Estado == enumEstadoPuerto.Cerrado)
                 Abrir(NombrePuerto);
         }
@@ -322,9 +325,18 @@ namespace DRADEVO.Base.Dispositivos
         {
             do
             {
-                if (this.FColaDatosEscribir.Count > 0)
+                bool hayDatos = false;
+                byte[] arrDatos = null;
+                lock (this.FColaDatosEscribir)
                 {
-                    byte[] arrDatos = this.FColaDatosEscribir.Dequeue();
+                    if (this.FColaDatosEscribir.Count > 0)
+                    {
+                        arrDatos = this.FColaDatosEscribir.Dequeue();
+                        hayDatos = true;
+                    }
+                }
+                if (hayDatos)
+                {
 
                     if (Estado == enumEstadoPuerto.Cerrado)
                     {
