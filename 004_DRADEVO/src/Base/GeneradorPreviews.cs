@@ -54,15 +54,15 @@ namespace DRADEVO.Base
             // New id: workers still running for the previous list see a mismatch and skip their
             // results.
             this.currentId = Guid.NewGuid();
-            this.previews.Clear();
-            this.pilaFicheros.Clear();
+            lock (this.previews) this.previews.Clear();
+            lock (this.pilaFicheros) this.pilaFicheros.Clear();
             for (int i = ficheros.Count - 1; i >= 0; i--) //Apilo en orden inverso para sacar primero los ficheros anteriores
             {
                 ficheros[i].IdThreadGeneracionPreview = this.currentId;
                 // Files that already have an image are not marked as loading; workers drop them
                 // when popped.
                 ficheros[i].IsLoadingPreview = ficheros[i].Imagen == null;
-                this.pilaFicheros.Push(ficheros[i]);
+                lock (this.pilaFicheros) this.pilaFicheros.Push(ficheros[i]);
             }
 
             // Worker count is the smallest of the limit, the file count and the free slots, e.g.
@@ -85,9 +85,12 @@ namespace DRADEVO.Base
 			this.numeroThreadsDisponibles--;
 			(sender as BackgroundWorker).DoWork -= new DoWorkEventHandler(worker_DoWork);
 			// Another worker may have emptied the stack after this one was started.
-			if (this.pilaFicheros.Count == 0) return;
-
-			FicheroImagen fichero = this.pilaFicheros.Pop();
+			FicheroImagen fichero;
+			lock (this.pilaFicheros)
+			{
+				if (this.pilaFicheros.Count == 0) return;
+				fichero = this.pilaFicheros.Pop();
+			}
 			if (!fichero.IsLoadingPreview)
             {
                 return;
@@ -117,10 +120,13 @@ namespace DRADEVO.Base
                         {
                             BitmapImage preview = HelperImagen.CreatePreviewImage(bi, fichero.SizePreview);
 
-                            if (!this.previews.ContainsKey(fichero))
-                                this.previews.Add(fichero, preview);
-                            else
-                                this.previews[fichero] = preview;
+                            lock (this.previews)
+                            {
+                                if (!this.previews.ContainsKey(fichero))
+                                    this.previews.Add(fichero, preview);
+                                else
+                                    this.previews[fichero] = preview;
+                            }
                         }                        
                     }
 				}
@@ -169,10 +175,10 @@ namespace DRADEVO.Base
 			dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(
 				delegate
 				{
-					// Files still marked as loading are put back on the stack so that a later
-					// worker retries them.
-					if (fichero.IsLoadingPreview)
-						this.pilaFicheros.Push(fichero);
+					// Files of the current generation still marked as loading are put back on the
+					// stack so that a later worker retries them.
+					if (fichero.IsLoadingPreview && fichero.IdThreadGeneracionPreview == this.currentId)
+						lock (this.pilaFicheros) this.pilaFicheros.Push(fichero);
 				}
 			));
 		}
