@@ -264,7 +264,10 @@ namespace DRADEVO.Base
                             // A barcode without configuration, or a hidden one, is not added to
                             // ElementosCanvas. Later builds check it again.
                             if (elemento.ConfigCodigoBarras == null || !elemento.ConfigCodigoBarras.IsCodigoBarrasVisible)
+                            {
+                                elemento.IsElementoRotado = isGirado;
                                 continue;
+                            }
                             fe = factory.GetCodigoBarras(elemento, ColorSeleccion, this.IsVistaPreliminar);
                             Panel.SetZIndex(fe, 2);
                             break;
