@@ -179,8 +179,8 @@ namespace DRADEVO.Base.Informes
                     control.ValueToEncode = barcodeValue;
                     Elementos.Add(control);
                     stackPanel.Children.Add(control);
-                    // A drawn barcode also adds nothing to offsetY, so its height is not included
-                    // in the returned height.
+                    // A drawn barcode adds its control height to the returned height.
+                    offsetY += control.Height;
                     break;
                 case enumTipoFormatoFila.EnBlanco:
                     TextBlock blank = new TextBlock();
@@ -303,7 +303,7 @@ namespace DRADEVO.Base.Informes
                                 double offSetCampo = new EstiloCampo(campo.Body.Estilo, isParaImpresion).Height;
                                 // Keeps the row height at the tallest field style in the current
                                 // grid line.
-                                maxOffsetFila += offSetCampo > maxOffsetFila ? offSetCampo : 0;
+                                maxOffsetFila = offSetCampo > maxOffsetFila ? offSetCampo : maxOffsetFila;
                             }
                         }
                         foreach (Grid grid in grids.Values)
