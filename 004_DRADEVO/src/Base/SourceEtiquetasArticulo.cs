@@ -274,9 +274,8 @@ namespace DRADEVO.Base
                     this.cache[this.cache.Count - 1].IsCancelada = true;
                 }
                 this.ultimoDocumento.IsCancelado = true;
-                // Assumes the document has at least one line; a document with no lines throws
-                // here.
-                decimal unidades = this.ultimoDocumento.Lineas[0].UnidadesTotal;
+                // A document with no lines takes off zero units, as it added none.
+                decimal unidades = this.ultimoDocumento.Lineas.Count > 0 ? this.ultimoDocumento.Lineas[0].UnidadesTotal : 0;
                 decimal importeTotal = this.ultimoDocumento.TotalNeto;
                 this.Totales.DescontarTotal(unidades, importeTotal);
                 return this.ultimoDocumento;
