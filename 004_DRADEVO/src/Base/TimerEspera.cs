@@ -69,7 +69,8 @@ namespace DRADEVO.Base
             if (this.OnTimer != null)
                 this.OnTimer(this, new EventArgs());
 
-            timer.Stop();
+            if (timer != null)
+                timer.Stop();
         }
     }
 }
