@@ -25,6 +25,7 @@ namespace DRADEVO.Base
         /// ones wait here until the boxes ahead of them close.
         /// </summary>
         private List<IMessageBox> messageBoxes = new List<IMessageBox>();
+        private Dictionary<IMessageBox, Guid> messageBoxIds = new Dictionary<IMessageBox, Guid>();
 
         /// <summary>
         /// Construye un nuevo objeto de tipo ViewManager.
@@ -229,6 +230,10 @@ namespace DRADEVO.Base
 
             if (messagePopup != null)
             {
+                if (!rootPanel.Children.Contains(messagePopup as UIElement))
+                {
+                    rootPanel.Children.Add(messagePopup as UIElement);
+                }
                 messagePopup.Show(text, segundos);
             }
         }
@@ -345,6 +350,7 @@ namespace DRADEVO.Base
                 }
 
                 idMessageBox = messageBoxProvider.Show(messageType, captionTitulo, mensajes, captionAceptar, colorAceptar, captionCancelar, colorCancelar, isBotonCancelarVisible);
+                messageBoxIds[messageBoxProvider] = idMessageBox;
             }
 
             return idMessageBox;
@@ -354,6 +360,7 @@ namespace DRADEVO.Base
         {
             IMessageBox messageBoxProvider = sender as IMessageBox;
             messageBoxProvider.OnClosed -= messageBox_OnClosed;
+            messageBoxIds.Remove(messageBoxProvider);
             rootPanel.Children.Remove(messageBoxProvider as UIElement);
 
             // Each close removes the head of the queue, whichever box raised it, so the visible
@@ -389,9 +396,11 @@ namespace DRADEVO.Base
             if (messageBoxes.Count > 0)
             {
                 IMessageBox messageBox = messageBoxes[0];
-                // A fresh Guid and IsCancelled = true are reported, so the id that subscribers
-                // receive matches no Guid returned by ShowMessageBox.
-                messageBox_OnClosed(messageBox, new MessageBoxClosedEventArgs(Guid.NewGuid(), true));
+                // The box's own Guid and IsCancelled = true are reported, so the id that subscribers
+                // receive matches the Guid returned by ShowMessageBox.
+                Guid idMessageBox;
+                messageBoxIds.TryGetValue(messageBox, out idMessageBox);
+                messageBox_OnClosed(messageBox, new MessageBoxClosedEventArgs(idMessageBox, true));
             }
         }
 
@@ -441,6 +450,7 @@ namespace DRADEVO.Base
             {
                 // The handler unsubscribes itself on close, so each error shown attaches it only
                 // for that one close.
+                viewControlRemoto.OnClose -= viewControlRemoto_OnClose;
                 viewControlRemoto.OnClose += viewControlRemoto_OnClose;
                 viewControlRemoto.ShowErrorMessage(message);
             }
