@@ -1088,6 +1088,9 @@ namespace DRADEVO.Entities
             foreach (DRADEVO.Entities.Precio precio in this.precios)
                 precio.ClearState();
 
+            foreach (DRADEVO.Base.ArticuloReferencia referencia in this.Referencias)
+                referencia.ClearState();
+
             if (this.articuloImagen != null)
                 this.articuloImagen.ClearState();
 
