@@ -97,6 +97,7 @@ namespace DRADEVO.Entities
                 {
                     importe = value;
                     this.IsModified = true;
+                    this.SendPropertyChanged("LabelImporte");
                     this.SendPropertyChanged("Importe");
                 }
             }
