@@ -84,8 +84,8 @@ namespace DRADEVO.Entities
         public decimal Importe
         {
             get { return importe; }
-            // Also refreshes LabelImporteSinIniciales, which is computed from Importe.
-            set { if (value != importe) { importe = value; SendPropertyChanged("Importe"); SendPropertyChanged("LabelImporteSinIniciales"); } }
+            // Also refreshes LabelImporteSinIniciales and LabelImporteEntregado, computed from Importe.
+            set { if (value != importe) { importe = value; SendPropertyChanged("Importe"); SendPropertyChanged("LabelImporteSinIniciales"); SendPropertyChanged("LabelImporteEntregado"); } }
         }
 
         public decimal ImporteEnMonedaDocumento
@@ -212,8 +212,8 @@ namespace DRADEVO.Entities
         }
 
         /// <summary>
-        /// Formats Importe, with the currency initials from the mask, though its notice is raised
-        /// by SobrePago.
+        /// Formats Importe, with the currency initials from the mask; its notice is raised by
+        /// Importe and by SobrePago.
         /// </summary>
         public string LabelImporteEntregado
         {
