@@ -330,7 +330,7 @@ namespace DRADEVO.Entities
             int numCol = (int)posicion.X / this.SizeCuadricula;
             int numFila = (int)posicion.Y / this.SizeCuadricula;
             // Returns null when the position falls outside the grid.
-            return this.Cuadricula.SingleOrDefault(pc => pc.Columna == numCol && pc.Fila == numFila);
+            return this.Cuadricula == null ? null : this.Cuadricula.SingleOrDefault(pc => pc.Columna == numCol && pc.Fila == numFila);
         }
 
         /// <summary>
