@@ -1445,10 +1445,9 @@ namespace DRADEVO.DataService
 
                                     case 'W':   // Peso de la etiqueta total
                                         decimal peso = etiquetaTotal.TotalPeso;
-                                        // W uses the default decimal ToString, with no fixed
-                                        // decimals. The result depends on the scale the value
-                                        // carries: 1.5 becomes "15" but 1.500 becomes "1500".
-                                        textoCampo = peso.ToString();
+                                        // W is formatted with three fixed decimals, so
+                                        // 1.5 becomes "1500".
+                                        textoCampo = peso.ToString("0.000");
                                         textoCampo = AddCeros(textoCampo, lengthCampoPropiedad);
                                         textoCodigoBarras += textoCampo.Substring(textoCampo.Length - lengthCampoPropiedad, lengthCampoPropiedad);
                                         break;
@@ -1912,6 +1911,11 @@ namespace DRADEVO.DataService
                                         posCampoElem++;
                                         continue;
                                 }
+                            }
+                            else if (elementos[posCampoElem].IdCampoDisponible == 156 || elementos[posCampoElem].IdCampoDisponible == 157)
+                            {
+                                posCampoElem++;
+                                continue;
                             }
                             else if (elementos[posCampoElem].IdCampoDisponible == 150)
                             {
