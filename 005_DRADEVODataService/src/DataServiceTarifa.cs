@@ -131,13 +131,14 @@ namespace DRADEVO.DataService
 
         /// <summary>
         /// Inserts or updates the list. For a new list, its default prices are created in the same
-        /// transaction so the list never exists without them. Errors roll back silently.
+        /// transaction so the list never exists without them. Errors roll back and are rethrown.
         /// </summary>
         public void SaveTarifa(Tarifa tarifa)
         {
             if (tarifa == null)
                 return;
 
+            int idTarifaOriginal = tarifa.IdTarifa;
             SqlTransaction transaction = null;
 
             using (SqlConnection cn = this.GetConnection())
@@ -182,6 +183,9 @@ namespace DRADEVO.DataService
                 {
                     if (transaction != null)
                         transaction.Rollback();
+                    if (tarifa.IsNew)
+                        tarifa.IdTarifa = idTarifaOriginal;
+                    throw;
                 }
             }
         }
