@@ -81,8 +81,8 @@ namespace DRADEVO.DataService
                     List<AcumuladoVenta> acumuladosBorrados = GetAcumuladosVentasBorrar(fecha, sqlTransaction);
                     ActualizarAcumulados(acumuladosBorrados, sqlTransaction);
                     DeleteRegistrosEntrada(fecha, sqlTransaction);
-                    // Trace records are pruned before the documents go. The subquery keeps only
-                    // records linked from documents after the cutoff.
+                    // Trace records are pruned before the documents go. Only records linked from
+                    // documents being deleted, and from no kept document, are removed.
                     DeleteFichasTrazabilidad(fecha, sqlTransaction);
                     
                     string sql = "DELETE FROM Documento WHERE IsFinalizado='True' AND Fecha <= @Fecha";
@@ -253,13 +253,20 @@ namespace DRADEVO.DataService
         {
             var queryFichasTrazaBorrarByFecha = new StringBuilder();
             queryFichasTrazaBorrarByFecha.AppendLine("DELETE FROM TRAZA_Ficha");
-            queryFichasTrazaBorrarByFecha.AppendLine("WHERE IdFicha NOT IN (");
+            queryFichasTrazaBorrarByFecha.AppendLine("WHERE IdFicha IN (");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 SELECT ld.IdFichaTrazabilidad");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 FROM LineaDocumento ld");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 INNER JOIN Documento d ON d.IdDocumento = ld.IdDocumento");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 WHERE d.IsFinalizado='True' AND d.Fecha <= @Fecha");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 )");
+            queryFichasTrazaBorrarByFecha.AppendLine("AND IdFicha NOT IN (");
             // Null trace ids map to 0 so NOT IN never meets a NULL. A NULL in the list would make
             // the condition unknown for every row and delete nothing.
             queryFichasTrazaBorrarByFecha.AppendLine("                 SELECT DISTINCT IsNull(ld.IdFichaTrazabilidad, 0)");
             queryFichasTrazaBorrarByFecha.AppendLine("                 FROM LineaDocumento ld");
             queryFichasTrazaBorrarByFecha.AppendLine("                 INNER JOIN Documento d ON d.IdDocumento = ld.IdDocumento");
-            queryFichasTrazaBorrarByFecha.AppendLine("                 WHERE d.Fecha > @Fecha");
+            queryFichasTrazaBorrarByFecha.AppendLine("                 WHERE d.IsFinalizado IS NULL OR d.IsFinalizado <> 'True'");
+            queryFichasTrazaBorrarByFecha.AppendLine("                       OR d.Fecha IS NULL OR d.Fecha > @Fecha");
             queryFichasTrazaBorrarByFecha.AppendLine("                 )");
 
             var cmd = new SqlCommand(queryFichasTrazaBorrarByFecha.ToString(), sqlTransaction.Connection, sqlTransaction);
