@@ -8,7 +8,8 @@ namespace DRADEVO.DataService {
 	/// <summary>
 	/// Builds label and barcode queries from three parts (SELECT, FROM, WHERE) held across calls.
 	/// The isTabla flags stop a table from being joined twice; they are reset only by
-	/// InicializarVariables, so a join added in one call counts as present in the next.
+	/// InicializarVariables, so a join added in one call counts as present in the next until a
+	/// base query is rebuilt.
 	/// </summary>
 	public class SqlEtiquetasBuilder {
 
@@ -268,9 +269,10 @@ namespace DRADEVO.DataService {
 			}	//foreach
 
 			// Closes the IN list opened by AddTablaArticuloDescripcion. For fields 111 and 113 the
-			// WHERE gains " AND ad.NumLinea IN (0,2)". This runs even when no description field
-			// was found.
-			this.sbWhere.AppendLine(")");
+			// WHERE gains " AND ad.NumLinea IN (0,2)". It is added only when the list was opened.
+			if (isTablaArticuloDescripcionIncluded) {
+				this.sbWhere.AppendLine(")");
+			}
 
 			//montaje de consulta
 			string consulta = sbSelect.ToString() +
@@ -318,6 +320,8 @@ namespace DRADEVO.DataService {
 		/// Starts from Articulo instead of LineaDocumento, so joins here go through a.IdArticulo.
 		/// </summary>
 		public string GetConsultaCamposArticulo(int idArticulo, IEnumerable<ElementoEtiqueta> elementosCampo) {
+
+			InicializarVariables();
 
 			sbSelect = new StringBuilder("SELECT a.IdArticulo, a.Codigo ");
 			sbFrom = new StringBuilder("FROM Articulo a ");
@@ -517,9 +521,11 @@ namespace DRADEVO.DataService {
 
 
 		/// <summary>
-		/// Replaces all three builders but leaves the join flags as they are.
+		/// Replaces all three builders and resets the join flags.
 		/// </summary>
 		public void CrearConsultaBasicaLineaDoc(int idLineaDoc) {
+
+			InicializarVariables();
 
 			this.sbSelect = new StringBuilder("SELECT ld.IdLineaDocumento, d.IdSeccion ");
 
