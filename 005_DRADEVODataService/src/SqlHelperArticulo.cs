@@ -276,8 +276,8 @@ namespace DRADEVO.DataService
         }
 
         /// <summary>
-        /// Parameters are added in map order. The positional indexes 8, 9, 13 and 16 point to
-        /// TaraVenta, TaraEnvasado, Merma and UnidadesPreseleccion, so inserting a parameter
+        /// Parameters are added in map order. The positional indexes 8, 9, 12, 13 and 16 point to
+        /// TaraVenta, TaraEnvasado, PesoAproximado, Merma and UnidadesPreseleccion, so inserting a parameter
         /// earlier shifts them onto the wrong parameters.
         /// </summary>
         static public void SetParametrosCommand(SqlCommand command, Articulo articulo)
@@ -300,9 +300,11 @@ namespace DRADEVO.DataService
             command.Parameters[9].Scale = 6;
             command.Parameters.Add(new SqlParameter("@Caducidad", SqlDbType.Int));
             command.Parameters.Add(new SqlParameter("@ConsumoPreferente", SqlDbType.Int));
-            // This parameter is typed Int, while Build reads the column as decimal and the entity
+            // This parameter is typed Decimal, as Build reads the column, and the entity
             // value is bound here unchanged.
-            command.Parameters.Add(new SqlParameter("@PesoAproximado", SqlDbType.Int));
+            command.Parameters.Add(new SqlParameter("@PesoAproximado", SqlDbType.Decimal));
+            command.Parameters[12].Precision = 18;
+            command.Parameters[12].Scale = 4;
             command.Parameters.Add(new SqlParameter("@Merma", SqlDbType.Decimal));
             command.Parameters[13].Precision = 12;
             command.Parameters[13].Scale = 6;
