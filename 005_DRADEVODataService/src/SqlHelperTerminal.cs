@@ -128,7 +128,7 @@ namespace DRADEVO.DataService
             return builder.ToString();
         }
         /// <summary>
-        /// No WHERE clause is appended, so the statement as built updates every row in Terminal.
+        /// The WHERE clause limits the statement to the row whose IdBalanza matches @IdBalanza.
         /// </summary>
         public static string GetUpdate()
         {
@@ -136,6 +136,7 @@ namespace DRADEVO.DataService
             StringBuilder builder = new StringBuilder();
             builder.AppendLine(String.Format(@" UPDATE {0} SET", dataMap.TableName));
             builder.AppendLine(dataMap.UpdateFields);
+            builder.AppendLine(@" WHERE IdBalanza=@IdBalanza");
             return builder.ToString();
         }
         /// <summary>
