@@ -116,7 +116,7 @@ namespace DRADEVO.DataService
                 {
                     // Without registration there are four cases. Discontinued users hidden plus a
                     // name gives active users matching the name. Hidden with no name gives all
-                    // active users. Shown plus a name gives only discontinued users matching the
+                    // active users. Shown plus a name gives all users matching the
                     // name. Shown with no name gives no WHERE, so all users are returned.
                     if (!filtro.VerDescatalogados 
                         && !string.IsNullOrEmpty(filtro.FiltroNombre))//String FiltroNombre boolean VerDescatalogados
@@ -140,9 +140,9 @@ namespace DRADEVO.DataService
 
                     else if (!string.IsNullOrEmpty(filtro.FiltroNombre))//String FiltroNombre
                     {
-                        // In this branch the filter keeps only discontinued users (= 1), not all
-                        // users.
-                        stbSql.AppendLine("WHERE U.IsDescatalogado = 1");
+                        // In this branch the filter keeps all users, active and discontinued,
+                        // and only the name restricts the result.
+                        stbSql.AppendLine("WHERE 1 = 1");
                         if (startsWith)//de nombre, startsWith
                         {
                             stbSql.AppendLine("AND U.Nombre LIKE @Nombre+'%'");
