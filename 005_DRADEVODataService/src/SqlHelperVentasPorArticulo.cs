@@ -26,7 +26,7 @@ namespace DRADEVO.DataService
             sb.AppendLine("   FROM LineaDocumento LD ");
             sb.AppendLine("   INNER JOIN Documento D ON ( D.IdDocumento = LD.IdDocumento ) ");
 
-            if (filtro.Familia != null)
+            if (filtro.Seccion == null && filtro.Familia != null)
             {
                 sb.AppendLine("INNER JOIN ArticulosFamilia AF ON AF.IdArticulo = LD.IdArticulo ");
             }
