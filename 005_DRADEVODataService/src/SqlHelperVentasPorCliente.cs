@@ -55,6 +55,7 @@ namespace DRADEVO.DataService
             sb.AppendLine("LEFT JOIN Cliente c ON c.IdCliente = d.IdContacto");
             sb.AppendLine("WHERE d.IsFinalizado='True'");
             sb.AppendLine("      AND IsNull(d.ModoTraining,'False') = @ModoTraining");
+            sb.AppendLine("      AND IsNull(d.IsCancelado,'False')='False'");
             sb.AppendLine("      AND d.Fecha >= @FechaInicio AND d.Fecha <= @FechaFin");
             switch (filtro.TiposDocumento.Count)
             {
