@@ -36,19 +36,22 @@ namespace DRADEVO.Model
         /// <param name="texto"></param>
         public void Buscar(string texto)
         {
-            // Primero ponemos a false todas las busquedas que se estuviesen ejecutando
-            List<Guid> keys = this.busquedas.Keys.ToList();
-            // Earlier searches are flagged false rather than removed, so their workers still find
-            // their id and clean it up themselves.
-            foreach (Guid key in keys)
+            lock (this.busquedas)
             {
-                if (busquedas.ContainsKey(key))
+                // Primero ponemos a false todas las busquedas que se estuviesen ejecutando
+                List<Guid> keys = this.busquedas.Keys.ToList();
+                // Earlier searches are flagged false rather than removed, so their workers still find
+                // their id and clean it up themselves.
+                foreach (Guid key in keys)
                 {
-                    busquedas[key] = false;
+                    if (busquedas.ContainsKey(key))
+                    {
+                        busquedas[key] = false;
+                    }
                 }
+                currentIdBusqueda = Guid.NewGuid();
+                busquedas.Add(currentIdBusqueda, true);
             }
-            currentIdBusqueda = Guid.NewGuid();
-            busquedas.Add(currentIdBusqueda, true);
 
             InputBusqueda input = new InputBusqueda();
             input.IdBusqueda = this.currentIdBusqueda;
@@ -62,7 +65,10 @@ namespace DRADEVO.Model
         /// </summary>
         private bool IsBusquedaCancelada(Guid idBusqueda)
         {            
-            return (!busquedas.ContainsKey(idBusqueda)) || (!busquedas[idBusqueda]);
+            lock (this.busquedas)
+            {
+                return (!busquedas.ContainsKey(idBusqueda)) || (!busquedas[idBusqueda]);
+            }
         }
 
         protected void ExecuteBusqueda(object state)
@@ -91,20 +97,26 @@ namespace DRADEVO.Model
                         // uses to add entries.
                         Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate()
                         {
-                            busquedas.Remove(input.IdBusqueda);
+                            lock (this.busquedas)
+                            {
+                                busquedas.Remove(input.IdBusqueda);
+                            }
                         });           
                     }
                     catch (Exception ex)
                     {                        
-                        if (busquedas.ContainsKey(input.IdBusqueda))
+                        lock (this.busquedas)
                         {
-                            // Only the latest search shows its error; superseded searches fail
-                            // silently.
-                            if (busquedas[input.IdBusqueda])
+                            if (busquedas.ContainsKey(input.IdBusqueda))
                             {
-                                ShowError(ex);
+                                // Only the latest search shows its error; superseded searches fail
+                                // silently.
+                                if (busquedas[input.IdBusqueda])
+                                {
+                                    ShowError(ex);
+                                }
+                                busquedas.Remove(input.IdBusqueda);
                             }
-                            busquedas.Remove(input.IdBusqueda);
                         }
                     }
                 }
