@@ -59,18 +59,21 @@ namespace DRADEVO.Model
         {
             // Any search still running is marked stale rather than removed, so its worker stops at
             // its next check and later removes its own entry.
-            var keys = this.busquedas.Keys.ToList();
-            foreach (Guid key in keys)
+            lock (this.busquedas)
             {
-                if (this.busquedas.ContainsKey(key))
+                var keys = this.busquedas.Keys.ToList();
+                foreach (Guid key in keys)
                 {
-                    this.busquedas[key] = false;
+                    if (this.busquedas.ContainsKey(key))
+                    {
+                        this.busquedas[key] = false;
+                    }
                 }
-            }
 
-            // A fresh id per call lets workers tell whether a newer search has replaced them.
-            this.currentIdBusqueda = Guid.NewGuid();
-            this.busquedas.Add(this.currentIdBusqueda, true);
+                // A fresh id per call lets workers tell whether a newer search has replaced them.
+                this.currentIdBusqueda = Guid.NewGuid();
+                this.busquedas.Add(this.currentIdBusqueda, true);
+            }
 
             InputBusqueda pars = new InputBusqueda
             {
@@ -129,17 +132,20 @@ namespace DRADEVO.Model
 
         public void BuscarPLU(string texto, int idSeccion)
         {
-            var keys = this.busquedas.Keys.ToList();
-            foreach (Guid key in keys)
+            lock (this.busquedas)
             {
-                if (this.busquedas.ContainsKey(key))
+                var keys = this.busquedas.Keys.ToList();
+                foreach (Guid key in keys)
                 {
-                    this.busquedas[key] = false;
+                    if (this.busquedas.ContainsKey(key))
+                    {
+                        this.busquedas[key] = false;
+                    }
                 }
-            }
 
-            this.currentIdBusqueda = Guid.NewGuid();
-            this.busquedas.Add(this.currentIdBusqueda, true);
+                this.currentIdBusqueda = Guid.NewGuid();
+                this.busquedas.Add(this.currentIdBusqueda, true);
+            }
 
             InputBusqueda pars = new InputBusqueda
             {
@@ -157,14 +163,20 @@ namespace DRADEVO.Model
             DRADEVO.Base.IDataServiceArticulo ds = Base.Container.Instance.Get<Base.IDataServiceArticulo>();
             
             
-            if (!this.IsBusquedaCancelada(pars.IdBusqueda))
+            try
             {
-                DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_PLU, pars.TextoABuscar, pars.IdSeccion);
-                if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                 {
-                    // A PLU-only search sends a single result, so it is marked as the last.
-                    this.SendBusquedaArticuloFinalizada(result, true);
+                    DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_PLU, pars.TextoABuscar, pars.IdSeccion);
+                    if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                    {
+                        // A PLU-only search sends a single result, so it is marked as the last.
+                        this.SendBusquedaArticuloFinalizada(result, true);
+                    }
                 }
+            }
+            catch
+            {
             }
 
             this.SetBusquedaFinalizada(pars.IdBusqueda);
@@ -172,17 +184,20 @@ namespace DRADEVO.Model
 
         public void BuscarCodigo(string texto)
         {
-            var keys = this.busquedas.Keys.ToList();
-            foreach (Guid key in keys)
+            lock (this.busquedas)
             {
-                if (this.busquedas.ContainsKey(key))
+                var keys = this.busquedas.Keys.ToList();
+                foreach (Guid key in keys)
                 {
-                    this.busquedas[key] = false;
+                    if (this.busquedas.ContainsKey(key))
+                    {
+                        this.busquedas[key] = false;
+                    }
                 }
-            }
 
-            this.currentIdBusqueda = Guid.NewGuid();
-            this.busquedas.Add(this.currentIdBusqueda, true);
+                this.currentIdBusqueda = Guid.NewGuid();
+                this.busquedas.Add(this.currentIdBusqueda, true);
+            }
 
             InputBusqueda pars = new InputBusqueda
             {
@@ -198,16 +213,21 @@ namespace DRADEVO.Model
             InputBusqueda pars = state as InputBusqueda;
             DRADEVO.Base.IDataServiceArticulo ds = Base.Container.Instance.Get<Base.IDataServiceArticulo>();
 
-            if (!this.IsBusquedaCancelada(pars.IdBusqueda))
+            try
             {
-                // A code search ignores the section and always passes 0.
-                DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_CODIGO, pars.TextoABuscar, 0);
-                if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                 {
-                    // This result is not marked as last, even though it is the only one this
-                    // search sends.
-                    this.SendBusquedaArticuloFinalizada(result, false);
+                    // A code search ignores the section and always passes 0.
+                    DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_CODIGO, pars.TextoABuscar, 0);
+                    if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                    {
+                        // A code search sends a single result, so it is marked as the last.
+                        this.SendBusquedaArticuloFinalizada(result, true);
+                    }
                 }
+            }
+            catch
+            {
             }
 
             this.SetBusquedaFinalizada(pars.IdBusqueda);
@@ -219,7 +239,10 @@ namespace DRADEVO.Model
             // IsBusquedaCancelada can still see the entry until the queued call runs.
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
             {
-                this.busquedas.Remove(idBusqueda);
+                lock (this.busquedas)
+                {
+                    this.busquedas.Remove(idBusqueda);
+                }
             }));
         }
 
@@ -227,7 +250,10 @@ namespace DRADEVO.Model
         {
             // An id missing from the dictionary counts as cancelled, as does one marked false by a
             // newer search.
-            return !this.busquedas.ContainsKey(idBusqueda) || !this.busquedas[idBusqueda];
+            lock (this.busquedas)
+            {
+                return !this.busquedas.ContainsKey(idBusqueda) || !this.busquedas[idBusqueda];
+            }
         }
 
         public void Cancelar()
