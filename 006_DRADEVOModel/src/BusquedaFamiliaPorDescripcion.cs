@@ -73,13 +73,20 @@ namespace DRADEVO.Model
             IDataServiceArticulo serviceArticulo = Container.Instance.Get<IDataServiceArticulo>();
             // Cancellation is checked before the query and again after it, so a search superseded
             // while the query was running does not publish stale results.
-            if (!this.IsBusquedaCancelada(input.IdBusqueda))
+            try
             {
-                IList<Familia> familias = serviceArticulo.GetFamiliasPorDescripcion(input.TextoABuscar);
-                if (familias != null && !this.IsBusquedaCancelada(input.IdBusqueda))
+                if (!this.IsBusquedaCancelada(input.IdBusqueda))
                 {
-                    this.SendBusquedaFinalizada(familias);
+                    IList<Familia> familias = serviceArticulo.GetFamiliasPorDescripcion(input.TextoABuscar);
+                    if (familias != null && !this.IsBusquedaCancelada(input.IdBusqueda))
+                    {
+                        this.SendBusquedaFinalizada(familias);
+                    }
                 }
+            }
+            catch (Exception)
+            {
+                // A failed query publishes no results; the search is still marked finished below.
             }
 
             // Runs even when cancelled, so the cancelled id is always removed and the list does
