@@ -190,14 +190,26 @@ namespace DRADEVO.Model
 
                     if (oldValue && !this.isOnLine)
                     {
-                        this.ShowMessageDesconexion();
+                        try
+                        {
+                            this.ShowMessageDesconexion();
+                        }
+                        catch
+                        {
+                        }
 
-                        // Polling is created lazily here when the terminal was online at start-up
-                        // and so never had a test object; this also refreshes the server IP.
-                        if (testConnection == null)
-                            CreateTestConnection();
+                        try
+                        {
+                            // Polling is created lazily here when the terminal was online at start-up
+                            // and so never had a test object; this also refreshes the server IP.
+                            if (testConnection == null)
+                                CreateTestConnection();
 
-                        this.testConnection.Start(5);
+                            this.testConnection.Start(5);
+                        }
+                        catch
+                        {
+                        }
                     }
 
                     if (oldValue != this.isOnLine)
