@@ -47,6 +47,9 @@ namespace DRADEVO.Model.Estadistica
             AddResumenImpuesto(banda, venta);
          }
 
+         if (Source.Total == null)
+            return;
+
          banda.AddFilaEnBlanco();
          // The total is printed in the same three-line block as each tax line, after a blank row.
          AddResumenImpuesto(banda, Source.Total);
@@ -136,8 +139,7 @@ namespace DRADEVO.Model.Estadistica
 
       private void AddLineasPieA4()
       {
-         // The footer is skipped when there is no total, unlike the ticket path which passes Total
-         // on directly.
+         // The footer is skipped when there is no total, as in the ticket path.
          if (Source == null || Source.Total==null)
             return;
 
