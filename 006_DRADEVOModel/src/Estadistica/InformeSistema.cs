@@ -361,17 +361,19 @@ namespace DRADEVO.Model.Estadistica
         }
 
         /// <summary>
-        /// The mode and counter columns are filled from terminalActual for every scale, and no
-        /// remote scale is queried here.
+        /// The mode and counter columns come from terminalActual for the local scale. Remote scales
+        /// are queried live, and an unreachable one is shown as inaccessible with empty columns.
         /// </summary>
         private void AddInfoBalanzaA4(Balanza balanza, Terminal terminalActual)
         {
+            // Si no es la balanza local, se consulta a la balanza remota
+            Terminal terminalBalanza = balanza.IdBalanza != terminalActual.IdBalanza ? GetTerminalBalanzaRemota(balanza.DireccionIP) : terminalActual;
             FormatoFila info = banda.AddFilaDetalle();
             info.AddCampo(new FormatoCampo(WIDTH_COL_BALANZA, 0, TextAlignment.Left, enumEstiloCampo.None, balanza.Numero.ToString()));
             info.AddCampo(new FormatoCampo(WIDTH_COL_IP, 0, TextAlignment.Left, enumEstiloCampo.None, balanza.DireccionIP));
-            info.AddCampo(new FormatoCampo(WIDTH_COL_TIPO_CONEXION, 0, TextAlignment.Left, enumEstiloCampo.None, balanza.LabelTipoConexion));
-            info.AddCampo(new FormatoCampo(WIDTH_COL_MODO_VENTA, 0, TextAlignment.Left, enumEstiloCampo.None, terminalActual.DescripcionTipoVenta));
-            info.AddCampo(new FormatoCampo(WIDTH_COL_MOSTRADOR, 0, TextAlignment.Left, enumEstiloCampo.None, terminalActual.DescripcionMostrador));
+            info.AddCampo(new FormatoCampo(WIDTH_COL_TIPO_CONEXION, 0, TextAlignment.Left, enumEstiloCampo.None, terminalBalanza != null ? balanza.LabelTipoConexion : Strings.Get("sInaccesible")));
+            info.AddCampo(new FormatoCampo(WIDTH_COL_MODO_VENTA, 0, TextAlignment.Left, enumEstiloCampo.None, terminalBalanza != null ? (terminalBalanza.DescripcionTipoVenta ?? "") : ""));
+            info.AddCampo(new FormatoCampo(WIDTH_COL_MOSTRADOR, 0, TextAlignment.Left, enumEstiloCampo.None, terminalBalanza != null ? (terminalBalanza.DescripcionMostrador ?? "") : ""));
 
             string txtServidorCentral;
             if (balanza.IsConectadoCentral)
