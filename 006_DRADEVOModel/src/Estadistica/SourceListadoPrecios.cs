@@ -27,6 +27,7 @@ namespace DRADEVO.Model.Estadistica
             // cancel can happen while the query runs.
             if (filtro == null || filtro.Id != IdConsulta || IsCancelled)
             {
+                FinConsulta(filtro);
                 return;
             }
             IList<Precio> precios = null;
@@ -66,6 +67,7 @@ namespace DRADEVO.Model.Estadistica
             finally
             {
                 precios = precios ?? new List<Precio>();
+                FinConsulta(filtro);
                 Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                 {
                     if (filtro == null || filtro.Id != IdConsulta || IsCancelled)
@@ -78,6 +80,17 @@ namespace DRADEVO.Model.Estadistica
                     SendSourceChanged();
                 }));
             }
+        }
+
+        private void FinConsulta(FiltroListadoPrecios filtro)
+        {
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
+            {
+                if (filtro != null && filtro.Id == IdConsulta)
+                {
+                    IsExecutingConsulta = false;
+                }
+            }));
         }
 
         /// <summary>
