@@ -109,8 +109,7 @@ namespace DRADEVO.Model.Estadistica
 
         /// <summary>
         /// Builds bucket start ids across 1440 minutes. For example, 90 gives 0:00, 1:30, 3:00 and
-        /// so on. The carry handles only one hour per step, so intervals above 119 minutes produce
-        /// minute values of 60 or more.
+        /// so on. The carry moves every whole hour into hora, so minute values stay below 60.
         /// </summary>
         private List<int> GenerarIntervaloHoras(int minutos)
         {
@@ -122,7 +121,7 @@ namespace DRADEVO.Model.Estadistica
                 int idHora = HelperHora.GetIdHora(hora, minuto);
                 intervalosHoras.Add(idHora);
                 minuto += minutos;
-                if (minuto >= 60)
+                while (minuto >= 60)
                 {
                     hora++;
                     minuto -= 60;
