@@ -390,10 +390,10 @@ namespace DRADEVO.Model
             Canvas canvas = new Canvas();
             canvas.Margin = plantilla.Margen;
             canvas.Background = System.Windows.Media.Brushes.White;
-            // The layout transform scales the space the canvas takes up, while the render
-            // transform scales what is drawn.
+            // The layout transform scales both the space the canvas takes up and what is drawn,
+            // so the render transform is left as identity.
             canvas.LayoutTransform = new System.Windows.Media.ScaleTransform(escala, escala);
-            canvas.RenderTransform = new System.Windows.Media.ScaleTransform(escala, escala);
+            canvas.RenderTransform = System.Windows.Media.Transform.Identity;
 
             if (aplicarMargenesImpresion)
             {
