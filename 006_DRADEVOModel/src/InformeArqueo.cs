@@ -367,33 +367,49 @@ namespace DRADEVO.Model
       var banda = this.AddBanda();
       banda.AddFila(Recursos.Strings.Get("sResumenVentas"), TextAlignment.Left, Base.Informes.enumEstiloCampo.NegritaMediana);
       banda.AddFilaSeparacion();
-      // All the sales totals are added as label and value pairs on one row, with DataContext set
-      // once at the end so every binding resolves against ResumenVentas.
+      // Each sales total is added as a label and value pair on its own row, with DataContext set
+      // on every row so each binding resolves against ResumenVentas.
       var fila = banda.AddFila();
       //Recuento
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sNumeroVentas")));
       fila.AddCampo(new Base.Informes.FormatoCampoEntero(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=NumVentas}"));
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sNumeroAbonos")));
       fila.AddCampo(new Base.Informes.FormatoCampoEntero(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=NumAbonos}"));
 
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sUnidadesDevueltas")));
       fila.AddCampo(new Base.Informes.FormatoCampoEntero(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=UnidadesDevueltas}"));
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sPesoDevuelto")));
       fila.AddCampo(new Base.Informes.FormatoCampoDecimal(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=PesoDevuelto}", Base.Informes.enumTipoFormateo.Peso));
 
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sImporteProduccion")));
       fila.AddCampo(new Base.Informes.FormatoCampoCurrency(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=ImporteProduccion}", monedaSistema, true, false));
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sImporteDevuelto")));
       fila.AddCampo(new Base.Informes.FormatoCampoCurrency(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=ImporteDevuelto}", monedaSistema, true, false));
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sImporteDescuentos")));
       fila.AddCampo(new Base.Informes.FormatoCampoCurrency(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=ImporteDescuentos}", monedaSistema, true, false));
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sImporteVentas")));
       fila.AddCampo(new Base.Informes.FormatoCampoCurrency(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=ImporteVentas}", monedaSistema, true, false));
 
 
+      fila.DataContext = data.ResumenVentas;
+      fila = banda.AddFila();
       fila.AddCampo(new Base.Informes.FormatoCampo(180, 0, TextAlignment.Left, Base.Informes.enumEstiloCampo.SinEstilo, Recursos.Strings.Get("sMediaVenta")));
       fila.AddCampo(new Base.Informes.FormatoCampoCurrency(100, 0, Base.Informes.enumEstiloCampo.SinEstilo, "{Binding Path=MediaPorVenta}", monedaSistema, true, false));
-      // Assigned after the fields are added, so all bindings in this row share one source object.
+      // Assigned after the fields are added, so the bindings in the last row share the same source object.
       fila.DataContext = data.ResumenVentas;
     }
 
