@@ -359,28 +359,44 @@ namespace DRADEVO.Model
             band.AddFila(Strings.Get("sResumenVentas"), TextAlignment.Left, enumEstiloCampo.Negrita);
             band.AddFilaSeparacion();
 
-            // Every label/value pair is added to a single row object bound to ResumenVentas;
-            // labels are 180 wide and values 100, one 280-wide pair at a time.
+            // Each label/value pair gets its own row bound to ResumenVentas;
+            // labels are 180 wide and values 100, one 280-wide pair per row.
             FormatoFila fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sNumeroVentas")));
             fila.AddCampo(new FormatoCampoEntero(100, 0, enumEstiloCampo.Normal, "{Binding Path=NumVentas}"));
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sNumeroAbonos")));
             fila.AddCampo(new FormatoCampoEntero(100, 0, enumEstiloCampo.Normal, "{Binding Path=NumAbonos}"));
 
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sUnidadesDevueltas")));
             fila.AddCampo(new FormatoCampoEntero(100, 0, enumEstiloCampo.Normal, "{Binding Path=UnidadesDevueltas}"));
 
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sPesoDevuelto")));
             fila.AddCampo(new FormatoCampoDecimal(100, 0, enumEstiloCampo.Normal, "{Binding Path=PesoDevuelto}", enumTipoFormateo.Peso));
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sImporteProduccion")));
             fila.AddCampo(new FormatoCampoCurrency(100, 0, enumEstiloCampo.Normal, "{Binding Path=ImporteProduccion}", moneda, true, false));
 
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sImporteDevuelto")));
             fila.AddCampo(new FormatoCampoCurrency(100, 0, enumEstiloCampo.Normal, "{Binding Path=ImporteDevuelto}", moneda, true, false));
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sImporteDescuentos")));
             fila.AddCampo(new FormatoCampoCurrency(100, 0, enumEstiloCampo.Normal, "{Binding Path=ImporteDescuentos}", moneda, true, false));
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sImporteVentas")));
             fila.AddCampo(new FormatoCampoCurrency(100, 0, enumEstiloCampo.Normal, "{Binding Path=ImporteVentas}", moneda, true, false));
+            fila.DataContext = data.ResumenVentas;
+            fila = band.AddFila();
             fila.AddCampo(new FormatoCampo(180, 0, TextAlignment.Left, enumEstiloCampo.Normal, Strings.Get("sMediaVenta")));
             fila.AddCampo(new FormatoCampoCurrency(100, 0, enumEstiloCampo.Normal, "{Binding Path=MediaPorVenta}", moneda, true, false));
 
