@@ -56,9 +56,8 @@ namespace DRADEVO.Model
                 abono.IdContacto = documento.IdContacto;
                 abono.IdUsuario = documento.IdUsuario;
                 abono.IdMoneda = documento.IdMoneda;
-                // This negates the new document's own default value, not the original's
-                // percentage.
-                abono.PorcentajeDescuento = -abono.PorcentajeDescuento;
+                // The discount rate keeps its sign, like the lines' discount rates.
+                abono.PorcentajeDescuento = documento.PorcentajeDescuento;
                 abono.TotalBruto = -documento.TotalBruto;
                 abono.TotalDescuento = -documento.TotalDescuento;
                 abono.TotalImpuestos = -documento.TotalImpuestos;
