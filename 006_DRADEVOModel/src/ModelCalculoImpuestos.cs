@@ -111,7 +111,7 @@ namespace DRADEVO.Model
                     if (t3 != null)
                     {
                         if (t3.AplicarSobreAcumulado)
-                            importe += cuota2;
+                            importe += (t2 != null && t2.AplicarSobreAcumulado) ? cuota2 : cuota1 + cuota2;
                         impuesto.AddBase(t3.IdTipoImpuesto, t3.Porcentaje, importe);
                     }
                 }
