@@ -236,6 +236,11 @@ namespace DRADEVO.Model
                     }
                 }
             }
+            catch (Exception ex)
+            {
+                successCode = -1;
+                this.ShowMessage(ex.Message);
+            }
             finally
             {
                 this.ShowCursorEspera("", false);
@@ -317,6 +322,11 @@ namespace DRADEVO.Model
                     // Actualizar el terminal indicando que es cliente
                     this.ActualizarTerminal(info.Terminal, info.IPCentral, info.TargetDatabase);
                 }
+            }
+            catch (Exception ex)
+            {
+                successCode = -1;
+                this.ShowMessage(ex.Message);
             }
             finally
             {
