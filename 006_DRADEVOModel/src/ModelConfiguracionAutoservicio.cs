@@ -355,6 +355,11 @@ namespace DRADEVO.Model
                 }
                 else
                 {
+                    if (articulo.ArticuloImagen == null)
+                    {
+                        articulo.ArticuloImagen = new ArticuloImagen();
+                    }
+
                     articulo.ArticuloImagen.Imagen = null;
                 }
 
