@@ -96,8 +96,9 @@ namespace DRADEVO.Model
             {
                 IList<Seccion> modelSource = (IList<Seccion>)Service.GetSecciones(new FiltroSeccion(true));
                 this.Secciones = CollectionViewSource.GetDefaultView(modelSource);
-                // This loads favourites only when the id differs from the section already held in
-                // the field.
+                // ChangeSeccion loads favourites only when the id differs from the section held in
+                // the field, so the field is first set to a different value to force the load.
+                this.idSeccion = ~idSeccion;
                 ChangeSeccion(idSeccion);
             }
             catch (Exception ex)
