@@ -139,6 +139,7 @@ namespace DRADEVO.Model
             try
             {
                 ControlConexion.Instance.OnConnectionChanged -= this.Instance_OnConnectionChanged; 
+                this.ViewManager.OnMessageBoxClosed -= ViewManager_OnMessageBoxClosed;
                 this.ModelSistema = null;
             }
             catch { }
@@ -240,6 +241,7 @@ namespace DRADEVO.Model
                 str.AppendLine(Strings.Get("sDeseaCambiarTipoNumeracion"));
 
                 //Marco el método que realizará el cambio al pulsar la tecla de aceptar.
+                this.ViewManager.OnMessageBoxClosed -= ViewManager_OnMessageBoxClosed;
                 this.ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
                 // The returned id lets the shared close handler tell this box apart from the
                 // attendance one.
@@ -287,6 +289,7 @@ namespace DRADEVO.Model
                         str.AppendLine(Strings.Get("sDeseaDesactivarControlPresencia"));
 
                         //Marco el método que realizará el cambio al pulsar la tecla de aceptar.
+                        this.ViewManager.OnMessageBoxClosed -= ViewManager_OnMessageBoxClosed;
                         this.ViewManager.OnMessageBoxClosed += ViewManager_OnMessageBoxClosed;
                         idMsgBoxConfirmacionControlPresencia = this.ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sAceptar"), MessageBoxColorButton.Blue, str.ToString());   
                     }
