@@ -72,10 +72,9 @@ namespace DRADEVO.Model {
 		}
 
 		public void AddLineaToDocumento(Entities.Documento documento, Entities.LineaDocumento linea) {
-			// The line is added to the document held in memory, while its id and totals are taken
-			// from the document passed in, which must therefore be the same document for the
-			// totals to include it.
-			this.Documento.Lineas.Add(linea);
+			// The line is added to the document passed in, and its id and totals are taken
+			// from that same document.
+			documento.Lineas.Add(linea);
 			linea.IdDocumento = documento.IdDocumento;
 			linea.Documento = documento;
 
