@@ -143,9 +143,9 @@ namespace DRADEVO.Model
             catch (Exception ex)
             {
                 this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
+                return false;
             }
-            // True is returned even when the catch ran, so a failure partway through leaves the
-            // view open with whatever was loaded.
+            // True is returned only when every step above completed without an exception.
             return true;
         }
 
@@ -346,19 +346,16 @@ namespace DRADEVO.Model
                 {
                     IDataServiceCotizacion ds = Base.Container.Instance.Get<IDataServiceCotizacion>();
                     ds.Save(cotizaciones);
-                }
-                catch (Exception ex)
-                {
-                    this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
-                }
-                finally
-                {
-                    // State is cleared even when saving fails, so rates that failed to save are
-                    // not sent again by a later Guardar.
+                    // State is cleared only after a successful save, so rates that failed to save
+                    // are sent again by a later Guardar.
                     foreach (Cotizacion c in cotizaciones)
                     {
                         c.ClearState();
                     }
+                }
+                catch (Exception ex)
+                {
+                    this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
                 }
             }
         }
