@@ -81,6 +81,11 @@ namespace DRADEVO.Model
                 // The current method is saved before a blank new one is opened for editing.
                 this.Guardar(this.current);
 
+                if (this.current != null && (this.current.IsNew || this.current.IsModified))
+                {
+                    return;
+                }
+
                 MedioPago nuevoMedioPago = new MedioPago();
                 nuevoMedioPago.IsNew = true;
 
@@ -132,9 +137,14 @@ namespace DRADEVO.Model
 
             try
             {
+                // A new method has nothing stored, so it is only dropped from the editor.
+                if (this.Current.IsNew)
+                {
+                    this.Current = null;
+                }
                 // A method that cannot be deleted, presumably because it is in use, is marked
                 // discontinued and saved instead.
-                if (!this.Service.CanDeleteMedioPago(this.Current.IdMedioPago))
+                else if (!this.Service.CanDeleteMedioPago(this.Current.IdMedioPago))
                 {
                     this.Current.IsDescatalogado = true;
                     this.Guardar(this.Current);
@@ -165,6 +175,7 @@ namespace DRADEVO.Model
                 if (isCorrecto)
                 {
                     this.Guardar(this.current);
+                    isCorrecto = !this.current.IsNew && !this.current.IsModified;
                 }
             }
 
@@ -217,17 +228,14 @@ namespace DRADEVO.Model
             try
             {
                 this.Service.SaveMedioPago(medioPago);
+
+                // State is cleared only once the save succeeds.
+                medioPago.ClearState();
             }
             catch (Exception ex)
             {
                 this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
                 return;
-            }
-            finally
-            {
-                // State is cleared even when the save fails, so the method no longer counts as
-                // modified or new.
-                medioPago.ClearState();
             }
         }
 
