@@ -156,9 +156,12 @@ namespace DRADEVO.Model
                 if (Validar())
                 {
                     Guardar();
-                    Presentacion newPresentacion = new Presentacion(true);
-                    Editar(newPresentacion);
-                    bResult = true;
+                    if (!PendienteGuardar())
+                    {
+                        Presentacion newPresentacion = new Presentacion(true);
+                        Editar(newPresentacion);
+                        bResult = true;
+                    }
                 }
             }
             catch (Exception ex)
@@ -210,8 +213,8 @@ namespace DRADEVO.Model
         }
 
         /// <summary>
-        /// Saves only new or modified presentations. The state is cleared even when the save fails,
-        /// so a failed save is not retried on the next call.
+        /// Saves only new or modified presentations. The state is cleared only when the save succeeds,
+        /// so a failed save is retried on the next call.
         /// </summary>
         public void Guardar()
         {
@@ -221,16 +224,18 @@ namespace DRADEVO.Model
                 {
                     seHanRealizadoCambiosDesdeInicioEdicion = true;
                     DataServicePresentacion.Save(currentPresentacion);
+                    currentPresentacion.ClearState();
                 }
                 catch (Exception ex)
                 {                    
                     ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
                 }
-                finally
-                {
-                    currentPresentacion.ClearState();
-                }
             }
+        }
+
+        private bool PendienteGuardar()
+        {
+            return currentPresentacion != null && (currentPresentacion.IsNew || currentPresentacion.IsModified);
         }
 
         public bool Validar()
@@ -273,8 +278,11 @@ namespace DRADEVO.Model
                 if (Validar())
                 {
                     Guardar();
-                    ResetearPresentacionDefecto();
-                    SendOnEdicionFinalizada();
+                    if (!PendienteGuardar())
+                    {
+                        ResetearPresentacionDefecto();
+                        SendOnEdicionFinalizada();
+                    }
                 }
         }
 
