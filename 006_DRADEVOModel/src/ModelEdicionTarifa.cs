@@ -285,6 +285,7 @@ namespace DRADEVO.Model
             catch (Exception ex)
             {
                 HandleException(ex);
+                return false;
             }
             try
             {
@@ -440,7 +441,7 @@ namespace DRADEVO.Model
             catch (Exception ex)
             {
                 HandleException(ex);
-                return true;
+                return false;
             }
         }
 
