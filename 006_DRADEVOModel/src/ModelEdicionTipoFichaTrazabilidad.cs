@@ -108,6 +108,13 @@ namespace DRADEVO.Model
         {
             try
             {
+                if (this.SourceCampos == null)
+                {
+                    this.SourceCampos = new GenericVirtualSource<CampoTipoFichaTrazabilidad>();
+                    this.SourceCampos.CurrentChanging += new EventHandler<CurrentChangingEventArgs>(SourceCampos_CurrentChanging);
+                    this.SourceCampos.CurrentChanged += new EventHandler(SourceCampos_CurrentChanged);
+                }
+
                 InscribirseEventosTipoCampoChanging(Current, false);
 
                 // An existing template with no fields is filled from the service. ClearState
