@@ -236,8 +236,9 @@ namespace DRADEVO.Model
                 }
                 else
                 {
-                    // The handler is added on every Borrar and never removed; the stored id is
-                    // what keeps each handler acting only on this model's confirmation box.
+                    // The handler is removed before being added, so only one subscription exists; the
+                    // stored id is what keeps it acting only on this model's confirmation box.
+                    ViewManager.OnMessageBoxClosed -= new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
                     ViewManager.OnMessageBoxClosed += new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
                     idMsgBoxConfirmacionBorradoUsuario = ViewManager.ShowMessageBox(MessageType.Question, Strings.Get("sBorrar"), MessageBoxColorButton.OkCancel, Strings.Get("sDeseaBorrarUsuario"));
                 }
@@ -302,6 +303,7 @@ namespace DRADEVO.Model
             if (Current == null)
                 return;
 
+            bool guardado = false;
             try
             {
                 bool isUsuarioImagenEnUsuario = Current.UsuarioImagen != null && (Current.UsuarioImagen.IsNew || Current.UsuarioImagen.IsModified);
@@ -315,13 +317,17 @@ namespace DRADEVO.Model
 
                     Service.Save(Current);
                 }
+                guardado = true;
             }
             finally
             {
                 // Limpiamos el estado de este cliente
-                Current.ClearState();
-                if (Current.UsuarioImagen != null)
-                    Current.UsuarioImagen.ClearState();
+                if (guardado)
+                {
+                    Current.ClearState();
+                    if (Current.UsuarioImagen != null)
+                        Current.UsuarioImagen.ClearState();
+                }
             }
         }
 
