@@ -79,14 +79,18 @@ namespace DRADEVO.Model
 
         /// <summary>
         /// Deletes the current template from storage and the list, then moves on. After the removal
-        /// the view's position decides whether the form changes.
+        /// the form shows the next template, or the last one (null if none) when no next one exists.
         /// </summary>
         public void Borrar()
         {
             Container.Instance.Get<IDataServiceEtiqueta>().Borrar(this.Ficha.Current, ControlConexion.Instance.IsOnLine);
             this.plantillas.Remove(this.Ficha.Current);
             this.ItemsSource.Refresh();
-            this.MoveToNext();
+            if (!this.MoveToNext())
+            {
+                this.ItemsSource.MoveCurrentToLast();
+                this.Ficha.ChangeCurrent(this.ItemsSource.CurrentItem as PlantillaEtiqueta);
+            }
         }
 
         #endregion
