@@ -141,9 +141,8 @@ namespace DRADEVO.Model
                 if (isOnLine && SqlExceptionHelper.IsConnectionException(ex))
                 {
                     ControlConexion.Instance.IsOnLine = false;
-                    // The offline fallback goes through FijarOrden with the current value, which
-                    // saves orden - 1 offline and does not increment.
-                    FijarOrden(orden, false);
+                    // The offline fallback retries the save offline, which then increments the order.
+                    IncrementarOrden(false);
                 }
                 else
                 {
