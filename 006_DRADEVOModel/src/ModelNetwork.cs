@@ -218,8 +218,8 @@ namespace DRADEVO.Model
             if (!String.IsNullOrEmpty(CurrentTerminal.DireccionIPServidor))
             {
                 TipoConexionRed conexionAntigua = (TipoConexionRed)OldTerminal.TipoConexion;               
-                // Set before the confirmation, so a cancelled dialog leaves the terminal marked as
-                // client.
+                // Set before the confirmation; a cancelled dialog puts the terminal back in
+                // server mode.
                 CurrentTerminal.TipoConexion = (short)TipoConexionRed.ClienteRed;
 
                 if (conexionAntigua == TipoConexionRed.ServidorRed && HayClientesRegistrados())
@@ -248,6 +248,10 @@ namespace DRADEVO.Model
             {
                 SendOnStartProgress();
                 Updater.ChangeTipoConexionToClient(TipoConexionRed.ServidorRed, CurrentTerminal, OldTerminal);
+            }
+            else
+            {
+                CurrentTerminal.TipoConexion = (short)TipoConexionRed.ServidorRed;
             }
         }
 
