@@ -204,8 +204,7 @@ namespace DRADEVO.Model
             }
             // Weight is taken to grams and rounded to a whole gram before snapping to the step.
             // Example for Capacity_30 (step 5): 1.2374 kg becomes 1237 g, the remainder is 2,
-            // which is below 5/2=2, so... note that divisibleEntre / 2 is integer division, so for
-            // step 5 the threshold is 2 and a remainder of 2 rounds up to 1240 g, giving 1.240.
+            // which is below half the step (2.5), so it rounds down to 1235 g, giving 1.235.
             decimal peso2 = Math.Round(peso * 1000, 0);
             // Zero, steps of 1 and weights already on a step are returned unchanged, with no
             // rounding to whole grams.
@@ -215,7 +214,7 @@ namespace DRADEVO.Model
                 // The cast to int truncates the quotient, so for negative weights the remainder is
                 // negative and never reaches the threshold, which leaves the result on the
                 // truncated step toward zero.
-                int factor = (resto >= (divisibleEntre / 2))
+                int factor = (resto * 2 >= divisibleEntre)
                     ? ((int)(peso2 / divisibleEntre)) * divisibleEntre + divisibleEntre
                     : ((int)(peso2 / divisibleEntre)) * divisibleEntre;
                 resultado = Math.Round(((decimal)factor) / 1000, 3);
