@@ -39,9 +39,8 @@ namespace DRADEVO.Model
             set
             {
                 this.areServidoresLoaded = value;
-                // The notification name is "IsLoaded", not the property name, so bindings must use
-                // that name.
-                this.SendPropertyChanged("IsLoaded");
+                // The notification uses the property name so bindings see the change.
+                this.SendPropertyChanged("AreServidoresLoaded");
             }
         }
 
