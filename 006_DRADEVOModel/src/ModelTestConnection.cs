@@ -88,12 +88,22 @@ namespace DRADEVO.Model
 
             if (!string.IsNullOrEmpty(this.IPServer))
             {
-                Ping ping = new Ping();
-                PingReply response = ping.Send(this.IPServer);
+                bool pingOk;
+
+                try
+                {
+                    Ping ping = new Ping();
+                    PingReply response = ping.Send(this.IPServer);
+                    pingOk = response.Status == IPStatus.Success;
+                }
+                catch (Exception)
+                {
+                    pingOk = false;
+                }
 
                 // A failed ping while already online ends the check with no event, so the current
                 // state stays as it is.
-                if (response.Status != IPStatus.Success && ControlConexion.Instance.IsOnLine)
+                if (!pingOk && ControlConexion.Instance.IsOnLine)
                 {
                     this.isTesting = false;
                     return;
