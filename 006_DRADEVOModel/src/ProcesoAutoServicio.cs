@@ -13,6 +13,7 @@ namespace DRADEVO.Model
         private IModelDocumentoAutoServicio modelDocumento;
         private LineaDocumento lineaDocumento;
         private int currentIdPlantilla;
+        private bool lineaGuardada;
 
         public ProcesoAutoServicio(IModelScale modelScale, TipoVenta tipoVenta, IModelArqueo modelArqueo)
             : base(modelScale, tipoVenta, modelArqueo)
@@ -123,8 +124,12 @@ namespace DRADEVO.Model
                 this.lineaDocumento.IdTransaction = e.SaleResult.Transaction.IdTransaction;
 
                 // Saved before printing so the label is printed only after the line is stored.
+                this.lineaGuardada = false;
                 this.GuardarDocumentoAutoServicio();
-                this.ImprimirEtiqueta(this.lineaDocumento, this.currentIdPlantilla);
+                if (this.lineaGuardada)
+                {
+                    this.ImprimirEtiqueta(this.lineaDocumento, this.currentIdPlantilla);
+                }
 
                 if (this.ModelScale.HayTaraNumericaArticulo)
                 {
@@ -146,6 +151,7 @@ namespace DRADEVO.Model
             {
                 Guid idArqueo = this.ModelArqueo.CurrentArqueo.IdArqueo;
                 this.modelDocumento.GuardarDocumentoAutoServicio(this.lineaDocumento, TipoVenta.Venta_FormatoEtiqueta, idArqueo, ControlConexion.Instance.IsOnLine);
+                this.lineaGuardada = true;
             }
             catch (Exception exception)
             {
