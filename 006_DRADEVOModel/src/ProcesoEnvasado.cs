@@ -328,6 +328,7 @@ namespace DRADEVO.Model
 
             // Attached once per sale and removed first thing in the handler; attaching again
             // before the event fires would run the handler twice.
+            this.ModelScale.OnSaleCompleted -= OnScaleSaleCompleted;
             this.ModelScale.OnSaleCompleted += OnScaleSaleCompleted;
             //se permite la impresión de etiquetas con precios a 0, en ese caso se ejecuta
             // la impresión en otro hilo, por sus propias características de duración
@@ -515,12 +516,18 @@ namespace DRADEVO.Model
                         //para tipo de etiqueta de artículo 0 no se imprime
                          if (modelInfoArticulo.GetTipoEtiquetaArticulo(this.lineaDocumento.IdArticulo)!=0)
                              this.StartImpresionEtiqueta(this.lineaDocumento, idPlantilla);
+                         else
+                             this.EndImpresionEtiqueta();
                        
                     }
                     catch (Exception exEtiqueta)
                     {
                         this.SendNotificacion(TipoNotificacionVenta.ErrorImpresion, exEtiqueta.Message);
                     }
+                }
+                else
+                {
+                    this.EndImpresionEtiqueta();
                 }
             }
             else
