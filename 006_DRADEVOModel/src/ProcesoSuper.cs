@@ -233,6 +233,7 @@ namespace DRADEVO.Model
                     newLinea.PrecioDefecto = lineaDocumento.PrecioDefecto;
                     newLinea.Precio = lineaDocumento.Precio;
                     newLinea.Unidades = lineaDocumento.Unidades;
+                    newLinea.Merma = lineaDocumento.Merma;
 
                     lineaDocumento = newLinea;
                 }
