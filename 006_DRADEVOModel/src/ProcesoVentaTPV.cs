@@ -119,6 +119,7 @@ namespace DRADEVO.Model
             this.ModelScale.SetItem(0, bitmap, saleType, lineaDocumento.Precio, originalUnits, lineaDocumento.Descripcion, 0.00M);
             this.SendNotificacion(TipoNotificacionVenta.VentaEnCurso, "");
             this.isPesando = true;
+            this.ModelScale.OnSaleCompleted -= ModelScale_OnSaleCompleted;
             this.ModelScale.OnSaleCompleted += ModelScale_OnSaleCompleted;
             this.ModelScale.ExecuteSaleAsync(this.currentVendedor.IdUsuario);
         }
@@ -229,6 +230,7 @@ namespace DRADEVO.Model
 
             // Marks the scale busy until ModelScale_OnSaleCompleted clears it.
             this.isPesando = true;
+            this.ModelScale.OnSaleCompleted -= ModelScale_OnSaleCompleted;
             this.ModelScale.OnSaleCompleted += ModelScale_OnSaleCompleted;
 
             this.ModelScale.ExecuteSaleAsync(this.currentVendedor.IdUsuario);
