@@ -50,11 +50,14 @@ namespace DRADEVO.Model
 
         public void CloseService()
         {
-            // Channels from CreateChannel implement IChannel, so closing through it releases the
-            // connection.
+            // Channels from CreateChannel implement IChannel, so closing through it (or aborting it
+            // when faulted) releases the connection.
             if (service != null && service is IChannel)
             {
-                ((IChannel)service).Close();
+                if (((IChannel)service).State == CommunicationState.Faulted)
+                    ((IChannel)service).Abort();
+                else
+                    ((IChannel)service).Close();
             }
         }
 
