@@ -91,6 +91,10 @@ namespace DRADEVO.Model
                 service.UpdateTerminal(terminal);
                 service.DeleteBalanzas();
             }
+            catch (Exception ex)
+            {
+                RemoteControlServer.Instance.ShowError(ex.Message);
+            }
             finally
             {
                 RemoteControlServer.Instance.HideViewControlRemoto();
