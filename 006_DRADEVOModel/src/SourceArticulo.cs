@@ -235,11 +235,19 @@ namespace DRADEVO.Model
         /// <param name="idArticulo">Id del articulo</param>
         public void LoadArticulo(int idArticulo)
         {
-            // Clears the list object in place, and that list may also be a cacheFamilias entry, so
-            // that family's cached items empty too.
+            // Points cache at a new empty list instead of clearing it, since the old list may also
+            // be a cacheFamilias entry and that family keeps its items.
             if (cache != null)
             {
-                cache.Clear();
+                if (Filtro != null && Filtro.OrdenarPorPosicion)
+                {
+                    foreach (Articulo articulo in cache)
+                    {
+                        articulo.PropertyChanged -= articulo_PropertyChanged;
+                    }
+                    ReordenarArticulosCache();
+                }
+                cache = new List<Articulo>();
             }
             Current = service.GetArticulo(idArticulo);
         }
