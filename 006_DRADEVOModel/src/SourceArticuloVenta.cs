@@ -14,6 +14,7 @@ namespace DRADEVO.Model
         private const int ID_FAMILIA_AUTOSERVICIO = -10000;
         private Dictionary<int, IList<Articulo>> cacheFamilias = new Dictionary<int, IList<Articulo>>();
         private Dictionary<int, long> anchorFamilias = new Dictionary<int, long>();
+        private Dictionary<int, FiltroArticuloVenta> filtroFamilias = new Dictionary<int, FiltroArticuloVenta>();
 
 
         /// <summary>
@@ -39,6 +40,7 @@ namespace DRADEVO.Model
                     cacheFamilias.Add(filtro.IdFamilia, cache);
                 else
                     cacheFamilias[filtro.IdFamilia] = cache;
+                filtroFamilias[filtro.IdFamilia] = filtro;
 
                 if (!anchorFamilias.ContainsKey(filtro.IdFamilia))
                     anchorFamilias.Add(filtro.IdFamilia, newAnchor);
@@ -51,7 +53,7 @@ namespace DRADEVO.Model
         }
 
         /// <summary>
-        /// Uses the cached list for the family unless the data service reports changes since that
+        /// Uses the cached list for the family, section and style unless the data service reports changes since that
         /// family's anchor; otherwise it runs the query again.
         /// </summary>
         public void LoadArticulosFamilia(int idSeccion, int idFamilia, short? idEstilo)
@@ -61,7 +63,8 @@ namespace DRADEVO.Model
             Filtro.IdFamilia = idFamilia;
             Filtro.IdEstilo = idEstilo;
 
-            if (cacheFamilias.ContainsKey(idFamilia))
+            if (cacheFamilias.ContainsKey(idFamilia) && filtroFamilias.ContainsKey(idFamilia)
+                && filtroFamilias[idFamilia].IdSeccionFamilia == idSeccion && filtroFamilias[idFamilia].IdEstilo == idEstilo)
             {
                 if (IsDirty(idFamilia, anchorFamilias[idFamilia]))
                 {
