@@ -64,9 +64,9 @@ namespace DRADEVO.Model
             int value = 0;
             if (registro is Diapositiva)
             {
-                // The index comes from the unsorted list, so it can differ from the row shown
-                // after sorting by Posicion. A slide not in the list gives -1.
-                value = this.diapositivas.IndexOf((registro as Diapositiva));
+                // The index comes from the list sorted by Posicion, so it matches the row shown.
+                // A slide not in the list gives -1.
+                value = (from d in this.diapositivas orderby d.Posicion select d).ToList().IndexOf((registro as Diapositiva));
             }
 
             return value;
