@@ -85,6 +85,7 @@ namespace DRADEVO.Model
             {
                 // On any failure the section shows as an empty list rather than keeping a stale or
                 // missing entry, so later reads never find the key absent.
+                this.anchorFavoritos[this.idSeccion] = 0;
                 if (!cache.ContainsKey(this.idSeccion))
                 {
                     cache.Add(this.idSeccion, new List<Articulo>());
