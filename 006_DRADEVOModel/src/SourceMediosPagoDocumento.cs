@@ -22,7 +22,11 @@ namespace DRADEVO.Model
             if (cache != null && cache.Count > 0)
             {
                 foreach (MedioPagoDocumento mp in cache)
+                {
                     mp.OldImporte = mp.Importe;
+                    ((INotifyPropertyChanged)mp).PropertyChanged -= MedioPagoPropertyChanged;
+                    ((INotifyPropertyChanged)mp).PropertyChanged += MedioPagoPropertyChanged;
+                }
                 Current = cache[0];
                 ((EntidadSeleccionable)cache[0]).IsSelected = true;
             }
@@ -38,6 +42,8 @@ namespace DRADEVO.Model
             base.Add(entidad);
             // Set after base.Add so the baseline is the amount as stored.
             entidad.OldImporte = entidad.Importe;
+            ((INotifyPropertyChanged)entidad).PropertyChanged -= MedioPagoPropertyChanged;
+            ((INotifyPropertyChanged)entidad).PropertyChanged += MedioPagoPropertyChanged;
         }
         public bool IsEmpty
         {
