@@ -92,9 +92,8 @@ namespace DRADEVO.Model
             if (!CanInitialize() || isInitialized)
                 return;
 
-            // The modulo uses Count - 1, so the last user is never picked; with a single user this
-            // divides by zero.
-            Usuario usuario = usuarios[TestsCarga.Count % (usuarios.Count - 1)]; 
+            // The modulo uses Count, so the tests cycle through every user in turn.
+            Usuario usuario = usuarios[TestsCarga.Count % usuarios.Count]; 
             // Each test is hooked to the manager so any test asking for a weight raises this
             // manager's OnPesoRequiered.
             TestCarga test = new TestCarga(modelVenta, usuario, 1);
