@@ -205,6 +205,7 @@ namespace DRADEVO.Model.Trazabilidad
 
         public void Guardar()
         {
+            bool guardado = false;
             try
             {
                 if (CurrentTabla != null)
@@ -214,6 +215,7 @@ namespace DRADEVO.Model.Trazabilidad
                         Service.SaveTablaValores(CurrentTabla);
                     }
                 }
+                guardado = true;
             }
             catch (Exception ex)
             {
@@ -221,9 +223,9 @@ namespace DRADEVO.Model.Trazabilidad
             }
             finally
             {
-                // State is cleared even when the save fails, so a failed change is not retried on
+                // State is cleared only when the save succeeds, so a failed change is retried on
                 // the next save.
-                if (CurrentTabla != null)
+                if (guardado && CurrentTabla != null)
                 {
                     CurrentTabla.ClearState();
                 }
