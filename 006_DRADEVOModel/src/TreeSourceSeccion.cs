@@ -282,7 +282,7 @@ namespace DRADEVO.Model
         public event EventHandler<EventArgs> OnFamiliaModificadaChanged;        
 
         /// <summary>
-        /// Sections are fetched and subscribed to only on the first call; later calls just re-sort
+        /// Sections are fetched and subscribed to only on the first successful call; later calls just re-sort
         /// the cached list by Nombre, so sections added later stay in alphabetical order.
         /// </summary>
         public List<Object> GetRootLevel()
@@ -318,7 +318,7 @@ namespace DRADEVO.Model
                     this.CurrentFamilia = null;
                 }
             }
-            catch { this.secciones = new List<Seccion>(); }
+            catch { this.secciones = null; }
             return nodes;
         }
 
