@@ -54,6 +54,7 @@ namespace DRADEVO.Modules.Arqueo
                     Close(null);
                     return;
                 }
+                throw;
             }
 
             View = Container.Instance.Get<IViewArqueo>();
