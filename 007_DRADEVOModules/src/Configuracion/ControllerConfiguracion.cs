@@ -127,9 +127,12 @@ namespace DRADEVO.Modules.Configuracion
 
                     case TipoRegionConfiguracion.RegionEdicionArticulo:
                         {
-                            // A failed load returns before ShowRegion, so the screen keeps showing
-                            // the old area even though currentRegion already names the new one.
-                            if (!ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Articulo, (int)param)) return;
+                            // A failed load falls back to the overview, as the catch below does.
+                            if (!ModelEdicionArticulo.Inicializar(TipoEdicionArticulo.Articulo, (int)param))
+                            {
+                                currentRegion = TipoRegionConfiguracion.RegionEsquemaConfiguracion;
+                                break;
+                            }
                             ViewConfiguracion.RegionEdicionArticulo.Initialize(this.ModelEdicionArticulo);
                             break;
                         }
@@ -208,8 +211,9 @@ namespace DRADEVO.Modules.Configuracion
                         }
                     case TipoRegionConfiguracion.RegionEdicionCotizacion:
                         {
-                            // Same early return when the rate editor refuses to initialize.
-                            if (!ViewConfiguracion.RegionEdicionCotizacion.Initialize()) return;
+                            // Same fallback when the rate editor refuses to initialize.
+                            if (!ViewConfiguracion.RegionEdicionCotizacion.Initialize())
+                                currentRegion = TipoRegionConfiguracion.RegionEsquemaConfiguracion;
                             break;
                         }
                     case TipoRegionConfiguracion.RegionImpuesto:
