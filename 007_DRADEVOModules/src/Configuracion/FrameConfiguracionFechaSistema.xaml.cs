@@ -114,8 +114,9 @@ namespace DRADEVO.Modules.Configuracion
 
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            // Refreshes without a null check, so a focus change after Dispose would throw here.
-            model.RefreshPropiedadesHoraMinutos();
+            // Refreshes only while a model is set, so a focus change after Dispose does nothing.
+            if (model != null)
+                model.RefreshPropiedadesHoraMinutos();
         }
 
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
