@@ -695,13 +695,16 @@ namespace DRADEVO.Modules.Configuracion
                     }
                     break;
 
-                // Any other value is the document type set by lookSiguienteNumero_Click. Unlike
-                // the minutes case, an empty entry is not filtered out here, so e.Value is passed
+                // Any other value is the document type set by lookSiguienteNumero_Click. As in
+                // the minutes case, an empty entry is ignored, and any other e.Value is passed
                 // on as it is.
                 default:
                     {
-                        model.SetNumeracion(currentTipoNumeracion, (int)e.Value);
-                        RefreshValoresSistema();
+                        if (!e.IsEmptyValue)
+                        {
+                            model.SetNumeracion(currentTipoNumeracion, (int)e.Value);
+                            RefreshValoresSistema();
+                        }
                     }
                     break;
             }
