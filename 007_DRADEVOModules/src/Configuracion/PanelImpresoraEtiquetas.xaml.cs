@@ -121,8 +121,8 @@ namespace DRADEVO.Modules.Configuracion
         }
 
         /// <summary>
-        /// Compares the lookup's Content with the stored head distance when focus leaves it; unlike
-        /// the speed handler, this does not check for a missing printer first.
+        /// Compares the lookup's Content with the stored head distance when focus leaves it; like
+        /// the speed handler, it skips the comparison while no printer is bound.
         /// </summary>
         private void txtHeadDistance_LostKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
         {
@@ -136,7 +136,7 @@ namespace DRADEVO.Modules.Configuracion
             catch (Exception)
             {            }
 
-            if (distanciaCabezal != this.PrinterEtiquetas.PrinterData.DistanciaCabezal)
+            if (this.PrinterEtiquetas != null && distanciaCabezal != this.PrinterEtiquetas.PrinterData.DistanciaCabezal)
                 this.IsModified = true;
         }
 
@@ -169,7 +169,7 @@ namespace DRADEVO.Modules.Configuracion
         {
             // Mostramos en el lookup el valor
             lookUpDistanciaCabezal.Caption = e.Value.ToString();
-            if ((int)e.Value != this.PrinterEtiquetas.PrinterData.DistanciaCabezal)
+            if (this.PrinterEtiquetas != null && (int)e.Value != this.PrinterEtiquetas.PrinterData.DistanciaCabezal)
                 this.IsModified = true;
         }
 
