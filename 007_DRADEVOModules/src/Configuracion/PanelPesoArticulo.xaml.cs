@@ -176,7 +176,7 @@ namespace DRADEVO.Modules.Configuracion
             {
                 this.SendOnSelectorRequiered(RegionFichaArticulo.TypeSelector.Etiqueta);
             }
-            else
+            else if (this.ArticuloEdicion != null)
             {
                 this.ArticuloEdicion.IdPlantillaEtiqueta = 0;
                 this.ArticuloEdicion.DescripcionPlantillaEtiqueta = "";
