@@ -242,9 +242,13 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         private void Model_OnCambioPreciosCompleted(object sender, IsOkEventArgs e)
         {
-            this.Model.OnCambioPreciosCompleted -= new EventHandler<IsOkEventArgs>(Model_OnCambioPreciosCompleted);
+            IModelCambioPrecios modelOrigen = sender as IModelCambioPrecios ?? this.Model;
+            if (modelOrigen != null)
+            {
+                modelOrigen.OnCambioPreciosCompleted -= new EventHandler<IsOkEventArgs>(Model_OnCambioPreciosCompleted);
+            }
 
-            if (e.IsOk)
+            if (e.IsOk && this.Model != null)
             {
                 Finalizar(e.IsOk);
             }
