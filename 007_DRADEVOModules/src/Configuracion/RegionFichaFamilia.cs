@@ -595,7 +595,7 @@ namespace DRADEVO.Modules.Configuracion
         /// </summary>
         private void frameBusquedaEtiqueta_OnEtiquetaSeleccionada(object sender, EtiquetaSeleccionadaEventArgs e)
         {
-            if (e.Plantilla != null)
+            if ((e.Plantilla != null) && (Familia != null))
             {
                 Familia.IdPlantillaEtiqueta = e.Plantilla.Id;
                 Familia.DescripcionPlantillaEtiqueta = e.Plantilla.Descripcion;
