@@ -14,7 +14,7 @@ namespace DRADEVO.Modules.Configuracion
 
         /// <summary>
         /// Starting number handed to GenerarReferenciasArticulo. Show always resets it to 1, and
-        /// this class sets it nowhere else.
+        /// a confirmed balloon entry sets it to the chosen number.
         /// </summary>
         private long referenciaInicial;
 
@@ -119,10 +119,15 @@ namespace DRADEVO.Modules.Configuracion
 
         private void balloonEntradaNumerica_NumeroSeleccionado(object sender, NumeroSeleccionadoEventArgs e)
         {
-            // Only a cancelled entry hides the region here. Any other result returns with the
-            // region still shown.
+            // Only a cancelled entry hides the region here. A confirmed entry keeps the number
+            // and swaps to the confirmation panel.
             if (e.Cancelado == false)
+            {
+                this.referenciaInicial = (long)e.Value;
+                this.PanelIntroduccionReferenciaInicial.Visibility = Visibility.Collapsed;
+                this.PanelConfirmacionSobreescrituraReferencias.Visibility = Visibility.Visible;
                 return;
+            }
 
             this.Hide();
         }
@@ -139,8 +144,7 @@ namespace DRADEVO.Modules.Configuracion
             // still closes.
             if (this.Controller != null && this.Controller.ModelEdicionArticulo != null)
             {
-                // Generation runs on the value set in Show. With nothing else changing it, that is
-                // 1.
+                // Generation runs on the number confirmed in the balloon.
                 this.Controller.ModelEdicionArticulo.GenerarReferenciasArticulo(this.referenciaInicial);
             }
 
