@@ -153,6 +153,7 @@ namespace DRADEVO.Modules.Configuracion
             this.DataContext = Model;
             Model.OnEdicionFinalizada += Model_OnEdicionFinalizada;
             Model.Inicializar();
+            if (Model == null) return;
             // Set after Inicializar, because SourceImpuesto is read only once the model has filled
             // it.
             viewerImpuesto.ItemsSource = this.Model.SourceImpuesto;
