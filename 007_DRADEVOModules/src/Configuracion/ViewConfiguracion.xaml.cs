@@ -125,10 +125,10 @@ namespace DRADEVO.Modules.Configuracion
                         this.host.Content = this.RegionCodigosBarra;
                         break;
                     case TipoRegionConfiguracion.RegionSeguridad:
-                        this.host.Content = this.regionSeguridad;
+                        this.host.Content = this.RegionSeguridad;
                         break;
                     case TipoRegionConfiguracion.RegionConfiguracionVenta:
-                        this.host.Content = this.regionConfiguracionVenta;
+                        this.host.Content = this.RegionConfiguracionVenta;
                         break;
                     case TipoRegionConfiguracion.RegionEmpresa:
                         this.host.Content = this.RegionEmpresa;
