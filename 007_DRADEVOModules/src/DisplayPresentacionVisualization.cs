@@ -30,12 +30,11 @@ namespace DRADEVO.Modules
 		private string priceSufix;
 		private string tare;
         /// <summary>
-        /// currencyDecimals starts at 0 while the mask and price background start at two decimals.
-        /// Assigning 0 to a new instance therefore changes nothing and keeps two decimals.
+        /// currencyDecimals starts at 2, matching the mask and price background defaults.
         /// </summary>
         private string currencyMask = "#0.00";
         private string currencyInitials;
-        private int currencyDecimals;
+        private int currencyDecimals = 2;
 		
 		private Visibility currencyVisibility = Visibility.Collapsed;
 		private Visibility weightInitialsVisibility = Visibility.Collapsed;
