@@ -17,7 +17,8 @@ namespace DRADEVO.Model.Estadistica
 			Codigo,
 			Familia,
 			TipoVenta,
-			CodigoBarras
+			CodigoBarras,
+			Descripcion
 		}
 
 		private Guid IdConsulta { get; set; }
@@ -104,6 +105,9 @@ namespace DRADEVO.Model.Estadistica
 					break;
 				case SortType.CodigoBarras:
 					cache = articulos.OrderBy(item => item.CodigoBarra == null ? null : item.CodigoBarra.Codigo).ToList();
+					break;
+				case SortType.Descripcion:
+					cache = articulos.OrderBy(item => item.Descripcion).ToList();
 					break;
 			}
 			base.SendSourceChanged();

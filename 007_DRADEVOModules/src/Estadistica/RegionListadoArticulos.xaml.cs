@@ -110,7 +110,7 @@ namespace DRADEVO.Modules.Estadistica
         {
             if (this.source != null)
             {
-                this.source.Sort(SourceListadoArticulos.SortType.Familia);
+                this.source.Sort(SourceListadoArticulos.SortType.Descripcion);
             }
         }
 
