@@ -299,11 +299,12 @@ namespace DRADEVO.Modules.Estadistica
                 this.RegionBusquedaFamilia = null;
                 this.ContentHost = null;
             }
-            // Unlike the section and rate paths, this load runs without Clear first.
+            // As in the section and rate paths, the rows are cleared before the load.
             if (e.Familia != null)
             {
                 this.filtro.Familia = e.Familia;
                 this.RefreshCaptionLookUpFiltros();
+                this.source.Clear();
                 this.source.Load(this.filtro);
             }
         }
