@@ -101,11 +101,11 @@ namespace DRADEVO.Modules.Etiquetas
                 double dpiscalex = matrix.M11, dpiscaley = matrix.M22;
                 double width = SystemParameters.PrimaryScreenWidth * dpiscalex;
                 double height = SystemParameters.PrimaryScreenHeight * dpiscaley;
-                // The screen aspect ratio scales both offsets. For example, 1920 x 1080 device
-                // pixels gives 1.777…, so a LeftOffset of 10 moves the copy by 17.78.
+                // The screen aspect ratio is stored here. For example, 1920 x 1080 device
+                // pixels gives 1.777…; the offsets themselves are applied unscaled.
                 delta = width / height;
             }
-            result.Children.Add(new TranslateTransform(_leftOffset * delta.Value, _topOffset * delta.Value));
+            result.Children.Add(new TranslateTransform(_leftOffset, _topOffset));
             return result;
         }
     }
