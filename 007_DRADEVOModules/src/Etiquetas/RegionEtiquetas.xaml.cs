@@ -243,9 +243,10 @@ namespace DRADEVO.Modules.Etiquetas
             this.BallonExportar.Visibility = Visibility.Hidden;
             Controller.IsRegionSeleccionDirectorioVisible = false;
             // The file name is the template description plus .lbl; with a description of Caja and
-            // folder C:\Etiquetas the file is C:\Etiquetas\Caja.lbl. The description is used as
-            // typed.
-            string filePath = directorioSelected.FullName + "\\" +  regionEdicionEtiquetas.editorEtiqueta.Plantilla.Descripcion + ".lbl";
+            // folder C:\Etiquetas the file is C:\Etiquetas\Caja.lbl. Characters not valid in file
+            // names are replaced by _.
+            string nombreArchivo = string.Join("_", (regionEdicionEtiquetas.editorEtiqueta.Plantilla.Descripcion ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
+            string filePath = directorioSelected.FullName + "\\" +  nombreArchivo + ".lbl";
 
             EtiquetaXmlSerializer imp = new EtiquetaXmlSerializer();
             // The cast requires the editor's template to be the concrete PlantillaEtiqueta type;
