@@ -88,7 +88,7 @@ namespace DRADEVO.Modules
             chkModoTraining.Visibility = HelperConfigManager.UseTrainingMode ? Visibility.Visible : Visibility.Collapsed;
 
             ControlConexion.Instance.OnConnectionChanged += new EventHandler<ConnectionChangedEventArgs>(Instance_OnConnectionChanged);
-            if (Controller.Model.HasTerminalTipoConexionCliente)
+            if (Controller != null && Controller.Model.HasTerminalTipoConexionCliente)
             {
                 PanelFiltroConexion.Visibility = Visibility.Visible;
                 rbConsultaSobreServidor.IsChecked = ControlConexion.Instance.IsOnLine;
@@ -98,16 +98,22 @@ namespace DRADEVO.Modules
             }
             else
             {
-                Controller.Model.UbicacionBusquedaDocumentos = UbicacionDocumento.Local;
+                if (Controller != null)
+                {
+                    Controller.Model.UbicacionBusquedaDocumentos = UbicacionDocumento.Local;
+                }
                 PanelFiltroConexion.Visibility = Visibility.Collapsed;
             }
 
             // These subscriptions are made on each Loaded without a matching removal in Unloaded.
             // The connection subscription is removed there.
-            Controller.Model.SourceDocumentosPorNumero.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceDocumentosPorNumero_SourceChanged);
-            Controller.Model.SourceUltimosDocumentos.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceUltimosDocumentos_SourceChanged);
-            // The latest list is loaded on every show; its SourceChanged selects the first one.
-            Controller.Model.LoadUltimosDocumentos();
+            if (Controller != null)
+            {
+                Controller.Model.SourceDocumentosPorNumero.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceDocumentosPorNumero_SourceChanged);
+                Controller.Model.SourceUltimosDocumentos.SourceChanged += new EventHandler<SourceChangedEventArgs>(SourceUltimosDocumentos_SourceChanged);
+                // The latest list is loaded on every show; its SourceChanged selects the first one.
+                Controller.Model.LoadUltimosDocumentos();
+            }
 
             if (Controller != null)
             {
