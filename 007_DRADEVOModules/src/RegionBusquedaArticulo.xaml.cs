@@ -355,7 +355,14 @@ namespace DRADEVO.Modules
 
                 // Realizamos las busquedas
                 this.busquedaDescripcion.Buscar(this.tbEntrada.Text);
-                this.busquedaReferencia.Buscar(this.tbEntrada.Text, this.idSeccion.Value);
+                if (this.idSeccion.HasValue)
+                {
+                    this.busquedaReferencia.Buscar(this.tbEntrada.Text, this.idSeccion.Value);
+                }
+                else
+                {
+                    this.isBusquedaReferenciaFinalizada = true;
+                }
             }
             else
             {
