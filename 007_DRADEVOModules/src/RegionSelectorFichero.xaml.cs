@@ -97,7 +97,7 @@ namespace DRADEVO.Modules
         public void Dispose()
         {
             // After this ExtensionesFicheros is null, so selecting another directory throws inside
-            // the catch below and leaves the list unchanged.
+            // the catch below and leaves the list empty.
             FrameSelectorDirectorio.Dispose();
             this.DataContext = null;
             if (ExtensionesFicheros != null)
@@ -148,6 +148,7 @@ namespace DRADEVO.Modules
             }
             catch
             {
+                ListBoxFicheros.ItemsSource = null;
             }
         }
 
