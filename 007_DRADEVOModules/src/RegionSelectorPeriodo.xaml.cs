@@ -292,7 +292,7 @@ namespace DRADEVO.Modules
         /// <summary>
         /// Paints the period onto each month calendar. A month holding the start shows
         /// start..end-of-month (or start..end if both fall in it). A month holding only the end
-        /// shows FechaInicial..FechaFinal. A month fully inside the range is filled; any other
+        /// shows first-of-month..FechaFinal. A month fully inside the range is filled; any other
         /// month is cleared. Example: 20 Feb–5 Apr fills 20–28/29 Feb, all of March, and 1–5 Apr.
         /// </summary>
         private void RefreshSeleccionPeriodo(Periodo periodo)
@@ -336,9 +336,8 @@ namespace DRADEVO.Modules
                     }
                     else if (PertenecenMismoAnoYMes(visibleMonth, periodo.FechaFinal))
                     {
-                        // The calendar receives the real start date, which lies in an earlier
-                        // month.
-                        mc.SetFechaInicioToCalendario(periodo.FechaInicial);
+                        // The calendar receives the first day of its own month as start date.
+                        mc.SetFechaInicioToCalendario(GetFirstDayOfMonth(visibleMonth));
                         mc.SetFechaFinToCalendario(periodo.FechaFinal);
                     }
                     else
