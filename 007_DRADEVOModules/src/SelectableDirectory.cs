@@ -165,8 +165,8 @@ namespace DRADEVO.Modules
                 int subCount;
                 int subSelectionCount;
 
-                // The cache is cleared only when the IsSelected of a direct child changes; a
-                // change deeper down does not invalidate it.
+                // The cache is cleared when the IsSelected or ChildSelection of a direct child
+                // changes, so a change deeper down also invalidates it.
                 if (subCountCache != int.MinValue && subSelectionCountCache != int.MinValue)
                 {
                     subCount = subCountCache;
@@ -216,6 +216,7 @@ namespace DRADEVO.Modules
             switch (e.PropertyName)
             {
                 case "IsSelected":
+                case "ChildSelection":
                     // Clears the cached counts and notifies, so bindings read ChildSelection again
                     // and recompute it.
                     subSelectionCountCache = int.MinValue;
