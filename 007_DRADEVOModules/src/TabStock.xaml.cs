@@ -40,7 +40,7 @@ namespace DRADEVO.Modules
             this.chkRepercutirVentasEntrenamientoStock.IsEnabled = this.model.UsarModoTraining;
             // The packaging option is read from the terminal record, not from the sales
             // configuration model.
-            this.chkRepercutirVentasEnvasadoStock.IsChecked = this.model.ModelSistema.FichaTerminal.Terminal.RepercutirStockVentasEnvasado;
+            this.chkRepercutirVentasEnvasadoStock.IsChecked = this.model.ModelSistema.FichaTerminal?.Terminal?.RepercutirStockVentasEnvasado == true;
         }
 
         /// <summary>
