@@ -64,10 +64,10 @@ namespace DRADEVO.Modules.Venta
         /// </summary>
         private void FrameCobroElectronico_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // The cast gives null when the input did not come from a LabeledTextBox, and
-            // etext.Text then throws.
+            // The cast gives null when the input did not come from a LabeledTextBox; the
+            // text box content is then passed as null.
             LabeledTextBox etext = e.OriginalSource as LabeledTextBox;            
-            Controller.ModelVenta.ModelEntradaNumeroTarjeta.ControlLecturaTarjetaCredito(e.OriginalSource, e.Text, etext.Text);
+            Controller.ModelVenta.ModelEntradaNumeroTarjeta.ControlLecturaTarjetaCredito(e.OriginalSource, e.Text, etext != null ? etext.Text : null);
             // All typed text is routed through the card reader model, which decides what reaches
             // the fields.
             e.Handled = true; //Evitar que el LabeledTextBox siga procesando el evento
