@@ -29,7 +29,7 @@ namespace DRADEVO.Modules.Venta
         {
             viewVenta = view;
             layoutList = new LayoutList();
-            layoutList.AddItem(4, true);
+            layoutList.AddItem(4, false);
             layoutList.AddItem(2, false);
             layoutList.AddItem(1, false);
             layoutList.AddItem(7, false);
