@@ -37,8 +37,7 @@ namespace DRADEVO.Modules.Venta
   }
   TipoBusqueda tipoBusqueda;
   /// <summary>
-  /// Holds the most recent search result; it is never cleared when the text is emptied, so OK can
-  /// still return the previous item.
+  /// Holds the most recent search result; it is cleared when the text is emptied.
   /// </summary>
   ResultBusquedaArticulo resultBusqueda;
    
@@ -86,7 +85,7 @@ namespace DRADEVO.Modules.Venta
 
   void tboxCodigo_TextChanged(object sender, TextChangedEventArgs e)
   {
-   // An empty box clears only the displayed item, not resultBusqueda.
+   // An empty box clears both the displayed item and resultBusqueda.
    if (!string.IsNullOrEmpty(tboxCodigo.Text))
    {
     if (tipoBusqueda == TipoBusqueda.PLU)
@@ -96,6 +95,7 @@ namespace DRADEVO.Modules.Venta
    }
    else
    {
+    resultBusqueda = null;
     panelArticulo.DataContext = null;
    }
   }
