@@ -113,10 +113,11 @@ namespace DRADEVO.Modules.Venta
                         // Status is polled only when the device name, compared case-insensitively,
                         // is exactly "CP 290 HRS". For any other ticket printer the feed button
                         // keeps its initial value and is never enabled by the timer.
-                        if (impresoras.ImpresoraTiquets != null && impresoras.ImpresoraTiquets.PrinterData.PrinterName.ToUpper() == "CP 290 HRS")
+                        var tiquets = impresoras.ImpresoraTiquets;
+                        if (tiquets != null && tiquets.PrinterData.PrinterName.ToUpper() == "CP 290 HRS")
                         {
-                            impresoras.ImpresoraTiquets.SendStatusRequest();
-                            impresoras.IsBotonFeedTiquetsEnabled = impresoras.ImpresoraTiquets.Status.IsOnline && !impresoras.ImpresoraTiquets.Status.IsEndOfPaper;
+                            tiquets.SendStatusRequest();
+                            impresoras.IsBotonFeedTiquetsEnabled = tiquets.Status.IsOnline && !tiquets.Status.IsEndOfPaper;
                         }
                        
                         // The ticket and label status requests are spaced 500 ms apart. When both
@@ -127,10 +128,11 @@ namespace DRADEVO.Modules.Venta
                         // The label printer is polled only when its name is "EPELSA LPM BOARD".
                         // Feed and Calibrate are enabled together and follow the same rule: online
                         // and not out of paper.
-                        if (impresoras.ImpresoraEtiquetas != null && impresoras.ImpresoraEtiquetas.PrinterData.PrinterName.ToUpper() == "EPELSA LPM BOARD")
+                        var etiquetas = impresoras.ImpresoraEtiquetas;
+                        if (etiquetas != null && etiquetas.PrinterData.PrinterName.ToUpper() == "EPELSA LPM BOARD")
                         {
-                            impresoras.ImpresoraEtiquetas.SendStatusRequest();
-                            var enabled = impresoras.ImpresoraEtiquetas.Status.IsOnline && !impresoras.ImpresoraEtiquetas.Status.IsEndOfPaper;
+                            etiquetas.SendStatusRequest();
+                            var enabled = etiquetas.Status.IsOnline && !etiquetas.Status.IsEndOfPaper;
                             impresoras.IsBotonFeedEtiquetasEnabled = enabled;
                             impresoras.IsBotonCalibrarEtiquetasEnabled = enabled;
                         }
@@ -220,7 +222,7 @@ namespace DRADEVO.Modules.Venta
         {
             get
             {
-                return (ImpresorasSistema)DataContext;
+                return DataContext as ImpresorasSistema;
             }
         }
 
@@ -230,10 +232,14 @@ namespace DRADEVO.Modules.Venta
             // The timer is stopped before it is disposed. A callback that is already running may
             // still finish after this point, which is why OnPrintEnd handlers check Impresoras for
             // null.
-            timerRefresco.Change(-1, -1);
-            timerRefresco.Dispose();
+            if (timerRefresco != null)
+            {
+                timerRefresco.Change(-1, -1);
+                timerRefresco.Dispose();
+                timerRefresco = null;
+            }
 
-            if (Impresoras.ImpresoraTiquets != null)
+            if (Impresoras != null && Impresoras.ImpresoraTiquets != null)
             {
                 Impresoras.ImpresoraTiquets.DisableRefresh();
                 Impresoras.ImpresoraTiquets.OnError -= ImpresoraTiquets_OnError;
@@ -242,7 +248,7 @@ namespace DRADEVO.Modules.Venta
                 Impresoras.ImpresoraTiquets = null;
             }
 
-            if (Impresoras.ImpresoraEtiquetas != null)
+            if (Impresoras != null && Impresoras.ImpresoraEtiquetas != null)
             {
                 Impresoras.ImpresoraEtiquetas.DisableRefresh();
                 Impresoras.ImpresoraEtiquetas.OnError -= ImpresoraEtiquetas_OnError;
