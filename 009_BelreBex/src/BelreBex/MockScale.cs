@@ -258,6 +258,7 @@ namespace BelreBex
             }
 
             this.IsAuthorizedState = false;
+            result.Ok = true;
             return result;
         }
 
@@ -549,6 +550,7 @@ namespace BelreBex
                     break;
             }
 
+            result.Ok = true;
             return result;
 
         }
