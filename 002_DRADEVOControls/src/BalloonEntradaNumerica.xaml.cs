@@ -364,7 +364,7 @@ namespace DRADEVO.Controls
         {
             string SProductoFormateado = "0";
             // Types other than whole or decimal numbers give "0".
-            if (TipoContenido.Equals(enumTipoContenidoLabeledTextBox.Entero))
+            if (TipoContenido.Equals(enumTipoContenidoLabeledTextBox.Entero) || TipoContenido.Equals(enumTipoContenidoLabeledTextBox.EnteroConSigno))
             {
                 SProductoFormateado = value.ToString("0");
             }
@@ -422,9 +422,9 @@ namespace DRADEVO.Controls
                 }
                 return;
             }
-            // A typed key replaces the selected text, except Intro and the close key, which must
-            // act on the whole value.
-            if (Entrada.SelectionLength > 0 && content != "Intro" && content != "X") // si varios están seleccionados borra todos excepto si es intro o borrar
+            // A typed key replaces the selected text, except Intro, the close key and multiply,
+            // which must act on the whole value.
+            if (Entrada.SelectionLength > 0 && content != "Intro" && content != "X" && content != "*") // si varios están seleccionados borra todos excepto si es intro o borrar
                 Entrada.Text = Entrada.Text.Remove(Entrada.SelectionStart, Entrada.SelectionLength);
             // The minus key works at the start of the text; every other key appends at the end.
             Entrada.SelectionStart = content.Equals("-") ? 0 : Entrada.Text.Length;
