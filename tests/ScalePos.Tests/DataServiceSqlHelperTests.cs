@@ -236,7 +236,7 @@ namespace ScalePos.Tests.DataService
         [InlineData(false, "Ana", true, "WHERE U.IsDescatalogado = 0|AND U.Nombre LIKE @Nombre+'%'")]
         [InlineData(false, "Ana", false, "WHERE U.IsDescatalogado = 0|AND U.Nombre LIKE '%'+@Nombre+'%'")]
         [InlineData(false, null, true, "WHERE U.IsDescatalogado = 0")]
-        [InlineData(true, "Ana", true, "WHERE U.IsDescatalogado = 1|AND U.Nombre LIKE @Nombre+'%'")]
+        [InlineData(true, "Ana", true, "WHERE 1 = 1|AND U.Nombre LIKE @Nombre+'%'")]
         [InlineData(true, null, true, "")]
         public void UserSelectCombinesDiscontinuedAndName(bool verDescatalogados, string nombre, bool startsWith, string clausulas)
         {
