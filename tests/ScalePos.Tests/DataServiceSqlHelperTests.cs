@@ -92,6 +92,15 @@ namespace ScalePos.Tests.DataService
         }
 
         [Fact]
+        public void ArticleSalesWithSectionAndFamilyDoNotJoinFamilies()
+        {
+            var filtro = new FiltroVentasPorEntidad(DateTime.Today, DateTime.Today);
+            filtro.Seccion = new Seccion { IdSeccion = 2 };
+            filtro.Familia = new Familia { IdFamilia = 4 };
+            Assert.DoesNotContain("ArticulosFamilia", SqlHelperVentasPorArticulo.GetSqlVentasPorArticulo(filtro));
+        }
+
+        [Fact]
         public void PaymentQueriesBindOnlyTheBoundsAndCurrencyGiven()
         {
             var filtro = new FiltroVentasPorEntidad();
@@ -245,6 +254,21 @@ namespace ScalePos.Tests.DataService
                 Assert.DoesNotContain("WHERE", sql);
             foreach (string clausula in clausulas.Split('|').Where(c => c != ""))
                 Assert.Contains(clausula, sql);
+        }
+
+        [Fact]
+        public void TerminalUpdateWritesOnlyTheTerminalsOwnRow()
+        {
+            Assert.Contains("WHERE IdBalanza=@IdBalanza", SqlHelperTerminal.GetUpdate());
+        }
+
+        [Fact]
+        public void ArticleApproximateWeightIsBoundAsDecimal()
+        {
+            var command = new SqlCommand();
+            SqlHelperArticulo.SetParametrosCommand(command, null);
+            Assert.Equal(SqlDbType.Decimal, command.Parameters["@PesoAproximado"].SqlDbType);
+            Assert.Equal(4, command.Parameters["@PesoAproximado"].Scale);
         }
 
         [Fact]
