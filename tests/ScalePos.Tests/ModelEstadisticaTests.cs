@@ -53,5 +53,24 @@ namespace ScalePos.Tests.Model
             Assert.Equal(85d, filas[0].WidthBarra, 2);
             Assert.Equal(Strings.Get("sArticulosVarios"), filas[1].Descripcion);
         }
+
+        [Fact]
+        public void SalesByHourRegroupIntoTwoHourBuckets()
+        {
+            var filtro = new FiltroVentasPorEntidad();
+            var estadistica = new Fake<IDataServiceEstadistica>()
+                .On("GetVentasPorHora", a => new List<VentasPorEntidad> {
+                    new VentasPorEntidad { Hora = 130, Importe = 10, Operaciones = 1 },
+                    new VentasPorEntidad { Hora = 230, Importe = 20, Operaciones = 1 } });
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IDataServiceEstadistica>(estadistica.Object);
+            Container.Instance.RegisterInstance<IDataServiceSistema>(new Fake<IDataServiceSistema>().On("GetMonedaSistema", a => new Moneda()).Object);
+
+            var source = new SourceVentasPorHora();
+            Cargar(source, filtro);
+            source.IntervaloMinutos = 120;
+
+            Assert.Equal(new[] { 0, 200 }, Enumerable.Range(0, source.NumeroTotalRegistros).Select(i => source.GetElementAt(i).Hora));
+        }
     }
 }
