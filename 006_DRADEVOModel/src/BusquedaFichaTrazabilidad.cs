@@ -22,8 +22,17 @@ namespace DRADEVO.Model
 		/// </summary>
 		protected override IList<FichaTrazabilidad> GetValues(string textoABuscar)
 		{
-            IDataServiceTrazabilidad dataServicesTrazabilidad = Container.Instance.Get<IDataServiceTrazabilidad>();
-            IList<FichaTrazabilidad> source = dataServicesTrazabilidad.GetFichasByNumeroYAlias(textoABuscar, this.idTipoFichaTrazabilidad);
+            IList<FichaTrazabilidad> source;
+            try
+            {
+                IDataServiceTrazabilidad dataServicesTrazabilidad = Container.Instance.Get<IDataServiceTrazabilidad>();
+                source = dataServicesTrazabilidad.GetFichasByNumeroYAlias(textoABuscar, this.idTipoFichaTrazabilidad);
+            }
+            catch (System.Exception ex)
+            {
+                source = new List<FichaTrazabilidad>();
+                this.ShowMessageError(ex);
+            }
 			return source;
 		}
 	}

@@ -12,8 +12,16 @@ namespace DRADEVO.Model
     {
         protected override IList<TipoFichaTrazabilidad> GetValues(string textoABuscar)
         {
-            IDataServiceTrazabilidad dataService = Container.Instance.Get<IDataServiceTrazabilidad>();
-            return dataService.GetTiposFichaByDescripcion(textoABuscar);
+            try
+            {
+                IDataServiceTrazabilidad dataService = Container.Instance.Get<IDataServiceTrazabilidad>();
+                return dataService.GetTiposFichaByDescripcion(textoABuscar);
+            }
+            catch (System.Exception ex)
+            {
+                this.ShowMessageError(ex);
+                return new List<TipoFichaTrazabilidad>();
+            }
         }
 
         #region IBusquedaTipoFichaTrazabilidad
