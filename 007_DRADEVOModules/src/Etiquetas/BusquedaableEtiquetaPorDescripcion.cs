@@ -72,13 +72,18 @@ namespace DRADEVO.Modules.Etiquetas
             IDataServiceEtiqueta ds = Container.Instance.Get<IDataServiceEtiqueta>();
             // busquedasCanceladas is read here from the worker thread while the UI thread changes
             // it.
-            if (!IsBusquedaCancelada(input.IdBusqueda)) {
-                IList<PlantillaEtiqueta> plantillas = ds.GetPlantillasPorDescripcion(input.TextoABuscar, ControlConexion.Instance.IsOnLine);
-                // A null result raises no event, so listeners get nothing rather than an empty
-                // list.
-                if (plantillas != null && !IsBusquedaCancelada(input.IdBusqueda)) {
-                    SendBusquedaFinalizada(plantillas);
+            try {
+                if (!IsBusquedaCancelada(input.IdBusqueda)) {
+                    IList<PlantillaEtiqueta> plantillas = ds.GetPlantillasPorDescripcion(input.TextoABuscar, ControlConexion.Instance.IsOnLine);
+                    // A null result raises no event, so listeners get nothing rather than an empty
+                    // list.
+                    if (plantillas != null && !IsBusquedaCancelada(input.IdBusqueda)) {
+                        SendBusquedaFinalizada(plantillas);
+                    }
                 }
+            }
+            catch (Exception) {
+                // A failed query publishes no results; the search is still marked finished below.
             }
             // Runs in every case, cancelled or not, so that the id leaves the cancelled list and
             // isSearching can be reset.
