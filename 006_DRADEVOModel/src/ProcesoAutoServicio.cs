@@ -87,6 +87,7 @@ namespace DRADEVO.Model
             // A weighed sale with an empty scale is not started; unit sales need no weight.
             if (pesoActual != 0.0m || saleType == SaleType.Unit)
             {
+                this.ModelScale.OnSaleCompleted -= new EventHandler<SaleCompletedEventArgs>(this.OnScaleSaleCompleted);
                 this.ModelScale.OnSaleCompleted += new EventHandler<SaleCompletedEventArgs>(this.OnScaleSaleCompleted);
                 this.ModelScale.ExecuteSaleAsync(0);
             }
