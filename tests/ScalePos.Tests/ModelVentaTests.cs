@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Threading;
 using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
@@ -54,6 +56,48 @@ namespace ScalePos.Tests.Model
             Assert.Equal(7.12m, documento.TotalBruto);
             Assert.Equal(new[] { 0.34m, 0.78m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.Importe));
             Assert.Equal(new[] { 3.40m, 3.72m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.BaseImponible));
+        }
+
+        [Fact]
+        public void FavouritesThatFailedToLoadAreFetchedAgainOnTheNextLoad()
+        {
+            bool falla = true;
+            Container.Instance.RegisterInstance<IDataServiceArticulo>(new Fake<IDataServiceArticulo>()
+                .On("GetNewAnchor", a => 5L)
+                .On("GetFavoritos", a => { if (falla) throw new InvalidOperationException("sin conexion"); return new List<Articulo> { new Articulo { IdArticulo = 7 } }; }).Object);
+            var source = new SourceFavorito();
+
+            source.Load(2);
+            falla = false;
+            source.Load(2);                                      // the service reports no changes since anchor 5
+
+            Assert.Equal(1, source.NumeroTotalRegistros);
+        }
+
+        [Fact]
+        public void AFamilysArticlesAreNotReusedForAnotherSection()
+        {
+            Container.Instance.RegisterInstance<IDataServiceArticulo>(new Fake<IDataServiceArticulo>()
+                .On("GetNewAnchor", a => 5L)
+                .On("GetArticulosVenta", a => Enumerable.Range(1, ((FiltroArticuloVenta)a[0]).IdSeccionFamilia).Select(i => new Articulo { IdArticulo = i }).ToList()).Object);
+            var source = new SourceArticuloVenta();
+            DispatcherFrame frame = null;
+            source.SourceChanged += (s, e) => frame.Continue = false;
+            Action<int> cargar = seccion =>
+            {
+                frame = new DispatcherFrame();
+                var limite = new DispatcherTimer { Interval = TimeSpan.FromSeconds(10) };
+                limite.Tick += (s, e) => frame.Continue = false;
+                limite.Start();
+                source.LoadArticulosFamilia(seccion, 3, null);
+                Dispatcher.PushFrame(frame);
+                limite.Stop();
+            };
+
+            cargar(1);
+            cargar(2);                                           // same family 3, no changes since anchor 5
+
+            Assert.Equal(2, source.NumeroTotalRegistros);
         }
     }
 }
