@@ -265,6 +265,9 @@ namespace DRADEVO.Model
                 }
                 else
                 {
+                    if (articulo.ArticuloImagen == null)
+                        articulo.ArticuloImagen = new ArticuloImagen();
+
                     articulo.ArticuloImagen.Imagen = null;
                 }
 
