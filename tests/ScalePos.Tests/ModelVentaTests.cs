@@ -99,5 +99,20 @@ namespace ScalePos.Tests.Model
 
             Assert.Equal(2, source.NumeroTotalRegistros);
         }
+
+        [Fact]
+        public void WithoutIncludedTaxesAThirdTypeOnTheAccumulatedAmountHasBothQuotasInItsBase()
+        {
+            var model = new ModelCalculoImpuestos();
+            var recargo = new TipoImpuesto { IdTipoImpuesto = 3, Porcentaje = 5, AplicarSobreAcumulado = true };
+            model.Impuestos.Add(new Impuesto { IdImpuesto = 3, TipoImpuesto1 = Iva21, TipoImpuesto2 = Iva10, TipoImpuesto3 = recargo });
+            var importes = new ImportesPorImpuesto();
+            importes.AddImporte(3, 100m);
+
+            ImportesPorTipoImpuesto impuestos = model.DesglosarImportesSinImpuestos(new Documento { Moneda = Euro }, importes, false);
+
+            Assert.Equal(131m, impuestos.GetImporte(3).Base);    // 100 + 21 + 10
+            Assert.Equal(6.55m, impuestos.GetImporte(3).Cuota);
+        }
     }
 }
