@@ -145,6 +145,34 @@ namespace ScalePos.Tests
         }
 
         [Fact]
+        public void MedioPagoNuevoQueNoSePuedeGuardar_SigueEnEdicionYSeGuardaAlReintentar()
+        {
+            bool falla = true;
+            var guardados = new List<MedioPago>();
+            Container.Instance.RegisterInstance<IDataServiceMedioPago>(new Fake<IDataServiceMedioPago>()
+                .On("GetIdsMediosPagoMetalico", a => new List<int> { 1 })
+                .On("SaveMedioPago", a => { if (falla) throw new InvalidOperationException("sin conexion"); guardados.Add((MedioPago)a[0]); return null; })
+                .Object);
+            int finalizadas = 0;
+            var model = new ModelEdicionMedioPago();
+            model.OnEdicionFinalizada += (s, e) => finalizadas++;
+            MedioPago vale = new MedioPago { Descripcion = "Vale", IsNew = true };
+
+            model.Editar(vale);
+            model.Finalizar();
+
+            Assert.Equal(0, finalizadas);
+            Assert.Same(vale, model.Current);
+            Assert.True(vale.IsNew);
+
+            falla = false;
+            model.Finalizar();
+
+            Assert.Same(vale, Assert.Single(guardados));
+            Assert.Equal(1, finalizadas);
+        }
+
+        [Fact]
         public void PiezasDeMoneda_SinImportesRepetidosNiCero_YAlBorrarUnaSeRenumeranLasDemas()
         {
             Moneda euro = Guardado(new Moneda { IdMoneda = 1, Descripcion = "Euro", Piezas = new ObservableCollection<PiezaMoneda>() });
