@@ -66,5 +66,29 @@ namespace ScalePos.Tests.Modules
                 ControlConexion.Instance.IsOnLine = eraOnLine;
             }
         }
+
+        [Fact]
+        public void ArqueoConErrorQueNoEsDeConexion_NoAbreLaVistaSinDatos()
+        {
+            var viewManager = new Fake<IViewManager>();
+            var sistema = new Fake<IDataServiceSistema>()
+                .On("GetCurrentArqueo", a => { throw new ApplicationException("fallo"); });
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IViewManager>(viewManager.Object);
+            Container.Instance.RegisterInstance<IDataServiceSistema>(sistema.Object);
+            bool eraCliente = ControlConexion.Instance.IsClienteRed;
+            ControlConexion.Instance.IsClienteRed = false;
+            try
+            {
+                var controller = new ControllerArqueo();
+
+                Assert.Throws<ApplicationException>(() => controller.Execute());
+                Assert.DoesNotContain("ShowView", viewManager.Llamadas);
+            }
+            finally
+            {
+                ControlConexion.Instance.IsClienteRed = eraCliente;
+            }
+        }
     }
 }
