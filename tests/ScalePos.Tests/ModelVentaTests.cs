@@ -114,5 +114,20 @@ namespace ScalePos.Tests.Model
             Assert.Equal(131m, impuestos.GetImporte(3).Base);    // 100 + 21 + 10
             Assert.Equal(6.55m, impuestos.GetImporte(3).Cuota);
         }
+
+        [Fact]
+        public void ARefundKeepsTheOriginalsHeaderDiscountRate()
+        {
+            Documento abono = null;
+            Container.Instance.RegisterInstance<IDataServiceSistema>(new Fake<IDataServiceSistema>().Object);
+            Container.Instance.RegisterInstance<IDataServiceDocumento>(new Fake<IDataServiceDocumento>()
+                .On("InsertDocumentoFinalizado", a => { abono = (Documento)a[0]; return null; }).Object);
+            var documento = new Documento { TipoDocumento = (int)TipoDocumento.Tiquet, ModoTraining = true, PorcentajeDescuento = 10, TotalDescuento = 2 };
+
+            Assert.True(new ModelAbono().Abonar(documento));
+
+            Assert.Equal(10, abono.PorcentajeDescuento);
+            Assert.Equal(-2, abono.TotalDescuento);
+        }
     }
 }
