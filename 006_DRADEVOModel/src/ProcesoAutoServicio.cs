@@ -13,6 +13,7 @@ namespace DRADEVO.Model
         private IModelDocumentoAutoServicio modelDocumento;
         private LineaDocumento lineaDocumento;
         private int currentIdPlantilla;
+        private bool lineaGuardada;
 
         public ProcesoAutoServicio(IModelScale modelScale, TipoVenta tipoVenta, IModelArqueo modelArqueo)
             : base(modelScale, tipoVenta, modelArqueo)
@@ -86,6 +87,7 @@ namespace DRADEVO.Model
             // A weighed sale with an empty scale is not started; unit sales need no weight.
             if (pesoActual != 0.0m || saleType == SaleType.Unit)
             {
+                this.ModelScale.OnSaleCompleted -= new EventHandler<SaleCompletedEventArgs>(this.OnScaleSaleCompleted);
                 this.ModelScale.OnSaleCompleted += new EventHandler<SaleCompletedEventArgs>(this.OnScaleSaleCompleted);
                 this.ModelScale.ExecuteSaleAsync(0);
             }
@@ -123,8 +125,12 @@ namespace DRADEVO.Model
                 this.lineaDocumento.IdTransaction = e.SaleResult.Transaction.IdTransaction;
 
                 // Saved before printing so the label is printed only after the line is stored.
+                this.lineaGuardada = false;
                 this.GuardarDocumentoAutoServicio();
-                this.ImprimirEtiqueta(this.lineaDocumento, this.currentIdPlantilla);
+                if (this.lineaGuardada)
+                {
+                    this.ImprimirEtiqueta(this.lineaDocumento, this.currentIdPlantilla);
+                }
 
                 if (this.ModelScale.HayTaraNumericaArticulo)
                 {
@@ -146,6 +152,7 @@ namespace DRADEVO.Model
             {
                 Guid idArqueo = this.ModelArqueo.CurrentArqueo.IdArqueo;
                 this.modelDocumento.GuardarDocumentoAutoServicio(this.lineaDocumento, TipoVenta.Venta_FormatoEtiqueta, idArqueo, ControlConexion.Instance.IsOnLine);
+                this.lineaGuardada = true;
             }
             catch (Exception exception)
             {

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Threading;
 using DRADEVO.Base;
 using DRADEVO.Entities;
 using DRADEVO.Model;
@@ -54,6 +56,78 @@ namespace ScalePos.Tests.Model
             Assert.Equal(7.12m, documento.TotalBruto);
             Assert.Equal(new[] { 0.34m, 0.78m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.Importe));
             Assert.Equal(new[] { 3.40m, 3.72m }, documento.Impuestos.OrderBy(i => i.Porcentaje).Select(i => i.BaseImponible));
+        }
+
+        [Fact]
+        public void FavouritesThatFailedToLoadAreFetchedAgainOnTheNextLoad()
+        {
+            bool falla = true;
+            Container.Instance.RegisterInstance<IDataServiceArticulo>(new Fake<IDataServiceArticulo>()
+                .On("GetNewAnchor", a => 5L)
+                .On("GetFavoritos", a => { if (falla) throw new InvalidOperationException("sin conexion"); return new List<Articulo> { new Articulo { IdArticulo = 7 } }; }).Object);
+            var source = new SourceFavorito();
+
+            source.Load(2);
+            falla = false;
+            source.Load(2);                                      // the service reports no changes since anchor 5
+
+            Assert.Equal(1, source.NumeroTotalRegistros);
+        }
+
+        [Fact]
+        public void AFamilysArticlesAreNotReusedForAnotherSection()
+        {
+            Container.Instance.RegisterInstance<IDataServiceArticulo>(new Fake<IDataServiceArticulo>()
+                .On("GetNewAnchor", a => 5L)
+                .On("GetArticulosVenta", a => Enumerable.Range(1, ((FiltroArticuloVenta)a[0]).IdSeccionFamilia).Select(i => new Articulo { IdArticulo = i }).ToList()).Object);
+            var source = new SourceArticuloVenta();
+            DispatcherFrame frame = null;
+            source.SourceChanged += (s, e) => frame.Continue = false;
+            Action<int> cargar = seccion =>
+            {
+                frame = new DispatcherFrame();
+                var limite = new DispatcherTimer { Interval = TimeSpan.FromSeconds(10) };
+                limite.Tick += (s, e) => frame.Continue = false;
+                limite.Start();
+                source.LoadArticulosFamilia(seccion, 3, null);
+                Dispatcher.PushFrame(frame);
+                limite.Stop();
+            };
+
+            cargar(1);
+            cargar(2);                                           // same family 3, no changes since anchor 5
+
+            Assert.Equal(2, source.NumeroTotalRegistros);
+        }
+
+        [Fact]
+        public void WithoutIncludedTaxesAThirdTypeOnTheAccumulatedAmountHasBothQuotasInItsBase()
+        {
+            var model = new ModelCalculoImpuestos();
+            var recargo = new TipoImpuesto { IdTipoImpuesto = 3, Porcentaje = 5, AplicarSobreAcumulado = true };
+            model.Impuestos.Add(new Impuesto { IdImpuesto = 3, TipoImpuesto1 = Iva21, TipoImpuesto2 = Iva10, TipoImpuesto3 = recargo });
+            var importes = new ImportesPorImpuesto();
+            importes.AddImporte(3, 100m);
+
+            ImportesPorTipoImpuesto impuestos = model.DesglosarImportesSinImpuestos(new Documento { Moneda = Euro }, importes, false);
+
+            Assert.Equal(131m, impuestos.GetImporte(3).Base);    // 100 + 21 + 10
+            Assert.Equal(6.55m, impuestos.GetImporte(3).Cuota);
+        }
+
+        [Fact]
+        public void ARefundKeepsTheOriginalsHeaderDiscountRate()
+        {
+            Documento abono = null;
+            Container.Instance.RegisterInstance<IDataServiceSistema>(new Fake<IDataServiceSistema>().Object);
+            Container.Instance.RegisterInstance<IDataServiceDocumento>(new Fake<IDataServiceDocumento>()
+                .On("InsertDocumentoFinalizado", a => { abono = (Documento)a[0]; return null; }).Object);
+            var documento = new Documento { TipoDocumento = (int)TipoDocumento.Tiquet, ModoTraining = true, PorcentajeDescuento = 10, TotalDescuento = 2 };
+
+            Assert.True(new ModelAbono().Abonar(documento));
+
+            Assert.Equal(10, abono.PorcentajeDescuento);
+            Assert.Equal(-2, abono.TotalDescuento);
         }
     }
 }
