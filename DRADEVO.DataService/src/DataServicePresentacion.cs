@@ -146,6 +146,10 @@ namespace DRADEVO.DataService
 
             }//using
 
+            // Only after the commit: the presentation and its slides are stored, so a second
+            // Save does not insert the same slides again.
+            presentacion.ClearState();
+
         }//Save
 
 
@@ -203,8 +207,7 @@ namespace DRADEVO.DataService
 
                     //Establecemos los valores de la entidad
                     SqlHelperDiapositiva.SetValuesCommand(cmdNew, diapositiva);
-                    // Each slide keeps its state after saving, so calling Save again would write
-                    // it again.
+                    // The slide stays marked new until Save has committed and cleared the state.
                     cmdNew.ExecuteNonQuery();
 
                 }//if IsNew
@@ -496,9 +499,8 @@ namespace DRADEVO.DataService
 
                     foreach (Seccion seccion in mostradores)
                     {
-                        // Only modified counters are written, and each one is marked unmodified
-                        // right away. If a later row fails, those counters still count as clean
-                        // after the rollback.
+                        // Only modified counters are written. They are marked unmodified after
+                        // the commit, so after a rollback a retry writes them all again.
                         if (seccion.IsModified)
                         {
                             cmd.Parameters[0].Value = seccion.IdSeccion;
@@ -506,8 +508,6 @@ namespace DRADEVO.DataService
                             cmd.Parameters[1].Value = ParamsHelper.GetGuidOrDBNull(seccion.IdPresentacion);
 
                             cmd.ExecuteNonQuery();
-
-                            seccion.ClearState();
 
                         }//if fi
 
@@ -522,6 +522,9 @@ namespace DRADEVO.DataService
                 }
             }//using
 
+            foreach (Seccion seccion in mostradores)
+                if (seccion.IsModified)
+                    seccion.ClearState();
 
         }//SetPresentacionDefectoMostrador
 

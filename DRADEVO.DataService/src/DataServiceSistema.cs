@@ -533,7 +533,7 @@ namespace DRADEVO.DataService
         public void ActualizarIdBalanza(Guid oldIdBalanza, Guid newIdBalanza)
         {
             // Any failure here, including a failed connection or a duplicate key on the new id, is
-            // swallowed, so callers get no sign that the id stayed unchanged.
+            // passed on to the caller, so a failed update is never taken for a changed id.
             try
             {
                 using (SqlConnection connection = this.GetConnection())
@@ -552,6 +552,7 @@ namespace DRADEVO.DataService
             }
             catch
             {
+                throw;
             }
         }
 

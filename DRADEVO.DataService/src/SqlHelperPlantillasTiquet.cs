@@ -72,14 +72,16 @@ namespace DRADEVO.DataService
 
             var sql = new StringBuilder();
 
-            sql.AppendLine("DECLARE @IdPlantillaTiquet INT");
+            // The variable is not named @IdPlantillaTiquet, so a command that also carries that
+            // parameter (SetParametrosUpdateInsert) does not declare the same name twice.
+            sql.AppendLine("DECLARE @IdNuevaPlantilla INT");
             // Next id is MAX+1, or 1 on an empty table; not atomic, so concurrent inserts can
             // compute the same id.
-            sql.AppendLine("SELECT @IdPlantillaTiquet = COALESCE( MAX(IdPlantillaTiquet) + 1 , 1 ) FROM PlantillaTiquet;");
+            sql.AppendLine("SELECT @IdNuevaPlantilla = COALESCE( MAX(IdPlantillaTiquet) + 1 , 1 ) FROM PlantillaTiquet;");
             sql.AppendLine(string.Format(" INSERT INTO {0} ", map.TableName));
-            sql.AppendLine(map.InsertFields);
+            sql.AppendLine(map.InsertFields.Replace("@IdPlantillaTiquet", "@IdNuevaPlantilla"));
             // Returns the generated id as the scalar result so the caller can store it.
-            sql.AppendLine("SELECT @IdPlantillaTiquet");
+            sql.AppendLine("SELECT @IdNuevaPlantilla");
 
             return sql.ToString();
         }
@@ -110,7 +112,7 @@ namespace DRADEVO.DataService
         public static void SetParametrosUpdateInsert(SqlCommand command, PlantillaTiquet plantilla)
         {
             // The same parameter set serves insert and update; on insert the passed
-            // IdPlantillaTiquet value is overridden by the declared variable.
+            // IdPlantillaTiquet value is not used, the batch's declared variable is.
             command.Parameters.Add(new SqlParameter("@IdPlantillaTiquet", SqlDbType.Int));
             command.Parameters.Add(new SqlParameter("@Descripcion", SqlDbType.NVarChar, 50));
             command.Parameters["@IdPlantillaTiquet"].Value = plantilla.IdPlantillaTiquet;

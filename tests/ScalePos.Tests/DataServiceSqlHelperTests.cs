@@ -263,6 +263,24 @@ namespace ScalePos.Tests.DataService
         }
 
         [Fact]
+        public void TicketTemplateInsertDeclaresNoVariableItsParametersCarry()
+        {
+            var command = new SqlCommand(SqlHelperPlantillasTiquet.GetInsert());
+            SqlHelperPlantillasTiquet.SetParametrosUpdateInsert(command, new PlantillaTiquet { Descripcion = "Tiquet" });
+            foreach (string nombre in Fila.Parametros(command))
+                Assert.DoesNotContain("DECLARE " + nombre + " ", command.CommandText, StringComparison.OrdinalIgnoreCase);
+        }
+
+        [Fact]
+        public void ScaleIdChangeReportsAFailedConnection()
+        {
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<ILocalConnectionFactory>(new ScalePos.Tests.Model.Fake<ILocalConnectionFactory>()
+                .On("GetConnection", a => new SqlConnection("Data Source=127.0.0.1,1;Connect Timeout=1")).Object);
+            Assert.ThrowsAny<SqlException>(() => new DataServiceSistema().ActualizarIdBalanza(Guid.NewGuid(), Guid.NewGuid()));
+        }
+
+        [Fact]
         public void ArticleApproximateWeightIsBoundAsDecimal()
         {
             var command = new SqlCommand();
