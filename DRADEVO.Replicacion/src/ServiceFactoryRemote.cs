@@ -38,9 +38,9 @@ namespace DRADEVO.Replicacion
             binding.ReaderQuotas.MaxStringContentLength = 10000000;
             binding.ReaderQuotas.MaxArrayLength = 10000000;
 
-            // 20 minutes, so long replication runs are not cut off; the send timeout keeps its
-            // default.
-            binding.ReceiveTimeout = new TimeSpan(0, 20, 0);
+            // 20 minutes, so long replication runs are not cut off; on the client the send timeout
+            // bounds the whole call, reply included.
+            binding.SendTimeout = new TimeSpan(0, 20, 0);
             ChannelFactory<IReplicationService> channelFactory = new ChannelFactory<IReplicationService>(binding, ea);
             service = channelFactory.CreateChannel();
         }

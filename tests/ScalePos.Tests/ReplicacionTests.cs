@@ -151,5 +151,22 @@ namespace ScalePos.Tests.Replicacion
             Assert.Equal(2, factory.Central.Args("InsertDocumentoWithId").Count());
             Assert.Equal(new object[] { 2, "LocalConnection" }, local.Args("MarcarDocumentoSincronizado").Single());
         }
+
+        [Fact]
+        public void ElCanalRemotoEsperaVeinteMinutosPorLaRespuesta()
+        {
+            var factory = new ServiceFactoryRemote();
+            object canal = factory.GetService("127.0.0.1");
+            try
+            {
+                // En el cliente, el tiempo de espera de la llamada (OperationTimeout) sale del SendTimeout.
+                var contexto = Type.GetType("System.ServiceModel.IContextChannel, System.ServiceModel, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                Assert.Equal(TimeSpan.FromMinutes(20), contexto.GetProperty("OperationTimeout").GetValue(canal));
+            }
+            finally
+            {
+                factory.CloseService();
+            }
+        }
     }
 }
