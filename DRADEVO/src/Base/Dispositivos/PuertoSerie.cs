@@ -132,6 +132,10 @@ namespace DRADEVO.Base.Dispositivos
                         // Estado must be Abierto before the writer thread starts. Otherwise the
                         // writer sees Cerrado on its first chunk and calls Abrir again.
                         this.Estado = enumEstadoPuerto.Abierto;
+                        // Stop requests left by an earlier Cerrar are for the old threads, which
+                        // leave once they are no longer HiloLeer and HiloEscribir.
+                        this.FFinalizarThreadLeer = false;
+                        this.FFinalizarThreadEscribir = false;
 
                         //Iniciamos el thread para leer el puerto
                         this.HiloLeer = new Thread(this.Leer);
@@ -206,9 +210,8 @@ namespace DRADEVO.Base.Dispositivos
             {
                 try
                 {
-                    // These flags ask both threads to leave their loops. Each thread clears its
-                    // own flag on exit, so threads started by a later Abrir are not stopped at
-                    // once.
+                    // These flags ask both threads to leave their loops. Abrir clears them
+                    // before it starts new threads, so those are not stopped at once.
                     this.FFinalizarThreadLeer = true;
                     this.FFinalizarThreadEscribir = true;
                     this.Conexion.Close();
@@ -277,9 +280,8 @@ namespace DRADEVO.Base.Dispositivos
                     Proceso = enumProcesoPuerto.Esperando;
                     Thread.Sleep(PERIODO_LEER);
 
-                    if (this.FFinalizarThreadLeer)
+                    if (this.FFinalizarThreadLeer || this.HiloLeer != Thread.CurrentThread)
                     {
-                        this.FFinalizarThreadLeer = false;
                         break;
                     }
                 }
@@ -380,9 +382,7 @@ namespace DRADEVO.Base.Dispositivos
                     }
                 }
                 Thread.Sleep(PERIODO_ESCRIBIR);
-            } while (!this.FFinalizarThreadEscribir);
-
-            this.FFinalizarThreadEscribir = false;
+            } while (!this.FFinalizarThreadEscribir && this.HiloEscribir == Thread.CurrentThread);
         }
 
         private void ValoresPorDefecto()
