@@ -5,10 +5,10 @@ using System;
 namespace DRADEVO.Model
 {
     /// <summary>
-    /// Result of editing a document: blocked by a sale on hold for the user, or by a series or
-    /// number that is not defined.
+    /// Result of editing a document: blocked by a sale on hold for the user, by a series or
+    /// number that is not defined, or by a refund that could not be stored.
     /// </summary>
-    public enum ResultEditarDocumento { OK, ExisteVentaEsperaUsuario, SerieNumeroNoDefinido, NOTITULARIDAD = ExisteVentaEsperaUsuario, NUMERADORNODEFINIDO = SerieNumeroNoDefinido }
+    public enum ResultEditarDocumento { OK, ExisteVentaEsperaUsuario, SerieNumeroNoDefinido, NOTITULARIDAD = ExisteVentaEsperaUsuario, NUMERADORNODEFINIDO = SerieNumeroNoDefinido, AbonoNoRealizado }
 
     /// <summary>
     /// Front end of a sale: it reacts to keys and scans and hands the work to Proceso.

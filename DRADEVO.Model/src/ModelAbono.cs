@@ -195,7 +195,8 @@ namespace DRADEVO.Model
 
         /// <summary>
         /// Refuses when the user already has an active or waiting sale, or when a real ticket has
-        /// no series; otherwise it refunds the original and inserts an unfinished copy for editing.
+        /// no series; otherwise it refunds the original and, once the refund is stored, inserts an
+        /// unfinished copy for editing.
         /// </summary>
         public ResultEditarDocumento Editar(Documento documento)
         {
@@ -218,9 +219,11 @@ namespace DRADEVO.Model
                 }
             }
 
-            // The result of Abonar is ignored, so the editable copy is still inserted even if the
-            // refund failed.
-            Abonar(documento);
+            // The editable copy is inserted only once the refund is stored; Abonar shows its error.
+            if (!Abonar(documento))
+            {
+                return ResultEditarDocumento.AbonoNoRealizado;
+            }
 
             Documento recargo = new Documento();
             recargo.IdGlobal = Guid.NewGuid();
