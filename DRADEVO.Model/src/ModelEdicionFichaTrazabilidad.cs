@@ -358,14 +358,12 @@ namespace DRADEVO.Model {
 					Service.SaveFicha(fichaTrazabilidad);
 				}
 				
+				// State is cleared only once the save succeeds.
+				fichaTrazabilidad.ClearState();
 				return true;
 			} catch(Exception ex) {
 				ViewManager.ShowMessageBox(MessageType.ERROR, ex.Message);
 				return false;
-			} finally {
-				// The modified and new state is always cleared, even after a failed save, so a
-				// failed record is not saved again on the next switch unless it is edited.
-				fichaTrazabilidad.ClearState();			
 			}
 		}
 
