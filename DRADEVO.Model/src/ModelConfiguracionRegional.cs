@@ -168,7 +168,6 @@ namespace DRADEVO.Model
                 case "es-es":
                 case "ca-es":
                 case "gl-es":
-                case "zh-hk":
                     terminal.IdPais = 1; // España
                     Service.UpdateTerminal(terminal);
                     break;
