@@ -92,16 +92,13 @@ namespace DRADEVO.Model
                     try
                     {
                         this.Service.SaveEmpresa(this.Current);
+
+                        // State is cleared only once the save succeeds.
+                        this.Current.ClearState();
                     }
                     catch (Exception ex)
                     {
                         this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
-                    }
-                    finally
-                    {
-                        // The change state is cleared even when the save fails, so unsaved changes
-                        // are no longer flagged and the next Guardar skips them.
-                        this.Current.ClearState();
                     }
                 }
             }
