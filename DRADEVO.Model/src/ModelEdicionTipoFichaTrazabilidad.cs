@@ -539,8 +539,8 @@ namespace DRADEVO.Model
         }
 
         /// <summary>
-        /// Only new or modified templates are sent. State is cleared even when the save fails, so a
-        /// failed change is no longer marked as pending.
+        /// Only new or modified templates are sent. State is cleared only once the save succeeds, so
+        /// a failed change stays pending and is sent again by the next save.
         /// </summary>
         public void Guardar(TipoFichaTrazabilidad tipoFichaTrazabilidad)
         {
@@ -559,7 +559,6 @@ namespace DRADEVO.Model
             }
             catch (Exception ex)
             {
-                tipoFichaTrazabilidad.ClearState();
                 this.ViewManager.ShowMessageBox(MessageType.Error, ex.Message);
             }
         }
