@@ -1279,10 +1279,9 @@ namespace DRADEVO.Model
         {
             try
             {
-                // The deleted flag is set on CurrentArticulo, while the pending field is what gets
-                // saved and removed. The two are the same object unless the selection changed
-                // while the confirmation box was open.
-                this.CurrentArticulo.IsDeleted = true;
+                // The article asked for is flagged, saved and removed, even if the selection
+                // changed while the confirmation box was open.
+                articuloPendienteConfirmacionBorrado.IsDeleted = true;
                 Articulo artDelete = articuloPendienteConfirmacionBorrado;
                 this.Save(artDelete);
                 this.SourceArticulo.RemoveArticulo(artDelete);
@@ -2816,10 +2815,8 @@ namespace DRADEVO.Model
                             }
                             finally
                             {
-                                // ClearState runs in finally, so a failed SaveArticulo still
-                                // clears the dirty flags while the exception propagates to the
-                                // caller.
-                                articuloGuardado.ClearState();
+                                // State is cleared below only once the save succeeds, so a failed
+                                // SaveArticulo keeps the article new or modified for the retry.
                                 this.BorrarEmptyCodigosBarra(articuloGuardado);
                             }
                         }
