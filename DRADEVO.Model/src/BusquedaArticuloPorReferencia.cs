@@ -53,7 +53,8 @@ namespace DRADEVO.Model
 
         /// <summary>
         /// Runs code, PLU and description lookups in order on a pool thread; each result is sent as
-        /// it arrives and only the description result is marked as the last.
+        /// it arrives and only the description result, sent even when there is none, is marked as
+        /// the last.
         /// </summary>
         public void Buscar(string texto, int idSeccion)
         {
@@ -115,7 +116,7 @@ namespace DRADEVO.Model
                 if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                 {
                     DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_DESCRIPCION, pars.TextoABuscar, pars.IdSeccion);
-                    if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                    if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                     {
                         this.SendBusquedaArticuloFinalizada(result, true);
                     }
@@ -168,7 +169,7 @@ namespace DRADEVO.Model
                 if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                 {
                     DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_PLU, pars.TextoABuscar, pars.IdSeccion);
-                    if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                    if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                     {
                         // A PLU-only search sends a single result, so it is marked as the last.
                         this.SendBusquedaArticuloFinalizada(result, true);
@@ -219,7 +220,7 @@ namespace DRADEVO.Model
                 {
                     // A code search ignores the section and always passes 0.
                     DRADEVO.Entities.ResultBusquedaArticulo result = ds.BuscarArticulo(Entities.TipoBusquedaArticulo.POR_CODIGO, pars.TextoABuscar, 0);
-                    if (result != null && !this.IsBusquedaCancelada(pars.IdBusqueda))
+                    if (!this.IsBusquedaCancelada(pars.IdBusqueda))
                     {
                         // A code search sends a single result, so it is marked as the last.
                         this.SendBusquedaArticuloFinalizada(result, true);
