@@ -130,6 +130,52 @@ namespace ScalePos.Tests.Configuracion
             Assert.Contains(ActionEdicionArticulo.Finalizar, acciones);
         }
 
+        // Article delete: the article asked for is deleted even if the selection is lost while the
+        // confirmation is open.
+        [Fact]
+        public void ArticleAskedForIsDeletedWhenTheSelectionIsLostBeforeConfirming()
+        {
+            var peras = new Articulo { IdArticulo = 5, Codigo = "1001", Descripcion = "Peras", IdImpuestoVenta = 1 };
+            peras.ClearState();
+            articulos.On("GetArticulo", a => peras).On("GetFamiliaContainsArticulo", a => new Familia { IdFamilia = 3 });
+            EventHandler<MessageBoxClosedEventArgs> alCerrar = null;
+            Guid pregunta = Guid.NewGuid();
+            var viewManager = new Fake<IViewManager>().On("ShowMessageBox", a => pregunta)
+                .On("add_OnMessageBoxClosed", a => { alCerrar = (EventHandler<MessageBoxClosedEventArgs>)a[0]; return null; });
+            Container.Instance.RegisterInstance<IViewManager>(viewManager.Object);
+            Container.Instance.RegisterInstance<EPELSA.IScale>(new Fake<EPELSA.IScale>().On("get_Configuration", a => new EPELSA.ScaleConfiguration { Capacity = 0 }).Object);
+            var model = new ModelEdicionArticulo();
+            Assert.True(model.Inicializar(TipoEdicionArticulo.Articulo, 5));
+
+            model.DeleteArticulo();
+            model.SourceArticulo.Current = null;
+            alCerrar(viewManager.Object, new MessageBoxClosedEventArgs(pregunta, false));
+
+            Assert.Contains("DeleteArticulo", articulos.Llamadas);
+        }
+
+        // Article editor: an edit whose save fails stays modified, so the next save sends it again.
+        [Fact]
+        public void ArticleEditThatFailsToSaveIsSentAgainOnTheNextSave()
+        {
+            bool falla = true;
+            var peras = new Articulo { IdArticulo = 5, Codigo = "1001", Descripcion = "Peras", IdImpuestoVenta = 1 };
+            peras.ClearState();
+            articulos.On("GetArticulo", a => peras).On("GetFamiliaContainsArticulo", a => new Familia { IdFamilia = 3 })
+                .On("SaveArticulo", a => { if (falla) throw new InvalidOperationException("sin conexion"); guardados.Add(a[0]); return null; });
+            Container.Instance.RegisterInstance<EPELSA.IScale>(new Fake<EPELSA.IScale>().On("get_Configuration", a => new EPELSA.ScaleConfiguration { Capacity = 0 }).Object);
+            var model = new ModelEdicionArticulo();
+            Assert.True(model.Inicializar(TipoEdicionArticulo.Articulo, 5));
+
+            peras.Descripcion = "Peras conferencia";
+            model.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.Codigo);
+            Assert.True(peras.IsModified);
+
+            falla = false;
+            model.FinalizarEdicionCampoArticulo(CampoEdicionArticulo.Codigo);
+            Assert.Equal(new object[] { peras }, guardados);
+        }
+
         // Article editor, weight panel: the stock typed in an article is written to the article's
         // row of the inventory's Stock table, and read back from it into the article, unmodified.
         [Fact]

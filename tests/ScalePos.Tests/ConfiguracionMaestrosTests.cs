@@ -173,6 +173,25 @@ namespace ScalePos.Tests
         }
 
         [Fact]
+        public void EmpresaNuevaQueNoSePuedeGuardar_SigueNuevaYSeGuardaAlReintentar()
+        {
+            bool falla = true;
+            var guardadas = new List<Empresa>();
+            Container.Instance.RegisterInstance<IDataServiceEmpresa>(new Fake<IDataServiceEmpresa>()
+                .On("SaveEmpresa", a => { if (falla) throw new InvalidOperationException("sin conexion"); guardadas.Add((Empresa)a[0]); return null; })
+                .Object);
+            var model = new ModelEdicionEmpresa();
+            model.Inicializar();
+
+            model.Guardar();
+            Assert.True(model.Current.IsNew);
+
+            falla = false;
+            model.Guardar();
+            Assert.Same(model.Current, Assert.Single(guardadas));
+        }
+
+        [Fact]
         public void PiezasDeMoneda_SinImportesRepetidosNiCero_YAlBorrarUnaSeRenumeranLasDemas()
         {
             Moneda euro = Guardado(new Moneda { IdMoneda = 1, Descripcion = "Euro", Piezas = new ObservableCollection<PiezaMoneda>() });

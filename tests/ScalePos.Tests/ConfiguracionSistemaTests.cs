@@ -102,6 +102,68 @@ namespace ScalePos.Tests.Configuracion
             Assert.DoesNotContain("ShowMessageBox", viewManager.Llamadas);
         }
 
+        // Traceability record: an edit whose save fails keeps the user on the record, and the next
+        // new record saves it first.
+        [Fact]
+        public void TraceabilityRecordThatFailsToSaveIsSavedBeforeTheNextNewRecord()
+        {
+            bool falla = true;
+            var guardadas = new List<FichaTrazabilidad>();
+            Container.Instance.RegisterInstance<IDataServiceTrazabilidad>(new Fake<IDataServiceTrazabilidad>()
+                .On("SaveFicha", a => { if (falla) throw new InvalidOperationException("sin conexion"); guardadas.Add((FichaTrazabilidad)a[0]); return null; })
+                .Object);
+            var model = new ModelEdicionFichaTrazabilidad();
+            var ficha = new FichaTrazabilidad { IdFicha = 1, IdTipoFicha = 7, Alias = "Ternera" };
+            ficha.ClearState();
+            model.Editar(ficha);
+
+            ficha.Alias = "Cordero";
+            model.Nueva(7);
+            Assert.Same(ficha, model.Current);
+
+            falla = false;
+            model.Nueva(7);
+            Assert.Same(ficha, Assert.Single(guardadas));
+            Assert.NotSame(ficha, model.Current);
+        }
+
+        // Record type: a new type whose save fails stays new, so the next save inserts it.
+        [Fact]
+        public void RecordTypeThatFailsToSaveIsSentAgainOnTheNextSave()
+        {
+            bool falla = true;
+            var guardados = new List<TipoFichaTrazabilidad>();
+            Container.Instance.RegisterInstance<IDataServiceTrazabilidad>(new Fake<IDataServiceTrazabilidad>()
+                .On("SaveTipoFicha", a => { if (falla) throw new InvalidOperationException("sin conexion"); guardados.Add((TipoFichaTrazabilidad)a[0]); return null; })
+                .Object);
+            var model = new ModelEdicionTipoFichaTrazabilidad();
+            var tipo = new TipoFichaTrazabilidad { Descripcion = "Pescado", IsNew = true };
+            model.Editar(tipo);
+
+            model.Guardar(tipo);
+            Assert.True(tipo.IsNew);
+
+            falla = false;
+            model.Guardar(tipo);
+            Assert.Same(tipo, Assert.Single(guardados));
+        }
+
+        // Country from the keyboard culture: a Spanish keyboard gives a terminal without a country
+        // Spain, a Hong Kong one leaves it unset.
+        [Fact]
+        public void OnlyASpanishKeyboardGivesATerminalWithoutCountrySpain()
+        {
+            var terminal = new Terminal();
+            Container.Instance.RegisterInstance<IDataServiceSistema>(new Fake<IDataServiceSistema>().On("GetTerminal", a => terminal).Object);
+            var model = new ModelConfiguracionRegional();
+
+            model.AsignarPaisFromCulturaTeclado("zh-HK");
+            Assert.Equal(0L, terminal.IdPais);
+
+            model.AsignarPaisFromCulturaTeclado("ca-ES");
+            Assert.Equal(1L, terminal.IdPais);
+        }
+
         // Record type: a new field goes after the last one, a second unnamed field is not added,
         // and a type that already has records is not deleted.
         [Fact]

@@ -129,5 +129,41 @@ namespace ScalePos.Tests.Model
             Assert.Equal(10, abono.PorcentajeDescuento);
             Assert.Equal(-2, abono.TotalDescuento);
         }
+
+        [Fact]
+        public void EditingADocumentWhoseRefundFailsInsertsNoCopy()
+        {
+            var documentos = new Fake<IDataServiceDocumento>()
+                .On("GetInfoDocumentoActivo", a => new InfoDocumentoActivo())
+                .On("InsertDocumentoFinalizado", a => { throw new InvalidOperationException("sin conexion"); });
+            Container.Instance.RegisterInstance<IDataServiceDocumento>(documentos.Object);
+            Container.Instance.RegisterInstance<IViewManager>(new Fake<IViewManager>().Object);
+            var documento = new Documento { TipoDocumento = (int)TipoDocumento.Tiquet, ModoTraining = true, TotalNeto = 5 };
+
+            Assert.NotEqual(ResultEditarDocumento.OK, new ModelAbono().Editar(documento));
+            Assert.DoesNotContain("InsertDocumento", documentos.Llamadas);
+        }
+
+        [Fact]
+        public void AnArticleSearchWithoutADescriptionMatchStillEndsWithTheLastResult()
+        {
+            var porCodigo = new ResultBusquedaArticulo { TipoBusqueda = TipoBusquedaArticulo.Codigo, IsArticuloEncontrado = true, IdArticulo = 5 };
+            Container.Instance.RegisterInstance<IDataServiceArticulo>(new Fake<IDataServiceArticulo>()
+                .On("BuscarArticulo", a => (TipoBusquedaArticulo)a[0] == TipoBusquedaArticulo.Codigo ? porCodigo : null).Object);
+            var busqueda = new BusquedaArticuloPorReferencia();
+            var recibidos = new List<BusquedaArticuloFinalizadaEventArgs>();
+            var frame = new DispatcherFrame();
+            busqueda.OnBusquedaFinalizada += (s, e) => { recibidos.Add(e); if (e.IsUltimaBusqueda) frame.Continue = false; };
+            var limite = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
+            limite.Tick += (s, e) => frame.Continue = false;
+            limite.Start();
+
+            busqueda.Buscar("1001", 1);
+            Dispatcher.PushFrame(frame);
+            limite.Stop();
+
+            Assert.Same(porCodigo, recibidos[0].Result);
+            Assert.True(recibidos.Last().IsUltimaBusqueda);
+        }
     }
 }
