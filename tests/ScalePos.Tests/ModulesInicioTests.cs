@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Threading;
 using DRADEVO.Base;
 using DRADEVO.Modules.Arqueo;
@@ -36,6 +37,33 @@ namespace ScalePos.Tests.Modules
 
             Assert.Equal(ResultTestSistema.LicenseInvalid, result);
             Assert.Empty(sistema.Llamadas);
+        }
+
+        [Fact]
+        public void ErrorInesperado_CerrarAntesOtroMensaje_NoImpideElResultadoAlCerrarElError()
+        {
+            EventHandler<MessageBoxClosedEventArgs> cerrado = null;
+            var viewManager = new Fake<IViewManager>()
+                .On("add_OnMessageBoxClosed", a => { cerrado += (EventHandler<MessageBoxClosedEventArgs>)a[0]; return null; })
+                .On("remove_OnMessageBoxClosed", a => { cerrado -= (EventHandler<MessageBoxClosedEventArgs>)a[0]; return null; });
+            Container.Instance.UnRegisterAll();
+            Container.Instance.RegisterInstance<IViewManager>(viewManager.Object);
+            ResultTestSistema? result = null;
+            var model = new ModelTestSistema();
+            model.OnTestSistemaFinished += (s, e) => result = e.Result;
+            // As the catch of DoTest leaves it: the error box shown and the handler attached.
+            Guid idError = Guid.NewGuid();
+            typeof(ModelTestSistema).GetField("idMsgBoxErrorInesperado", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, idError);
+            viewManager.Object.OnMessageBoxClosed += (EventHandler<MessageBoxClosedEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<MessageBoxClosedEventArgs>), model,
+                typeof(ModelTestSistema).GetMethod("ViewManager_OnMessageBoxClosed", BindingFlags.NonPublic | BindingFlags.Instance));
+
+            cerrado?.Invoke(null, new MessageBoxClosedEventArgs(Guid.NewGuid(), false));
+            cerrado?.Invoke(null, new MessageBoxClosedEventArgs(idError, false));
+            var frame = new DispatcherFrame();
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            Dispatcher.PushFrame(frame);
+
+            Assert.Equal(ResultTestSistema.UnknownError, result);
         }
 
         [Fact]

@@ -82,8 +82,8 @@ namespace DRADEVO.Modules.Inicializacion
                 // Mostramos el error inesperado
                 Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                 {
-                    // The handler is attached only when an error box is shown and detached on the
-                    // first close, so it never stays subscribed after that.
+                    // The handler is attached only when an error box is shown and detached when
+                    // that box closes, so it never stays subscribed after that.
                     ViewManager.OnMessageBoxClosed += new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
                     idMsgBoxErrorInesperado = ViewManager.ShowMessageBox(MessageType.Warning, ex.Message);
                 }));
@@ -96,12 +96,11 @@ namespace DRADEVO.Modules.Inicializacion
         /// </summary>
         void ViewManager_OnMessageBoxClosed(object sender, MessageBoxClosedEventArgs e)
         {
-            ViewManager.OnMessageBoxClosed -= new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
-
-            // Any box closed while subscribed detaches the handler, but only the error box reports
-            // UnknownError; closing a different box first means no result is ever sent.
+            // Only the error box detaches the handler and reports UnknownError; other boxes closed
+            // first are passed over.
             if (idMsgBoxErrorInesperado == e.IdMessageBox)
             {
+                ViewManager.OnMessageBoxClosed -= new EventHandler<MessageBoxClosedEventArgs>(ViewManager_OnMessageBoxClosed);
                 SendTestSistemaFinished(ResultTestSistema.UnknownError);
             }
         }
