@@ -250,9 +250,9 @@ namespace DRADEVO.Modules
                 Terminal term = modelConfiguracionVenta.ModelSistema.FichaTerminal?.Terminal;
                 // Video options only appear when VLC is installed.
                 chkMostrarVideo.Visibility = HelperVLC.IsVLCInstalled() ? Visibility.Visible : Visibility.Collapsed;
-                // This reads the checkbox before it is reloaded from the terminal below, so the
-                // file selector follows the value from the last click or refresh.
-                lookUpFicheroVideo.Visibility = HelperVLC.IsVLCInstalled() && (bool)chkMostrarVideo.IsChecked ? Visibility.Visible : Visibility.Collapsed;
+                // The file selector follows the terminal's video option, the value the checkbox is
+                // loaded from below; without a terminal it stays hidden.
+                lookUpFicheroVideo.Visibility = HelperVLC.IsVLCInstalled() && term != null && term.MostrarVideoModoInactivo ? Visibility.Visible : Visibility.Collapsed;
 
                 if (term != null)
                 {
