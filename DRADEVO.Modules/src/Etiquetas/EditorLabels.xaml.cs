@@ -64,7 +64,8 @@ namespace DRADEVO.Modules.Etiquetas
         }
 
         /// <summary>
-        /// When unchecked, it returns an int 0 rather than a double.
+        /// When unchecked, nothing is written back, so the value set by the newly checked button
+        /// stays.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -73,7 +74,7 @@ namespace DRADEVO.Modules.Etiquetas
             if (selected == true)
                 return System.Convert.ToDouble(parameter);
             else
-                return 0;
+                return Binding.DoNothing;
         }
 
 
