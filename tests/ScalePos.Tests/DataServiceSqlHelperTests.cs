@@ -276,7 +276,7 @@ namespace ScalePos.Tests.DataService
         {
             Container.Instance.UnRegisterAll();
             Container.Instance.RegisterInstance<ILocalConnectionFactory>(new ScalePos.Tests.Model.Fake<ILocalConnectionFactory>()
-                .On("GetConnection", a => new SqlConnection("Data Source=127.0.0.1,1;Connect Timeout=1")).Object);
+                .On("GetConnection", a => new SqlConnection("Data Source=localhost,1;Connect Timeout=1")).Object);
             Assert.ThrowsAny<SqlException>(() => new DataServiceSistema().ActualizarIdBalanza(Guid.NewGuid(), Guid.NewGuid()));
         }
 

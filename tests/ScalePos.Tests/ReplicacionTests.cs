@@ -156,7 +156,7 @@ namespace ScalePos.Tests.Replicacion
         public void ElCanalRemotoEsperaVeinteMinutosPorLaRespuesta()
         {
             var factory = new ServiceFactoryRemote();
-            object canal = factory.GetService("127.0.0.1");
+            object canal = factory.GetService("localhost");
             try
             {
                 // En el cliente, el tiempo de espera de la llamada (OperationTimeout) sale del SendTimeout.
